@@ -1,0 +1,53 @@
+using UnityEngine;
+
+/// <summary>
+/// Collectable book, hidden on levels whose collected flag is already set.
+/// </summary>
+[System.Serializable]
+public class CEBook : BuildingComponent {
+  SpriteRenderer spr;
+  public override void Awake (){
+    base.Awake ();
+    spr = (SpriteRenderer)transform.FindChild("img").GetComponent(typeof(SpriteRenderer));
+    UpdateVis();
+  }
+  public override void UpdateVis (){
+    // Always shown while the editor is active.
+    active = Visible();
+  }
+  public override void BuildingIn (GameObject ob){
+  }
+    public override void BuildingOut (GameObject ob){
+    }
+    public override void BuildingClick (GameObject ob){
+    if(GameController.instance.gamePaused) return;
+      CEController.instance.BookClick(this);
+    }
+    public override void Delete (){
+    iUI.instance.ShowCeItemsPanel(iUI.CeItemsPanelType.collectables, 0);
+      StartCoroutine(BuildingsController.instance.AnimBulk(this, false));
+      BuildingsController.instance.Del(this,true);
+    }
+    public override bool Visible (){
+      if(EditorController.instance && EditorController.instance.Active) return true;
+      else {
+        int num = 0;
+        bool isU;
+        bool isCE;
+            try{
+              isU = GameController.instance.LevelName.ToUpper().StartsWith("MSLEVEL");
+              isCE = GameController.instance.LevelName.ToUpper().StartsWith("MSCELEVEL");
+              // The level number follows the prefix: 7 characters for MSLEVEL, 9 for MSCELEVEL.
+              if(isU) num = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(7));
+              else if(isCE) num = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(9));
+              else return false;
+              // MSCE levels use flags from 40 up; level n reads index offset+n-1, so MSLEVEL3
+              // reads index 2.
+              return !CEController.instance.CollectObjects[(isCE?40:0) + num-1];
+            }
+            catch(System.Exception){
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,121 @@
+using UnityEngine;
+using System.Collections;
+
+[System.Serializable]
+public class CEMorph : BuildingComponent
+{
+	SpriteRenderer spr;
+	public override void Awake() { base.Awake(); spr = (SpriteRenderer)transform.FindChild("img").GetComponent(typeof(SpriteRenderer)); UpdateVis(); }
+	public override void UpdateVis()
+	{
+		transform.active = this.Visible();
+	}
+	public override void OnEnable()
+	{
+		StartCoroutine(Anim());
+	}
+
+	/// <summary>
+	/// Blink cycle: after the one-frame wait, alpha holds at its current end for 6 s, then toggles
+	/// and restarts from -3, so Lerp stays clamped at the start value for 3 s before fading over 1
+	/// s.
+	/// </summary>
+	public override IEnumerator Anim()
+	{
+		yield return null;
+		float tmr = 0;
+		bool show = true;
+		while (true)
+		{
+			tmr += Time.deltaTime;
+			if (tmr > 6)
+			{
+				show = !show;
+				tmr = -3;
+			}
+			if (spr)
+			{
+				float i = Mathf.Lerp(show ? 0 : 1, show ? 1 : 0, tmr);
+				Color color = spr.color; color.a = i; spr.color = color;
+			}
+			yield return null;
+		}
+	}
+
+	/// <summary>
+	/// One-based slot number (CE levels +40); -1 when the level name is not recognised or does not
+	/// parse.
+	/// </summary>
+	public override int index
+	{
+		get
+		{
+			int i = 0;
+			bool h1 = false;
+			bool h2 = false;
+			try
+			{
+				h1 = GameController.instance.LevelName.ToUpper().StartsWith("MSLEVEL");
+				h2 = GameController.instance.LevelName.ToUpper().StartsWith("MSCELEVEL");
+				if (h1)
+					i = int.Parse(GameController.instance.LevelName.Substring(7));
+				else if (h2)
+					i = int.Parse(GameController.instance.LevelName.Substring(9));
+				else return -1;
+				return (h2 ? 40 : 0) + i;
+			}
+			catch (System.Exception) { return -1; }
+		}
+		set
+		{
+
+		}
+	}
+	public override void BuildingIn(GameObject ob) { }
+	public override void BuildingOut(GameObject ob) { }
+	public override void BuildingClick(GameObject ob)
+	{
+		if (GameController.instance.gamePaused) return;
+		// Only clickable when at least a quarter visible, so a symbol in its hidden phase ignores
+		// clicks.
+		if (spr.color.a >= 0.25f)
+			CEController.instance.MorphClick(this);
+	}
+	public override void Delete()
+	{
+		if (spr.color.a >= 0.1f)
+		{
+			// index is one-based, hence the -1 when writing the flag; -1 and 0 are skipped.
+			if (index > 0) CEController.instance.MorphObjects[index - 1] = true;
+			// Coroutines stop before the removal animation starts so the blink loop cannot
+			// overwrite its alpha.
+			StopAllCoroutines();
+			iUI.instance.ShowCeItemsPanel(iUI.CeItemsPanelType.morph, index);
+			StartCoroutine(BuildingsController.instance.AnimBulk(this, false));
+			BuildingsController.instance.Del(this, true);
+		}
+	}
+	public override bool Visible()
+	{
+		try
+		{
+			// In the level editor every symbol is shown regardless of progress.
+			if (EditorController.instance && EditorController.instance.Active)
+				return true;
+			bool h1 = false;
+			bool h2 = false;
+			int i = 0;
+
+			h1 = GameController.instance.LevelName.ToUpper().StartsWith("CFA2LEVEL");
+			h2 = GameController.instance.LevelName.ToUpper().StartsWith("CFA2CELEVEL");
+			if (h1)
+				i = int.Parse(GameController.instance.LevelName.Substring(9));
+			else if (h2)
+				i = int.Parse(GameController.instance.LevelName.Substring(11));
+			else return false;
+			// Visible only while not yet collected; an unrecognised level name hides it.
+			return !CEController.instance.MorphObjects[(h2 ? 40 : 0) + i - 1];
+		}
+		catch (System.Exception) { return false; }
+	}
+}

@@ -1,0 +1,2372 @@
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using System;
+using System.Collections;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityScript.Lang;
+using Object = UnityEngine.Object;
+
+[Serializable]
+public class GameController : MonoBehaviour
+{
+	[NonSerialized]
+	public static GameController instance;
+	public GameManager gameManager;
+	private BuildingComponent _activeBuilding;
+	private bool _gameEnd;
+	private Unit[] workUnits;
+	private int[] workUnitsDist;
+	private BuildingComponent[] workUnitsFear;
+	private Unit[] workUnits2;
+	private bool _FastGameplay;
+	private int _firstClick;
+	private Transform _firstClickMenu;
+	private bool _globalPause;
+	public BuildingComponent activeBuilding;
+	public WayPoint WayOut;
+	public string LevelName;
+	private Sprite BackgroundImageSprite;
+	public GameObject BackgroundImage;
+	public ReachableType reachableType = ReachableType.undefined;
+	public bool levelLoaded;
+	public bool backgroundpath;
+	public string[] noitems = new string[0];
+	private MaterialPropertyBlock propBlock;
+	public GameState currentGameState;
+	private ActionTrigger[] _actions;
+
+	public virtual bool FastGameplay
+	{
+		get
+		{
+			return _FastGameplay;
+		}
+		set
+		{
+			_FastGameplay = value;
+			Time.timeScale = this.TimeScale;
+
+		}
+	}
+
+	public virtual float TimeScale
+	{
+		get
+		{
+			// Fast mode runs the game at 3× speed.
+			return !FastGameplay ? 1f : 3f;
+		}
+	}
+
+	public virtual void Awake()
+	{
+		instance = this;
+		propBlock = new MaterialPropertyBlock();
+		_firstClickMenu = ui_helper.instance.transform.FindChild("ClickToStart");
+
+	}
+
+	public virtual void Start()
+	{
+		Reset();
+	}
+
+	public virtual void Reset()
+	{
+
+		EditorController.instance.Reset();
+		_gameEnd = true;
+		levelLoaded = false;
+
+		iUI.instance.Reset();
+		Inventory.instance.Reset();
+		TimerController.instance.Reset();
+		TasksController.instance.Reset();
+		BonusController.instance.Reset();
+		WayPointsController.instance.Clear();
+		BuildingsController.instance.Clear();
+		EnvController.instance.Clear();
+		UnitsController.instance.Clear();
+		UnitStack.instance.Reset();
+		Tutorial.instance.Reset();
+		ScoreController.instance.Reset();
+		CraftingPanel.instance.Reset();
+		FireController.instance.Reset();
+		ResDropped[] droppedResources = (ResDropped[])FindObjectsOfType(typeof(ResDropped));
+		var uj = 0;
+		while ((uj) < droppedResources.Length)
+		{
+			ResDropped i = droppedResources[(int)uj];
+			i.Destroy();
+			uj++;
+		}
+
+		ItemDropped[] gameObjects = (ItemDropped[])FindObjectsOfType(typeof(ItemDropped));
+		var uk = 0;
+		while ((uk) < gameObjects.Length)
+		{
+			ItemDropped i1 = gameObjects[(int)uk];
+			Destroy(i1.gameObject);
+			uk++;
+		}
+
+		// Expects /Level/Background with a child named "water", and /Level/Map, to exist in the
+		// scene.
+		Transform Background = GameObject.Find("/Level/Background").transform;
+		Transform water = Background.FindChild("water");
+		water.active = false;
+		if (BackgroundImage)
+		{
+			Destroy((Object)BackgroundImage.renderer.material.mainTexture);
+			Destroy((Object)BackgroundImage);
+
+		}
+
+		IEnumerator mapenumerator = UnityRuntimeServices.GetEnumerator(GameObject.Find("/Level/Map").transform);
+		while (mapenumerator.MoveNext())
+		{
+			Transform child = (Transform)mapenumerator.Current;
+			child.gameObject.SetActive(false);
+			UnityRuntimeServices.Update(mapenumerator, child);
+		}
+
+		// Unloading unused assets after the background is destroyed frees the loaded textures.
+		Resources.UnloadUnusedAssets();
+		GC.Collect();
+	}
+
+
+	/// <summary>
+	/// Any open window, happy animation, cinematic, open CE panel or start prompt pauses play. The
+	/// getter also pushes the result to BonusController and globalPause, so reading it has side
+	/// effects.
+	/// </summary>
+	public virtual bool gamePaused
+	{
+		get
+		{
+			bool val = false;
+			if ((gameEnd) != false)
+			{
+				val = gameEnd;
+			}
+
+			if (!val)
+			{
+				val = ui_helper.instance.windowStack > 0;
+			}
+
+			if (!val)
+			{
+				val = UnitsController.instance.AnimHappy;
+			}
+
+			if (!val)
+			{
+				val = CinemaController.instance.IsPlaying;
+			}
+
+			if (!val)
+			{
+				val = CEController.instance.IsOpened;
+			}
+
+			if (!val)
+			{
+				val = _firstClickMenu.active;
+			}
+
+			BonusController.instance.gamePaused = val;
+			globalPause = val;
+			return val;
+		}
+	}
+
+
+	public virtual bool gamePaused2
+	{
+		get
+		{
+			bool val = false;
+			if ((gameEnd) != false)
+			{
+				val = gameEnd;
+			}
+
+			if (!val)
+			{
+				val = ui_helper.instance.windowStack > 0;
+			}
+
+			if (!val)
+			{
+				val = UnitsController.instance.AnimHappy;
+			}
+
+			if (!val)
+			{
+				val = CinemaController.instance.IsPlaying;
+			}
+
+			if (!val)
+			{
+				val = CEController.instance.IsOpened;
+			}
+
+			if (!val)
+			{
+				val = _firstClickMenu.active;
+			}
+
+			BonusController.instance.gamePaused = val;
+			globalPause = val;
+			return val;
+		}
+	}
+
+	public virtual bool globalPause
+	{
+		get
+		{
+			return _globalPause;
+		}
+		set
+		{
+			// Buildings are told only when the pause state actually changes.
+			if (globalPause != value) BuildingsController.instance.onPauseChange(value);
+			_globalPause = value;
+		}
+	}
+
+
+	public virtual bool gameEnd
+	{
+		get
+		{
+			return _gameEnd;
+		}
+	}
+
+
+	public virtual void SetupGame()
+	{
+
+		levelLoaded = true;
+		TasksController.instance.SortHiddenTasks();
+		BuildingsController.instance.CreateStatusIcons();
+	}
+
+
+	public virtual IEnumerator ReadyToStartGame()
+	{
+		CinemaController.instance.Show("start");
+
+		while ((CinemaController.instance.IsPlaying) != false)
+		{
+			yield return null;
+		}
+
+		StartGame();
+	}
+
+	public virtual void StartGame()
+	{
+		_gameEnd = false;
+		UpdateGameState(GameState.readytostart);
+	}
+
+	public virtual void Click(GameObject ob)
+	{
+		if (!(gamePaused))
+		{
+		}
+
+		if (!_gameEnd)
+		{
+			if ((currentGameState == GameState.readytostart) != false)
+			{
+				UpdateGameState(GameState.start);
+				_firstClickMenu.active = false;
+			}
+		}
+	}
+
+	public virtual void Update()
+	{
+		if ((GameModes.instance.Cheater) != false)
+		{
+			if ((Input.GetKeyDown(KeyCode.F11)) != false)
+			{
+				GameModes.instance.CheaterOn = !(GameModes.instance.CheaterOn);
+				iUI.instance.transform.FindChild("root/cheater").active = GameModes.instance.CheaterOn;
+			}
+
+			if ((GameModes.instance.CheaterOn) != false)
+			{
+				if ((Input.GetKeyDown(KeyCode.KeypadPlus)) != false)
+				{
+					FastGameplay = !(FastGameplay);
+				}
+				else if ((Input.GetKey(KeyCode.LeftControl)) != false && (Input.GetKeyDown(KeyCode.F1)) != false)
+				{
+					TimerController.instance.TimeCurrent = (float)(TimerController.instance.TimeLimit - 5);
+					TimerController.instance.UpdateTimer();
+					StartCoroutine_Auto(Win());
+
+				}
+				else if ((Input.GetKey(KeyCode.LeftControl)) != false && (Input.GetKeyDown(KeyCode.F2)) != false)
+				{
+					TimerController.instance.TimeCurrent = TimerController.instance.TimeLimit / 100f * TimerController.instance.Star2 + 5;
+					TimerController.instance.UpdateTimer();
+					StartCoroutine_Auto(Win());
+				}
+				else if ((Input.GetKey(KeyCode.LeftControl)) != false && (Input.GetKeyDown(KeyCode.F3)) != false)
+				{
+					TimerController.instance.TimeCurrent = TimerController.instance.TimeLimit / 100f * TimerController.instance.Star2 - 5;
+					TimerController.instance.UpdateTimer();
+					StartCoroutine_Auto(Win());
+				}
+				else if ((Input.GetKey(KeyCode.LeftShift)) == false && (Input.GetKey(KeyCode.RightShift)) == false)
+				{
+					if ((Input.GetKeyDown(KeyCode.F1)) != false)
+					{
+						var re = new int[] { 100, 0, 0, 0, 0, 0 };
+						iUI.instance.AddResources(re);
+					}
+					else if ((Input.GetKeyDown(KeyCode.F2)) != false)
+					{
+						var re = new int[] { 0, 100, 0, 0, 0, 0 };
+						iUI.instance.AddResources(re);
+					}
+					else if ((Input.GetKeyDown(KeyCode.F3)) != false)
+					{
+						var re = new int[] { 0, 0, 100, 0, 0, 0 };
+						iUI.instance.AddResources(re);
+					}
+					else if ((Input.GetKeyDown(KeyCode.F4)) != false)
+					{
+						var re = new int[] { 0, 0, 0, 100, 0, 0 };
+						iUI.instance.AddResources(re);
+					}
+					else if ((Input.GetKeyDown(KeyCode.F5)) != false)
+					{
+						var re = new int[] { 0, 0, 0, 0, 100, 0 };
+						iUI.instance.AddResources(re);
+					}
+					else if ((Input.GetKeyDown(KeyCode.F6)) != false)
+					{
+						var re = new int[] { 0, 0, 0, 0, 0, 100 };
+						iUI.instance.AddResources(re);
+					}
+					else if ((Input.GetKeyDown(KeyCode.F7)) != false)
+					{
+						ShopController.instance.AddMoney(10);
+						ShopController.instance.SetMoney();
+					}
+				}
+				else if ((Input.GetKeyDown(KeyCode.F1)) != false)
+				{
+					if ((iUI.instance.Resources[0] > 0) != false)
+					{
+						var re = new int[] { 1, 0, 0, 0, 0, 0 };
+						iUI.instance.DelResources(re);
+					}
+
+				}
+				else if ((Input.GetKeyDown(KeyCode.F2)) != false)
+				{
+					if ((iUI.instance.Resources[1] > 0) != false)
+					{
+						var re = new int[] { 0, 1, 0, 0, 0, 0 };
+						iUI.instance.DelResources(re);
+					}
+				}
+				else if ((Input.GetKeyDown(KeyCode.F3)) != false)
+				{
+					if ((iUI.instance.Resources[2] > 0) != false)
+					{
+						var re = new int[] { 0, 0, 1, 0, 0, 0 };
+						iUI.instance.DelResources(re);
+					}
+				}
+				else if ((Input.GetKeyDown(KeyCode.F4)) != false)
+				{
+					if ((iUI.instance.Resources[3] > 0) != false)
+					{
+						var re = new int[] { 0, 0, 0, 1, 0, 0 };
+						iUI.instance.DelResources(re);
+					}
+				}
+				else if ((Input.GetKeyDown(KeyCode.F5)) != false)
+				{
+					if ((iUI.instance.Resources[4] > 0) != false)
+					{
+						var re = new int[] { 0, 0, 0, 0, 1, 0 };
+						iUI.instance.DelResources(re);
+					}
+				}
+				else if ((Input.GetKeyDown(KeyCode.F6)) != false)
+				{
+					if ((iUI.instance.Resources[5] > 0) != false)
+					{
+						var re = new int[] { 0, 0, 0, 0, 0, 1 };
+						iUI.instance.DelResources(re);
+					}
+				}
+				else if ((Input.GetKeyDown(KeyCode.F7)) != false)
+				{
+					ShopController.instance.AddMoney(-10);
+					ShopController.instance.SetMoney();
+
+				}
+			}
+		}
+
+		if ((GameModes.instance.EditorDisabled) == false)
+		{
+			if ((Input.GetKeyDown(KeyCode.F12)) != false)
+			{
+				EditorController.instance.Active = !(EditorController.instance.Active);
+			}
+
+			if (EditorController.instance && (EditorController.instance.Active) != false)
+			{
+				if ((CinemaController.instance.IsPlaying) != false)
+				{
+					CinemaController.instance.UpdateUnitBuildings();
+				}
+
+				return;
+			}
+		}
+
+
+		if ((gamePaused) != false)
+		{
+			if ((CinemaController.instance.IsPlaying) != false)
+			{
+				CinemaController.instance.UpdateUnitBuildings();
+			}
+		}
+		else
+		{
+			BuildingsController.instance.UpdateBuildings();
+			UnitsController.instance.UpdateUnits();
+			TimerController.instance.UpdateTimer();
+			Achievements.instance.UpdateTimer();
+			BonusController.instance.UpdateBonnus();
+			if ((iUI.instance.Fires) != false)
+			{
+				FireController.instance.UpdateFire();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Works out how the active unit type could reach the building, checking in a fixed order:
+	/// forced value, access, waiting, units, resources, selected item, needed items, then the work
+	/// point or per-type unit checks. The first failing check wins, so reordering the checks
+	/// changes which message and animation the player sees. As a side effect it refills workUnits,
+	/// workUnitsDist and workUnitsFear, which BuildingClick reads afterwards.
+	/// </summary>
+	public virtual ReachableType TryReach(BuildingComponent building)
+	{
+		// A building already in UnitStack has its cost taken already, so the resource and item
+		// checks below skip it.
+		bool flag = UnitStack.instance.InStack(building);
+		ReachableType forceReachable = building.GetForceReachable();
+		if (forceReachable != ReachableType.undefined)
+		{
+			return forceReachable;
+		}
+
+		if (!building.isAccessible && !building.Fire)
+		{
+			return ReachableType.nopath;
+		}
+
+		if (building.WaitingFor)
+		{
+			return ReachableType.working;
+		}
+
+		// This case only applies when resources are enough, so a shortage of both units and
+		// resources reports the unit shortage as notenoughaccessableunits. With resources short it
+		// falls through to notenoughfreeunits.
+		if (!flag && iUI.instance.IsEnaughResources(building.Cost) && !UnitsController.instance.CanRun(building))
+		{
+			return ReachableType.notenoughaccessableunits;
+		}
+
+		if (!UnitsController.instance.CanRun(building))
+		{
+			return ReachableType.notenoughfreeunits;
+		}
+
+		if (!flag && !iUI.instance.IsEnaughResources(building.Cost))
+		{
+			return ReachableType.noresouces;
+		}
+
+		if (!flag && building.selectedItem != null && building.selectedItem.CostType == 1 && Inventory.instance.Get(building.selectedItem.CostItem) == null)
+		{
+			return ReachableType.noitem;
+		}
+
+		// ItemNeed is a ';'-separated list of item specs parsed by ItemParam. Empty entries, such
+		// as one after a trailing ';', are skipped. Any item that is missing or short in the
+		// inventory makes the result noitem.
+		if (building.building.LevelParams[building.Level].ItemNeed != string.Empty)
+		{
+			string[] array = building.building.LevelParams[building.Level].ItemNeed.Split(new char[1] { ';' });
+			bool flag2 = true;
+			var rt = 0;
+			while (rt < array.Length)
+			{
+				string empty = array[rt];
+				if (empty == string.Empty)
+				{
+					rt++;
+					continue;
+				}
+
+				ItemParam itemParam = new ItemParam(empty);
+				Item item = Inventory.instance.Get(itemParam.id);
+				if (item == null || item != null && item.count < itemParam.count)
+				{
+					flag2 = false;
+				}
+				rt++;
+			}
+
+			if (!flag2)
+			{
+				return ReachableType.noitem;
+			}
+		}
+
+		ReachableType reachable = building.GetReachable();
+		WorkPoint[] array4 = (!building.Fire) ? building.building.LevelParams[building.Level].WorkPoints : building.building.LevelParams[building.Level].FirePoints;
+		workUnits = new Unit[0];
+		workUnitsDist = new int[0];
+		workUnitsFear = new BuildingComponent[0];
+		// Buildings with work or fire points need as many capable units as there are points.
+		// Without points, the per-type checks further down apply, and only when GetReachable
+		// returns reachable.
+		if (array4.Length > 0)
+		{
+			Unit[] allUnits = UnitsController.instance.GetAllUnits(building.Unit);
+			int num = 0;
+			Unit unit = null;
+			var uj = 0;
+			while (uj < allUnits.Length)
+			{
+				Unit i = allUnits[uj];
+				// The first unit of the building's own type is remembered. It is then used as the
+				// workUnits2 entry when no unit can run, so BuildingClick still has a unit whose
+				// ownbuilding it can highlight.
+				if (!unit && building.Unit == i.unitType)
+				{
+					unit = i;
+				}
+
+				int num2 = UnitsController.instance.CanRun(building, i);
+				if (num2 != -1)
+				{
+					workUnits = (Unit[])RuntimeServices.AddArrays(typeof(Unit), workUnits, new Unit[1] { i });
+					workUnitsDist = (int[])RuntimeServices.AddArrays(typeof(int), workUnitsDist, new int[1] { num2 });
+					// Non-soldier units get the building stored in enemyCross.enemy as their fear
+					// entry, if one is set. Soldiers never get one. num counts the units that have
+					// a fear entry.
+					BuildingComponent buildingComponent = (!(i as Soldier)) ? ((!(WayPointsController.instance.enemyCross == null)) ? WayPointsController.instance.enemyCross.enemy : null) : null;
+					num += ((!buildingComponent) ? 0 : 1);
+					workUnitsFear = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), workUnitsFear, new BuildingComponent[1] { buildingComponent });
+
+				}
+				uj++;
+			}
+
+			// workUnits2 keeps the candidates for the notenoughunits message, and it always holds
+			// at least one entry. The working arrays are cleared so nothing stale gets dispatched.
+			if (workUnits.Length < array4.Length)
+			{
+				workUnits2 = ((workUnits.Length <= 0) ? new Unit[1] { unit } : workUnits);
+				workUnits = new Unit[0];
+				workUnitsDist = new int[0];
+				workUnitsFear = new BuildingComponent[0];
+				return ReachableType.notenoughunits;
+			}
+
+			// There are enough units in total, but too few are free of fear to fill every point.
+			if (workUnits.Length - num < array4.Length)
+			{
+				return ReachableType.notenoughunitsfear;
+			}
+		}
+		else if (reachable == ReachableType.reachable)
+		{
+			UnitType unit2 = building.Unit;
+			if (unit2 == UnitType.worker)
+			{
+				Worker worker = UnitsController.instance.CanRunUnit as Worker;
+				if (!worker)
+				{
+					return ReachableType.noworkers;
+				}
+			}
+			else if (unit2 == UnitType.taxman)
+			{
+				BuildingComponent buildingComponent2 = BuildingsController.instance.GetBuilding(typeof(Main)) as BuildingComponent;
+				if (!buildingComponent2)
+				{
+					return ReachableType.notaxman;
+				}
+
+				Taxman taxman = UnitsController.instance.CanRunUnit as Taxman;
+				if (!taxman)
+				{
+					return ReachableType.notaxman;
+				}
+			}
+			else if (unit2 == UnitType.counselor)
+			{
+				Counselor counselor = UnitsController.instance.CanRunUnit as Counselor;
+				if (!counselor)
+				{
+					return ReachableType.nocounselor;
+				}
+			}
+			else if (unit2 == UnitType.soldier)
+			{
+				BuildingComponent buildingComponent3 = BuildingsController.instance.GetBuilding(typeof(Barrack)) as BuildingComponent;
+				if (buildingComponent3 && buildingComponent3.Level == 0)
+				{
+					return ReachableType.noplacereadysoldier;
+				}
+
+				Soldier soldier = UnitsController.instance.CanRunUnit as Soldier;
+				if (!soldier)
+				{
+					return ReachableType.nosoldier;
+				}
+			}
+			else if (unit2 == UnitType.doctor)
+			{
+				BuildingComponent buildingComponent4 = BuildingsController.instance.GetBuilding(typeof(Hospital)) as BuildingComponent;
+				if (buildingComponent4 && buildingComponent4.Level == 0)
+				{
+					return ReachableType.noplacereadydoctor;
+				}
+
+				Doctor doctor = UnitsController.instance.CanRunUnit as Doctor;
+				if (!doctor)
+				{
+					return ReachableType.nodoctor;
+				}
+			}
+			else if (unit2 == UnitType.aerin)
+			{
+				Aerin aerin = UnitsController.instance.CanRunUnit as Aerin;
+				if (!aerin)
+				{
+					return ReachableType.noaerin;
+				}
+			}
+			else if (unit2 == UnitType.griffin)
+			{
+				BuildingComponent buildingComponent5 = BuildingsController.instance.GetBuilding(typeof(GriffinPlace)) as BuildingComponent;
+				if (buildingComponent5 && buildingComponent5.Level == 0)
+				{
+					return ReachableType.noplacereadygriffin;
+				}
+
+				Griffin griffin = UnitsController.instance.CanRunUnit as Griffin;
+				if (!griffin)
+				{
+					return ReachableType.nogriffin;
+				}
+			}
+			else if (unit2 == UnitType.tillian)
+			{
+				BuildingComponent tillianBuilding = (BuildingComponent)BuildingsController.instance.GetBuilding(typeof(TillianHouse));
+				BuildingComponent mainBuilding = (BuildingComponent)BuildingsController.instance.GetBuilding(typeof(Main));
+				// A busy unit is enough to pass the place check. notillian is only returned when
+				// no unit can run right now.
+				Unit unit3 = ((!UnitsController.instance.CanRunUnit) ? UnitsController.instance.BusyUnit : UnitsController.instance.CanRunUnit);
+				if (!tillianBuilding && !mainBuilding)
+				{
+					return ReachableType.noplacereadytillian;
+				}
+
+				if (!unit3)
+				{
+					return ReachableType.noplacereadytillian;
+				}
+
+				if (!UnitsController.instance.CanRunUnit)
+				{
+					return ReachableType.notillian;
+				}
+			}
+		}
+
+		return reachable;
+	}
+
+	/// <summary>
+	/// Handles a click on a building. Returns true only when a unit was sent out or the building's
+	/// cost was queued in UnitStack. Item, building place and fear cases open a panel or play a
+	/// highlight and return false.
+	/// </summary>
+	public virtual bool BuildingClick(BuildingComponent building)
+	{
+		bool val2;
+		if (gamePaused)
+		{
+			return false;
+		}
+
+		if (Tutorial.instance.Blocked(building))
+		{
+			print(":(");
+			return false;
+		}
+
+		if (iUI.instance.ActiveCloud)
+		{
+			iUI.instance.ShowCloudNext();
+			return false;
+		}
+
+		if (building.Level == 1 && building.building.Name.ToUpper().IndexOf("BRIDGE") != -1)
+		{
+			return false;
+		}
+
+		building.EventAutoAnim(AutoAnimEventType.buildingClick);
+		val2 = false;
+		reachableType = TryReach(building);
+		bool var_inFlag = UnitStack.instance.InStack(building);
+		CallSound.buildingClick(building);
+		// A null GiveItems is treated as "no more items" and stops here, before any unit is
+		// dispatched.
+		if (building.building.LevelParams[building.Level].GiveItems == null)
+		{
+			iUI.instance.ShowNoMoreItems(building);
+			return false;
+		}
+
+		if (building.building.LevelParams[building.Level].GiveItems.Length > 0 && building.selectedItem == null && !var_inFlag)
+		{
+			if (!building.buildingPlace)
+			{
+				UIPanel_items.instance.ShowUI(building);
+			}
+			else
+			{
+				UIPanel_items.instance.ShowUI(building);
+			}
+
+			return val2;
+		}
+
+		// An empty BuildingPlace opens the selection panel. With nopath it falls through, so the
+		// no-path feedback shows instead.
+		if ((building as BuildingPlace) && !building.selectedBuilding && !var_inFlag && reachableType != ReachableType.nopath)
+		{
+			UIPanel_buildingPlace.instance.ShowUI(building);
+			return val2;
+		}
+
+		if (building.buildingPlace && !iUI.instance.MouseAtUIPanelButton && !var_inFlag)
+		{
+			if (!building.WaitingFor)
+			{
+				UIPanel_buildingPlace.instance.ShowUI(building);
+			}
+			else
+			{
+				print("!22");
+			}
+
+			return val2;
+		}
+
+		// Pulses both the buildings that own the frightened units and the buildings that cause the
+		// fear, listing each building once.
+		if (reachableType == ReachableType.notenoughunitsfear)
+		{
+			BuildingComponent[] buildings = new BuildingComponent[0];
+			BuildingComponent[] allfear = new BuildingComponent[0];
+			var i = 0;
+			while (i < workUnits.Length)
+			{
+				if (!workUnitsFear[i])
+				{
+					i++;
+					continue;
+				}
+
+				if (!axiTools.Contains((UnityScript.Lang.Array)(System.Array)buildings, workUnits[i].ownbuilding))
+				{
+					buildings = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), buildings, new BuildingComponent[1] { workUnits[i].ownbuilding });
+				}
+
+				if (!axiTools.Contains((UnityScript.Lang.Array)(System.Array)allfear, workUnitsFear[i]))
+				{
+					allfear = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), allfear, new BuildingComponent[1] { workUnitsFear[i] });
+				}
+
+				i++;
+			}
+
+			var i2 = 0;
+			while (i2 < allfear.Length)
+			{
+				BuildingComponent building2 = allfear[i2];
+				BuildingsController.instance.AnimBulk(building2);
+				i2++;
+			}
+
+			var i3 = 0;
+			while (i3 < buildings.Length)
+			{
+				BuildingComponent building3 = buildings[i3];
+				BuildingsController.instance.AnimBulk(building3);
+				i3++;
+			}
+
+			return val2;
+		}
+
+		bool var_needCloseUI = false;
+		// For these unit types, a click toggles the queued order. If the building is already
+		// queued, the cost is refunded and the selection cleared. Otherwise the cost is taken and
+		// the order queued until a unit is free.
+		if (reachableType == ReachableType.noworkers || reachableType == ReachableType.noaerin || reachableType == ReachableType.nogriffin || reachableType == ReachableType.notillian || reachableType == ReachableType.notaxman)
+		{
+			if (var_inFlag)
+			{
+				AddResources(building);
+				UnitStack.instance.Del(building);
+				building.selectedItem = null;
+				building.selectedBuilding = null;
+			}
+			else
+			{
+				DelResources(building);
+				UnitStack.instance.Add(building);
+				if (BuildingsController.instance.SlowBulk(building))
+				{
+					StartCoroutine_Auto(BuildingsController.instance.AnimBulk(building, false));
+				}
+
+				val2 = true;
+			}
+		}
+		else if (reachableType == ReachableType.reachable)
+		{
+			WorkPoint[] array5 = null;
+			if (BuildingsController.instance.SlowBulk(building))
+			{
+				StartCoroutine_Auto(BuildingsController.instance.AnimBulk(building, false));
+			}
+
+			UnitType unit = building.Unit;
+			if (unit == UnitType.worker)
+			{
+				// Resources are taken before units run. Dispatch runs only when the trimmed
+				// workUnits count equals the number of points, and the resources stay taken even
+				// when it does not.
+				DelResources(building);
+				if (workUnits.Length > 0)
+				{
+					array5 = ((!building.Fire) ? building.building.LevelParams[building.Level].WorkPoints : building.building.LevelParams[building.Level].FirePoints);
+					workUnitsSort(array5.Length);
+					if (workUnits.Length == array5.Length)
+					{
+						var e = workUnits.GetEnumerator();
+						while (e.MoveNext())
+						{
+							Unit worker2 = (Unit)e.Current;
+							worker2.Run(building, true);
+						}
+					}
+					else
+					{
+						print("кто-то боится");
+					}
+
+				}
+				else
+				{
+					Worker worker3 = UnitsController.instance.CanRunUnit as Worker;
+					worker3.Run(building, true);
+				}
+
+				val2 = true;
+
+			}
+			else if (unit == UnitType.aerin)
+			{
+				Aerin aerin = UnitsController.instance.CanRunUnit as Aerin;
+				DelResources(building);
+				aerin.Run(building, true);
+				val2 = true;
+			}
+			else if (unit == UnitType.griffin)
+			{
+				Griffin griffin = UnitsController.instance.CanRunUnit as Griffin;
+				DelResources(building);
+				griffin.Run(building, true);
+				val2 = true;
+			}
+			else if (unit == UnitType.tillian)
+			{
+				Tillian tillian = UnitsController.instance.CanRunUnit as Tillian;
+				DelResources(building);
+				tillian.Run(building, true);
+				val2 = true;
+			}
+			else if (unit == UnitType.taxman)
+			{
+				Taxman taxman = UnitsController.instance.CanRunUnit as Taxman;
+				DelResources(building);
+				taxman.Run(building, true);
+				val2 = true;
+			}
+			else if (unit == UnitType.counselor)
+			{
+				Counselor counselor = UnitsController.instance.CanRunUnit as Counselor;
+				DelResources(building);
+				counselor.Run(building, true);
+				val2 = true;
+			}
+			else if (unit == UnitType.soldier)
+			{
+				DelResources(building);
+				if (workUnits.Length > 0)
+				{
+					// Soldiers always use WorkPoints, even on a burning building, unlike workers,
+					// who switch to FirePoints.
+					array5 = building.building.LevelParams[building.Level].WorkPoints;
+					workUnitsSort(array5.Length);
+					if (workUnits.Length == array5.Length)
+					{
+						var e2 = workUnits.GetEnumerator();
+						while (e2.MoveNext())
+						{
+							Unit worker4 = (Unit)e2.Current;
+							worker4.Run(building, true);
+						}
+					}
+					else
+					{
+						print("кто-то не может???");
+					}
+
+				}
+				else
+				{
+					Soldier soldier = UnitsController.instance.CanRunUnit as Soldier;
+					soldier.Run(building, true);
+				}
+
+				val2 = true;
+
+			}
+			else if (unit == UnitType.doctor)
+			{
+				Doctor doctor = UnitsController.instance.CanRunUnit as Doctor;
+				DelResources(building);
+				doctor.Run(building, true);
+				val2 = true;
+			}
+		}
+		else if (reachableType == ReachableType.notenoughaccessableunits)
+		{
+			BuildingsController.instance.AnimBulk(building);
+			iUI.instance.UpdateInfo("Messages.notenoughaccessableunits");
+		}
+		else if (reachableType == ReachableType.notenoughfreeunits)
+		{
+			BuildingsController.instance.AnimBulk(building);
+			iUI.instance.UpdateInfo("Messages.notenoughfreeunits");
+		}
+		else if (reachableType == ReachableType.notenoughunits)
+		{
+			var i2 = 0;
+			// workUnits2 was filled by TryReach and always has at least one entry in the
+			// notenoughunits case.
+			BuildingComponent[] tutorialBuildingAll = Tutorial.instance.GetBuildingAll(workUnits2[0].ownbuilding, 0);
+			while (i2 < tutorialBuildingAll.Length)
+			{
+				BuildingComponent building4 = tutorialBuildingAll[i2];
+				BuildingsController.instance.AnimBulk(building4);
+				i2++;
+			}
+
+			BuildingsController.instance.AnimBulk(building);
+			iUI.instance.AnimNoWorkers();
+			iUI.instance.UpdateInfo("Messages.notenoughunits");
+		}
+		else if (reachableType == ReachableType.nopath || reachableType == ReachableType.haverescantreach)
+		{
+			BuildingsController.instance.AnimBulk(building);
+			iUI.instance.UpdateInfo("Messages.nopath");
+			iUI.instance.ShowNoPath();
+		}
+		else if (reachableType == ReachableType.noresouces)
+		{
+			BuildingsController.instance.AnimBulk(building);
+			int[] array9 = iUI.instance.AnimNoResources(building.Cost);
+			iUI.instance.UpdateInfo("Messages.noresouces");
+			iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(iUI.instance.ResourcesToString(array9)));
+			var_needCloseUI = true;
+			var i3 = 0;
+			BuildingComponent[] buildingsByRes = BuildingsController.instance.GetBuildingsByRes(array9);
+			while (i3 < buildingsByRes.Length)
+			{
+				BuildingComponent building7 = buildingsByRes[i3];
+				BuildingsController.instance.AnimBulk(building7);
+				i3++;
+			}
+
+		}
+		else if (reachableType == ReachableType.noitem)
+		{
+			BuildingsController.instance.AnimBulk(building);
+			iUI.instance.UpdateInfo("Messages.noitem");
+			ItemParam itemParam = null;
+			string empty = string.Empty;
+			if (building.selectedItem != null && building.selectedItem.CostType == 1)
+			{
+				iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(RuntimeServices.op_Addition("!", building.selectedItem.CostItem)));
+				itemParam = new ItemParam(building.selectedItem.CostItem);
+			}
+			else if (building.building.LevelParams[building.Level].ItemNeed != string.Empty)
+			{
+				string[] items = building.building.LevelParams[building.Level].ItemNeed.Split(new char[1] { ';' });
+				var i4 = 0;
+				while (i4 < items.Length)
+				{
+					string item2 = items[i4];
+					if (item2 == string.Empty)
+					{
+						i4++;
+						continue;
+					}
+
+					itemParam = new ItemParam(item2);
+					Item item3 = Inventory.instance.Get(itemParam.id);
+					if (item3 == null || item3 != null && item3.count < itemParam.count)
+					{
+						empty = itemParam.id;
+						break;
+					}
+					i4++;
+				}
+
+				// Here itemParam holds the first missing item, or the last parsed entry if none is
+				// found missing.
+				if (itemParam.id != string.Empty)
+				{
+					iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(RuntimeServices.op_Addition(RuntimeServices.op_Addition((itemParam.count <= 1) ? string.Empty : itemParam.count.ToString(), "!"), itemParam.id)));
+				}
+			}
+
+			var i5 = 0;
+			// The first missing item id is preferred. Otherwise the selected cost item or the last
+			// parsed one is used.
+			BuildingComponent[] buildingsByItem = BuildingsController.instance.GetBuildingsByItem(string.IsNullOrEmpty(empty) ? itemParam.id : empty);
+			while (i5 < buildingsByItem.Length)
+			{
+				BuildingComponent building8 = buildingsByItem[i5];
+				BuildingsController.instance.AnimBulk(building8);
+				i5++;
+			}
+
+		}
+		else if (reachableType == ReachableType.noplacereadygriffin)
+		{
+			BuildingsController.instance.AnimBulk(building);
+			iUI.instance.UpdateInfo("Messages.noplacereadygriffin");
+		}
+		else if (reachableType == ReachableType.noplacereadytillian)
+		{
+			BuildingsController.instance.AnimBulk(building);
+			iUI.instance.UpdateInfo("Messages.noplacereadytillian");
+		}
+		else if (reachableType == ReachableType.noplacereadysoldier)
+		{
+			BuildingsController.instance.AnimBulk(building);
+
+			BuildingsController.instance.AnimBulk(BuildingsController.instance.GetBuilding(typeof(Barrack)));
+			iUI.instance.UpdateInfo("Messages.noplacereadysoldier");
+		}
+		else if (reachableType == ReachableType.noplacereadydoctor)
+		{
+			BuildingsController.instance.AnimBulk(building);
+			BuildingsController.instance.AnimBulk(BuildingsController.instance.GetBuilding(typeof(Hospital)));
+			iUI.instance.UpdateInfo("Messages.noplacereadydoctor");
+		}
+		else
+		{
+			BuildingsController.instance.AnimBulk(building);
+		}
+
+		// The UI panel stays open after a resource shortage so the shortage text stays visible.
+		if ((object)iUI.instance != null)
+		{
+			if (!var_needCloseUI)
+			{
+				iUI.instance.HideUIPanel();
+			}
+		}
+
+		return val2;
+	}
+
+	/// <summary>
+	/// Gives back a building's cost and removes it from the resources saved on its building place.
+	/// This is the reverse of DelResources, and both must stay paired for each UnitStack add and
+	/// remove.
+	/// </summary>
+	public virtual void AddResources(BuildingComponent building)
+	{
+		iUI.instance.ReAddResources(building.Cost);
+		if ((building.buildingPlace) != false)
+		{
+			building.buildingPlace.DelSaveResources(building.Cost);
+
+		}
+		else if ((building as BuildingPlace) != false)
+		{
+			(building as BuildingPlace).DelSaveResources(building.Cost);
+		}
+
+		BuildingsController.instance.UpdateStatusIcons();
+	}
+
+	public virtual void DelResources(BuildingComponent building)
+	{
+		iUI.instance.DelResources(building.Cost);
+		if ((building.buildingPlace) != false)
+		{
+			building.buildingPlace.AddSaveResources(building.Cost);
+
+		}
+		else if ((building as BuildingPlace) != false)
+		{
+			(building as BuildingPlace).AddSaveResources(building.Cost);
+
+
+		}
+	}
+
+	public virtual BuildingComponent PrevActiveBuilding
+	{
+		get
+		{
+			return _activeBuilding;
+		}
+	}
+
+
+	public virtual void BuildingIn(BuildingComponent building) => BuildingIn(building, false);
+
+	public virtual void BuildingIn(BuildingComponent building, bool force)
+	{
+		if ((gamePaused) != false)
+		{
+			return;
+		}
+
+		if ((Tutorial.instance.Blocked(building)) != false)
+		{
+			return;
+		}
+
+		if ((iUI.instance.ActiveCloud) != false)
+		{
+			return;
+		}
+
+		if ((building.ShowUI) != false)
+		{
+			return;
+		}
+
+		if (building.Level == 1 && building.building.Name.ToUpper().IndexOf("BRIDGE") != -1 || building.Level == 1 && building.building.Name.ToUpper().IndexOf("TREE") != -1)
+		{
+			return;
+		}
+
+		// Hovering the same building again, while its LateNull is still pending, keeps the info
+		// panel as it is and skips the TryReach recompute.
+		if (!force && _activeBuilding == building)
+		{
+			activeBuilding = building;
+		}
+		else
+		{
+			activeBuilding = building;
+			reachableType = TryReach(building);
+
+			InfoPanel.inst.Show(activeBuilding);
+
+			StartCoroutine_Auto(iUI.instance.UpdateSelectBuilding());
+		}
+
+		iUI.instance.HighLightOn(building.gameObject);
+		StartCoroutine_Auto(ShowMouseOverFX(activeBuilding));
+		building.EventAutoAnim(AutoAnimEventType.buildingIn);
+		if ((building.building.LevelParams[building.Level].Cursor != -1) != false)
+		{
+			// A Cursor value of 0 to 3 picks from this table. Any other value besides -1 would go
+			// past the end of the array.
+			cursor.instance.ActiveCursor = (new CursorState[4] { CursorState.arrow, CursorState.hammer, CursorState.hand, CursorState.lense })[(int)building.building.LevelParams[building.Level].Cursor];
+		}
+
+		UnitType unitType = building.Unit;
+		if (unitType == UnitType.worker)
+		{
+			// new int[6] is the all-zero cost. A nonzero cost with a level still free, or a
+			// BuildingPlace, shows the hammer cursor.
+			if (!RuntimeServices.EqualityOperator(building.Cost, new int[6]) && (building.LevelMax == -1 || building.LevelMax > building.Level) || building.building.Name == "BuildingPlace")
+			{
+				if (building.building.LevelParams[building.Level].Cursor == -1)
+				{
+					cursor.instance.ActiveCursor = CursorState.hammer;
+				}
+			}
+			else if (building.building.Name == "ResGen" || !RuntimeServices.EqualityOperator(building.Give, new int[6]))
+			{
+				if (building.building.LevelParams[building.Level].Cursor == -1)
+				{
+					cursor.instance.ActiveCursor = CursorState.hand;
+				}
+			}
+		}
+		else if (unitType == UnitType.aerin)
+		{
+			if (building.building.LevelParams[building.Level].Cursor == -1)
+			{
+				cursor.instance.ActiveCursor = CursorState.aerin;
+			}
+		}
+		else if (unitType == UnitType.griffin)
+		{
+			if (building.building.LevelParams[building.Level].Cursor == -1)
+			{
+				cursor.instance.ActiveCursor = CursorState.gryphon;
+			}
+		}
+		else if (unitType == UnitType.tillian)
+		{
+			if (building.building.LevelParams[building.Level].Cursor == -1)
+			{
+				cursor.instance.ActiveCursor = CursorState.tillian;
+			}
+		}
+
+		if ((reachableType == ReachableType.nopath && UIAnim.instance.isNeutral(building)) != false)
+		{
+			iUI.instance.IconBlock(building);
+		}
+
+		cursor.instance.eventSender = building;
+	}
+
+
+
+	public virtual void BuildingOut(BuildingComponent building)
+	{
+		BuildingOut(building, false);
+		iUI.instance.IconBlock((BuildingComponent)null);
+	}
+
+	public virtual void BuildingOut(BuildingComponent building, bool force)
+	{
+		iUI.instance.HighLightOff(building.gameObject);
+		// The building just left is kept for one more frame, or cleared at once when force is set,
+		// so a quick re-hover can tell it is the same building.
+		_activeBuilding = activeBuilding;
+		activeBuilding = null;
+		if ((force) != false)
+		{
+			_activeBuilding = null;
+		}
+		else
+		{
+			StartCoroutine_Auto(LateNull());
+		}
+
+		if ((building.ShowUI) != false)
+		{
+			return;
+		}
+
+		InfoPanel.inst.Hide();
+		if ((cursor.instance.eventSender == building) != false)
+		{
+			cursor.instance.ActiveCursor = CursorState.arrow;
+
+		}
+	}
+
+
+	/// <summary>
+	/// Fades in the next level's sprites as an upgrade preview while the building stays hovered at
+	/// the same level. Alpha rises over about 1/2.2 s, then pulses between 0.5 and 1, for example
+	/// 0.75 + 0.25·sin(tmr). The current level is pushed back to z = 1 for the duration and set
+	/// back to z = 0 afterwards.
+	/// </summary>
+	public virtual IEnumerator ShowMouseOverFX(BuildingComponent ob)
+	{
+		yield return null;
+		if (ob.LevelMax >= 0 && ob.Level == ob.LevelMax)
+		{
+			yield break;
+		}
+
+		if (ob.LevelMax < 0 && ob.Level == ob.Levels - 1)
+		{
+			yield break;
+		}
+
+		if ((!ob.WaitingFor && (ob.building.Name.ToLower() == "barrack" || ob.building.Name.ToLower() == "hospital" || ob.building.Name.ToLower() == "bigworkerhouse" || ob.building.Name.ToLower() == "market" || ob.building.Name.ToLower() == "tavern" || ob.building.Name.ToLower() == "theatre" || ob.building.Name.ToLower() == "workerhouse" || ob.building.Name.ToLower() == "garden" || ob.building.Name.ToLower() == "flowerbed")) != false)
+		{
+			int prevLev = ob.Level;
+			// This requires a child named "Level" plus the next level number. It is only reached
+			// after the max-level checks above.
+			GameObject Level_Next = ob.transform.FindChild(RuntimeServices.op_Addition("Level", (ob.Level + 1).ToString())).gameObject;
+			Level_Next.SetActive(true);
+			Vector3 localPosition2 = ob.transform.FindChild(RuntimeServices.op_Addition("Level", ob.Level.ToString())).localPosition;
+			localPosition2.z = 1;
+			ob.transform.FindChild(RuntimeServices.op_Addition("Level", ob.Level.ToString())).localPosition = localPosition2;
+			SpriteRenderer spr = null;
+			Component[] sprs = Level_Next.GetComponentsInChildren(typeof(SpriteRenderer));
+			int state = 0;
+			float color;
+			float tmr = 0;
+			while (ob == activeBuilding && ob.Level == prevLev)
+			{
+				tmr += Time.deltaTime * ((state != 0) ? 4 : 2.2f);
+				if (state == 0)
+				{
+					if (!(tmr >= 1))
+					{
+						var i = sprs.GetEnumerator();
+						while (i.MoveNext())
+						{
+							spr = (SpriteRenderer)i.Current;
+							if (spr)
+							{
+								color = Mathf.Lerp(0, 1, tmr);
+								Color color2 = spr.color;
+								color2.a = color;
+								spr.color = color2;
+							}
+						}
+					}
+					else
+					{
+						tmr = Mathf.PI / 2;
+						state = 1;
+					}
+				}
+				else if (state == 1)
+				{
+					var i2 = sprs.GetEnumerator();
+					while (i2.MoveNext())
+					{
+						spr = (SpriteRenderer)i2.Current;
+						if (spr)
+						{
+							color = 0.75f + Mathf.Sin(tmr) * 0.25f;
+							Color color3 = spr.color;
+							color3.a = color;
+							spr.color = color3;
+						}
+					}
+				}
+
+				yield return null;
+			}
+
+			// Only level 0 buildings fade the preview out. At other levels it is hidden at once.
+			if (ob.Level == 0)
+			{
+				tmr = 0.75f + Mathf.Sin(tmr) * 0.25f;
+				while (!(tmr <= 0) && ob != activeBuilding)
+				{
+					tmr -= Time.deltaTime * (2.2f);
+					var i3 = sprs.GetEnumerator();
+					while (i3.MoveNext())
+					{
+						spr = (SpriteRenderer)i3.Current;
+						if (spr)
+						{
+							color = tmr;
+							Color color4 = spr.color;
+							color4.a = color;
+							spr.color = color4;
+						}
+					}
+
+					yield return null;
+				}
+			}
+
+			var i4 = sprs.GetEnumerator();
+			while (i4.MoveNext())
+			{
+				spr = (SpriteRenderer)i4.Current;
+				if (spr)
+				{
+					color = 1;
+					Color color5 = spr.color;
+					color5.a = color;
+					spr.color = color5;
+				}
+			}
+
+			if (ob)
+			{
+				// If the building was upgraded during the preview, the next level object is its
+				// new live level and is left active.
+				if (ob.Level == prevLev)
+				{
+					Level_Next.SetActive(false);
+				}
+
+				Vector3 localPosition = ob.transform.FindChild(RuntimeServices.op_Addition("Level", ob.Level.ToString())).localPosition;
+				localPosition.z = 0;
+				ob.transform.FindChild(RuntimeServices.op_Addition("Level", ob.Level.ToString())).localPosition = localPosition;
+			}
+		}
+	}
+
+	public virtual IEnumerator LateNull()
+	{
+		yield return null;
+		_activeBuilding = null;
+	}
+
+	public virtual void DropResources(int[] a, BuildingComponent building) => UIAnim.instance.ResourceFly(a, building, true);
+
+	public virtual IEnumerator AlternativeDropResources(string res, BuildingComponent building, int[] give, WayPoint point)
+	{
+		bool mkFunc_tillianCheck = true;
+		if (point != null)
+		{
+			if ((WayPointsController.instance.Connected(point, building.ConnectedPoint)) != false)
+			{
+				// Spawns a resource building on the given point, but only when that point is
+				// connected to the source building. Creation particles are shown for one second.
+				BuildingComponent newRes = BuildingsController.instance.Add(res);
+				newRes.ConnectedPoint = point;
+				newRes.building.LevelParams[(int)0].Give = give;
+				var resParticles = ((GameObject)Instantiate(Res.instance.SFX_ResCreation)).transform;
+				resParticles.SetParent(newRes.transform);
+				resParticles.localPosition = Vector3.zero;
+				if ((res == "resalchemy") != false)
+				{
+					bool isBigWorkerHouse = building.name == "bigworkerhouse";
+					int level = building.Level;
+					int idx = default(int);
+					// The skin index follows the building level, 0 to 2, with 3 added for a
+					// bigworkerhouse. Levels outside 1 to 3 fall back to 0.
+					switch (level)
+					{
+						case 1:
+							{
+								if ((isBigWorkerHouse != mkFunc_tillianCheck))
+								{
+									idx = 0;
+								}
+								else
+								{
+									idx = 3;
+								}
+								break;
+
+							}
+						case 2:
+							{
+								if ((isBigWorkerHouse != mkFunc_tillianCheck))
+								{
+									idx = 1;
+								}
+								else
+								{
+									idx = 4;
+								}
+								break;
+
+							}
+						case 3:
+							{
+								if ((isBigWorkerHouse != mkFunc_tillianCheck))
+								{
+									idx = 2;
+								}
+								else
+								{
+									idx = 5;
+								}
+								break;
+							}
+
+						default:
+							{
+								idx = 0;
+								break;
+							}
+					}
+					newRes.Skin = idx;
+				}
+
+				yield return new WaitForSeconds(1);
+				Destroy(resParticles.gameObject);
+
+			}
+			else
+			{
+				Debug.LogError("Точка не соеденина со зданием");
+			}
+
+		}
+	}
+
+
+
+	/// <summary>
+	/// Clears the current background and map, then builds a new one from the file name. An empty
+	/// name leaves the level with no background. The image is scaled to 1366 units wide, so a
+	/// 2732-pixel image gets scale 0.5.
+	/// </summary>
+	public virtual void SetBackground(string file)
+	{
+		Transform Background = GameObject.Find("/Level/Background").transform;
+		Transform water = Background.FindChild("water");
+		water.active = false;
+		if (BackgroundImage)
+		{
+			Destroy((Object)BackgroundImage.renderer.material.mainTexture);
+			Destroy((Object)BackgroundImage);
+		}
+
+		IEnumerator mapenumerator = UnityRuntimeServices.GetEnumerator(GameObject.Find("/Level/Map").transform);
+		while (mapenumerator.MoveNext())
+		{
+			Transform child = (Transform)mapenumerator.Current;
+			child.gameObject.SetActive(false);
+			UnityRuntimeServices.Update(mapenumerator, child);
+		}
+
+		if (file == string.Empty)
+		{
+			return;
+		}
+
+		Transform mapTransform = Background.parent.FindChild((string)RuntimeServices.op_Addition("Map/", file));
+		if ((mapTransform) != false)
+		{
+			mapTransform.gameObject.SetActive(true);
+		}
+
+
+		LayerMapController.instance.Init(file);
+
+		Sprite sprite = LoadBackGroundTexture(file);
+		SpriteRenderer backgroundSpriteRenderer = (SpriteRenderer)new GameObject(file).AddComponent(typeof(SpriteRenderer));
+		float value = (float)1;
+
+
+		if ((sprite) != false)
+		{
+			BackgroundImageSprite = sprite;
+			backgroundSpriteRenderer.sprite = BackgroundImageSprite;
+			backgroundSpriteRenderer.sortingLayerName = "bg_front";
+			backgroundSpriteRenderer.transform.SetParent(Background);
+			Vector3 localPosition = backgroundSpriteRenderer.transform.localPosition;
+			localPosition.z = 0;
+			backgroundSpriteRenderer.transform.localPosition = localPosition;
+			BackgroundImage = backgroundSpriteRenderer.gameObject;
+			value = 1366f / backgroundSpriteRenderer.renderer.bounds.size.x;
+			backgroundSpriteRenderer.transform.localScale = new Vector3(value, value, (float)1);
+			backgroundSpriteRenderer.renderer.material = Res.instance.MaterialDaulMaps;
+			backgroundSpriteRenderer.renderer.material.SetTexture("_MainTex", BackgroundImageSprite.texture);
+			if ((EditorController.instance.TexturePath && EditorController.instance.TexturePathSecondTexture != string.Empty) != false)
+			{
+				UpdateTextureSec();
+				if ((!backgroundpath) != false)
+				{
+					UpdateTexturePath();
+				}
+			}
+		}
+
+		// A "_water" image also turns on the water object. Otherwise a "_sky" image is tried in
+		// the same layer. Either one is parented under BackgroundImage, so it must come after the
+		// main image has been set.
+		sprite = LoadBackGroundTexture(RuntimeServices.op_Addition(file, "_water"));
+		if ((sprite) != false)
+		{
+			water.active = true;
+
+		}
+		else
+		{
+			sprite = LoadBackGroundTexture(RuntimeServices.op_Addition(file, "_sky"));
+		}
+
+		if (!sprite)
+		{
+			return;
+		}
+
+		backgroundSpriteRenderer = (SpriteRenderer)new GameObject(RuntimeServices.op_Addition(file, "_water")).AddComponent(typeof(SpriteRenderer));
+		backgroundSpriteRenderer.sprite = sprite;
+		backgroundSpriteRenderer.sortingLayerName = "bg_water";
+		backgroundSpriteRenderer.transform.SetParent(BackgroundImage.transform);
+		Vector3 localPosition2 = backgroundSpriteRenderer.transform.localPosition;
+		localPosition2.z = 0;
+		backgroundSpriteRenderer.transform.localPosition = localPosition2;
+		backgroundSpriteRenderer.renderer.material = Res.instance.MaterialMasked;
+		value = 1366f / backgroundSpriteRenderer.renderer.bounds.size.x;
+		backgroundSpriteRenderer.transform.localScale = (Vector3.one);
+	}
+
+	public virtual Sprite LoadBackGroundTexture(string file)
+	{
+		Transform Background = GameObject.Find("/Level/Background").transform;
+		Texture2D texture = null;
+		Texture2D click = null;
+		FileStream fileStream = null;
+		BinaryReader binaryReader = null;
+		byte[] array = null;
+		backgroundpath = false;
+		try
+		{
+			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			binaryReader = new BinaryReader(fileStream);
+			array = binaryReader.ReadBytes(10000000);
+			texture = new Texture2D(1, 1);
+			texture.LoadImage(array);
+		}
+		catch (Exception)
+		{
+			texture = null;
+		}
+
+		if ((texture) != false)
+		{
+			backgroundpath = true;
+		}
+		else
+		{
+			try
+			{
+				fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+				binaryReader = new BinaryReader(fileStream);
+				array = binaryReader.ReadBytes(10000000);
+				texture = new Texture2D(1, 1);
+				texture.LoadImage(array);
+			}
+			catch (Exception)
+			{
+				texture = null;
+			}
+		}
+
+		try
+		{
+			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), "_.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			binaryReader = new BinaryReader(fileStream);
+			array = binaryReader.ReadBytes(10000000);
+			click = new Texture2D(1, 1);
+			click.LoadImage(array);
+		}
+		catch (Exception)
+		{
+			click = null;
+		}
+
+		if (texture == null && click == null)
+		{
+
+			return null;
+		}
+		else
+		{
+			if (texture != null && click == null)
+			{
+
+
+				return Sprite.Create(texture, new Rect(0, 0, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f), 1);
+			}
+
+			// When the base image is missing but the mask loads, texture is null here. The mask
+			// must have the same pixel count as the base image.
+			Color[] array2 = texture.GetPixels();
+			Color[] array3 = click.GetPixels();
+			Color[] array4 = new Color[array2.Length];
+			var i = 0;
+			while (i < array2.Length)
+			{
+				array4[i] = new Color(array2[i].r, array2[i].g, array2[i].b, array3[i].r);
+				i++;
+			}
+
+			Texture2D texture2D = new Texture2D(texture.width, texture.height);
+			texture2D.SetPixels(array4);
+			texture2D.Apply();
+			Sprite result = Sprite.Create(texture2D, new Rect(0, 0, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f), 1);
+			GC.Collect();
+
+			return result;
+		}
+	}
+
+	public virtual Texture2D LoadRoadTexture(string file)
+	{
+		Texture2D texture = null;
+		FileStream fileStream = null;
+		BinaryReader binaryReader = null;
+		byte[] array = null;
+		try
+		{
+			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Path/road/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			binaryReader = new BinaryReader(fileStream);
+			array = binaryReader.ReadBytes(10000000);
+			texture = new Texture2D(1, 1);
+			texture.LoadImage(array);
+		}
+		catch (Exception)
+		{
+			texture = null;
+		}
+
+		if (texture == null)
+		{
+
+			return null;
+		}
+		else
+		{
+			return texture;
+		}
+	}
+
+	public virtual void UpdateTextureSec()
+	{
+		Texture2D texture = LoadRoadTexture(EditorController.instance.TexturePathSecondTexture);
+		if ((texture) != false)
+		{
+			BackgroundImage.renderer.material.SetTexture("_SecTex", texture);
+			BackgroundImage.renderer.material.SetTextureScale("_SecTex", new Vector2((float)1, (float)1));
+			BackgroundImage.renderer.material.SetTextureOffset("_SecTex", new Vector2((float)0, (float)0));
+		}
+	}
+
+	public virtual void UpdateTexturePath() => GLPath.instance.RenderGLpath(WayPointsController.instance.GetRoadPath(), EditorController.instance.TexturePathThikness);
+
+	public virtual void UpdateTexturePath(Texture2D texture)
+	{
+		if (!(BackgroundImage)) return;
+		Texture preTexture = BackgroundImage.renderer.material.GetTexture("_FilTex");
+		if ((preTexture) != false)
+		{
+			DestroyImmediate(preTexture);
+
+		}
+
+		LinearBlur blur = new LinearBlur();
+		texture = blur.Blur(texture, EditorController.instance.TexturePathBlur, 1);
+		blur = null;
+		Texture filterTexture = texture;
+		BackgroundImage.renderer.material.SetTexture("_FilTex", filterTexture);
+		BackgroundImage.renderer.material.SetTextureScale("_FilTex", new Vector2((float)1, (float)1));
+		BackgroundImage.renderer.material.SetTextureOffset("_FilTex", new Vector2((float)0, (float)0));
+	}
+
+	/// <summary>
+	/// Loads levels 1 to 60 one after another, waiting three frames each, and stores each blended
+	/// path background through GetTexturePath.
+	/// </summary>
+	public virtual IEnumerator ExportBackgroundsWithPath()
+	{
+		int levelIndex = 1;
+		while (levelIndex <= 60)
+		{
+			Debug.Log("export: " + GameController.instance.LevelName);
+			GameController.instance.LevelName = MapController.instance.SeLevelName + levelIndex;
+			XmlController.instance.LevelLoad(GetTexturePath);
+			yield return null;
+			yield return null;
+			yield return null;
+			levelIndex++;
+		}
+
+		print("finish");
+	}
+
+	public virtual void GetTexturePath() => StartCoroutine_Auto(_GetTexturePath());
+
+	public virtual IEnumerator _GetTexturePath()
+	{
+		yield return null;
+		print("+");
+		Texture texture = BackgroundImage.renderer.material.GetTexture("_FilTex");
+		SaveTexturePath((Texture2D)texture);
+	}
+
+	/// <summary>
+	/// Blends the road texture over the background using the blurred path's red channel as the
+	/// weight, scaled to 1920×1080. It then writes the result to bg/&lt;background name&gt;.jpg.
+	/// Background and road must both be 1920×1080 for the indices to line up.
+	/// </summary>
+	public virtual void SaveTexturePath(Texture2D texture)
+	{
+		Color[] background = ((SpriteRenderer)instance.BackgroundImage.GetComponent(typeof(SpriteRenderer))).sprite.texture.GetPixels();
+		Color[] road = LoadRoadTexture(EditorController.instance.TexturePathSecondTexture).GetPixels();
+		Color[] path = texture.GetPixels();
+		Color[] array4 = new Color[path.Length];
+		var i = 0;
+		while (i < path.Length)
+		{
+			array4[i] = new Color(1, 1, 1, path[i].r);
+			i++;
+		}
+
+		Texture2D sizing = new Texture2D(texture.width, texture.height);
+		sizing.SetPixels(array4);
+		sizing.Apply();
+		TextureScale.Bilinear(sizing, 1920, 1080);
+		path = sizing.GetPixels();
+		var lol = new Color[background.Length];
+		var i2 = 0;
+		while (i2 < path.Length)
+		{
+			lol[i2] = Color.Lerp(background[i2], road[i2], path[i2].a);
+			i2++;
+		}
+
+		sizing = new Texture2D(1920, 1080);
+		sizing.SetPixels(lol);
+		sizing.Apply();
+		byte[] bytes = sizing.EncodeToJPG();
+		FileStream fs = File.Open(string.Format(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/{0}.jpg"), ((Object)BackgroundImage).name), FileMode.Create);
+		BinaryWriter writer = new BinaryWriter(fs);
+		writer.Write(bytes);
+		fs.Close();
+
+	}
+
+	public virtual void GameEnd() => iUI.instance.CloseInfoPanel();
+
+	/// <summary>
+	/// Central event hub. It records the state, runs per-state handling, passes the building to the
+	/// task checks, refreshes reachability for the hovered building, runs the tutorial check and
+	/// status icons, then forwards the state to gameManager.
+	/// </summary>
+	public virtual void UpdateGameState(GameState gs, params object[] param)
+	{
+		currentGameState = gs;
+		BuildingComponent ob = null;
+		string itemid = string.Empty;
+		string res = string.Empty;
+		switch (gs)
+		{
+			case GameState.readytostart:
+				{
+					_firstClick = 0;
+					_firstClickMenu.active = true;
+					break;
+				}
+			case GameState.start:
+				{
+					StartCoroutine_Auto(BuildingsController.instance.HighlightMain());
+					break;
+				}
+			case GameState.stop:
+				{
+					GameEnd();
+					CinemaController.instance.Show(gs.ToString());
+					break;
+				}
+			case GameState.buildingdelete:
+				{
+					// The building-related states expect param[0] to be a BuildingComponent.
+					// unitfinished expects param[1].
+					ob = param[0] as BuildingComponent;
+					if ((ob.building.Name == "Jammed_Mechanism") != false)
+					{
+						LayerMapController.instance.el4L26_Jammed_Mechanism_Fix();
+					}
+					else if ((ob.building.Name == "L40_stranger") != false)
+					{
+						StartCoroutine_Auto(LayerMapController.instance.el4L40_dragon_apear());
+					}
+					else if ((ob.building.Name == "L40_dragon") != false)
+					{
+						LayerMapController.instance.el4L40_dragon_death();
+
+					}
+					break;
+				}
+			case GameState.buildingupgrade:
+				{
+					ob = param[0] as BuildingComponent;
+					if ((ob.building.Name == "L08_BrokenTower" && ob.Level == 2) != false)
+					{
+						LayerMapController.instance.Arch_On();
+					}
+					else if ((ob.building.Name == "L35_dam" && ob.Level == 1) != false)
+					{
+						StartCoroutine_Auto(LayerMapController.instance.el4L35_lava2());
+					}
+					else if ((ob.building.Name == "L35_pit_for_blast" && ob.Level == 2) != false)
+					{
+						StartCoroutine_Auto(LayerMapController.instance.el4L35_lava1());
+					}
+
+					Achievements.instance.BuildingUpgrade(ob);
+					if (Tutorial.instance.GetBuildingAll("Broken_gear1", 1).Length == 1 && Tutorial.instance.GetBuildingAll("Broken_gear2", 1).Length == 1 && Tutorial.instance.GetBuildingAll("Broken_gear3", 1).Length == 1)
+					{
+						LayerMapController.instance.el4L31_Broken_gear_Fix();
+					}
+
+					break;
+				}
+			case GameState.unitidle :
+			case GameState.unitrun :
+			case GameState.unitback:
+				{
+					break;
+				}
+			case GameState.unitreached:
+				{
+					CallSound.instance.UnitReached(param[0] as Unit, param[1] as BuildingComponent);
+					break;
+				}
+			case GameState.unitfinished:
+				{
+					ob = param[1] as BuildingComponent;
+					CinemaController.instance.Show(gs + ":" + UnityRuntimeServices.GetTypeOf(param[0]) + ":" + ob.building.Name + "(" + ob.Level.ToString() + "):" + ob.ConnectedPoint.Index);
+					if ((gs == GameState.unitfinished) != false)
+					{
+						ScoreController.instance.Add(ob);
+					}
+
+					break;
+				}
+			case GameState.timelimit:
+				{
+					GameEnd();
+					bgMusic.inst.play("loser");
+					break;
+				}
+			case GameState.itempickup:
+				{
+					if ((TasksController.instance.CheckEvent(RuntimeServices.op_Addition("PICKUP:", (param[0] as Item).id))) != false)
+					{
+
+					}
+
+					if ((TasksController.instance.CheckHiddenEvent(RuntimeServices.op_Addition("PICKUP:", (param[0] as Item).id))) != false)
+					{
+
+					}
+
+					break;
+				}
+			case GameState.collectresources:
+				{
+					if ((TasksController.instance.CheckEvent("COLLECTRESOURCES:")) != false)
+					{
+
+					}
+
+					break;
+				}
+			case GameState.itemcraftcollect:
+				{
+					if ((TasksController.instance.CheckEvent(RuntimeServices.op_Addition("PICKUP:", param[1]))) != false)
+					{
+
+					}
+
+					if ((TasksController.instance.CheckHiddenEvent(RuntimeServices.op_Addition("PICKUP:", param[1]))) != false)
+					{
+
+					}
+
+					break;
+				}
+			case GameState.dialogevent:
+				{
+					GameEnd();
+					itemid = (string)param[0];
+					res = (string)param[1];
+					break;
+				}
+			case GameState.taskcomplete:
+				{
+					break;
+				}
+			case GameState.spendresources:
+				{
+					if ((TasksController.instance.CheckEvent("COLLECTRESOURCES:")) != false)
+					{
+
+					}
+
+					break;
+				}
+			case GameState.showhiddentask:
+			case GameState.bonusactivate:
+			case GameState.bonusready:
+			case GameState.fire:
+			case GameState.firestop:
+			case GameState.banditreturn:
+				{
+					break;
+				}
+			default:
+				{
+					Debug.Log("Unknown gamestate: " + gs);
+
+					break;
+				}
+		}
+
+		if ((ob) != false)
+		{
+			TasksController.instance.CheckEvent(ob, gs);
+			// The bandit ALL-deleted event fires only when no remaining bandit's MoveComponent has
+			// home == -1.
+			if ((ob.building.Name == "bandit") != false)
+			{
+				bool flag = true;
+				BuildingComponent[] banditits = Tutorial.instance.GetBuildingAll("bandit");
+				var i = 0;
+				while (i < banditits.Length)
+				{
+					BuildingComponent bandit = banditits[i];
+					if ((bandit.GetComponent(typeof(MoveComponent)) && ((MoveComponent)bandit.GetComponent(typeof(MoveComponent))).home == -1) != false)
+					{
+						flag = false;
+					}
+
+					i++;
+				}
+
+				if ((flag) != false)
+				{
+					TasksController.instance.CheckEvent(RuntimeServices.op_Addition(ob.building.Name, ":DELETE:ALL"));
+				}
+			}
+
+			TasksController.instance.CheckHiddenEvent(ob, gs);
+		}
+
+		if ((activeBuilding) != false)
+		{
+			reachableType = TryReach(activeBuilding);
+			StartCoroutine_Auto(iUI.instance.UpdateSelectBuilding());
+		}
+
+		StartCoroutine_Auto(Tutorial.instance.Check(gs, param));
+		BuildingsController.instance.UpdateStatusIcons();
+		var temp1 = iUI.instance.uiPanel as UIPanel_buildingPlace;
+		if ((temp1 ) != false)
+		{
+			temp1.CheckInactive();
+
+		}
+
+		if ((gameManager) != false)
+		{
+			gameManager.UpdateGameState(LevelName, gs, param);
+		}
+	}
+
+	/// <summary>
+	/// Sets the end flag after the state update, so handlers for the timelimit state still see the
+	/// game as running.
+	/// </summary>
+	public virtual void TimeLimit()
+	{
+		UpdateGameState(GameState.timelimit);
+		_gameEnd = true;
+		windowLooser.instance.Show();
+	}
+
+	public virtual bool ContinueGame
+	{
+		get
+		{
+			return _gameEnd;
+		}
+		set
+		{
+			_gameEnd = value;
+		}
+	}
+
+
+	/// <summary>
+	/// Waits for the info window to close and the stop cinematic to finish before showing the win
+	/// window. Otherwise the windows would overlap.
+	/// </summary>
+	public virtual IEnumerator Win()
+	{
+		while ((windowInfoMorph.instance.windowState) != WindowState.closed)
+		{
+			yield return null;
+		}
+
+		UpdateGameState(GameState.stop);
+
+		while ((CinemaController.instance.IsPlaying) != false)
+		{
+			yield return null;
+		}
+
+		while ((windowInfoMorph.instance.windowState) != WindowState.closed)
+		{
+			yield return null;
+		}
+
+		StartCoroutine_Auto(windowWinner.instance.ShowWellDone());
+		CallSound.instance.StopLevelMusic();
+	}
+
+	/// <summary>
+	/// Bubble-sorts the three parallel arrays workUnits, workUnitsDist and workUnitsFear together
+	/// by ascending distance, so index i keeps pointing at the same unit in all three. If count is
+	/// below the number of candidates, the arrays are then cut to the nearest units that have no
+	/// fear entry, stopping once count of them are kept. Example: distances {7,3,5} with count 2
+	/// and no fear give the units at distances 3 and 5.
+	/// </summary>
+	public virtual void workUnitsSort(int count)
+	{
+		bool flag;
+		while (true)
+		{
+			flag = true;
+			int j = 1;
+			for (; j < workUnitsDist.Length; j++)
+			{
+				if (workUnitsDist[j] < workUnitsDist[j - 1])
+				{
+					int distance = workUnitsDist[j - 1];
+					workUnitsDist[j - 1] = workUnitsDist[j];
+					workUnitsDist[j] = distance;
+					Unit unit = workUnits[j - 1];
+					workUnits[j - 1] = workUnits[j];
+					workUnits[j] = unit;
+					BuildingComponent fear = workUnitsFear[j - 1];
+					workUnitsFear[j - 1] = workUnitsFear[j];
+					workUnitsFear[j] = fear;
+					flag = false;
+
+				}
+			}
+
+			if (flag)
+			{
+				break;
+			}
+		}
+
+		// The trimmed result can hold fewer than count units when feared units are skipped.
+		// Callers compare workUnits.Length with the work point count after this call and run units
+		// only when the two match.
+		if (count < workUnits.Length)
+		{
+			Unit[] wUnits = new Unit[0];
+			int[] wUnitsDist = new int[0];
+			BuildingComponent[] wUnitsFear = new BuildingComponent[0];
+			int i = 0;
+			while (true)
+			{
+				if (!workUnitsFear[i])
+				{
+					wUnits = (Unit[])RuntimeServices.AddArrays(typeof(Unit), wUnits, new Unit[1] { workUnits[i] });
+					wUnitsDist = (int[])RuntimeServices.AddArrays(typeof(int), wUnitsDist, new int[1] { workUnitsDist[i] });
+					wUnitsFear = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), wUnitsFear, new BuildingComponent[1] { workUnitsFear[i] });
+
+				}
+
+				i++;
+				if (wUnits.Length >= count || i >= workUnits.Length)
+				{
+					break;
+				}
+			}
+
+			workUnits = wUnits;
+			workUnitsDist = wUnitsDist;
+			workUnitsFear = wUnitsFear;
+
+		}
+	}
+
+	public virtual ActionTrigger[] Actions
+	{
+		get
+		{
+			return _actions;
+		}
+		set
+		{
+			_actions = value;
+		}
+	}
+
+
+	/// <summary>
+	/// In each case the ALL-variant result is overwritten by the plain check, so only the plain
+	/// condition decides the return value. Both checks still run their events.
+	/// </summary>
+	public virtual bool CheckAction(BuildingComponent b, GameState gs)
+	{
+		bool result = false;
+		GameState gameState = gs;
+		switch (gameState)
+		{
+			case GameState.buildingdelete:
+				{
+					if ((BuildingsController.instance.CountOf(b) == 0) != false)
+					{
+						result = CheckActionEvent(b, "DELETE:ALL");
+					}
+
+					result = CheckActionEvent(b, "DELETE");
+					break;
+				}
+			case GameState.buildingupgrade:
+				{
+					if ((BuildingsController.instance.AllBuildingSameOrAboveLevel(b)) != false)
+					{
+						result = CheckActionEvent(b, RuntimeServices.op_Addition(RuntimeServices.op_Addition("LEVEL:", b.Level.ToString()), ":ALL"));
+					}
+
+					result = CheckActionEvent(b, RuntimeServices.op_Addition("LEVEL:", b.Level.ToString()));
+					break;
+				}
+		}
+
+		return result;
+	}
+
+	public virtual bool CheckActionEvent(BuildingComponent b, string condition)
+	{
+		bool result = false;
+		int i = 0;
+		ActionTrigger[] actions = Actions;
+		while (i < actions.Length)
+		{
+			ActionTrigger action = actions[i];
+			// Triggers with no building and with item set match on the item string only, when no
+			// building is passed in.
+			if ((!b && !action.b && action.item != (string)null) != false)
+			{
+
+				if ((action.item == condition) != false)
+				{
+					result = true;
+					RunEvents(action.events);
+				}
+
+				i++;
+				continue;
+
+			}
+
+			if ((condition.IndexOf(":ALL") != -1) != false)
+			{
+				// ALL conditions match by building name, using the named buildingType when the
+				// trigger has no building.
+				if (((!action.b) ? action.buildingType : action.b.building.Name) == b.building.Name && action.condition == condition)
+				{
+					result = true;
+					RunEvents(action.events);
+				}
+
+				i++;
+				continue;
+
+			}
+
+			if ((action.b == b && action.condition == condition) != false)
+			{
+				result = true;
+				RunEvents(action.events);
+			}
+
+			i++;
+		}
+
+
+		return result;
+	}
+
+	/// <summary>
+	/// Each event is a level number to set, "↑" or "↓" to step the level (never below 0), or "x" to
+	/// delete the building. Level changes re-enter UpdateGameState, which can trigger further
+	/// actions.
+	/// </summary>
+	public virtual bool RunEvents(ActionEvent[] events)
+	{
+		int num = 0;
+		while (num < events.Length)
+		{
+			ActionEvent e = events[num];
+			int level = 0;
+			bool flag = int.TryParse(e.@event, out level);
+			if (flag)
+			{
+				e.b.Level = level;
+				UpdateGameState(GameState.buildingupgrade, e.b);
+			}
+			else
+			{
+				string text = e.@event;
+				if (text == "↑")
+				{
+					e.b.Level = e.b.Level + 1;
+					UpdateGameState(GameState.buildingupgrade, e.b);
+				}
+				else if (text == "↓")
+				{
+					if (e.b.Level > 0)
+					{
+						e.b.Level = e.b.Level - 1;
+						UpdateGameState(GameState.buildingupgrade, e.b);
+					}
+				}
+				else if (text == "x")
+				{
+					BuildingsController.instance.Del(e.b, true);
+				}
+			}
+
+			num++;
+		}
+
+		return false;
+	}
+
+	public GameController()
+	{
+
+	}
+}

@@ -1,0 +1,186 @@
+using System;
+using System.Collections;
+using System.IO;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityScript.Lang;
+using System.Xml;
+using System.Collections.Generic;
+
+/// <summary>
+/// Sets the language-specific extras and logo images and shifts them by the offsets read from the
+/// Localization config. Images live under StreamingAssets/Localization as
+/// "&lt;key&gt;_&lt;language&gt;.png".
+/// </summary>
+[Serializable]
+public class Localization : MonoBehaviour
+{
+	[NonSerialized]
+	public static Localization instance;
+
+	private Dictionary<string,Vector2> @params = new Dictionary<string, Vector2>();
+
+	public virtual void Awake()
+	{
+		Localization.instance = this;
+	}
+
+	public virtual void Start()
+	{
+		// For a local file path, LoadXml has no yield, so it runs to completion inside
+		// StartCoroutine and @params is filled before the lookups below. On the "://" branch it
+		// stops at the first yield instead.
+		StartCoroutine(LoadXml());
+		string label = ((System.Object)iUI.instance.Language).ToString();
+		Texture2D texture2D = null;
+		Vector2 v = default(Vector2);
+		// Appending string.Empty leaves the key unchanged, so the ContainsKey check and the
+		// indexer look up the same key.
+		texture2D = GetLocalizationImage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("extras_", label), string.Empty));
+		Transform transform = ((Component)CEController.instance).transform.FindChild("back/back/extras");
+		Image image;
+		if ((bool)transform)
+		{
+			image = (Image)((Component)transform).GetComponent(typeof(Image));
+			if ((bool)texture2D && (bool)image)
+			{
+				v = new Vector2((float)texture2D.width, (float)texture2D.height);
+				image.sprite = Sprite.Create(texture2D, new Rect(0f, 0f, v.x, v.y), v / 2f);
+				image.SetNativeSize();
+				// Offsets are added to the position set in the scene, not assigned to it. A
+				// missing key leaves the scene position as it is.
+				if (this.@params.ContainsKey(RuntimeServices.op_Addition("extras_", label)))
+				{
+					((Component)transform).transform.localPosition +=(Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("extras_", label), string.Empty)];
+				}
+			}
+		}
+		texture2D = GetLocalizationImage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("logo_", label), string.Empty));
+		Transform transform2 = ((Component)CEController.instance).transform.FindChild("back/back/logo");
+		Transform transform3 = ((Component)MenuController.instance).transform.FindChild("back/art/logo");
+		if ((bool)texture2D)
+		{
+			v = new Vector2((float)texture2D.width, (float)texture2D.height);
+			if ((bool)transform2)
+			{
+				// The UI sprite is created separately from the menu sprite because the menu sprite
+				// uses a centred pivot and 1 pixel per unit.
+				Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, v.x, v.y), v / 2f);
+				image = (Image)((Component)transform2).GetComponent(typeof(Image));
+				if ((bool)image)
+				{
+					image.sprite = sprite;
+					image.SetNativeSize();
+					if (this.@params.ContainsKey(RuntimeServices.op_Addition("logo_", label)))
+					{
+						((Component)transform2).transform.localPosition += (Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("logo_", label), string.Empty)];
+					}
+				}
+			}
+			if ((bool)transform3)
+			{
+				Sprite sprite2 = Sprite.Create(texture2D, new Rect(0f, 0f, v.x, v.y), new Vector2(0.5f, 0.5f), 1f);
+				SpriteRenderer spriteRenderer = (SpriteRenderer)((Component)transform3).GetComponent(typeof(SpriteRenderer));
+				if ((bool)spriteRenderer)
+				{
+					spriteRenderer.sprite = sprite2;
+					// The menu logo uses its own "menu_logo_" key, so it can have a different
+					// offset from the "logo_" one on the CE screen.
+					if (this.@params.ContainsKey(RuntimeServices.op_Addition("menu_logo_", label)))
+					{
+						((Component)transform3).transform.localPosition +=(Vector3) this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("menu_logo_", label), string.Empty)];
+					}
+				}
+			}
+		}
+	}
+
+	public virtual string slash
+	{
+		get
+		{
+			return "\\";
+		}
+	}
+
+	public virtual IEnumerator LoadXml()
+	{
+		XmlDocument xml = new XmlDocument();
+		// With no resolver, external DTDs and entities in the config are never fetched.
+		xml.XmlResolver = null;
+		string filePath = Path.Combine(Application.streamingAssetsPath, RuntimeServices.op_Addition(RuntimeServices.op_Addition("Localization", slash), "config.xml"));
+		if ((filePath).Contains("://"))
+		{
+			WWW www = new WWW(filePath);
+			yield return (object) ((object)www);
+			xml.LoadXml((string) ((string)www.text));
+		}
+		else
+		{
+			if (!File.Exists(filePath))
+			{
+				Debug.Log((object) "Нет файла конфигурации с дополнительными параметрами");
+			}
+			else
+			{
+				try
+				{
+					xml.Load(filePath);
+					// Replaced before parsing, so an entry that is absent in the file leaves no
+					// old offset. A duplicate name keeps the last value.
+					this.@params = new Dictionary<string, Vector2>();
+					XmlNode xmlNode = ((XmlNode)xml).SelectSingleNode("config");
+					XmlNode xmlNode2 = xmlNode.SelectSingleNode("images");
+					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(xmlNode2.SelectNodes("img"));
+					while (enumerator.MoveNext())
+					{
+						object obj = enumerator.Current;
+						if (!(obj is XmlNode))
+						{
+							obj = RuntimeServices.Coerce(obj, typeof(XmlNode));
+						}
+						XmlNode xmlNode3 = ((XmlNode)obj);
+						string @string = ((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("x").Value;
+						UnityRuntimeServices.Update(enumerator, (object)xmlNode3);
+						string string2 = ((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("y").Value;
+						UnityRuntimeServices.Update(enumerator, (object)xmlNode3);
+						string value = ((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("name").Value;
+						UnityRuntimeServices.Update(enumerator, (object)xmlNode3);
+						// x and y are parsed as integers and stored as floats, e.g. x="12" y="-4"
+						// gives (12, -4).
+						this.@params[(string)value] = new Vector2((float)UnityBuiltins.parseInt(@string), (float)UnityBuiltins.parseInt(string2));
+					}
+				}
+				catch (XmlException exc)
+				{
+					Debug.Log((object) exc);
+				}
+			}
+		}
+	}
+
+	public virtual Texture2D GetLocalizationImage(string file)
+	{
+		FileStream fileStream = null;
+		BinaryReader binaryReader = null;
+		byte[] data = null;
+		Texture2D texture2D = null;
+		try
+		{
+			// Any failure, including a missing file, returns null so that callers skip that image.
+			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Localization/"), file), ".png"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			binaryReader = new BinaryReader(fileStream);
+			// At most 10,000,000 bytes are read, so a larger PNG is cut short.
+			data = binaryReader.ReadBytes(10000000);
+			texture2D = new Texture2D(1, 1);
+			texture2D.LoadImage(data);
+			return texture2D;
+		}
+		catch (Exception)
+		{
+			return null;
+		}
+	}
+}

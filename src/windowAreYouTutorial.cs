@@ -1,0 +1,35 @@
+using UnityEngine;
+
+[System.Serializable]
+public class windowAreYouTutorial : ui_window {
+	
+	[System.NonSerialized]
+	public static windowAreYouTutorial instance;
+	
+	public override void Awake () { // загрузка всякого
+		base.Awake();
+		instance = this;
+	}
+	
+	public override void Show (){
+
+	
+		// Clicks stay locked to this dialog until Hide runs.
+		clickManager.instance.Lock(transform);
+		base.Show();
+		
+	}
+	public override void Hide (){
+		
+		clickManager.instance.Unlock();	
+		base.Hide();
+	}
+	public override void Ok(){
+		this.Hide();
+		// Hidden first so input is unlocked before the tutorial change.
+		Tutorial.instance.DontShowAgainAgree();
+	}
+	public override void Cancel(){
+		this.Hide();
+	}
+}

@@ -1,0 +1,84 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+/// <summary>
+/// Help window with four pages, p1 to p4, stepped with Left and Right.
+/// </summary>
+[Serializable]
+public class windowHelp : ui_window
+{
+	[NonSerialized]
+	public static windowHelp instance;
+
+	private int p;
+
+	private int count;
+
+	public windowHelp()
+	{
+	}
+
+	public override void Awake()
+	{
+		instance = this;
+	}
+
+	public override void Show()
+	{
+		clickManager.instance.Lock(transform);
+		// Every opening starts again on page 1.
+		p = 1;
+		count = 4;
+		SetScreen();
+		base.Show();
+	}
+
+	public override void Hide()
+	{
+		clickManager.instance.Unlock();
+		base.Hide();
+	}
+
+	public override void Ok()
+	{
+		Hide();
+	}
+
+	/// <summary>
+	/// Activates only page p and updates the "p/count" footer. Commit is needed for the tk2d text
+	/// to redraw.
+	/// </summary>
+	public virtual void SetScreen()
+	{
+		int num = 1;
+		while (num <= count)
+		{
+			transform.FindChild(RuntimeServices.op_Addition("window/content/p", num.ToString())).gameObject.SetActive(num == p);
+			num++;
+		}
+		tk2dTextMesh tk2dTextMesh = (tk2dTextMesh)transform.FindChild("window/footer/count/text").GetComponent(typeof(tk2dTextMesh));
+		tk2dTextMesh.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(p.ToString(), "/"), count.ToString());
+		tk2dTextMesh.Commit();
+	}
+
+	public virtual void Right()
+	{
+		// Stops at the last page instead of wrapping.
+		if (p < count)
+		{
+			p++;
+		}
+		SetScreen();
+	}
+
+	public virtual void Left()
+	{
+		// Stops at page 1 instead of wrapping.
+		if (p > 1)
+		{
+			p--;
+		}
+		SetScreen();
+	}
+}
