@@ -37,7 +37,7 @@ public class Aerin : Unit
 //---------------------------------------------------
 //---------------------------------------------------
 //---------------------------------------------------
-	public override State CurrentState
+	public virtual State CurrentState
 	{
 		get { return _currentState; }
 		set
@@ -208,7 +208,7 @@ public class Aerin : Unit
 		base.StartWork(b);
 	}
 //---------------------------------------------------------
-	public override IEnumerator AnimFX(BuildingComponent b)
+	public virtual IEnumerator AnimFX(BuildingComponent b)
 	{
 		// The effect is delayed half a second after the work animation starts, and the spawned
 		// effect is removed after two seconds.
@@ -226,7 +226,7 @@ public class Aerin : Unit
 		StartCoroutine(Wait());
 	}
 //---------------------------------------------------
-	public override IEnumerator Wait()
+	public virtual IEnumerator Wait()
 	{
 		// While AnimHappy is set the unit stays in its current state and does not go home.
 		if (UnitsController.instance.AnimHappy) yield break;
@@ -245,16 +245,16 @@ public class Aerin : Unit
 			Run(ownbuilding, false);	//возврат на стоянку
 	}
 //---------------------------------------------------
-	public override void VoiceOver()
+	public virtual void VoiceOver()
 	{
 	}
 //---------------------------------------------------
-	public override void unitClick()
+	public virtual void unitClick()
 	{
 		if (CurrentState == State.Wait) return;
 	}
 
-	public override GameObject Icon
+	public virtual GameObject Icon
 	{
 		get
 		{
@@ -274,7 +274,7 @@ public class Aerin : Unit
 	}
 
 
-	public override void ShowIcon(bool show)
+	public virtual void ShowIcon(bool show)
 	{
 		if (show)
 			Icon.transform.position = TargetBuilding.InfoPos-(Vector2)new Vector3(0,26);

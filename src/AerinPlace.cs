@@ -23,7 +23,7 @@ public class AerinPlace : UnitComponent
 		GameplayUnit = gpunit;
 	}
 
-	public override void SetPosition ()
+	public virtual void SetPosition ()
 	{
 		// Keeps the gameplay unit at this object's own map position.
 		gpunit.Pos = new Vector2 (ob3D.position.x, ob3D.position.y);
@@ -46,7 +46,7 @@ public class AerinPlace : UnitComponent
 		}
 	}
 
-	public override Unit gpunit {
+	public virtual Unit gpunit {
 		get {
 			// Lazily creates one aerin unit on first access and reuses it afterwards.
 			if (!(bool)_gpunit)
@@ -67,7 +67,7 @@ public class AerinPlace : UnitComponent
 		}
 	}
 
-	public override Animator unitAnimator ()
+	public virtual Animator unitAnimator ()
 	{
 		Aerin ar;
 		foreach (Unit u in UnitsController.instance.Units(this)) {

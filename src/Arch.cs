@@ -16,7 +16,7 @@ public class Arch : BuildingComponent {
 		UpdateLevel = updateLevel;
 	}
 
-	override public void updateLevel()
+	virtual public void updateLevel()
 	{
 		// The effect is shown only at level 1.
 		transform.FindChild("arch_effect").active=(Level==1);

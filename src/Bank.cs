@@ -153,7 +153,7 @@ public class Bank : BuildingComponent
 			_avaliablePoints [i + 1] = wps [i].Index;
 	}
 
-	public override void updateLevel ()
+	public virtual void updateLevel ()
 	{
 		// Hooks are cleared first so ticking runs only while workers are present.
 		UpdateState = null;
@@ -166,7 +166,7 @@ public class Bank : BuildingComponent
 		InfoProgressHook = updateProgress;
 	}
 
-	public override void updateState ()
+	public virtual void updateState ()
 	{
 		WayPoint wp = null;
 		if (building.AlternativeResGenAnim) {
@@ -212,7 +212,7 @@ public class Bank : BuildingComponent
 			highlighted = false;
 	}
 
-	public override int[] Res {
+	public virtual int[] Res {
 		get {
 			// Example: 3 workers give 45 gold, or 90 while the buildings_x2 bonus is active.
 			int gold = units.Length * 15;
@@ -243,12 +243,12 @@ public class Bank : BuildingComponent
 		return base.GetInfoDescValue (val);
 	}
 
-	public override void updateProgress (Slider slider)
+	public virtual void updateProgress (Slider slider)
 	{
 		StartCoroutine (updateProgressAnim (slider));
 	}
 
-	public override IEnumerator updateProgressAnim (Slider slider)
+	public virtual IEnumerator updateProgressAnim (Slider slider)
 	{
 		for (;;) {
 			// The bar fills once every 10 seconds.
@@ -261,7 +261,7 @@ public class Bank : BuildingComponent
 		}
 	}
 
-	public override int ResDropPoint {
+	public virtual int ResDropPoint {
 		get { return _resDropPoint; }
 		set {
 			if (_resDropPoint == value)
@@ -270,7 +270,7 @@ public class Bank : BuildingComponent
 		}
 	}
 
-	public override int[] AvaliablePoints {
+	public virtual int[] AvaliablePoints {
 		get { return _avaliablePoints; }
 	}
 

@@ -31,7 +31,7 @@ public class Barrack : BuildingComponent
 		}
 	}
 
-	public override void updateLevel ()
+	public virtual void updateLevel ()
 	{
 		// The soldier count follows Level, so changing levels adds or removes soldiers.
 		UnitsController.instance.SetUnits (UnitType.soldier, this, Level);

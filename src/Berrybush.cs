@@ -47,7 +47,7 @@ public class Berrybush : BuildingComponent
 		}
 	}
 
-	public override void updateLevel ()
+	public virtual void updateLevel ()
 	{
 		UpdateState = updateState;
 		InfoProgressHook = updateProgress;
@@ -60,7 +60,7 @@ public class Berrybush : BuildingComponent
 			bgMusic.inst.play ("pickupres");
 	}
 
-	public override void updateState ()
+	public virtual void updateState ()
 	{
 		time += Time.deltaTime;
 		if (time > maxTime) {
@@ -88,12 +88,12 @@ public class Berrybush : BuildingComponent
 		return base.GetInfoDescValue (val);
 	}
 
-	public override void updateProgress (Slider slider)
+	public virtual void updateProgress (Slider slider)
 	{
 		StartCoroutine (updateProgressAnim (slider));
 	}
 
-	public override IEnumerator updateProgressAnim (Slider slider)
+	public virtual IEnumerator updateProgressAnim (Slider slider)
 	{
 		for (;;) {
 			// Example: with maxTime 6, 3 seconds gives 0.5.

@@ -27,7 +27,7 @@ public class BigBridge : BuildingComponent {
 		return true;
 	}
 
-	override public IEnumerator AnimBigPlank(Unit unit)
+	virtual public IEnumerator AnimBigPlank(Unit unit)
 	{
 		var plank=transform.FindChild("_skins/EL3/Level0/cover")
 			.GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
@@ -49,7 +49,7 @@ public class BigBridge : BuildingComponent {
 		plank.color=c1;
 	}
 
-	override public IEnumerator AnimShowPlanks(Unit unit)
+	virtual public IEnumerator AnimShowPlanks(Unit unit)
 	{
 		var planks=new SpriteRenderer[] {
 			transform.FindChild("_skins/EL4/planks/p1").GetComponent(typeof(SpriteRenderer)) as SpriteRenderer,

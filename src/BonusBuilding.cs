@@ -79,7 +79,7 @@ public class BonusBuilding : BuildingComponent
 	/// <summary>
 	/// Level 1 starts charging; any other level clears UpdateState, which pauses the charge timer.
 	/// </summary>
-	public override void updateLevel()
+	public virtual void updateLevel()
 	{
 		UpdateState = updateState;
 		if(Level == 1) 
@@ -100,7 +100,7 @@ public class BonusBuilding : BuildingComponent
 		else base.BuildingClick(gameObject);
 	}
 
-	public override IEnumerator  ActivateBonus ()
+	public virtual IEnumerator  ActivateBonus ()
 	{
 		if(_bonus == null) yield break;
 		_bonus.bonusTime = _bonusTime;
@@ -136,7 +136,7 @@ public class BonusBuilding : BuildingComponent
 
 
 
-	public override void updateState()
+	public virtual void updateState()
 	{
 		// time is not reset when updateLevel leaves Level 1, so charge progress carries over into
 		// the next cycle.
@@ -156,7 +156,7 @@ public class BonusBuilding : BuildingComponent
 		return base.GetInfoDesc();
 	}
 	
-	public override IEnumerator updateProgressAnim()
+	public virtual IEnumerator updateProgressAnim()
 	{
 		// Fill is time / bonusPrepearTime, for example 4 / 8 = 0.5. The loop also ends when Level
 		// leaves 1, and the bonus is still marked accessible after that.
@@ -170,7 +170,7 @@ public class BonusBuilding : BuildingComponent
 	}
 	
 
-	public override int bonusPrepearTime { 
+	public virtual int bonusPrepearTime { 
 		get {return _bonusPrepearTime;}
 		set {
 			// Negative values and unchanged values are ignored. SetAttribute writes the fields
@@ -180,7 +180,7 @@ public class BonusBuilding : BuildingComponent
 		}
 	}
 
-	public override int bonusTime { 
+	public virtual int bonusTime { 
 		get {return _bonusTime;}
 		set {
 			if(_bonusTime == value || value < 0) return;
@@ -220,7 +220,7 @@ public class BonusBuilding : BuildingComponent
 		base.BuildingOut(ob);
 	}
 
-	public override void onDelete()
+	public virtual void onDelete()
 	{
 		if(_bonus != null) 
 			BonusController.instance.Del(_bonus);

@@ -1253,7 +1253,7 @@ public class BuildingComponent : MonoBehaviour
                 if (move_r)
                     BuildingsController.instance.DelMove(this, move_r);
                 else
-                    BuildingsController.instance.Del(this);
+                    BuildingsController.instance.Del(this, true);
             }
             else
             {

@@ -69,7 +69,7 @@ public class BuildingPlace : BuildingComponent
 			b.ConnectedPoint = null;
 	}
 
-	public override void AddBuilding(BuildingComponent b) //плэйсхолдер используем для записи в xml
+	public virtual void AddBuilding(BuildingComponent b) //плэйсхолдер используем для записи в xml
 	{
 		allowedBuild = Append(allowedBuild, !b ? null : XmlController.instance.BuildingShortFromBuilding(b));
 		buildingsComponent = Append(buildingsComponent, b);
@@ -79,7 +79,7 @@ public class BuildingPlace : BuildingComponent
 	/// Removes the entry at idx from both arrays and keeps the rest in order. An idx out of range
 	/// removes nothing.
 	/// </summary>
-	public override void DelBuilding(int idx) //плэйсхолдер используем для записи в xml
+	public virtual void DelBuilding(int idx) //плэйсхолдер используем для записи в xml
 	{
 		// The prebuilt building is cleared first, because shifting indices would otherwise leave
 		// prebuild pointing at the wrong slot.
@@ -102,7 +102,7 @@ public class BuildingPlace : BuildingComponent
 		buildingsComponent = bcs;
 	}
 
-	public override BuildingShort SetupBuilding(BuildingComponent b)
+	public virtual BuildingShort SetupBuilding(BuildingComponent b)
 	{
 		BuildingShort res;
 
@@ -125,7 +125,7 @@ public class BuildingPlace : BuildingComponent
 		return res;
 	}
 
-	public override void SetupBuilding(BuildingComponent b, BuildingShort bs)
+	public virtual void SetupBuilding(BuildingComponent b, BuildingShort bs)
 	{
 		if(!b) return;
 
@@ -153,7 +153,7 @@ public class BuildingPlace : BuildingComponent
 	/// Demolition replaces the matching building with a fresh copy from its allowed entry, refunds
 	/// restoreCost and then clears it.
 	/// </summary>
-	public override void ResetBuilding(BuildingComponent b)
+	public virtual void ResetBuilding(BuildingComponent b)
 	{
 		bgMusic.inst.play("builddestroy");
 		 
@@ -199,7 +199,7 @@ public class BuildingPlace : BuildingComponent
 		base.BuildingClick(ob);
 	}
 	
-	public override IEnumerator AnimNoPath(Transform nopath)
+	public virtual IEnumerator AnimNoPath(Transform nopath)
 	{
 		bgMusic.inst.playforce("block_error");
 		float sc = .5f;
@@ -243,7 +243,7 @@ public class BuildingPlace : BuildingComponent
 	/// <summary>
 	/// Each array must have at least six elements.
 	/// </summary>
-	public override void AddSaveResources(int[] a) { 
+	public virtual void AddSaveResources(int[] a) { 
 		restoreCost[0]  += a[0];
 		restoreCost[1]  += a[1];
 		restoreCost[2]  += a[2];
@@ -252,7 +252,7 @@ public class BuildingPlace : BuildingComponent
 		restoreCost[5]  += a[5];
 	}
 
-	public override void DelSaveResources(int[] a) {
+	public virtual void DelSaveResources(int[] a) {
 		restoreCost[0]  -= a[0];
 		restoreCost[1]  -= a[1];
 		restoreCost[2]  -= a[2];
@@ -306,7 +306,7 @@ public class BuildingPlace : BuildingComponent
 	}
 	
 	bool quiting = false;
-	public override void OnApplicationQuit()
+	public virtual void OnApplicationQuit()
 	{
 		quiting = true;
 	}
@@ -319,7 +319,7 @@ public class BuildingPlace : BuildingComponent
 			if((bool)bc) BuildingsController.instance.Del(bc, false);
 	}
 
-	public override int Prebuild { 
+	public virtual int Prebuild { 
 		get {
 			return prebuild;
 		}
@@ -362,7 +362,7 @@ public class BuildingPlace : BuildingComponent
 	}
 
 
-	public override void Main()
+	public virtual void Main()
 	{
 	}
 

@@ -11,7 +11,7 @@ public class CEBook : BuildingComponent {
     spr = (SpriteRenderer)transform.FindChild("img").GetComponent(typeof(SpriteRenderer));
     UpdateVis();
   }
-  public override void UpdateVis (){
+  public virtual void UpdateVis (){
     // Always shown while the editor is active.
     active = Visible();
   }
@@ -23,12 +23,12 @@ public class CEBook : BuildingComponent {
     if(GameController.instance.gamePaused) return;
       CEController.instance.BookClick(this);
     }
-    public override void Delete (){
+    public new virtual void Delete (){
     iUI.instance.ShowCeItemsPanel(iUI.CeItemsPanelType.collectables, 0);
       StartCoroutine(BuildingsController.instance.AnimBulk(this, false));
       BuildingsController.instance.Del(this,true);
     }
-    public override bool Visible (){
+    public virtual bool Visible (){
       if(EditorController.instance && EditorController.instance.Active) return true;
       else {
         int num = 0;

@@ -98,9 +98,9 @@ public class CEController : MonoBehaviour
 		bool h2 = false;
 		try
 		{
-			h1 = s.ToUpper().StartsWith(MapController.instance.seLevelName.ToUpper());
+			h1 = s.ToUpper().StartsWith(MapController.instance.SeLevelName.ToUpper());
 			if (h1)
-				i = int.Parse(s.Substring(MapController.instance.seLevelName.Length));
+				i = int.Parse(s.Substring(MapController.instance.SeLevelName.Length));
 			else return 0;
 		}
 		catch (System.Exception) { return 0; }

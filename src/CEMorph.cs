@@ -6,11 +6,11 @@ public class CEMorph : BuildingComponent
 {
 	SpriteRenderer spr;
 	public override void Awake() { base.Awake(); spr = (SpriteRenderer)transform.FindChild("img").GetComponent(typeof(SpriteRenderer)); UpdateVis(); }
-	public override void UpdateVis()
+	public virtual void UpdateVis()
 	{
 		transform.active = this.Visible();
 	}
-	public override void OnEnable()
+	public virtual void OnEnable()
 	{
 		StartCoroutine(Anim());
 	}
@@ -20,7 +20,7 @@ public class CEMorph : BuildingComponent
 	/// and restarts from -3, so Lerp stays clamped at the start value for 3 s before fading over 1
 	/// s.
 	/// </summary>
-	public override IEnumerator Anim()
+	public virtual IEnumerator Anim()
 	{
 		yield return null;
 		float tmr = 0;
@@ -46,7 +46,7 @@ public class CEMorph : BuildingComponent
 	/// One-based slot number (CE levels +40); -1 when the level name is not recognised or does not
 	/// parse.
 	/// </summary>
-	public override int index
+	public virtual int index
 	{
 		get
 		{
@@ -81,7 +81,7 @@ public class CEMorph : BuildingComponent
 		if (spr.color.a >= 0.25f)
 			CEController.instance.MorphClick(this);
 	}
-	public override void Delete()
+	public new virtual void Delete()
 	{
 		if (spr.color.a >= 0.1f)
 		{
@@ -95,7 +95,7 @@ public class CEMorph : BuildingComponent
 			BuildingsController.instance.Del(this, true);
 		}
 	}
-	public override bool Visible()
+	public virtual bool Visible()
 	{
 		try
 		{

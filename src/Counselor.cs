@@ -35,7 +35,7 @@ public class Counselor : Unit
 //---------------------------------------------------
 //---------------------------------------------------
 //---------------------------------------------------
-	public override State CurrentState
+	public virtual State CurrentState
 	{
 		get { return _currentState; }
 		set
@@ -216,7 +216,7 @@ public class Counselor : Unit
 	}
 
 //---------------------------------------------------------
-	public override void AnimFX(BuildingComponent b)
+	public virtual void AnimFX(BuildingComponent b)
 	{
 	}
 
@@ -227,7 +227,7 @@ public class Counselor : Unit
 		StartCoroutine(Wait());
 	}
 //---------------------------------------------------
-	public override IEnumerator Wait()
+	public virtual IEnumerator Wait()
 	{
 		// While AnimHappy is set the unit keeps its state and is not sent home.
 		if (UnitsController.instance.AnimHappy) yield break;
@@ -245,16 +245,16 @@ public class Counselor : Unit
 			Run(ownbuilding, false);	//возврат на стоянку
 	}
 //---------------------------------------------------
-	public override void VoiceOver()
+	public virtual void VoiceOver()
 	{
 	}
 //---------------------------------------------------
-	public override void unitClick()
+	public virtual void unitClick()
 	{
 		if (CurrentState == State.Wait) return;
 	}
 
-	public override GameObject Icon
+	public virtual GameObject Icon
 	{
 		get
 		{
@@ -274,7 +274,7 @@ public class Counselor : Unit
 	}
 
 
-	public override void ShowIcon(bool show)
+	public virtual void ShowIcon(bool show)
 	{
 		if (show)
 			Icon.transform.position = TargetBuilding.InfoPos-(Vector2)new Vector3(0,26);
@@ -287,7 +287,7 @@ public class Counselor : Unit
 		Destroy(icon);
 	}
 
-	public override void playFearEffects()
+	public virtual void playFearEffects()
 	{
 		Transform sfx = Instantiate(Res.instance.SFX_Fear).transform;
 		// The fear effect is parented to the unit and set 68 units above it, so it follows the

@@ -18,7 +18,7 @@ public class CounselorPlace : UnitComponent
 	}
 
 
-	public override void SetPosition()
+	public virtual void SetPosition()
 	{
 		// Keeps the gameplay unit at the 3D object's x and y.
 		gpunit.Pos = new Vector2(ob3D.transform.position.x, ob3D.transform.position.y);
@@ -44,7 +44,7 @@ public class CounselorPlace : UnitComponent
 	/// <summary>
 	/// The counselor unit is created on first access and reused afterwards.
 	/// </summary>
-	public override Unit gpunit {
+	public virtual Unit gpunit {
 		get {
 			if(!_gpunit)
 				_gpunit = UnitsController.instance.SetUnits(UnitType.counselor, this, 1)[0];
@@ -70,7 +70,7 @@ public class CounselorPlace : UnitComponent
 	/// Returns the animator of the first counselor in Wait state, or null if there is none. The
 	/// caller does not check for null.
 	/// </summary>
-	public override Animator unitAnimator()
+	public virtual Animator unitAnimator()
 	{
 		foreach(Unit u in UnitsController.instance.Units(this)) {
 			Counselor c = u as Counselor;

@@ -23,16 +23,16 @@ public class Crowd : BuildingComponent
 		@out=-1;
 	}
 
-	override public void _print(object s)
+	virtual public void _print(object s)
 	{
 	}
 
-	override public  void Run()
+	virtual public  void Run()
 	{
 		StartCoroutine(_run());
 	}
 
-	override public IEnumerator _run()
+	virtual public IEnumerator _run()
 	{
 		
 		var wp=WayPointsController.instance.GetByIndex(@out);

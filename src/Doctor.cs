@@ -19,11 +19,11 @@ using UnityEngine;
 			speed = 250;
 		}
 		
-		public override int[] Resources {
+		public virtual int[] Resources {
 			get { return _resources; }
 		}
 		
-		public override State CurrentState {
+		public virtual State CurrentState {
 			get { return _currentState; } 
 			set { 
 				// While AnimHappy is set, every state change is dropped, including the visibility
@@ -201,7 +201,7 @@ using UnityEngine;
 			}
 		}
 		
-		public override IEnumerator AnimFX(BuildingComponent b){// эффекты в момент действия юнита для хила, например, +50 hp
+		public virtual IEnumerator AnimFX(BuildingComponent b){// эффекты в момент действия юнита для хила, например, +50 hp
 			yield return new WaitForSeconds(0.5f);
 			
 			var sfx = ((GameObject)Instantiate(Res.instance.SFX_ActionSoldier)).transform;
@@ -234,7 +234,7 @@ using UnityEngine;
 		/// Stands idle about one second, then heads home only if nothing reassigned the unit
 		/// meanwhile.
 		/// </summary>
-		public override IEnumerator Wait() {
+		public virtual IEnumerator Wait() {
 			if (UnitsController.instance.AnimHappy == true) yield break; // если сработал happyend не работаем дальше !!!!
 			
 			CurrentState = State.Idle;
@@ -250,7 +250,7 @@ using UnityEngine;
 			}
 		}
 
-		public override void VoiceOver() {
+		public virtual void VoiceOver() {
 			// Random.value lies in [0,1], so ch is 1 to 5, and 6 only when the value is exactly 1.
 			var ch = (int)(UnityEngine.Random.value*5 + 1);
 			
@@ -258,12 +258,12 @@ using UnityEngine;
 		    bgMusic.inst.play("man_voice" + ch);
 		}
 		
-		public override void unitClick() {
+		public virtual void unitClick() {
 			if (CurrentState == State.Wait) {
 			}
 		}		
 		
-		public override GameObject Icon {
+		public virtual GameObject Icon {
 			get {
 				// Created on first use and cached; OnDestroy removes it together with the unit.
 				if (!icon) {
@@ -281,7 +281,7 @@ using UnityEngine;
 			}
 		}
 		
-		public override void ShowIcon(bool show) {
+		public virtual void ShowIcon(bool show) {
 			if (show)
 				Icon.transform.position = TargetBuilding.InfoPos - (Vector2) new Vector3(0,26);
 			

@@ -59,7 +59,7 @@ public class DropResBuilding : BuildingComponent
 	/// when showing and from 0 to 1 when hiding. The audience object is switched on or off at the
 	/// end.
 	/// </summary>
-	public override IEnumerator switchTheatreAnimation(bool show)
+	public virtual IEnumerator switchTheatreAnimation(bool show)
 	{ 
 		bool d = true;
 		Component[] skms = transform.GetComponentsInChildren(typeof(SkinnedMeshRenderer));

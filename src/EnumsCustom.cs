@@ -49,6 +49,7 @@ public enum DelAnimType {
 	Fade,
 	Bulk,
 	None,
+	Move,
 }
 [Serializable]
 public enum DropboxStatusType {
@@ -99,6 +100,9 @@ public enum GameState {
 	firestop,
 	banditreturn,
 }
+/// <summary>
+/// show and hide are resting states; the fade loop only changes alpha during showing and hiding.
+/// </summary>
 [Serializable]
 public enum InfoPanelState {
 	waiting,
@@ -159,6 +163,7 @@ public enum ReachableType {
 	notenoughaccessableunits,
 	haverescantreach,
 	reachable,
+	working,
 }
 [Serializable]
 public enum Scene {
@@ -213,6 +218,7 @@ public enum UnitType {
 	counselor,
 	soldier,
 	doctor,
+	Null,
 }
 [Serializable]
 public enum WindowState {

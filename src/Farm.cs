@@ -185,7 +185,7 @@ public class Farm : BuildingComponent
         for (int i = 0; i < pts.Length; i++)
             _avaliablePoints[i + 1] = pts[i].Index;
     }
-    public override void updateLevel()
+    public virtual void updateLevel()
     {
         UpdateState = null;
         InfoProgressHook = null;
@@ -198,7 +198,7 @@ public class Farm : BuildingComponent
             animator.Play("Idle");
         InfoProgressHook = updateProgress;
     }
-    public override void updateState()
+    public virtual void updateState()
     {
         WayPoint pt = null;
         if (building.AlternativeResGenAnim)
@@ -258,7 +258,7 @@ public class Farm : BuildingComponent
         else if (time < 9 && highlighted)
             highlighted = false;
     }
-    public override int[] Res
+    public virtual int[] Res
     {
         get
         {
@@ -310,11 +310,11 @@ public class Farm : BuildingComponent
         }
         return (super);
     }
-    public override void updateProgress(Slider slider)
+    public virtual void updateProgress(Slider slider)
     {
         StartCoroutine_Auto(updateProgressAnim(slider));
     }
-    public override IEnumerator updateProgressAnim(Slider slider)
+    public virtual IEnumerator updateProgressAnim(Slider slider)
     {
         while (true)
         {
@@ -328,7 +328,7 @@ public class Farm : BuildingComponent
             }
         }
     }
-    public override int ResDropPoint
+    public virtual int ResDropPoint
     {
         get
         {
@@ -341,7 +341,7 @@ public class Farm : BuildingComponent
             _resDropPoint = value;
         }
     }
-    public override int[] AvaliablePoints
+    public virtual int[] AvaliablePoints
     {
         get
         {

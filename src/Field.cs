@@ -33,7 +33,7 @@ public class Field : BuildingComponent
         StartCoroutine_Auto(animWork());
         return (base.UnitStartWork(unit));
     }
-    public override IEnumerator animWork()
+    public virtual IEnumerator animWork()
     {
         _animwork = true;
         while (_animwork)
@@ -59,7 +59,7 @@ public class Field : BuildingComponent
             animator.SetTrigger("makeEmpty");
         base.UnitReached(unit);
     }
-    public override void updateLevel()
+    public virtual void updateLevel()
     {
         UpdateState = updateState;
         InfoProgressHook = updateProgress;
@@ -72,7 +72,7 @@ public class Field : BuildingComponent
         if (Level == 1)
             bgMusic.inst.play("pickupres");
     }
-    public override void updateState()
+    public virtual void updateState()
     {
         time += UnityEngine.Time.deltaTime;
         if (time > maxTime)
@@ -105,11 +105,11 @@ public class Field : BuildingComponent
         }
         return (super);
     }
-    public override void updateProgress(Slider slider)
+    public virtual void updateProgress(Slider slider)
     {
         StartCoroutine_Auto(updateProgressAnim(slider));
     }
-    public override IEnumerator updateProgressAnim(Slider slider)
+    public virtual IEnumerator updateProgressAnim(Slider slider)
     {
         while (true)
         {

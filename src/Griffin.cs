@@ -16,7 +16,7 @@ using UnityEngine;
 			speed = 250;
 		}
 
-		public override State CurrentState {
+		public virtual State CurrentState {
 			get { return _currentState; } 
 			set { 
 				// Unlike the doctor, there is no AnimHappy check here, so state changes still
@@ -128,7 +128,7 @@ using UnityEngine;
 			}
 		}
 		
-		public override IEnumerator AnimFX(BuildingComponent b){// эффекты в момент действия юнита
+		public virtual IEnumerator AnimFX(BuildingComponent b){// эффекты в момент действия юнита
 			yield return new WaitForSeconds(0.5f);
 			
 			((ParticleSystem)GetComponentInChildren(typeof(ParticleSystem))).Play();
@@ -152,7 +152,7 @@ using UnityEngine;
 			transform.FindChild("gryphon_attack_effect").gameObject.SetActive(false);
 		}
 		
-		public override IEnumerator Wait() {
+		public virtual IEnumerator Wait() {
 			if (UnitsController.instance.AnimHappy == true) yield break; // если сработал happyend не работаем дальше !!!!
 			
 			CurrentState = State.Idle;
@@ -170,7 +170,7 @@ using UnityEngine;
 			}
 		}
 		
-		public override void VoiceOver() {
+		public virtual void VoiceOver() {
 		}
 
 		/// <summary>

@@ -30,7 +30,7 @@ public class GriffinPlace : BuildingComponent
             }
         }
     }
-    public override void updateLevel()
+    public virtual void updateLevel()
     {
         // Units are set first so the icon list below is built from the current set.
         UnitsController.instance.SetUnits(UnitType.griffin, this, Level);

@@ -31,7 +31,7 @@ public class Hospital : BuildingComponent
             }
         }
     }
-    public override void updateLevel()
+    public virtual void updateLevel()
     {
         UnitsController.instance.SetUnits(UnitType.doctor, this, Level);
         icons = (IconsController)GetComponent(typeof(IconsController));

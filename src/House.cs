@@ -21,7 +21,7 @@ public class House : BuildingComponent
         base.Awake();
         UpdateLevel = updateLevel;
     }
-    public override void updateLevel()
+    public virtual void updateLevel()
     {
         UpdateState = null;
         InfoProgressHook = null;
@@ -41,7 +41,7 @@ public class House : BuildingComponent
         for (int i = 0; i < pts.Length; i++)
             _avaliablePoints[i + 1] = pts[i].Index;
     }
-    public override void updateState()
+    public virtual void updateState()
     {
         WayPoint pt = null;
         if (building.AlternativeResGenAnim)
@@ -94,7 +94,7 @@ public class House : BuildingComponent
         else if (time < 9 && highlighted)
             highlighted = false;
     }
-    public override int[] Res
+    public virtual int[] Res
     {
         get
         {
@@ -120,11 +120,11 @@ public class House : BuildingComponent
         }
         return (super);
     }
-    public override void updateProgress(Slider slider)
+    public virtual void updateProgress(Slider slider)
     {
         StartCoroutine_Auto(updateProgressAnim(slider));
     }
-    public override IEnumerator updateProgressAnim(Slider slider)
+    public virtual IEnumerator updateProgressAnim(Slider slider)
     {
         while (true)
         {
@@ -137,7 +137,7 @@ public class House : BuildingComponent
             }
         }
     }
-    public override int ResDropPoint
+    public virtual int ResDropPoint
     {
         get
         {
@@ -150,7 +150,7 @@ public class House : BuildingComponent
             _resDropPoint = value;
         }
     }
-    public override int[] AvaliablePoints
+    public virtual int[] AvaliablePoints
     {
         get
         {

@@ -4,16 +4,6 @@ using System.Collections;
 using TMPro;
 using UnityEngine.UI;
 
-/// <summary>
-/// show and hide are resting states; the fade loop only changes alpha during showing and hiding.
-/// </summary>
-public enum InfoPanelState{
-	show, 
-	hide, 
-	showing, 
-	hiding
-}
-
 [Serializable]
 public class InfoPanel: MonoBehaviour{
 

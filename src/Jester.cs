@@ -12,5 +12,5 @@ public class Jester : BuildingComponent
     {
         base.Awake();
     }
-    public override void delete() { BuildingsController.instance.Del(this, true); }
+    public virtual void delete() { BuildingsController.instance.Del(this, true); }
 }

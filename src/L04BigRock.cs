@@ -18,7 +18,7 @@ public class L04BigRock : BuildingComponent {
 
 	
 
-	override public void delete()
+	virtual public void delete()
 	{
 		if (GameController.instance.LevelName=="el4level4")
 			LayerMapController.instance.el4L4_water();

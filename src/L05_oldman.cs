@@ -14,7 +14,7 @@ public class L05_oldman : BuildingComponent
 	/// <summary>
 	/// Only level 1 clears the cloud and plays the getup animation; other levels do nothing.
 	/// </summary>
-	public override void  updateLevel (){
+	public virtual void  updateLevel (){
 		if(Level == 1){
 			DisableCloud();
 			var animator = (Animator)transform.GetComponentInChildren(typeof(Animator));

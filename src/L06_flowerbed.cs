@@ -10,7 +10,7 @@ public class L06_flowerbed : BuildingComponent
 		UpdateLevel = updateLevel;
 	}
 	
-	public override void updateLevel ()
+	public virtual void updateLevel ()
 	{
 		// Only levels 1 and 2 have clips; any other level leaves the animation as it is.
 		Animator a = (Animator)GetComponentInChildren (typeof (Animator));

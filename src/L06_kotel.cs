@@ -23,7 +23,7 @@ public class L06_kotel : BuildingComponent {
 		base.Start();
 	}
 
-	override public void updateLevel()
+	virtual public void updateLevel()
 	{
 		var a=GetComponentsInChildren(typeof(Animator),true);
 		// Only the first Animator found, inactive ones included, is toggled, so the prefab must
@@ -34,7 +34,7 @@ public class L06_kotel : BuildingComponent {
 			StartCoroutine(AnimSmoke());
 	}
 
-	override public IEnumerator AnimSmoke()
+	virtual public IEnumerator AnimSmoke()
 	{
 		// Assumes a hayStack building exists, since hay is used without a null check.
 		var hay=(hayStack)BuildingsController.instance.GetBuilding(typeof(hayStack));

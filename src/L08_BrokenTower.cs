@@ -16,7 +16,7 @@ public class L08_BrokenTower : BuildingComponent {
 		UpdateLevel = updateLevel;
 	}
 
-	override public void updateLevel()
+	virtual public void updateLevel()
 	{
 		// The spell child is shown at every level except 2.
 		transform.FindChild("magic_spell").active=!(Level==2);

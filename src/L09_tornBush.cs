@@ -22,7 +22,7 @@ public class L09_tornBush : BuildingComponent
 	/// <summary>
 	/// Removal is done through BuildingsController rather than the base delete.
 	/// </summary>
-	public override void delete (){
+	public virtual void delete (){
 		BuildingsController.instance.Del(this, true);
 	}
 }

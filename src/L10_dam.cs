@@ -16,7 +16,7 @@ public class L10_dam : BuildingComponent {
 		UpdateLevel = updateLevel;
 	}
 
-	override public void updateLevel()
+	virtual public void updateLevel()
 	{
 		// Only reaching level 1 drains the water, and any other level leaves it as it is.
 		if (Level==1)

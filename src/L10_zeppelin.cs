@@ -10,7 +10,7 @@ public class L10_zeppelin : BuildingComponent
 		UpdateLevel = updateLevel;
 	}
 	
-	public override void updateLevel ()
+	public virtual void updateLevel ()
 	{
 		// The dirigible animation plays only on reaching level 3.
 		if (Level == 3) {

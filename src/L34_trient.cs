@@ -13,7 +13,7 @@ public class L34_trient : BuildingComponent
 	/// <summary>
 	/// Only level 1 plays the stand-up animation.
 	/// </summary>
-	public override void  updateLevel (){
+	public virtual void  updateLevel (){
 		if(Level == 1){
 			var animator = (Animator)transform.GetComponentInChildren(typeof(Animator));
 			animator.Play("Stand_UP");

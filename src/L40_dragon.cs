@@ -24,13 +24,13 @@ public class L40_dragon : BuildingComponent {
 		StartCoroutine(_updateLevel());
 	}
 
-	override public IEnumerator _updateLevel()
+	virtual public IEnumerator _updateLevel()
 	{
 		yield return null;
 		updateLevel();
 	}
 
-	override public void updateLevel()
+	virtual public void updateLevel()
 	{
 		// Colliders and icons are active only at level 1. The icons child is optional, but
 		// _colliders must exist.

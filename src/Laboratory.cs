@@ -21,7 +21,7 @@ public class Laboratory : BuildingComponent
         base.Awake();
         UpdateLevel = updateLevel;
     }
-    public override void updateLevel()
+    public virtual void updateLevel()
     {
         UpdateState = null;
         InfoProgressHook = null;
@@ -44,7 +44,7 @@ public class Laboratory : BuildingComponent
         for (int i = 0; i < pts.Length; i++)
             _avaliablePoints[i + 1] = pts[i].Index;
     }
-    public override void updateState()
+    public virtual void updateState()
     {
         WayPoint pt = null;
         if (building.AlternativeResGenAnim)
@@ -98,7 +98,7 @@ public class Laboratory : BuildingComponent
         else if (time < 9 && highlighted)
             highlighted = false;
     }
-    public override int[] Res
+    public virtual int[] Res
     {
         get
         {
@@ -125,11 +125,11 @@ public class Laboratory : BuildingComponent
         }
         return (super);
     }
-    public override void updateProgress(Slider slider)
+    public virtual void updateProgress(Slider slider)
     {
         StartCoroutine_Auto(updateProgressAnim(slider));
     }
-    public override IEnumerator updateProgressAnim(Slider slider)
+    public virtual IEnumerator updateProgressAnim(Slider slider)
     {
         while (true)
         {
@@ -143,7 +143,7 @@ public class Laboratory : BuildingComponent
             }
         }
     }
-    public override int ResDropPoint
+    public virtual int ResDropPoint
     {
         get
         {
@@ -156,7 +156,7 @@ public class Laboratory : BuildingComponent
             _resDropPoint = value;
         }
     }
-    public override int[] AvaliablePoints
+    public virtual int[] AvaliablePoints
     {
         get
         {

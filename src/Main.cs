@@ -46,7 +46,7 @@ public class Main:BuildingComponent
     	}
     }
     
-	public override void updateLevel()
+	public virtual void updateLevel()
 	{
 		// Unit count is Level + 1, plus 1 with a bonus worker; at Level 2 with a bonus that is 4
 		// taxmen.
@@ -89,7 +89,7 @@ public class Main:BuildingComponent
     	}
     }
     
-    public override void AddBonusWorker()
+    public virtual void AddBonusWorker()
     {
     	// Only one bonus worker at a time; a second call does nothing.
     	if(bonusWorker == null)
@@ -106,7 +106,7 @@ public class Main:BuildingComponent
     	}
     }
     
-    public override void DelBonusWorker()
+    public virtual void DelBonusWorker()
     {
     	Unit[] arr = new Unit[0];
     	

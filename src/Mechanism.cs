@@ -14,11 +14,11 @@ public class Mechanism : BuildingComponent
         base.Awake();
         UpdateLevel = updateLevel;
     }
-    public override void updateLevel()
+    public virtual void updateLevel()
     {
         if (Level == 1) StartCoroutine(Animate());
     }
-    public override IEnumerator Animate()
+    public virtual IEnumerator Animate()
     {
         yield return new WaitForSeconds(2);
         // Assumes a Jester exists; with none, the cast result is null and delete throws.

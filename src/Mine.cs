@@ -176,7 +176,7 @@ public class Mine:BuildingComponent
 		for(int i=0; i<p.Length; i++) _avaliablePoints[i+1] = p[i].Index;
     }
 	
-	public override void updateLevel()
+	public virtual void updateLevel()
 	{
 		UpdateState = null;
 		InfoProgressHook = null;
@@ -189,7 +189,7 @@ public class Mine:BuildingComponent
 		InfoProgressHook = updateProgress;
 	}
 	
-	public override void updateState()
+	public virtual void updateState()
 	{
 		WayPoint everyOne = null;
 		if(building.AlternativeResGenAnim)
@@ -244,7 +244,7 @@ public class Mine:BuildingComponent
 		else if(time < 9 && highlighted)	highlighted = false;
 	}
 	
-	public override int[] Res { get {
+	public virtual int[] Res { get {
 	
 		// Each worker adds 15 of resource 2, doubled by the building bonus: 3 workers give 45, or
 		// 90.
@@ -270,8 +270,8 @@ public class Mine:BuildingComponent
 		}
 	}
 	
-	public override void updateProgress(Slider slider) {  StartCoroutine( updateProgressAnim(slider) ); }
-	public override System.Collections.IEnumerator updateProgressAnim(Slider slider)
+	public virtual void updateProgress(Slider slider) {  StartCoroutine( updateProgressAnim(slider) ); }
+	public virtual System.Collections.IEnumerator updateProgressAnim(Slider slider)
 	{
 		while(true)
 		{
@@ -282,7 +282,7 @@ public class Mine:BuildingComponent
 		}
 	}
     
-    public override int ResDropPoint
+    public virtual int ResDropPoint
     {
 		get
 		{
@@ -296,7 +296,7 @@ public class Mine:BuildingComponent
 		}
 	}
 	
-	public override int[] AvaliablePoints { get { return _avaliablePoints; } }
+	public virtual int[] AvaliablePoints { get { return _avaliablePoints; } }
     
     public override bool SetAttribute(string k, string v)
     {

@@ -15,7 +15,7 @@ public class Mouse : BuildingComponent
     /// delete runs before the base handler, so the key is visible before base cleanup.
     /// </summary>
     public override void UnitStopWork(Unit unit) { delete(); base.UnitStopWork(unit); }
-    public override void delete()
+    public virtual void delete()
     {
         SpriteRenderer sr = (SpriteRenderer)transform.FindChild("Level0/img/key").GetComponent(typeof(SpriteRenderer));
         sr.active = true;

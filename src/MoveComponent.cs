@@ -89,7 +89,7 @@ public class MoveComponent : MonoBehaviour, ICinemaUnit
 		}
 	}
 	
-	private UpdateStateListener prevUpdateState = null;
+	private UpdateState_d prevUpdateState = null;
 	public virtual void  updateState (){
 		if(prevUpdateState!=null) prevUpdateState();
 		

@@ -15,12 +15,12 @@ public class Pump : BuildingComponent
 		// animation.
 		UpdateLevel = updateLevel;
 	}
-	public override void updateLevel()
+	public virtual void updateLevel()
 	{
 		if(this.Level==1)
 			StartCoroutine(this.Animate());
 	}
-	public override IEnumerator Animate()
+	public virtual IEnumerator Animate()
 	{
 		StartCoroutine(this.WaterGone());
 		Transform t = this.transform.FindChild("img/plank");
@@ -43,7 +43,7 @@ public class Pump : BuildingComponent
 		e.z = b;
 		t.eulerAngles = e;
 	}
-	public override IEnumerator WaterGone()
+	public virtual IEnumerator WaterGone()
 	{
 		yield return new WaitForSeconds(2);
 		StartCoroutine(LayerMapController.instance.el4L27_watergone());

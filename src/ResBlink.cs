@@ -17,7 +17,7 @@ public class ResBlink : BuildingComponent
 		StartCoroutine(this.blinkIfReachable());
 	}
 	
-	public override IEnumerator blinkIfReachable()
+	public virtual IEnumerator blinkIfReachable()
 	{
 		ReachableType rt;
 		while(true)
@@ -32,7 +32,7 @@ public class ResBlink : BuildingComponent
 		}
 	}
 	
-	public override IEnumerator HighlightObject(GameObject ob, bool hl)
+	public virtual IEnumerator HighlightObject(GameObject ob, bool hl)
 	{
 		SpriteRenderer spr = null;
 		Component[] sprs = ob.GetComponentsInChildren(typeof(SpriteRenderer));

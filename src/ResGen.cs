@@ -38,7 +38,7 @@ public class ResGen:BuildingComponent
 		Level = 1;
     }
     
-    public override int resource
+    public virtual int resource
     {
     	get
     	{
@@ -69,7 +69,7 @@ public class ResGen:BuildingComponent
     	Level=0;
     }
     
-    public override void updateLevel()
+    public virtual void updateLevel()
     {
     	UpdateState = updateState;
     	InfoProgressHook = updateProgress;
@@ -95,7 +95,7 @@ public class ResGen:BuildingComponent
     	}
     }
     
-    public override void updateState()
+    public virtual void updateState()
     {
     	time += Time.deltaTime;
     	if( time > maxTime )
@@ -114,7 +114,7 @@ public class ResGen:BuildingComponent
     	}
     }
     
-    public override int[] Res { get {
+    public virtual int[] Res { get {
     	
     	int[] ar = new int[]{0,0,0,0,0,0};
     	// resource must be in 0..5, or the index throws.
@@ -139,8 +139,8 @@ public class ResGen:BuildingComponent
 		}
 	}
 	
-	public override void updateProgress(Slider slider) { StartCoroutine( updateProgressAnim(slider) ); }
-	public override System.Collections.IEnumerator updateProgressAnim(Slider slider)
+	public virtual void updateProgress(Slider slider) { StartCoroutine( updateProgressAnim(slider) ); }
+	public virtual System.Collections.IEnumerator updateProgressAnim(Slider slider)
 	{
 		while(true)
 		{
@@ -178,7 +178,7 @@ public class ResGen:BuildingComponent
     	return r;
     }
     
-    public override System.Collections.IEnumerator ResIn(Transform t)
+    public virtual System.Collections.IEnumerator ResIn(Transform t)
     {
     	float tmr=0;
     	Vector3 s1 = Vector3.one*0.4f;
@@ -194,7 +194,7 @@ public class ResGen:BuildingComponent
     		yield return null;
     	}
     }
-    public override System.Collections.IEnumerator ResOut(Transform t)
+    public virtual System.Collections.IEnumerator ResOut(Transform t)
     {
     	float tmr=0;
     	Vector3 s1 = Vector3.one*0.75f;

@@ -198,7 +198,7 @@ public class Sawmill : BuildingComponent
         ResDropPoint = 0;
         for (int i = 0; i < wp.Length; i++) _avaliablePoints[i + 1] = wp[i].Index;
     }
-    public override void updateLevel ()
+    public virtual void updateLevel ()
     {
         // Production only ticks while workers are present; with none, updateState is left unset
         // and the idle animation plays.
@@ -216,7 +216,7 @@ public class Sawmill : BuildingComponent
         InfoProgressHook = updateProgress;
     }
     
-    public override void updateState ()
+    public virtual void updateState ()
     {
         WayPoint w = null;
 
@@ -271,7 +271,7 @@ public class Sawmill : BuildingComponent
         
     }
 
-    public override int[] Res {
+    public virtual int[] Res {
         get{
             // 15 wood per worker, doubled by the buildings bonus: three workers give 45, or 90
             // with the bonus.
@@ -306,12 +306,12 @@ public class Sawmill : BuildingComponent
         }
     }
     
-    public override void updateProgress(Slider slider)
+    public virtual void updateProgress(Slider slider)
     {
         StartCoroutine(updateProgressAnim(slider));
     }
 
-    public override IEnumerator updateProgressAnim(Slider slider)
+    public virtual IEnumerator updateProgressAnim(Slider slider)
     {
         while (true)
         {
@@ -324,7 +324,7 @@ public class Sawmill : BuildingComponent
     }
     
     #region alt drop 
-    public override int ResDropPoint
+    public virtual int ResDropPoint
     {
         get{return _resDropPoint;}
         set{
@@ -333,7 +333,7 @@ public class Sawmill : BuildingComponent
             _resDropPoint = value; ;
         }
     }
-    public override int[] AvaliablePoints
+    public virtual int[] AvaliablePoints
     {
         get{return _avaliablePoints;}
     }

@@ -9,7 +9,7 @@ using System.Collections;
 public class Sluice : BuildingComponent
 {
     public override void Awake() { base.Awake(); UpdateLevel = updateLevel; }
-    public override void updateLevel()
+    public virtual void updateLevel()
     {
         if (Level > 1)
         {
@@ -23,7 +23,7 @@ public class Sluice : BuildingComponent
     /// <summary>
     /// Eases the z angle from 60 to 0 over about one second, one step per frame.
     /// </summary>
-    public override IEnumerator AnimRichag(Transform t)
+    public virtual IEnumerator AnimRichag(Transform t)
     {
         float tmr = 0;
         while (tmr < 1)

@@ -45,7 +45,7 @@ public class Soldier : Unit
   weapon = transform.FindChild("ModelHolder/Warrior/CATRigHub001/CATRigHub001Bone001/CATRigSpine1/CATRigSpine2/CATRigSpine3/CATRigSpine4/CATRigSpine5/CATRigHub002/CATRigRArmCollarbone/CATRigRArm1/CATRigRArm2/CATRigRArmPalm/Cudgel");
  }
 
- public override int[] Resources
+ public virtual int[] Resources
  {
   get
   {
@@ -226,7 +226,7 @@ public class Soldier : Unit
   }
  }
 
- public override IEnumerator AnimFX(BuildingComponent b)
+ public virtual IEnumerator AnimFX(BuildingComponent b)
  {
   yield return new WaitForSeconds(0.5F);
   Transform sfx = ((GameObject)Instantiate(Res.instance.SFX_ActionSoldier)).transform;
@@ -249,7 +249,7 @@ public class Soldier : Unit
   StartCoroutine(Wait());
  }
 
- public override IEnumerator Wait()
+ public virtual IEnumerator Wait()
  {
   // Like the state setter, this does nothing during the global happy animation.
   if (UnitsController.instance.AnimHappy) yield break;
@@ -266,18 +266,18 @@ public class Soldier : Unit
   if (CurrentState == Soldier.State.Idle) Run(ownbuilding, false);
  }
 
- public override void VoiceOver()
+ public virtual void VoiceOver()
  {
   // Random.value is in [0,1], so id is normally 1 to 5; a value of exactly 1 gives 6.
   int id = (int)(UnityEngine.Random.value * 5 + 1);
   bgMusic.inst.play("man_voice" + id);
  }
 
- public override void unitClick()
+ public virtual void unitClick()
  {
  }
 
- public override GameObject Icon
+ public virtual GameObject Icon
  {
   get
   {
@@ -295,7 +295,7 @@ public class Soldier : Unit
   }
  }
 
- public override void ShowIcon(bool show)
+ public virtual void ShowIcon(bool show)
  {
   // The icon sits 26 units below the target building's info point.
   if (show) Icon.transform.position = (Vector3)(TargetBuilding.InfoPos - (Vector2)new Vector3(0, 26));

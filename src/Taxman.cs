@@ -45,7 +45,7 @@ public class Taxman : Unit
  private Transform _bag;
 
  private BuildingComponent _workedBuilding;
- public override BuildingComponent workedBuilding
+ public virtual BuildingComponent workedBuilding
  {
   get
   {
@@ -57,7 +57,7 @@ public class Taxman : Unit
   }
  }
 
- public override int[] Resources
+ public virtual int[] Resources
  {
   get
   {
@@ -235,7 +235,7 @@ public class Taxman : Unit
   }
  }
 
- public override void AnimFX(BuildingComponent b)
+ public virtual void AnimFX(BuildingComponent b)
  {
 
  }
@@ -258,12 +258,12 @@ public class Taxman : Unit
   else StartCoroutine(Wait());
  }
 
- public override void _Wait()
+ public virtual void _Wait()
  {
   StartCoroutine(Wait());
  }
 
- public override IEnumerator Wait()
+ public virtual IEnumerator Wait()
  {
   if (UnitsController.instance.AnimHappy) yield break;
 
@@ -278,17 +278,17 @@ public class Taxman : Unit
   if (CurrentState == Taxman.State.Idle) Run(!(bool)ownbuilding ? BuildingsController.instance.GetBuilding(typeof(Main)) : ownbuilding, false);
  }
 
- public override void VoiceOver()
+ public virtual void VoiceOver()
  {
   int id = (int)(UnityEngine.Random.value * 5 + 1);
   bgMusic.inst.play("man_voice" + id);
  }
 
- public override void unitClick()
+ public virtual void unitClick()
  {
  }
 
- public override GameObject Icon
+ public virtual GameObject Icon
  {
   get
   {
@@ -305,7 +305,7 @@ public class Taxman : Unit
   }
  }
 
- public override void ShowIcon(bool show)
+ public virtual void ShowIcon(bool show)
  {
   if (show) Icon.transform.position = (Vector3)(TargetBuilding.InfoPos - (Vector2)new Vector3(0, 26));
   Icon.SetActive(show);
@@ -317,7 +317,7 @@ public class Taxman : Unit
   Destroy(icon);
  }
 
- public override void playFearEffects()
+ public virtual void playFearEffects()
  {
   Transform t = ((GameObject)Instantiate(Res.instance.SFX_Fear)).transform;
   t.SetParent(transform);
@@ -326,7 +326,7 @@ public class Taxman : Unit
   Destroy(t.gameObject, 0.5F);
  }
 
- public override void playTalkEffect()
+ public virtual void playTalkEffect()
  {
   Transform t = ((GameObject)Instantiate(Res.instance.SFX_Talk)).transform;
   t.SetParent(transform);
@@ -336,7 +336,7 @@ public class Taxman : Unit
   t.localPosition = (Vector3)new Vector2(0, 68);
  }
 
- public override void stopTalkEffect()
+ public virtual void stopTalkEffect()
  {
   Transform t = transform.FindChild("talkAnim");
   if ((bool)t) Destroy(t.gameObject);

@@ -40,7 +40,7 @@ public class TillianHouse : BuildingComponent
         // listens only while alive.
         Inventory.instance.Add_OnAdd(ItemAdd);
     }
-    public override IEnumerator CloseUI()
+    public virtual IEnumerator CloseUI()
     {
         if (miniItems.active)
         {
@@ -63,7 +63,7 @@ public class TillianHouse : BuildingComponent
     }
 
     #region inventory & resources
-    public override void ItemAdd()
+    public virtual void ItemAdd()
     {
         // Active?
         if (alchemyItems == null) return;
@@ -93,7 +93,7 @@ public class TillianHouse : BuildingComponent
 
     #endregion
     
-    public override void TurnOnRightPatricles()
+    public virtual void TurnOnRightPatricles()
     {
         // Picks the particle set matching the building's facing: unflipped scale 1 uses set 0, any
         // other scale uses set 1.
@@ -108,7 +108,7 @@ public class TillianHouse : BuildingComponent
             transform.FindChild("Level1").FindChild("Tillian_House_Parent").FindChild("particles_tillianHouse0").gameObject.SetActive(false);
         }
     }
-    public override void updateLevel ()
+    public virtual void updateLevel ()
     {
         if (Level == 1)
             ItemAdd();
@@ -134,12 +134,12 @@ public class TillianHouse : BuildingComponent
     }
 
     #region UI Alchemy
-    public override void itemsChange()
+    public virtual void itemsChange()
     {
         SetupUI();
     }
 
-    public override void SetupUI()
+    public virtual void SetupUI()
     {
         // Main Buttons
         Transform t = null;
@@ -191,7 +191,7 @@ public class TillianHouse : BuildingComponent
         if (icons) icons.root.active = false;
     }
 
-    public override IEnumerator AnimShow(Transform t)
+    public virtual IEnumerator AnimShow(Transform t)
     {
         float tmr = 0;
 
@@ -229,7 +229,7 @@ public class TillianHouse : BuildingComponent
             iUI.instance.UIPanelT = ui;
     }
 
-    public override void uiIn(GameObject go)
+    public virtual void uiIn(GameObject go)
     {
         GameController.instance.BuildingIn(this,true);
         iUI.instance.UpdateInfo(this);
@@ -279,13 +279,13 @@ public class TillianHouse : BuildingComponent
         selected = go;
     }
 
-    public override void uiOut(GameObject go)
+    public virtual void uiOut(GameObject go)
     {
         iUI.instance.UpdateInfo(this);
         GameController.instance.BuildingOut(this,true);
     }
 
-    public override void uiClick(GameObject go)
+    public virtual void uiClick(GameObject go)
     {
         if (alchemyItems == null) return;
 
@@ -315,7 +315,7 @@ public class TillianHouse : BuildingComponent
             }
         }
     }
-    public override IEnumerator Crafting(string item)
+    public virtual IEnumerator Crafting(string item)
     {
         Transform t = transform.FindChild("fx");
         t.GetComponent<Animator>().SetTrigger("fx");
@@ -351,7 +351,7 @@ public class TillianHouse : BuildingComponent
         return s;
     }
     
-    public override void DelAlchemyItem(AlchemyItem item)
+    public virtual void DelAlchemyItem(AlchemyItem item)
     {
         UnityScript.Lang.Array a = (UnityScript.Lang.Array)alchemyItems;
         a.Remove(item);
@@ -361,12 +361,12 @@ public class TillianHouse : BuildingComponent
         if (alchemyItems.Length == 0) alchemyItems = null;
     }
 
-    public override void updateProgress(Slider slider)
+    public virtual void updateProgress(Slider slider)
     {
         StartCoroutine(updateProgressAnim(slider));
     }
 
-    public override IEnumerator updateProgressAnim(Slider slider)
+    public virtual IEnumerator updateProgressAnim(Slider slider)
     {
         while (true)
         {

@@ -13,7 +13,7 @@ public class TillianPlace : UnitComponent{
     UnitStates = new string[]{"Idle", "Run", "Talk", "Happy","Pickup"};
     GameplayUnit = gpunit;
   }
-  public override void SetPosition (){
+  public virtual void SetPosition (){
   gpunit.Pos = new Vector2( ob3D.position.x, ob3D.position.y);
   }
   public override Vector2 Pos{
@@ -37,7 +37,7 @@ public class TillianPlace : UnitComponent{
   /// UnitsController.
   /// </summary>
   Unit _gpunit;
-  public override Unit gpunit{
+  public virtual Unit gpunit{
     get{
       // Only the first unit of the one requested is kept.
       if(!_gpunit) _gpunit = UnitsController.instance.SetUnits(UnitType.tillian, this, 1)[0];
@@ -56,7 +56,7 @@ public class TillianPlace : UnitComponent{
   /// <summary>
   /// Takes the Animator of the first Tillian in Wait state; returns null when none is waiting.
   /// </summary>
-  public override Animator unitAnimator() {
+  public virtual Animator unitAnimator() {
     foreach (Unit u in UnitsController.instance.Units(this))
       if(u as Tillian && ((Tillian)u).CurrentState == Tillian.State.Wait)
           return (Animator)((Tillian)u).GetComponentInChildren(typeof(Animator));

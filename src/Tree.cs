@@ -12,7 +12,7 @@ public class Tree : BuildingComponent {
   /// <summary>
   /// The half-second delay lets the arriving worker settle before the shake starts.
   /// </summary>
-  public override IEnumerator startTreeAnim (){
+  public virtual IEnumerator startTreeAnim (){
     yield return new WaitForSeconds (0.5f);
     ((Animator)GetComponentInChildren (typeof(Animator))).Play("tree_shaking");
   }

@@ -111,7 +111,7 @@ public class UIPanel_buildingPlace : UIPanel {
 	/// <summary>
 	/// Gets a value indicating whether this bp is upgrade.
 	/// </summary>
-	public override BuildingComponent IsUpgrade(GameObject ob){
+	public virtual BuildingComponent IsUpgrade(GameObject ob){
 		int i = 0;
 		foreach(Transform t in Buttons){
 			if (ob == t.gameObject){
@@ -132,7 +132,7 @@ public class UIPanel_buildingPlace : UIPanel {
 	/// </returns>
 	/// <param name='s'>
 	/// S.
-	public override GameObject GetButton(string s){
+	public virtual GameObject GetButton(string s){
 		foreach(Transform t in Buttons){
 			// Assumes GetBuilding returns non-null for every button, which holds only when listing
 			// new buildings.
@@ -151,7 +151,7 @@ public class UIPanel_buildingPlace : UIPanel {
 	/// </returns>
 	/// <param name='s'>
 	/// S.
-	public override GameObject EnableOnlyButton(string s){
+	public virtual GameObject EnableOnlyButton(string s){
 		GameObject ob = null;
 		// Every button is made unclickable except the one whose building name matches; if none
 		// matches, null is returned and all stay blocked.
@@ -172,7 +172,7 @@ public class UIPanel_buildingPlace : UIPanel {
 	/// <param name='on'>
 	/// On.
 	/// </param>
-	public override void EnableAllButton(bool on){
+	public virtual void EnableAllButton(bool on){
 		foreach(Transform t in ButtonsAll){
 			CanvasGroup cg = t.GetComponent<CanvasGroup>();
 			cg.blocksRaycasts = on;
@@ -188,7 +188,7 @@ public class UIPanel_buildingPlace : UIPanel {
 	/// <param name='ob'>
 	/// Ob.
 	/// </param>
-	public override BuildingComponent GetBuilding(GameObject ob){
+	public virtual BuildingComponent GetBuilding(GameObject ob){
 		int i = 0;
 		Transform t;
 		if (building.buildingPlace){
@@ -222,6 +222,7 @@ public class UIPanel_buildingPlace : UIPanel {
 	public override void SetupUI(){
 		base.SetupUI();
 		int j = 0;
+		BuildingComponent[] Building = null;
 		if (building.buildingPlace){
 			// An upgrade button appears only when the level is below LevelMax (-1 means no cap)
 			// and the current level's parameters allow it.
@@ -233,7 +234,7 @@ public class UIPanel_buildingPlace : UIPanel {
 				}
 		}else{
 			// получить массив зданий для стройплощадки
-			BuildingComponent[] Building = (building as BuildingPlace).buildingsComponent;
+			Building = (building as BuildingPlace).buildingsComponent;
 			// если массив пуст - выводим ошибку
 			if (Building.Length == 0)
 				{Debug.Log("У этой стройплощадки нет зданий для выбора"); return; }
@@ -299,7 +300,7 @@ public class UIPanel_buildingPlace : UIPanel {
 	/// <summary>
 	/// Checks the inactive.
 	/// </summary>
-	public override void CheckInactive(){
+	public virtual void CheckInactive(){
 		// Upgrade and demolish buttons are never greyed out here.
 		if (building.buildingPlace) return;
 		// проверяем кнопки покупки здания

@@ -68,7 +68,7 @@ public class UIPanel_exchange : UIPanel {
 	/// <param name='ob'>
 	/// Ob.
 	/// </param>
-	public override ExchangeResource GetRes(GameObject ob){
+	public virtual ExchangeResource GetRes(GameObject ob){
 		// Button order matches ExchangeResources order; there are never more buttons than entries,
 		// since SetupUI sets the count to its length.
 		ExchangeResource[] er = building.building.LevelParams[building.Level].ExchangeResources;

@@ -94,7 +94,7 @@ public class UIPanel_items : UIPanel {
 	/// <param name='ob'>
 	/// Ob.
 	/// </param>
-	public override GiveItem GetItem(GameObject ob){
+	public virtual GiveItem GetItem(GameObject ob){
 		// добавить кнопку "Ничего"
 		if (building.buildingPlace && ob.transform.GetSiblingIndex() == Buttons.Length-1)
 			return null;

@@ -27,7 +27,7 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 		UpdateState = updateState;
 	}
 
-	public override object GameplayUnit
+	public virtual object GameplayUnit
 	{
 		get
 		{
@@ -42,7 +42,7 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 	/// <summary>
 	/// A type of 1 makes the figure move itself rather than the attached gameplay unit.
 	/// </summary>
-	public override object GameplayUnitType{
+	public virtual object GameplayUnitType{
 		get{
 			return gptype;
 		}
@@ -51,7 +51,7 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 		}
 	}
 	
-	public override object GameplayUnitBack{
+	public virtual object GameplayUnitBack{
 		get{
 			return gpback;
 		}
@@ -60,7 +60,7 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 		}
 	}
 	
-	public override int currentPoint
+	public virtual int currentPoint
 	{
 		get{
 			return _currentPoint;
@@ -70,7 +70,7 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 		}
 	}
 	
-	public override string CurrentState
+	public virtual string CurrentState
 	{
 		get{
 			return unitState;
@@ -81,7 +81,7 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 		}
 	}
 	
-	public override void  updateState (){
+	public virtual void  updateState (){
 		
 		
 			if(GameModes.instance.EditorDisabled==false && EditorController.instance!=null && EditorController.instance.Active==true && CinemaController.instance.IsPlaying==false) return;
@@ -146,7 +146,7 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 		
 		
 	}
-	public override IEnumerator  Rotate (int from, int to, float speed){
+	public virtual IEnumerator  Rotate (int from, int to, float speed){
 		
 		var prevPos = transform.localPosition;
 		prevPos.z = 0;
@@ -164,7 +164,7 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 		}
 	}
 	
-	public override IEnumerator  Reach (WayPoint wp){
+	public virtual IEnumerator  Reach (WayPoint wp){
 		if(wp==this.path[path.Length-1]){
 			
 
@@ -179,13 +179,13 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 	}
 	
 	
-	public override void  Stay (WayPoint wp){
+	public virtual void  Stay (WayPoint wp){
 		
 		if(gameplayunit && !object.Equals(GameplayUnitType, 1))gameplayunit.CurrentPosition = wp;
 		else ConnectedPoint = wp;
 	}
 	
-	public override bool Run (WayPoint to){//запускаем путь движения от текущей точки
+	public virtual bool Run (WayPoint to){//запускаем путь движения от текущей точки
 		path = WayPointsController.instance.GetShortestPath(ConnectedPoint, to);
 		
 		if(path.Length>1){
@@ -197,7 +197,7 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 		
 	}
 	
-	public override bool Run (WayPoint from, WayPoint to){ //запуск движения от выбранной точки
+	public virtual bool Run (WayPoint from, WayPoint to){ //запуск движения от выбранной точки
 		Stay(from);
 		path = WayPointsController.instance.GetShortestPath(from, to);
 		
@@ -211,11 +211,11 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 	}
 	
 	
-	public override string[] GetStates (){
+	public virtual string[] GetStates (){
 		return UnitStates;
 	}
 	
-	public override void  SetState (int state){
+	public virtual void  SetState (int state){
 		for(int a = 0; a<UnitStates.Length; a++){
 			if(a== state){
 				CurrentState = UnitStates[a];

@@ -30,7 +30,7 @@ Transform res;
     Level = 0;
     animator.SetTrigger("makeFull");
   }
-  public override void updateLevel (){
+  public virtual void updateLevel (){
     UpdateState = updateState;
     InfoProgressHook = updateProgress;
     // Timer and progress run only while empty; at any other level both hooks are cleared.
@@ -40,7 +40,7 @@ Transform res;
     }
     if (Level == 0) bgMusic.inst.play("pickupres");
   }
-  public override void updateState (){
+  public virtual void updateState (){
     time += Time.deltaTime;
     // With maxTime 6, Level returns to 1 about six seconds after emptying and time restarts at 0.
     if (time>maxTime){
@@ -58,10 +58,10 @@ Transform res;
       default: return base.GetInfoDescValue (val);
     }
   }
-  public override void updateProgress (Slider slider){
+  public virtual void updateProgress (Slider slider){
     StartCoroutine(updateProgressAnim(slider));
   }
-  public override IEnumerator updateProgressAnim (Slider slider){
+  public virtual IEnumerator updateProgressAnim (Slider slider){
     while(true){
       slider.value = time/maxTime;
       yield return null;

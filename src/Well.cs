@@ -140,7 +140,7 @@ public class Well : BuildingComponent {
         _avaliablePoints[i+1] = points[i].Index;
     }
   }
-  public override void updateLevel (){
+  public virtual void updateLevel (){
     UpdateState = null;
     InfoProgressHook = null;
     if(units.Length > 0) {
@@ -151,7 +151,7 @@ public class Well : BuildingComponent {
 
     InfoProgressHook = updateProgress;
   }
-  public override void updateState(){
+  public virtual void updateState(){
       WayPoint point = null;
       // Production pauses, with the timer reset, while a building sits on the drop point.
       if(building.AlternativeResGenAnim ){
@@ -190,7 +190,7 @@ public class Well : BuildingComponent {
         StartCoroutine(BuildingsController.instance.HighlightObject(this.gameObject, true));
       }else if(time < 9 && highlighted) highlighted = false;
   }
-  public override int[] Res {
+  public virtual int[] Res {
     get {
       // 15 per worker, doubled by the bonus: three workers give 45, or 90.
       int k = units.Length*15;
@@ -220,24 +220,24 @@ public class Well : BuildingComponent {
       default: return base.GetInfoDescValue (val);
     }
   }
-  public override void updateProgress (Slider slider){
+  public virtual void updateProgress (Slider slider){
     StartCoroutine(updateProgressAnim(slider));
   }
-  public override IEnumerator updateProgressAnim (Slider slider){
+  public virtual IEnumerator updateProgressAnim (Slider slider){
     while(true){
       slider.value = time/10;
       yield return null;
       if(!slider.active || GameController.instance.activeBuilding != this)break;
     }
   }
-  public override int ResDropPoint{
+  public virtual int ResDropPoint{
     get {return _resDropPoint;}
     set {
       if (_resDropPoint == value)return;
       _resDropPoint = value;
     }
   }
-  public override int[] AvaliablePoints {
+  public virtual int[] AvaliablePoints {
     get {return _avaliablePoints;}
   }
   public override bool SetAttribute (string k, string v){

@@ -70,7 +70,7 @@ public class Worker : Unit {
 
     BuildingComponent _workedBuilding;
 
-    public override BuildingComponent workedBuilding
+    public virtual BuildingComponent workedBuilding
     {
         get
         {
@@ -82,7 +82,7 @@ public class Worker : Unit {
         }
     }
 
-	public override string Skin { 
+	public virtual string Skin { 
 		get {
 			return _skin;
 		} 
@@ -91,13 +91,13 @@ public class Worker : Unit {
 		}
 	}
 
-	public override int[] Resources {
+	public virtual int[] Resources {
 		get {
 			return _resources;
 		}
 	}
 
-    public override State CurrentState
+    public virtual State CurrentState
     {
         get
         {
@@ -423,7 +423,7 @@ public class Worker : Unit {
 
     }
 
-	public override IEnumerator AnimFX(BuildingComponent b)
+	public virtual IEnumerator AnimFX(BuildingComponent b)
    {
 	    State ncs = CurrentState;
 	    GameObject fx = null;
@@ -508,12 +508,12 @@ public class Worker : Unit {
 
     }
 
-	public override void _Wait()
+	public virtual void _Wait()
 	{
 		StartCoroutine(Wait());
 	}
 
-    public override IEnumerator Wait()
+    public virtual IEnumerator Wait()
     {
 
         if (UnitsController.instance.AnimHappy)
@@ -535,7 +535,7 @@ public class Worker : Unit {
             Run(!ownbuilding ? (BuildingsController.instance.GetBuilding(typeof(Main))) : ownbuilding, false);
     }
 
-    public override GameObject GetFXFor(BuildingComponent b)
+    public virtual GameObject GetFXFor(BuildingComponent b)
     {
         GameObject gos = null;
         // Gathering sites get no building effect; any other building gets dust only while
@@ -582,14 +582,14 @@ public class Worker : Unit {
         return gos;
     }
 
-	public override void VoiceOver() {
+	public virtual void VoiceOver() {
 		// Random.value lies in [0,1], so r is 1 to 5, or 6 in the rare case the value is exactly
 		// 1.
 		var r = (int)(Random.value * 5 + 1);
 		bgMusic.inst.play((Skin=="worker" ? "man" : "woman")+"_voice"+r.ToString());
 	}
 
-    public override GameObject Icon
+    public virtual GameObject Icon
     {
         get
         {
@@ -607,7 +607,7 @@ public class Worker : Unit {
         }
     }
 
-    public override void ShowIcon(bool show)
+    public virtual void ShowIcon(bool show)
     {
         if (show)
             Icon.transform.position = TargetBuilding.InfoPos - new Vector2(0, 26);
@@ -625,7 +625,7 @@ public class Worker : Unit {
         Destroy(icon);
 
     }
-    public override void playFearEffects()
+    public virtual void playFearEffects()
     {
         var trf = ((GameObject)Instantiate(Res.instance.SFX_Fear) ).transform;
         trf.SetParent(transform);
@@ -638,7 +638,7 @@ public class Worker : Unit {
 	/// The finish particle size follows the collider width measured last by GetFXFor, so it depends
 	/// on that having run first.
 	/// </summary>
-	public override IEnumerator playFinishedParticlesAndDie(BuildingComponent b) {
+	public virtual IEnumerator playFinishedParticlesAndDie(BuildingComponent b) {
 		if (colliderSizeForParticles < 150)
 			particlesFinished = (Instantiate(Res.instance.SFX_BuildFinishedSmall) as GameObject).transform;
 		else
@@ -650,7 +650,7 @@ public class Worker : Unit {
 		if (particlesFinished != null && particlesFinished.gameObject) Destroy(particlesFinished.gameObject);
 
 }
-    public override void playTalkEffect()
+    public virtual void playTalkEffect()
     {
         var trf = ((GameObject)Instantiate(Res.instance.SFX_Talk) ).transform;
         trf.SetParent(transform);
@@ -658,7 +658,7 @@ public class Worker : Unit {
         trf.localPosition = new Vector2(0.0f, 68.0f);
 
     }
-    public override void stopTalkEffect()
+    public virtual void stopTalkEffect()
     {
         var trf = transform.FindChild("talkAnim");
         if (trf)

@@ -15,7 +15,7 @@ public class WorkerHouse : BuildingComponent {
   int[] _avaliablePoints;
   bool isBigWorkerHouse;
 Unit[] units = new Unit[0];
-  public override Vector2 IconUpgradePos {
+  public virtual Vector2 IconUpgradePos {
     get{
       return transform.position + (Vector3)new Vector2(0, 140);
     }
@@ -52,7 +52,7 @@ Unit[] units = new Unit[0];
     }
 
   }
-  public override void updateLevel (){
+  public virtual void updateLevel (){
     // Tops the worker count up to Level, or Level+1 if big, adding at most two per call.
     if(Level > 0 && units.Length <  Level + (isBigWorkerHouse?1:0)){
       units = units.Concat(new Unit[]{UnitsController.instance.AddUnit(UnitType.worker,this)}).ToArray();
@@ -79,7 +79,7 @@ Unit[] units = new Unit[0];
     if((bool)icons) icons.In (u);
     if(!GameController.instance.gameEnd)bgMusic.inst.play("door_close");
   }
-  public override bool AllHome (){
+  public virtual bool AllHome (){
     return (bool)icons && icons.AllHome();
 
   }
@@ -112,7 +112,7 @@ Unit[] units = new Unit[0];
       }
     }
   }
-  public override void updateState(){
+  public virtual void updateState(){
       WayPoint point = null;
       if(building.AlternativeResGenAnim ){
         point = null;
@@ -153,7 +153,7 @@ Unit[] units = new Unit[0];
         StartCoroutine(BuildingsController.instance.HighlightObject(this.gameObject, true));
       }else if(time < 9 && highlighted) highlighted = false;
   }
-  public override int[] Res {
+  public virtual int[] Res {
     get {
       // Level times 25, or 35 if big, doubled by the bonus: level 2 big gives 70, or 140.
       if(!isBigWorkerHouse) return new int[] { 0, 0, 0, 0, Level * 25 * (BonusController.instance.IsActiveBonus(BonusType.buildings_x2)? 2:1), 0 };
@@ -173,24 +173,24 @@ Unit[] units = new Unit[0];
       default: return base.GetInfoDescValue (val);
     }
   }
-  public override void updateProgress (Slider slider){
+  public virtual void updateProgress (Slider slider){
     StartCoroutine(updateProgressAnim(slider));
   }
-  public override IEnumerator updateProgressAnim (Slider slider){
+  public virtual IEnumerator updateProgressAnim (Slider slider){
     while(true){
       slider.value = time/10;
       yield return null;
       if(!slider.active || GameController.instance.activeBuilding != this)break;
     }
   }
-  public override int ResDropPoint{
+  public virtual int ResDropPoint{
     get {return _resDropPoint;}
     set {
       if (_resDropPoint == value)return;
       _resDropPoint = value;
     }
   }
-  public override int[] AvaliablePoints {
+  public virtual int[] AvaliablePoints {
     get {return _avaliablePoints;}
   }
   public override bool SetAttribute (string k, string v){

@@ -7,7 +7,7 @@ using UnityEngine;
 public class catbox : BuildingComponent
 {
     public override void Awake() { base.Awake(); UpdateLevel = updateLevel; }
-    public override void updateLevel()
+    public virtual void updateLevel()
     {
         if (Level == 1)
         {

@@ -16,13 +16,13 @@ public class hayStack : BuildingComponent
 
 	}
 
-	public override void CheckBook()
+	public virtual void CheckBook()
 	{
 		// The book is hidden only at level 2.
 		this.transform.FindChild("magicbook").active = (this.Level != 2);
 	}
 
-	public override IEnumerator Run(BuildingComponent place)
+	public virtual IEnumerator Run(BuildingComponent place)
 	{
 		this.DisableCloud();
 		((Animator)this.GetComponentInChildren(typeof(Animator))).Play("Sniff");

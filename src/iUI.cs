@@ -93,9 +93,9 @@ public class iUI : MonoBehaviour
         _UIPanelT = root.FindChild("UIPanel");
         _itemIcon = root.FindChild("ItemIcon");
         workersIndicator = (Text)root.FindChild("upperPanel/panel/r6/t").gameObject.GetComponent(typeof(Text));
-        ((clickable)GameObject.Find("/Level/Background").GetComponent(typeof(clickable))).OnDown = ClickBackground;
-        ((clickable)GameObject.Find("/Level/Background").GetComponent(typeof(clickable))).OnIn = InBackground;
-        ((clickable)GameObject.Find("/Level/Background").GetComponent(typeof(clickable))).OnOut = OutBackground;
+        ((clickable)GameObject.Find("/Level/Background").GetComponent(typeof(clickable))).OnDown = g => ClickBackground();
+        ((clickable)GameObject.Find("/Level/Background").GetComponent(typeof(clickable))).OnIn = g => InBackground();
+        ((clickable)GameObject.Find("/Level/Background").GetComponent(typeof(clickable))).OnOut = g => OutBackground();
         LoadLanguage(Language);
         _infoNoMoreItems = root.FindChild("InfoNoItems");
         foreach (Text label in _infoNoMoreItems.gameObject.GetComponentsInChildren(typeof(Text), true))

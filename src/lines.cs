@@ -350,8 +350,8 @@ public class ui_button : UnityEngine.MonoBehaviour
 		this.cl = ((clickable)(this.GetComponent(typeof(clickable))));
 		if ((bool)this.cl)
 		{
-			this.cl.OnDown = this.btnDown;
-			this.cl.OnUp = this.btnUp;
+			this.cl.OnDown = g => this.btnDown();
+			this.cl.OnUp = g => this.btnUp();
 		}
 	}
 	public virtual void btnDown()

@@ -8,7 +8,7 @@ public class ms_manager : GameManager
 /// Ignores every GameState and its parameters, so state changes sent to this manager have no effect
 /// here.
 /// </summary>
-public override void UpdateGameState(GameState gs, object[] param)
+public override void UpdateGameState(string level, GameState gs, object[] param)
 {
 }
 }

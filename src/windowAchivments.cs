@@ -54,18 +54,18 @@ public class windowAchivments : ui_window {
 	/// <summary>
 	/// The key must be one collected in Awake, else the dictionary lookup throws.
 	/// </summary>
-	public override Sprite GetIcon(string s){
+	public virtual Sprite GetIcon(string s){
 		return ((Image)(transform.FindChild("window/content/List/ScrollPanel").GetChild(achSprites[s]).FindChild("window/open/img")).
 		GetComponent(typeof(Image))).sprite;
 	}
 
-	public override void Close() {
+	public virtual void Close() {
 		Hide();
 	}
 	/// <summary>
 	/// The slider value is used directly as the list's vertical anchored position.
 	/// </summary>
-	public override void Drag (float value) {
+	public virtual void Drag (float value) {
 		Vector2 pos = scroll.anchoredPosition;
 		pos.y = value;
 		scroll.anchoredPosition = pos;
@@ -123,7 +123,7 @@ public class windowAchivments : ui_window {
 	public override void OnWindowShowEnd() {
 	}
 	
-	public override void FadeIn() {
+	public virtual void FadeIn() {
 		
 		foreach (Transform c in transform.FindChild("window/content/List/ScrollPanel")) {
 			

@@ -25,12 +25,12 @@ public class windowAreYou : ui_window {
 		clickManager.instance.Unlock();	
 		base.Hide();
 	}
-	public override void Ok(){
+	public virtual void Ok(){
 		this.Hide();
 		// Hidden first so the click lock is released before quitting.
 		Application.Quit();
 	}
-	public override void Cancel(){
+	public virtual void Cancel(){
 		this.Hide();
 	}
 }

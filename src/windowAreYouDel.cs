@@ -24,12 +24,12 @@ public class windowAreYouDel : ui_window {
 		clickManager.instance.Unlock();	
 		base.Hide();
 	}
-	public override void Ok(){
+	public virtual void Ok(){
 		this.Hide();
 		// Hidden first, so the lock is released even if deleting fails.
 		Players.instance.Delete();
 	}
-	public override void Cancel(){
+	public virtual void Cancel(){
 		this.Hide();
 	}
 }

@@ -24,12 +24,12 @@ public class windowAreYouTutorial : ui_window {
 		clickManager.instance.Unlock();	
 		base.Hide();
 	}
-	public override void Ok(){
+	public virtual void Ok(){
 		this.Hide();
 		// Hidden first so input is unlocked before the tutorial change.
 		Tutorial.instance.DontShowAgainAgree();
 	}
-	public override void Cancel(){
+	public virtual void Cancel(){
 		this.Hide();
 	}
 }

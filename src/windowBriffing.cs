@@ -69,14 +69,14 @@ public class windowBriffing : ui_window {
 		
 	}
 
-	public override void Ok(){
+	public virtual void Ok(){
 			
 			Hide();
 		
 		GameController.instance.StartGame();
 	}
 	
-	public override void BonusIn(GameObject ob){
+	public virtual void BonusIn(GameObject ob){
 		tk2dTextMesh text = (tk2dTextMesh)info.FindChild("text").GetComponent(typeof(tk2dTextMesh));
 		// The object name's characters after the third are parsed as a 1-based bonus number.
 		string str = "bonus_info." + BonusController.instance.Bonuses[UnityScript.Lang.UnityBuiltins.parseInt(ob.name.Substring(3))-1].Type.ToString();
@@ -88,7 +88,7 @@ public class windowBriffing : ui_window {
 		info.active = true;
 	}
 	
-	public override void BonusOut(GameObject ob){
+	public virtual void BonusOut(GameObject ob){
 		info.active = false;
 	}
 

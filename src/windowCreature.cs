@@ -12,10 +12,10 @@ public class windowCreature : ui_window {
 	public override void Awake(){
 		instance=this;
 	}
-	public override void Unlock(int n){	
+	public virtual void Unlock(int n){	
 		
 	}
-	public override void Ok(){
+	public virtual void Ok(){
 		
 		this.Hide();
 	}
@@ -23,7 +23,7 @@ public class windowCreature : ui_window {
 	/// <summary>
 	/// Leaving the panel closes it the same way Ok does.
 	/// </summary>
-	public override void Out(){
+	public virtual void Out(){
 		
 		this.Hide();
 	}

@@ -24,7 +24,7 @@ public class windowCredits : ui_window {
         base.Hide();
     }
 
-    public override void Ok() {
+    public virtual void Ok() {
         // Going through Hide releases the click lock.
         Hide();
     }

@@ -174,7 +174,7 @@ public class windowExtras : ui_window
 		base.Hide();
 	}
 
-	public override void Ok()
+	public virtual void Ok()
 	{
 		Hide();
 	}

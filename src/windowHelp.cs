@@ -40,7 +40,7 @@ public class windowHelp : ui_window
 		base.Hide();
 	}
 
-	public override void Ok()
+	public virtual void Ok()
 	{
 		Hide();
 	}

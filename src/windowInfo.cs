@@ -32,7 +32,7 @@ public class windowInfo : ui_window
 		base.Hide();
 	}
 
-	public override void Ok()
+	public virtual void Ok()
 	{
 	}
 }

@@ -23,33 +23,33 @@ public class windowLooser : ui_window
         base.Hide();
     }
     
-    public override void Map()
+    public virtual void Map()
     {
         SceneController.instance.SetScene(Scene.Map);
         Hide();
     }
     
-    public override void ContinueGame()
+    public virtual void ContinueGame()
     {
         TimerController.instance.ContinueGame();
         Hide();
     }
     
-    public override void Menu()
+    public virtual void Menu()
     {
         SceneController.instance.SetScene(Scene.MainMenu);
         Hide();
     }
     
-    public override void Restart()
+    public virtual void Restart()
     {
         // Hides first so the click lock is released before the loading scene takes over.
         Hide();
         SceneController.instance.SetScene(Scene.Loading);
     }
     
-    public override void Continue() { Hide(); }
+    public virtual void Continue() { Hide(); }
     
-    public override void LoadLevel() {}
+    public virtual void LoadLevel() {}
     
 }

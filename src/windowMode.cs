@@ -14,7 +14,7 @@ public class windowMode : ui_window
 
     public override void Awake() { base.Awake(); instance = this; }
 
-    public override void Show(bool map)
+    public virtual void Show(bool map)
     {
         // Chooses which map scene opens after the first difficulty pick: true gives Map, false
         // gives MapCE.
@@ -33,7 +33,7 @@ public class windowMode : ui_window
     }    
     public override void Hide() { base.Hide(); }
 
-    public override void Ok()
+    public virtual void Ok()
     {
         // On the first pick the mode is stored directly and no replay prompt is shown.
         if (iUI.instance.Difficult == -1)
@@ -58,23 +58,23 @@ public class windowMode : ui_window
         
     }
             
-    public override void SetSelectedMode() { iUI.instance.Difficult = mode; }
-    public override void OnReplay() { SetSelectedMode(); Hide(); windowInGameMenu.instance.Hide(); windowOptions.instance.Hide();}
+    public virtual void SetSelectedMode() { iUI.instance.Difficult = mode; }
+    public virtual void OnReplay() { SetSelectedMode(); Hide(); windowInGameMenu.instance.Hide(); windowOptions.instance.Hide();}
 
-    public override void UpdateSelect()
+    public virtual void UpdateSelect()
     {
         // Each toggle's name must parse as an integer mode (0, 1 or 2), otherwise int.Parse
         // throws.
         foreach (Toggle t in GetComponentsInChildren(typeof(Toggle),true)) t.isOn = int.Parse(t.name) == mode;
     }
     
-    public override void Close() { Hide(); }
+    public virtual void Close() { Hide(); }
 
     /// <summary>
     /// Toggle groups also report false for the toggle being switched off, so only a true value sets
     /// the mode.
     /// </summary>
-    public override void setEasy(bool value) { if (value) mode = 0; }
-    public override void setNormal(bool value) { if (value) mode = 1; }
-    public override void setSetHard(bool value) { if (value) mode = 2; }
+    public virtual void setEasy(bool value) { if (value) mode = 0; }
+    public virtual void setNormal(bool value) { if (value) mode = 1; }
+    public virtual void setSetHard(bool value) { if (value) mode = 2; }
 }

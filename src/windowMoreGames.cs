@@ -11,7 +11,7 @@ public class windowMoreGames : ui_window
     
     public override void Awake() { base.Awake(); instance = this; }
     
-    public override void Show(string m)
+    public virtual void Show(string m)
     {
         // The message is used as the URL opened on Ok.
         message = m;
@@ -29,13 +29,13 @@ public class windowMoreGames : ui_window
         clickManager.instance.Unlock();
         base.Hide();
     }
-    public override void Ok()
+    public virtual void Ok()
     {
         // Hides before opening the URL so the click lock is released even if the app loses focus.
         Hide();
         Application.OpenURL(message);
     }
     
-    public override void Cancel() { Hide(); }
+    public virtual void Cancel() { Hide(); }
     
 }

@@ -35,7 +35,7 @@ public class windowNewPlayer : ui_window
         base.Show();
     }
 
-    public override IEnumerator SetActive()
+    public virtual IEnumerator SetActive()
     {
         yield return null;
         
@@ -43,7 +43,7 @@ public class windowNewPlayer : ui_window
         inputText.Select();
     }
     
-    public override void ShowCapital() { EnterCapital = true; Show(); }
+    public virtual void ShowCapital() { EnterCapital = true; Show(); }
     
     public override void Hide()
     {
@@ -58,7 +58,7 @@ public class windowNewPlayer : ui_window
         base.Hide();
     }
     
-    public override void Ok()
+    public virtual void Ok()
     {
         if (inputText.text.Trim() == string.Empty) iUI.instance.ShowNotification("UI.BlankName");
         else if (EnterCapital) Hide();
@@ -74,6 +74,6 @@ public class windowNewPlayer : ui_window
         }
     }
     
-    public override void Cancel() { Hide(); }
+    public virtual void Cancel() { Hide(); }
     
 }

@@ -76,11 +76,11 @@ public class windowOptions : ui_window
         LogStats();
     }
     
-    public override void Log(string s)
+    public virtual void Log(string s)
     {
     }
     
-    public override void LogStats()
+    public virtual void LogStats()
     {
         Log("native: ("+native.width+", "+native.height+")");
         Log("windowed: ("+windowed.width+", "+windowed.height+")");
@@ -89,9 +89,9 @@ public class windowOptions : ui_window
         Log("full: "+full);
     }
     
-    public override void TestButton() { print(1); }
+    public virtual void TestButton() { print(1); }
     
-    public override void fullScreen(bool b)
+    public virtual void fullScreen(bool b)
     {
         if (b)  StartCoroutine(changeResolution(native.width, native.height, true));
         else  StartCoroutine(changeResolution(windowed.width, windowed.height, false));
@@ -177,7 +177,7 @@ public class windowOptions : ui_window
 #endregion    
     }
     
-    public override IEnumerator changeResolution(int w, int h, bool fs)
+    public virtual IEnumerator changeResolution(int w, int h, bool fs)
     {
         Log("changeResolution: "+new Vector2(w,h)+", fs: "+fs);
 
@@ -208,7 +208,7 @@ public class windowOptions : ui_window
         ClearReg();
     }
     
-    public override void ClearReg()
+    public virtual void ClearReg()
     {
         if (Players.instance != null)
         {
@@ -242,7 +242,7 @@ public class windowOptions : ui_window
         base.Hide();
     }
 
-    public override void SaveSettings()
+    public virtual void SaveSettings()
     {
         restore_volMuz = config.volMuz;
         restore_volSnd = config.volSnd;
@@ -262,7 +262,7 @@ public class windowOptions : ui_window
         cursor.instance.UpdateCursor();
     }
     
-    public override void RestoreSettings()
+    public virtual void RestoreSettings()
     {
         config.volMuz = restore_volMuz;
         config.volSnd = restore_volSnd;
@@ -291,7 +291,7 @@ public class windowOptions : ui_window
         cursor.instance.UpdateCursor();
     }
     
-    public override void DrawCheckBox()
+    public virtual void DrawCheckBox()
     {
         ((Toggle)transform.Find("window/content/up/checkboxes/fullscreen").GetComponent(typeof(Toggle))).isOn = config.FullScreen;
         ((Toggle)transform.Find("window/content/up/checkboxes/customcursor").GetComponent(typeof(Toggle))).isOn = config.CustomCursor;
@@ -300,7 +300,7 @@ public class windowOptions : ui_window
         ((Toggle)transform.Find("window/content/up/checkboxes/showtutorial").GetComponent(typeof(Toggle))).isOn = Tutorial.instance.dontShowAgain;
     }
     
-    public override IEnumerator DrawSliders()
+    public virtual IEnumerator DrawSliders()
     {
         ((Slider)transform.Find("window/content/up/sliders/volume_sound").GetComponent(typeof(Slider))).value = config.volSnd;
         ((Slider)transform.Find("window/content/up/sliders/volume_music").GetComponent(typeof(Slider))).value = config.volMuz;
@@ -328,20 +328,20 @@ public class windowOptions : ui_window
     /// <summary>
     /// Slider values are truncated to int, so 0.9 becomes 0.
     /// </summary>
-    public override void setMusicVolume(float value) { config.volMuz = (int)value; bgMusic.inst.setVolMus(); }
+    public virtual void setMusicVolume(float value) { config.volMuz = (int)value; bgMusic.inst.setVolMus(); }
     
-    public override void setSFXVolume(float value) { config.volSnd = (int)value; bgMusic.inst.setVolMus(); }
+    public virtual void setSFXVolume(float value) { config.volSnd = (int)value; bgMusic.inst.setVolMus(); }
     
 
-    public override void setVoiceVolume(float value) { config.volVoi = (int)value; bgMusic.inst.setVolMus(); }
+    public virtual void setVoiceVolume(float value) { config.volVoi = (int)value; bgMusic.inst.setVolMus(); }
 
-    public override void onSFXSliderDragEnd() { bgMusic.inst.play("testSound"); }
+    public virtual void onSFXSliderDragEnd() { bgMusic.inst.play("testSound"); }
     
-    public override void onVoiceSliderDragEnd() { bgMusic.inst.play("testVoice"); }
+    public virtual void onVoiceSliderDragEnd() { bgMusic.inst.play("testVoice"); }
 
-    public override void setFullscreen(bool value) { config.FullScreen = value; checkFullScreen(); }
+    public virtual void setFullscreen(bool value) { config.FullScreen = value; checkFullScreen(); }
     
-    public override void checkFullScreen()
+    public virtual void checkFullScreen()
     {
         if (!config.FullScreen)
         {
@@ -355,17 +355,17 @@ public class windowOptions : ui_window
         }
     }
     
-    public override void setCustomCursor(bool value) { config.CustomCursor = value; cursor.instance.UpdateCursor(); }
+    public virtual void setCustomCursor(bool value) { config.CustomCursor = value; cursor.instance.UpdateCursor(); }
     
-    public override void setShowIntro(bool value) { config.showIntro = value; }
+    public virtual void setShowIntro(bool value) { config.showIntro = value; }
     
-    public override void setShowTutorial(bool value) { Tutorial.instance.dontShowAgain = value; }
+    public virtual void setShowTutorial(bool value) { Tutorial.instance.dontShowAgain = value; }
     
-    public override void GameMode() { windowMode.instance.Show(); }
+    public virtual void GameMode() { windowMode.instance.Show(); }
     
-    public override void Credits() { windowCredits.instance.Show(); }
+    public virtual void Credits() { windowCredits.instance.Show(); }
     
-    public override void Ok()
+    public virtual void Ok()
     {
         // Turning the tutorial back on during a loaded level needs a replay to take effect, so the
         // player is asked first.
@@ -377,7 +377,7 @@ public class windowOptions : ui_window
         }
     }
     
-    public override void Cancel()
+    public virtual void Cancel()
     {
         RestoreSettings();
         Hide();
@@ -386,5 +386,5 @@ public class windowOptions : ui_window
     /// <summary>
     /// Closes this window, the in-game menu and options before the replay loads the scene.
     /// </summary>
-    public override void OnReplay() { Players.instance.SaveXml(); Hide(); windowInGameMenu.instance.Hide(); instance.Hide();}
+    public virtual void OnReplay() { Players.instance.SaveXml(); Hide(); windowInGameMenu.instance.Hide(); instance.Hide();}
 }

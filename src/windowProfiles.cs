@@ -25,25 +25,25 @@ public class windowProfiles : ui_window
         base.Hide();
     }
     
-    public override void Add()
+    public virtual void Add()
     {
         // At most 10 players may exist.
         if (Players.instance.UserCount < 10) windowNewPlayer.instance.Show();
         else iUI.instance.ShowNotification("UI.MaxPlayers");
     }
     
-    public override void Select()
+    public virtual void Select()
     {
        Players.instance.SetSelectedAsActive();
        Hide();
     }
     
-    public override void Delete()
+    public virtual void Delete()
     {
         // The last player cannot be deleted, so at least one always remains.
         if (Players.instance.UserCount == 1) iUI.instance.ShowNotification("UI.CantDelete");
         else windowAreYouDel.instance.Show();
     }
     
-    public override void Close() { Hide(); }
+    public virtual void Close() { Hide(); }
 }

@@ -16,7 +16,7 @@ public class windowReplay : ui_window
     
     public override void Awake() { base.Awake(); instance = this; }
     
-    public override void Show(ui_window w, string s, _onReplay f)
+    public virtual void Show(ui_window w, string s, _onReplay f)
     {
         sender = w;
         func = f;
@@ -41,7 +41,7 @@ public class windowReplay : ui_window
         base.Hide();
     }   
     
-    public override void Ok()
+    public virtual void Ok()
     {
         // The callback runs before Hide clears it, and the loading scene is always entered
         // afterwards.
@@ -51,5 +51,5 @@ public class windowReplay : ui_window
         SceneController.instance.SetScene(Scene.Loading);
     }
 
-    public override void Cancel() { Hide(); }
+    public virtual void Cancel() { Hide(); }
 }

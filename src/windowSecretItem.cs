@@ -10,7 +10,7 @@ public class windowSecretItem : ui_window
 
     public override void Awake() { base.Awake(); instance = this; }
     
-    public override void Show(string name)
+    public virtual void Show(string name)
     {
         clickManager.instance.Lock(transform);
         
@@ -29,5 +29,5 @@ public class windowSecretItem : ui_window
         base.Hide();
     }
     
-    public override void Ok() { Hide(); }
+    public virtual void Ok() { Hide(); }
 }

@@ -10,7 +10,7 @@ public class windowTableOfRecords : ui_window
     
         public override void Awake() { base.Awake(); instance = this; }
 
-        public override void CreateList()
+        public virtual void CreateList()
         {
             // Resets the scale in case it was changed while the window was hidden.
             transform.localScale = Vector3.one;
@@ -64,5 +64,5 @@ public class windowTableOfRecords : ui_window
             base.Hide();
         }
         
-        public override void Close() { Hide(); }
+        public virtual void Close() { Hide(); }
 }

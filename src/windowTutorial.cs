@@ -21,15 +21,15 @@ public class windowTutorial : ui_window {
 	public override void Awake() {
 		instance = this;
 		clickable clickButton = (clickable) transform.FindChild("window/header/button_x").GetComponent("clickable");
-		clickButton.OnClick = delegate() { this.Close(); };
+		clickButton.OnClick = delegate(GameObject ob) { this.Close(); };
 		clickButton.OnIn = delegate(GameObject ob) { this.btnIn(ob); };
-		clickButton.OnOut = delegate() { this.btnOut(); };
+		clickButton.OnOut = delegate(GameObject ob) { this.btnOut(); };
 
 		checkbox = transform.FindChild("window/content/dontshow/cb");
 		clickButton = (clickable) checkbox.GetComponent("clickable");
 		clickButton.OnIn = delegate(GameObject ob) { this.btnIn(ob); };
-		clickButton.OnOut = delegate() { this.btnOut(); };
-		clickButton.OnClick = delegate() { Switch(); };
+		clickButton.OnOut = delegate(GameObject ob) { this.btnOut(); };
+		clickButton.OnClick = delegate(GameObject ob) { Switch(); };
 		base.OnEnable();
 	}
 
@@ -37,7 +37,7 @@ public class windowTutorial : ui_window {
 	/// Only one button is lit at a time. A still-lit button is cleared first so its "hl" child
 	/// doesn't stay visible.
 	/// </summary>
-	public override void btnIn(GameObject ob) {
+	public virtual void btnIn(GameObject ob) {
 		if (btn) btnOut();
 		btn = ob.transform;
 		Color color = ((tk2dSprite) btn.FindChild("hl").GetComponent(typeof(tk2dSprite))).color;
@@ -48,18 +48,18 @@ public class windowTutorial : ui_window {
 	/// <summary>
 	/// Needs btn to be set. Clearing it lets the next btnIn skip the extra btnOut.
 	/// </summary>
-	public override void btnOut() {
+	public virtual void btnOut() {
 		Color color = ((tk2dSprite) btn.FindChild("hl").GetComponent(typeof(tk2dSprite))).color;
 		color.a = 0;
 		((tk2dSprite) btn.FindChild("hl").GetComponent(typeof(tk2dSprite))).color = color;
 		btn = null;
 	}
 
-	public override void Switch() {
+	public virtual void Switch() {
 		Check();
 	}
 
-	public override void Check() {
+	public virtual void Check() {
 	}
 
 	public override void Show() {
@@ -81,6 +81,6 @@ public class windowTutorial : ui_window {
 		base.Hide();
 	}
 
-	public override void Close() {
+	public virtual void Close() {
 	}
 }

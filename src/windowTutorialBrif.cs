@@ -27,7 +27,7 @@ public class windowTutorialBrif : ui_window {
 		base.Hide();
 	}
 
-	public override void Ok() {
+	public virtual void Ok() {
 		clickManager.instance.Unlock();
 	}
 }

@@ -55,7 +55,7 @@ public class windowWinner : ui_window {
 	/// gives slots 184 and 204 and padding 212/3 = 70. Ok sits at x = -300+70+92 = -138 and replay
 	/// at 300-70-102 = 128.
 	/// </summary>
-	public override void FitButtons() {
+	public virtual void FitButtons() {
 		Transform ok = transform.FindChild("window/footer/button_ok");
 		Transform replay = transform.FindChild("window/footer/button_replay");
 		ui_button okButton = (ui_button) ok.GetComponent(typeof(ui_button));
@@ -79,12 +79,12 @@ public class windowWinner : ui_window {
 		replay.localPosition = replayPosition;
 	}
 
-	public override void Restart() {
+	public virtual void Restart() {
 		Hide();
 		SceneController.instance.SetScene(Scene.Loading);
 	}
 
-	public override void LoadLevel() {
+	public virtual void LoadLevel() {
 	}
 
 
@@ -122,7 +122,7 @@ public class windowWinner : ui_window {
 		base.Hide();
 	}
 
-	public override void Ok() {
+	public virtual void Ok() {
 		Hide();
 		// Two named levels end in an intro-scene outro. Every other level returns to the map.
 		if (GameController.instance.LevelName == "mslevel40") {
@@ -140,7 +140,7 @@ public class windowWinner : ui_window {
 	/// Shows or hides the cup parts, but the animator is always started on "cup_anim" and frozen at
 	/// speed 0. PlayCup unfreezes it only for 3 stars.
 	/// </summary>
-	public override object Cup {
+	public virtual object Cup {
 		set {
 			transform.FindChild("window/content/up/cup_anim/cup_light").active = RuntimeServices.UnboxBoolean(value);
 			transform.FindChild("window/content/up/cup_anim/cup").active = RuntimeServices.UnboxBoolean(value);
@@ -153,7 +153,7 @@ public class windowWinner : ui_window {
 		}
 	}
 
-	public override void PlayCup() {
+	public virtual void PlayCup() {
 		if (stars == 3) ((Animator) transform.FindChild("window/content/up/cup_anim").GetComponent(typeof(Animator))).speed = 1F;
 	}
 
@@ -316,7 +316,7 @@ public class windowWinner : ui_window {
 		}
 	}
 
-	public override void HideStars() {
+	public virtual void HideStars() {
 	}
 
 	/// <summary>
@@ -403,7 +403,7 @@ public class windowWinner : ui_window {
 		f3.active = false;
 	}
 #endregion Fireworks
-	public override void Shake() {
+	public virtual void Shake() {
 		// The first child must carry an Animator with a "shake" state.
 		Transform window = transform.GetChild(0);
 		Animator a = (Animator) window.GetComponent(typeof(Animator));
