@@ -42,6 +42,7 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(componentType, true);
 			c.gameObject = this;
 			comps.Add(c);
+			if (componentType.Assembly != Engine.Assembly) Serialized(c);
 			if (blank && componentType.Assembly != Engine.Assembly) FillBlanks(c);
 			if (c is MonoBehaviour m)
 			{
@@ -112,6 +113,20 @@ namespace UnityEngine
 			if (!blank || destroyed || t.Assembly != Engine.Assembly || t.IsAbstract || !typeof(Component).IsAssignableFrom(t)
 				|| typeof(Transform).IsAssignableFrom(t) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
 			return AddComponent(t);
+		}
+
+		// As Unity's serializer leaves a new game component: its serialized strings, arrays and lists are never null.
+		static void Serialized(Component c)
+		{
+			for (var t = c.GetType(); t != null && t.Assembly != Engine.Assembly; t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					var ft = f.FieldType;
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(c) != null) continue;
+					if (ft == typeof(string)) f.SetValue(c, "");
+					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+				}
 		}
 
 		// What the scene's inspector would have set on a game component: public or [SerializeField] fields of an engine
