@@ -2,6 +2,7 @@
 // the player program does, and plays typed commands through the player's own interpreter.
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityHost;
 using Xunit;
 
@@ -18,9 +19,12 @@ public abstract class GameTest : IDisposable {
 	}
 
 	void Start() {
-		Host.Start();
+		Host.Start(Assets());
 		Host.Frames(2);
 	}
+
+	// The Assets folder beside the tests, wherever they were built.
+	static string Assets([CallerFilePath] string file = "") => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../../Assets"));
 
 	// Quits and starts the game again on the same player data.
 	protected void Restart() {
