@@ -629,24 +629,16 @@ public class Achievements : MonoBehaviour {
 
 	/// <summary>
 	/// Keyed by the active user's name, so two users with the same name share one record. Requires
-	/// Players.instance.ActiveUser to be non-null.
+	/// Players.instance.ActiveUser to be non-null. A user's record is first taken from the player data.
 	/// </summary>
 	public virtual AchievementScores Score {
 		get {
 			if (!Scores.ContainsKey(Players.instance.ActiveUser.name))
-				Scores.Add(Players.instance.ActiveUser.name, new AchievementScores());
+				Scores.Add(Players.instance.ActiveUser.name, Players.instance.ActiveUser.achievements ?? new AchievementScores());
 			return Scores[Players.instance.ActiveUser.name];
 		}
 	}
 
-
-	/// <summary>
-	/// Every Start zeroes all progress for the active user, including any deserialized Scores entry
-	/// for that user.
-	/// </summary>
-	public virtual void Start() {
-		Reset();
-	}
 
 	/// <summary>
 	/// Clears counters, totals and flags for the current user only. Other users' entries are left

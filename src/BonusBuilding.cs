@@ -54,10 +54,6 @@ public class BonusBuilding : BuildingComponent
 		UpdateLevel = updateLevel;
 		Delete = onDelete;
 		
-		// Setting Level runs updateLevel through the delegate assigned above, so this order starts
-		// the charging state.
-		Level = 0;
-		
 		string tname = transform.name;
 		// Any name other than Coffeemaker falls back to haste, so bonusType is never undefined
 		// past this point.

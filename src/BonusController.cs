@@ -200,7 +200,7 @@ public class BonusController : MonoBehaviour {
 				var main = bc[i] as Main;
 				// Only a Main whose bonus worker is waiting loses it; if none is waiting, the
 				// extra worker is kept.
-				if(main && main.bonusWorker.CurrentState == Worker.State.Wait) {
+				if(main && main.bonusWorker && main.bonusWorker.CurrentState == Taxman.State.Wait) {
 					main.DelBonusWorker();
 					UnitsController.instance.CalculateWorkers();
 					break;

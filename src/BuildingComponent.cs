@@ -268,16 +268,7 @@ public class BuildingComponent : MonoBehaviour
 
     public virtual GiveItem selectedItem
     {
-        get
-        {
-            // The getter always returns the first give item of the current level; the setter
-            // writes a separate field that this getter never reads.
-            return
-                building.LevelParams[Level].GiveItems != null &&
-                (building.LevelParams[Level].GiveItems as Array).Length > 0
-                    ? building.LevelParams[Level].GiveItems[0]
-                    : null;
-        }
+        get { return _selectedItem; }
         set { _selectedItem = value; }
     }
 
@@ -1071,13 +1062,8 @@ public class BuildingComponent : MonoBehaviour
         get
         {
             int[] select = building.LevelParams[Level].Give;
-            // Reading Give consumes selectedResource, so a second read falls back to the first
-            // exchange or the level Give.
             if (selectedResource != null)
-            {
                 select = selectedResource.Give;
-                selectedResource = null;
-            }
             else if ((building.LevelParams[Level].ExchangeResources as Array).Length > 0)
                 select = building.LevelParams[Level].ExchangeResources[0].Give;
 
@@ -1235,6 +1221,7 @@ public class BuildingComponent : MonoBehaviour
             // 6 entries.
             if ((Give as Array).Length == 6 && Give[5] > 0)
                 UIAnim.instance.ResourceFly(Give, this, true, 10);
+            selectedResource = null;
 
             if (building.LevelParams[Level].Delete)
             {
@@ -1402,7 +1389,7 @@ public class BuildingComponent : MonoBehaviour
             {
                 bool needResources = iUI.instance.IsEnaughResources(Cost);
 
-                // Give[5] above 0 is checked first; this reads Give and clears selectedResource.
+                // Give[5] above 0 is checked first.
                 if (Give[5] > 0)
                     newStatus = StatusIconType.happy;
                 else if (needResources)

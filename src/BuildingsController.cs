@@ -184,8 +184,7 @@ public class BuildingsController : MonoBehaviour {
 	}
 	
 	public virtual DelAnimType SelectDelAnim(BuildingComponent building) {
-		// This checks the controller's own object for a MoveComponent, not the building's.
-		if ((MoveComponent)GetComponent(typeof(MoveComponent))) return DelAnimType.Move;
+		if ((MoveComponent)building.GetComponent(typeof(MoveComponent))) return DelAnimType.Move;
 		switch (building.building.Name) {
 		case "FOOD": case "restree": case "resWater": case "resCrystal":
 			return DelAnimType.Bulk;
@@ -356,7 +355,7 @@ public class BuildingsController : MonoBehaviour {
 				if (item==string.Empty) continue;
 				if (bl.Level>n++) continue;
 				if (new ItemParam(item).id==i) return bl;
-				foreach (GiveItem gi in bl.building.LevelParams[bl.Level].GiveItems)
+				foreach (GiveItem gi in bl.building.LevelParams[bl.Level].GiveItems ?? new GiveItem[0])
 					if (new ItemParam(gi.Name).id==i) return bl;
 			}
 		}
@@ -386,7 +385,7 @@ public class BuildingsController : MonoBehaviour {
 				if (new ItemParam(i).id==item)
 					rslt=ArrayAdd(rslt,bl);
 				else
-				foreach (GiveItem gi in bl.building.LevelParams[bl.Level].GiveItems)
+				foreach (GiveItem gi in bl.building.LevelParams[bl.Level].GiveItems ?? new GiveItem[0])
 					if (new ItemParam(gi.Name).id==item)
 						rslt=ArrayAdd(rslt,bl);
 			}

@@ -35,13 +35,13 @@ public class CEBook : BuildingComponent {
         bool isU;
         bool isCE;
             try{
-              isU = GameController.instance.LevelName.ToUpper().StartsWith("MSLEVEL");
-              isCE = GameController.instance.LevelName.ToUpper().StartsWith("MSCELEVEL");
-              // The level number follows the prefix: 7 characters for MSLEVEL, 9 for MSCELEVEL.
-              if(isU) num = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(7));
-              else if(isCE) num = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(9));
+              isU = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
+              isCE = GameController.instance.LevelName.ToUpper().StartsWith("EL4CELEVEL");
+              // The level number follows the prefix: 8 characters for EL4LEVEL, 10 for EL4CELEVEL.
+              if(isU) num = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(8));
+              else if(isCE) num = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(10));
               else return false;
-              // MSCE levels use flags from 40 up; level n reads index offset+n-1, so MSLEVEL3
+              // CE levels use flags from 40 up; level n reads index offset+n-1, so EL4LEVEL3
               // reads index 2.
               return !CEController.instance.CollectObjects[(isCE?40:0) + num-1];
             }

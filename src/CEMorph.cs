@@ -55,12 +55,12 @@ public class CEMorph : BuildingComponent
 			bool h2 = false;
 			try
 			{
-				h1 = GameController.instance.LevelName.ToUpper().StartsWith("MSLEVEL");
-				h2 = GameController.instance.LevelName.ToUpper().StartsWith("MSCELEVEL");
+				h1 = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
+				h2 = GameController.instance.LevelName.ToUpper().StartsWith("EL4CELEVEL");
 				if (h1)
-					i = int.Parse(GameController.instance.LevelName.Substring(7));
+					i = int.Parse(GameController.instance.LevelName.Substring(8));
 				else if (h2)
-					i = int.Parse(GameController.instance.LevelName.Substring(9));
+					i = int.Parse(GameController.instance.LevelName.Substring(10));
 				else return -1;
 				return (h2 ? 40 : 0) + i;
 			}
@@ -106,12 +106,12 @@ public class CEMorph : BuildingComponent
 			bool h2 = false;
 			int i = 0;
 
-			h1 = GameController.instance.LevelName.ToUpper().StartsWith("CFA2LEVEL");
-			h2 = GameController.instance.LevelName.ToUpper().StartsWith("CFA2CELEVEL");
+			h1 = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
+			h2 = GameController.instance.LevelName.ToUpper().StartsWith("EL4CELEVEL");
 			if (h1)
-				i = int.Parse(GameController.instance.LevelName.Substring(9));
+				i = int.Parse(GameController.instance.LevelName.Substring(8));
 			else if (h2)
-				i = int.Parse(GameController.instance.LevelName.Substring(11));
+				i = int.Parse(GameController.instance.LevelName.Substring(10));
 			else return false;
 			// Visible only while not yet collected; an unrecognised level name hides it.
 			return !CEController.instance.MorphObjects[(h2 ? 40 : 0) + i - 1];

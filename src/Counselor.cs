@@ -261,9 +261,8 @@ public class Counselor : Unit
 			if (!icon)
 			{
 				icon = Instantiate(Res.instance.prefabUnitIcon);
-				// The icon name also forms the sprite path, so it loads the same sprite path as
-				// the other helper's icon.
-				icon.name = "aerin_icon";
+				// The icon name also forms the sprite path.
+				icon.name = "counselor_icon";
 				Sprite sprite = (Sprite)Resources.Load("Art/GUI/Icons/units/"+icon.name, typeof(Sprite));
 				(icon.GetComponent(typeof(SpriteRenderer)) as  SpriteRenderer).sprite = sprite;
 				icon.transform.SetParent(transform.parent);

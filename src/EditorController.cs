@@ -14,6 +14,7 @@ public class EditorController : MonoBehaviour {
 	public int TexturePathThikness = 8;
 	public int TexturePathBlur = 4;
 	bool _active = false;
+	public GameObject prototype;// the prototype of a building without a prefab (CreateBuilding)
 	public virtual void Awake(){
 		instance=this;
 	}
@@ -30,25 +31,24 @@ public class EditorController : MonoBehaviour {
 	public virtual void AddDragBuilding(BuildingComponent b){
 	}
 	/// <summary>
-	/// A prototype for a building that has a config but no prefab: children Level0..Level(n-1)
-	/// showing the image, and a click box _colliders/c0. Init is left to the caller
-	/// (BuildingsController.Add).
+	/// A prototype for a building that has a config but no prefab: a copy of the prototype with one skin
+	/// holding Level0..Level(n-1), which show the image, and a click box _colliders/c0; the component is the
+	/// game class named like the building where there is one, else a plain BuildingComponent. Init is
+	/// left to the caller (BuildingsController.Add).
 	/// </summary>
 	public virtual GameObject CreateBuilding(Building b, string imagepath){
-		GameObject ob=new GameObject(b.Name);
+		GameObject ob=(GameObject)Instantiate(prototype);
+		ob.name=b.Name;
+		Transform skin=ob.transform.Find("_skins/prototype");
 		Sprite s=(Sprite)Resources.Load(imagepath,typeof(Sprite));
-		for(int i=0;i<b.Levels;i++){
-			GameObject l=new GameObject("Level"+i);
-			l.transform.SetParent(ob.transform);
-			((SpriteRenderer)l.AddComponent(typeof(SpriteRenderer))).sprite=s;
-		}
-		GameObject cs=new GameObject("_colliders");
-		cs.transform.SetParent(ob.transform);
-		GameObject c0=new GameObject("c0");
-		c0.transform.SetParent(cs.transform);
-		BoxCollider box=(BoxCollider)c0.AddComponent(typeof(BoxCollider));
-		if(s) box.size=new Vector3(s.rect.width,s.rect.height,1);
-		ob.AddComponent(typeof(BuildingComponent));
+		for(int i=0;i<b.Levels;i++) ((SpriteRenderer)skin.Find("Level"+i).GetComponent(typeof(SpriteRenderer))).sprite=s;
+		BoxCollider box=(BoxCollider)skin.Find("_colliders/c0").GetComponent(typeof(BoxCollider));
+		// A blank image has no size: the box is then the prototype's 100 px.
+		box.size=s && s.rect.width>0?new Vector3(s.rect.width,s.rect.height,1):new Vector3(100,100,1);
+		System.Type t=System.Type.GetType(b.Name);
+		ob.AddComponent(t!=null && t.IsSubclassOf(typeof(BuildingComponent))?t:typeof(BuildingComponent));
+		// Tillian's house: its recipe slots UI/0..2 and the two ingredient slots of UI/mini are clicked.
+		if(t==typeof(TillianHouse)) foreach(string p in new string[]{"UI/0","UI/1","UI/2","UI/mini/0","UI/mini/1"}) ob.transform.Find(p).gameObject.AddComponent(typeof(clickable));
 		return ob;
 	}
 }

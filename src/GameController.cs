@@ -94,6 +94,9 @@ public class GameController : MonoBehaviour
 		ScoreController.instance.Reset();
 		CraftingPanel.instance.Reset();
 		FireController.instance.Reset();
+		Actions = new ActionTrigger[0];
+		foreach (MultyItem m in MultyItemPanel.instance.MultyItems) Destroy(m.T.gameObject);
+		MultyItemPanel.instance.MultyItems = new MultyItem[0];
 		ResDropped[] droppedResources = (ResDropped[])FindObjectsOfType(typeof(ResDropped));
 		var uj = 0;
 		while ((uj) < droppedResources.Length)
@@ -2049,6 +2052,7 @@ public class GameController : MonoBehaviour
 		if ((ob) != false)
 		{
 			TasksController.instance.CheckEvent(ob, gs);
+			CheckAction(ob, gs);
 			// The bandit ALL-deleted event fires only when no remaining bandit's MoveComponent has
 			// home == -1.
 			if ((ob.building.Name == "bandit") != false)

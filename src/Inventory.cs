@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The items the player holds, by id with counts, and how many of each were picked up in the level.
@@ -21,6 +22,7 @@ public class Inventory : MonoBehaviour {
 		_items.Clear();
 		_collected.Clear();
 		preloadedItems=string.Empty;
+		UpdateUI();
 	}
 	public virtual void SetupPreloadedItems(){
 		foreach(string s in preloadedItems.Split(';')){
@@ -40,6 +42,7 @@ public class Inventory : MonoBehaviour {
 		}
 		item.count+=count;
 		if(picked) _collected[id]=GetCollectedCount(id)+count;
+		UpdateUI();
 		foreach(Action a in _onAdd.ToArray()) a();
 		return item;
 	}
@@ -59,6 +62,7 @@ public class Inventory : MonoBehaviour {
 			item.count-=ip.count<=0?1:ip.count;
 			if(item.count<=0) _items.Remove(item);
 		}
+		UpdateUI();
 	}
 	/// <summary>
 	/// Takes one of the item away.
@@ -67,6 +71,7 @@ public class Inventory : MonoBehaviour {
 		if(item==null) return;
 		item.count--;
 		if(item.count<=0) _items.Remove(item);
+		UpdateUI();
 	}
 	/// <summary>
 	/// Parses the spec; multy is set when the id is a part of a multy-item set of the level.
@@ -77,6 +82,24 @@ public class Inventory : MonoBehaviour {
 			foreach(MultyItem m in MultyItemPanel.instance.MultyItems)
 				if(m.IndexOf(ip.id)!=-1) ip.multy=true;
 		return ip;
+	}
+	/// <summary>
+	/// The panel shows one icon per held item, in a row, with its count.
+	/// </summary>
+	public virtual void UpdateUI(){
+		foreach(Transform t in transform) t.gameObject.SetActive(false);
+		for(int i=0;i<_items.Count;i++){
+			Transform t=transform.FindChild(_items[i].id);
+			if(!t){
+				t=new GameObject(_items[i].id).transform;
+				t.SetParent(transform);
+				((Image)t.gameObject.AddComponent(typeof(Image))).sprite=(Sprite)Resources.Load("Art/Inventory/ui/"+_items[i].id,typeof(Sprite));
+				new GameObject("count").AddComponent(typeof(Text)).transform.SetParent(t);
+			}
+			t.gameObject.SetActive(true);
+			t.localPosition=new Vector3(i*70,0,0);
+			((Text)t.FindChild("count").GetComponent(typeof(Text))).text=_items[i].count.ToString();
+		}
 	}
 	public virtual int GetCollectedCount(string id){
 		int n;

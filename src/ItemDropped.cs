@@ -8,6 +8,7 @@ using UnityEngine;
 /// </summary>
 [System.Serializable]
 public class ItemDropped : MonoBehaviour {
+	[System.NonSerialized]
 	public Transform ItemOwned;//слот рецепта, который этот предмет заполнит
 	string _item;
 	public virtual void SetItem(string item){

@@ -141,9 +141,7 @@ public class LevelParam
 		get {return _drop;}
 		set 
 		{	
-			// Unlike cost and give, drop takes exactly four values, even though its default holds
-			// six.
-			if(value == null || value.Length != 4)
+			if(value == null || value.Length != 6)
 			{
 				Debug.LogWarning("Wrong parameter drop!");
 				return;

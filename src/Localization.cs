@@ -101,7 +101,7 @@ public class Localization : MonoBehaviour
 	{
 		get
 		{
-			return "\\";
+			return "/";
 		}
 	}
 

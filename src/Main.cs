@@ -13,7 +13,7 @@ public class Main:BuildingComponent
 	private float doorTimer;
 	
 	public int workers;
-	public Worker bonusWorker = null;
+	public Taxman bonusWorker = null;
 	
 	private IconsController icons;
 	
@@ -94,13 +94,13 @@ public class Main:BuildingComponent
     	// Only one bonus worker at a time; a second call does nothing.
     	if(bonusWorker == null)
     	{
-    		bonusWorker = (Worker)UnitsController.instance.AddUnit(UnitType.taxman, this);
+    		bonusWorker = (Taxman)UnitsController.instance.AddUnit(UnitType.taxman, this);
 			
 			Unit[] arr = new Unit[0];
 			foreach(Unit u in UnitsController.instance.Units(this)) arr = arr.Concat(new Unit[]{u}).ToArray();
 			icons.Setup(arr, new Vector2(0, 100));
 			
-			bonusWorker.CurrentState = Worker.State.Wait; 
+			bonusWorker.CurrentState = Taxman.State.Wait; 
 
 			workers = UnitsController.instance.GetUnits(this, UnitType.taxman).Length;
     	}

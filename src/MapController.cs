@@ -1,10 +1,14 @@
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The level map (child 0 is its root). Locations are the active player's levels: first the
 /// seLevelCount main levels, named SeLevelName + 1.., then the ceLevelCount bonus levels of the
-/// collector's edition, "el4celevel" + 1... Only the first is open at the start; winning a level
-/// opens the next one.
+/// collector's edition, "el4celevel" + 1..: the level files that ship, in the order of their numbers.
+/// Only the first is open at the start; winning a level opens the next one. Each level has a
+/// button back/ui/levels/&lt;name&gt; with a lock, up to three stars and its score.
 /// </summary>
 [System.Serializable]
 public class MapController : MonoBehaviour {
@@ -13,27 +17,49 @@ public class MapController : MonoBehaviour {
 	public static MapController instance;
 
 	public string SeLevelName = "el4level";
-	public int seLevelCount = 40;
-	public int ceLevelCount = 10;
+	public int seLevelCount;
+	public int ceLevelCount;
 	/// <summary>
 	/// Set when a level is finished: the next way back to the map goes through the survey (when the
 	/// build has one); cleared when the map opens.
 	/// </summary>
 	public bool SurveyOpen;
+	private List<string> levels = new List<string>();
 
 	public virtual void Awake() {
 		instance = this;
+		seLevelCount = Shipped(SeLevelName);
+		ceLevelCount = Shipped("el4celevel");
+		foreach (string name in levels)
+			((Button)transform.FindChild("back/ui/levels/" + name).GetComponent(typeof(Button))).onClick.AddListener(delegate { btnLevel(name); });
+	}
+
+	/// <summary>
+	/// Adds the numbers of the level files named prefix + number to the map's list, in order.
+	/// </summary>
+	private int Shipped(string prefix) {
+		List<int> n = new List<int>();
+		foreach (string f in Directory.GetFiles(Path.Combine(Application.streamingAssetsPath, "Levels"), prefix + "*.xml")) {
+			int i;
+			if (int.TryParse(Path.GetFileNameWithoutExtension(f).Substring(prefix.Length), out i)) n.Add(i);
+		}
+		n.Sort();
+		foreach (int i in n) levels.Add(prefix + i);
+		return n.Count;
 	}
 
 	public virtual Location[] Locations {
 		get {
 			Players.User u = Players.instance.ActiveUser;
-			if (u.locations == null) {
-				u.locations = new Location[seLevelCount + ceLevelCount];
-				for (int i = 0; i < u.locations.Length; i++) {
-					u.locations[i].name = i < seLevelCount ? SeLevelName + (i + 1) : "el4celevel" + (i - seLevelCount + 1);
-					u.locations[i].locked = i > 0;
+			// Made on first use; kept by name when the shipped levels changed since the player was saved.
+			if (u.locations == null || u.locations.Length != levels.Count) {
+				Location[] l = new Location[levels.Count];
+				for (int i = 0; i < l.Length; i++) {
+					l[i].name = levels[i];
+					l[i].locked = i > 0;
+					if (u.locations != null) foreach (Location o in u.locations) if (o.name == levels[i]) l[i] = o;
 				}
+				u.locations = l;
 			}
 			return u.locations;
 		}
@@ -80,6 +106,12 @@ public class MapController : MonoBehaviour {
 
 	public virtual void OnOpenBegin() {
 		SurveyOpen = false;
+		foreach (Location l in Locations) {
+			Transform b = transform.FindChild("back/ui/levels/" + l.name);
+			b.FindChild("lock").gameObject.SetActive(l.locked);
+			for (int s = 1; s <= 3; s++) b.FindChild("star" + s).gameObject.SetActive(s <= l.stars);
+			((Text)b.FindChild("score").GetComponent(typeof(Text))).text = l.score.ToString();
+		}
 	}
 
 	public virtual void OnOpenEnd() {

@@ -33,7 +33,7 @@ public class MenuController : MonoBehaviour {
 		// A difficulty of -1 means none has been chosen yet, so the mode window opens first;
 		// otherwise play goes straight to the map.
 		if(iUI.instance.Difficult == -1)
-			windowMode.instance.Show();
+			windowMode.instance.Show(true);
 		else
 			SceneController.instance.SetScene(Scene.Map);
 	}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The player profiles, kept in Application.persistentDataPath/players.xml (read in Awake, written
@@ -36,6 +37,12 @@ public class Players : MonoBehaviour {
 		/// MapController.Locations of this player, made on first use.
 		/// </summary>
 		public Location[] locations;
+		/// <summary>
+		/// Achievements of this player, CE pickups (CEController) and shop purchases and coins (ShopController).
+		/// </summary>
+		public AchievementScores achievements;
+		public bool[] morphs, collects, leafs, shop;
+		public int money;
 	}
 
 	[System.Serializable]
@@ -78,11 +85,29 @@ public class Players : MonoBehaviour {
 
 	/// <summary>
 	/// The main menu shows the active player's name; set a frame later, after the menu has
-	/// translated its texts in its Start.
+	/// translated its texts in its Start. The profiles window lists the players in rows
+	/// window/content/up/list/0..9; a click on a row selects that player and lights its "hl".
 	/// </summary>
 	public virtual IEnumerator Start() {
+		for (int i = 0; i < 10; i++) {
+			int n = i;
+			((Button)ListRow(i).GetComponent(typeof(Button))).onClick.AddListener(delegate { selected = n; UpdateList(); });
+		}
+		UpdateList();
 		yield return null;
 		if (UserCount > 0) SetMainMenuUserName();
+	}
+
+	private Transform ListRow(int i) {
+		return windowProfiles.instance.transform.FindChild("window/content/up/list/" + i);
+	}
+
+	public virtual void UpdateList() {
+		for (int i = 0; i < 10; i++) {
+			ListRow(i).gameObject.SetActive(i < UserCount);
+			if (i < UserCount) ((Text)ListRow(i).GetComponent(typeof(Text))).text = Users[i].name;
+			ListRow(i).FindChild("hl").gameObject.SetActive(i == selected);
+		}
 	}
 
 	public virtual User ActiveUser {
@@ -107,6 +132,7 @@ public class Players : MonoBehaviour {
 		u.name = name;
 		Users.Add(u);
 		selected = Users.Count - 1;
+		UpdateList();
 		SaveXml();
 	}
 
@@ -126,6 +152,7 @@ public class Players : MonoBehaviour {
 			UserSettings.instance.Load();
 		} else if (selected < active) active--;
 		selected = active;
+		UpdateList();
 		SaveXml();
 	}
 
@@ -152,6 +179,12 @@ public class Players : MonoBehaviour {
 		u.customCursor = config.CustomCursor;
 		u.showIntro = config.showIntro;
 		u.dontShowAgain = Tutorial.instance.dontShowAgain;
+		u.achievements = Achievements.instance.Score;
+		u.morphs = CEController.instance.MorphObjects;
+		u.collects = CEController.instance.CollectObjects;
+		u.leafs = CEController.instance.Leafs;
+		u.shop = ShopController.instance.builded;
+		u.money = ShopController.instance.money;
 		Data d = new Data();
 		d.active = active;
 		d.users = Users.ToArray();

@@ -1,5 +1,7 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
 /// The start. Unity would load the one scene, which is not here: this creates the scene's root objects from a blank
@@ -14,7 +16,19 @@ public static class SceneStart {
 		Wake(Root("GameModes", typeof(GameModes)));
 		Wake(Root("Players", typeof(Players), typeof(UserSettings), typeof(ScoreController)));
 		Wake(Root("Sound", typeof(SoundManager), typeof(bgMusic), typeof(CallSound)));
-		Wake(Root("Res", typeof(Res), typeof(cursor)));
+		// The cursor shows one of its children only: the registry's prefabs are not among them.
+		Wake(Root("cursor", typeof(cursor)));
+		var res = (Res)Root("Res", typeof(Res)).GetComponent(typeof(Res));
+		// A prefab is an asset, not a scene object: this one waits in an inactive folder, out of FindObjectsOfType's reach.
+		res.prefabItemDropped.transform.SetParent(res.transform.Find("prefabs"));
+		res.prefabItemDropped.transform.parent.gameObject.SetActive(false);
+		res.prefabItemDropped.AddComponent(typeof(ItemDropped));
+		res.craftingItem.AddComponent(typeof(craftingItem));
+		res.multyItem.AddComponent(typeof(craftingItem));
+		res.prefabResourceDropped = (GameObject)Resources.Load("Prefabs/prefabResourceDropped", typeof(GameObject));
+		res.prefabResourceDropped.AddComponent(typeof(ResDropped));
+		res.prefabResourceDropped.transform.GetChild(0).gameObject.AddComponent(typeof(clickable));
+		Wake(res.gameObject);
 		var level = Root("Level");
 		Child(level, "Background", typeof(clickable));
 		foreach(var name in new[] { "Map", "Buildings", "Units", "Env", "sfx" }) Child(level, name);
@@ -31,12 +45,36 @@ public static class SceneStart {
 		Child(iui.root.gameObject, "buildPlaceUI", typeof(UIPanel_buildingPlace));
 		Child(iui.root.gameObject, "UIPanel", typeof(UIPanel_exchange), typeof(UIPanel_items));
 		Child(iui.root.gameObject, "timer_panel", typeof(Cutscenes));
+		Child(iui.root.gameObject, "inventory", typeof(Inventory));
+		Child(iui.root.gameObject, "CraftingPanel", typeof(CraftingPanel));
+		Child(iui.root.gameObject, "MultyItemPanel", typeof(MultyItemPanel));
 		Wake(ui);
 		Wake(Root("ui_helper", typeof(ui_helper)));
 		Wake(WithRoot("Map", "back", typeof(MapController)));
 		foreach(var screen in new[] { typeof(MenuController), typeof(LoadingController), typeof(IntroController), typeof(CEController),
 			typeof(MoreGamesController), typeof(ShopController), typeof(SurveyController), typeof(VideoController), typeof(LogoController) })
 			Wake(WithRoot(screen.Name, "back", screen));
+		var intro = IntroController.instance;
+		Child(intro.gameObject, "back/ui/back/text");
+		intro.page3d = (SkinnedMeshRenderer)Child(intro.gameObject, "back/art/book/page3d").GetComponent(typeof(SkinnedMeshRenderer));
+		var games = MoreGamesController.instance;
+		games.messages = new[] { "https://example.com/games/1", "https://example.com/games/2" };
+		foreach(var item in new[] { Child(games.gameObject, "back/games/0"), Child(games.gameObject, "back/games/1") })
+			((Button)item.GetComponent(typeof(Button))).onClick.AddListener(() => games.GameClick(item.transform));
+		// The shop: category buttons 0..9 and the two item buttons, wired to its pointer handlers; item images and decorations.
+		var shop = ShopController.instance;
+		shop.links = new GameObject[20];
+		for(int i = 0; i < 20; i++) { Child(shop.gameObject, "back/ui/src/" + i); shop.links[i] = Child(shop.gameObject, "back/decorations/" + i); }
+		for(int i = 0; i < 12; i++) {
+			var b = Child(shop.gameObject, i < 10 ? "back/ui/frame/mask/buttons/" + i : "back/ui/frame/select/" + (i - 10));
+			var trigger = (EventTrigger)b.AddComponent(typeof(EventTrigger));
+			foreach(var (type, handler) in new (EventTriggerType, Action<Transform>)[] { (EventTriggerType.PointerEnter, shop.OnButtonEnter),
+				(EventTriggerType.PointerExit, shop.OnButtonExit), (EventTriggerType.PointerClick, shop.OnButtonClick) }) {
+				var e = new EventTrigger.Entry { eventID = type };
+				e.callback.AddListener(_ => handler(b.transform));
+				trigger.delegates.Add(e);
+			}
+		}
 		var windows = Root("UI_windows");
 		foreach(var window in new[] { typeof(windowAchivments), typeof(windowAreYou), typeof(windowAreYouDel), typeof(windowAreYouTutorial),
 			typeof(windowBriffing), typeof(windowCreature), typeof(windowCredits), typeof(windowCrystall), typeof(windowExtras), typeof(windowHelp),
@@ -44,16 +82,36 @@ public static class SceneStart {
 			typeof(windowNewPlayer), typeof(windowOptions), typeof(windowProfiles), typeof(windowReplay), typeof(windowSecretItem),
 			typeof(windowTableOfRecords), typeof(windowTutorial), typeof(windowTutorialBrif), typeof(windowWinner) })
 			Child(windows, window.Name, window);
+		foreach(var button in new[] { "window/header/button_x", "window/content/dontshow/cb" }) Child(windows, "windowTutorial/" + button, typeof(clickable));
+		// The achievements list: entry a<i> with its key in t1, in the order of AchievementScores.
+		var achievements = "Originator Level1 Level2 Level3 Level4 Level5 Level6 Winner Excellence Collector Richman Waterboy Woodcutter Wizard Repairman Modernizer Traveler Hero Fanat TreeFriends Manager".Split(' ');
+		for(int i = 0; i < achievements.Length; i++)
+			((Text)Child(windows, "windowAchivments/window/content/List/ScrollPanel/a" + i + "/t1").GetComponent(typeof(Text))).text = "Achievements." + achievements[i];
+		// The extras' page buttons, and guide buttons named by level (0 = the general guide) with their label.
+		foreach(var page in "wallpaper conceptart morph collectables alchemy guide".Split(' ')) {
+			var b = Child(windows, "windowExtras/window/content/up/buttons/ui/" + page);
+			((Button)b.GetComponent(typeof(Button))).onClick.AddListener(() => windowExtras.instance.btnSelect(b));
+		}
+		foreach(var guide in new[] { "0", "25" }) {
+			var b = Child(windows, "windowExtras/window/content/up/buttons/guideButtons/" + guide);
+			b.transform.Find("Text").GetComponent(typeof(Text));
+			((Button)b.GetComponent(typeof(Button))).onClick.AddListener(() => windowExtras.instance.btnGuideClick(b));
+		}
 		Wake(windows);
+		// Tutorial starts before GameController, whose Start resets it.
+		Wake(Root("Tutorial", typeof(Tutorial)));
 		var game = Root("GameController", typeof(GameController), typeof(ms_manager));
 		((GameController)game.GetComponent(typeof(GameController))).gameManager = (GameManager)game.GetComponent(typeof(ms_manager));
 		Wake(game);
 		foreach(var controller in new[] { typeof(XmlController), typeof(BuildingsController), typeof(UnitsController), typeof(WayPointsController),
-			typeof(EnvController), typeof(TimerController), typeof(TasksController), typeof(BonusController), typeof(Inventory), typeof(CraftingPanel),
-			typeof(MultyItemPanel), typeof(FireController), typeof(UnitStack), typeof(EditorController), typeof(CinemaController), typeof(GLPath),
-			typeof(Tutorial), typeof(Dialogue), typeof(Achievements), typeof(AchievementEditor), typeof(LayerMapController), typeof(UIAnim),
+			typeof(EnvController), typeof(TimerController), typeof(TasksController), typeof(BonusController),
+			typeof(FireController), typeof(UnitStack), typeof(EditorController), typeof(CinemaController), typeof(GLPath),
+			typeof(Dialogue), typeof(Achievements), typeof(AchievementEditor), typeof(LayerMapController), typeof(UIAnim),
 			typeof(Localization), typeof(lines) })
 			Wake(Root(controller.Name, controller));
+		// Hidden in the scene until shown: the tutorial hint, the dialogue frame and its skip button.
+		foreach(var hidden in new[] { iui.root.Find("Tutorial/root"), Dialogue.instance.transform.Find("root"), Dialogue.instance.transform.Find("up/btnSkip") }) hidden.gameObject.SetActive(false);
+		BuildingsController.instance.HighlightCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.6f, 1), new Keyframe(1.2f, 0));
 		Wake(Root("SceneController", typeof(SceneController)));
 	}
 

@@ -543,8 +543,7 @@ public class TasksController : MonoBehaviour
 				{
 					continue;
 				}
-				// This compares against hiddenTaskBuilding twice rather than building:condition.
-				if (e + ":ALL" == task.hiddenTaskBuilding + ":" + task.hiddenTaskBuilding)
+				if (e + ":ALL" == task.hiddenTaskBuilding + ":" + task.hiddenTaskCondition)
 				{
 					return true;
 				}

@@ -354,8 +354,7 @@ public class UnitsController : MonoBehaviour
 				continue;
 			can_availabe = false;
 			
-			if(us.ownbuilding)
-				p1 = us.PreviousPosition;
+			p1 = us.PreviousPosition;
 			
 			BuildingComponent tmpNearestBuilding = null;					// ближайшее здание на пути к р. к вершине р2
 			
@@ -384,10 +383,12 @@ public class UnitsController : MonoBehaviour
 			}
 			
 			// если пути не найдены, поищем до сломанной точки
-			if(us.ownbuilding.ConnectedPoint == null)
+			// A unit without a home searches from where it stands.
+			WayPoint from = us.ownbuilding ? us.ownbuilding.ConnectedPoint : p1;
+			if(from == null)
 				Debug.LogWarning("здание не привязано");
 			
-			WayPoint[] bp = WayPointsController.instance.GetBrokenPath(us.ownbuilding.ConnectedPoint, p2);
+			WayPoint[] bp = WayPointsController.instance.GetBrokenPath(from, p2);
 			float d = Distance(bp);
 			
 			if (minbrokendist > d)

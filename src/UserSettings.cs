@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The active player's settings (difficulty, volumes, full screen, custom cursor, intro, tutorial
-/// hints): Load puts the profile's values into the game, Save stores the ones in use through
+/// hints) and progress (CE pickups, shop purchases and coins): Load puts the profile's values into the game, Save stores the ones in use through
 /// Players. The active player's settings are loaded at start.
 /// </summary>
 [System.Serializable]
@@ -29,8 +29,17 @@ public class UserSettings : MonoBehaviour {
 		config.CustomCursor = u.customCursor;
 		config.showIntro = u.showIntro;
 		Tutorial.instance.dontShowAgain = u.dontShowAgain;
+		CEController.instance.Reset();
+		if (u.morphs != null) {
+			CEController.instance.MorphObjects = u.morphs;
+			CEController.instance.CollectObjects = u.collects;
+			CEController.instance.Leafs = u.leafs;
+		}
+		ShopController.instance.builded = u.shop != null ? u.shop : new bool[20];
+		ShopController.instance.money = u.money;
 		SoundManager.instance.ResetVolume();
 		cursor.instance.UpdateCursor();
+		windowOptions.instance.checkFullScreen();
 	}
 
 	public virtual void Save() {

@@ -53,8 +53,8 @@ Unit[] units = new Unit[0];
 
   }
   public virtual void updateLevel (){
-    // Tops the worker count up to Level, or Level+1 if big, adding at most two per call.
-    if(Level > 0 && units.Length <  Level + (isBigWorkerHouse?1:0)){
+    // Tops the worker count up to Level, or Level+1 if big.
+    while(Level > 0 && units.Length <  Level + (isBigWorkerHouse?1:0)){
       units = units.Concat(new Unit[]{UnitsController.instance.AddUnit(UnitType.worker,this)}).ToArray();
       if (isBigWorkerHouse && units.Length < Level + 1 )units= units.Concat(new Unit[]{UnitsController.instance.AddUnit(UnitType.worker,this)}).ToArray();
       UnitsController.instance.CalculateWorkers ();

@@ -1326,7 +1326,7 @@ if (onLoad!=null) onLoad();
 			var er=dict[level];
 			foreach (var e in er) {
 				s+=(s==string.Empty?level+":":","+level+":")
-				+ToString(e.Take,':')+":"+ToString(e.Give,':');
+				+string.Join(":",e.Take)+":"+string.Join(":",e.Give);
 			}
 		}
 		return s;
@@ -1337,7 +1337,7 @@ if (onLoad!=null) onLoad();
 			foreach (var p in s.Split(',')) {
 				var ss=p.Split(':');
 				// Each entry must hold the level plus six taken and six given amounts, 13 parts in
-				// all; ToString writes empty parts for all-zero arrays, giving fewer parts.
+				// all.
 				if (ss.Length!=13) {
 					Debug.Log("Неверное количество параметров предметов здания: "+ss.Length);
 					return null;

@@ -7,7 +7,7 @@ public class windowBriffing : ui_window {
 	public static windowBriffing instance;
 		
 	
-	private Transform info;
+	[SerializeField] private Transform info;
 	
 	public override void Awake () { // загрузка всякого
 		base.Awake();
@@ -64,8 +64,6 @@ public class windowBriffing : ui_window {
 			Transform taskPoint = taskList.GetChild(i);
 			taskPoint.gameObject.SetActive(false);
 		}
-		clickManager.instance.Unlock();	
-		base.Hide();
 		
 	}
 

@@ -172,6 +172,7 @@ public class windowExtras : ui_window
 	{
 		clickManager.instance.Unlock();
 		base.Hide();
+		if (GameController.instance.levelLoaded) CallSound.instance.PlayLevelMusic();
 	}
 
 	public virtual void Ok()

@@ -21,6 +21,7 @@ public class windowInGameMenu : ui_window
 
 	public override void Show()
 	{
+		clickManager.instance.Lock(transform);
 		base.Show();
 	}
 

@@ -386,5 +386,5 @@ public class windowOptions : ui_window
     /// <summary>
     /// Closes this window, the in-game menu and options before the replay loads the scene.
     /// </summary>
-    public virtual void OnReplay() { Players.instance.SaveXml(); Hide(); windowInGameMenu.instance.Hide(); instance.Hide();}
+    public virtual void OnReplay() { Players.instance.SaveXml(); Hide(); windowInGameMenu.instance.Hide();}
 }

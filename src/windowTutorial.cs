@@ -60,6 +60,7 @@ public class windowTutorial : ui_window {
 	}
 
 	public virtual void Check() {
+		Tutorial.instance.dontShowAgain = !Tutorial.instance.dontShowAgain;
 	}
 
 	public override void Show() {
@@ -82,5 +83,6 @@ public class windowTutorial : ui_window {
 	}
 
 	public virtual void Close() {
+		Hide();
 	}
 }

@@ -28,6 +28,6 @@ public class windowTutorialBrif : ui_window {
 	}
 
 	public virtual void Ok() {
-		clickManager.instance.Unlock();
+		Hide();
 	}
 }

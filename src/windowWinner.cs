@@ -124,12 +124,10 @@ public class windowWinner : ui_window {
 
 	public virtual void Ok() {
 		Hide();
-		// Two named levels end in an intro-scene outro. Every other level returns to the map.
-		if (GameController.instance.LevelName == "mslevel40") {
-			IntroController.instance.isPlayable("outro");
+		// Two named levels end in an intro-scene outro, when it ships. Every other level returns to the map.
+		if (GameController.instance.LevelName == "mslevel40" && IntroController.instance.isPlayable("outro")) {
 			SceneController.instance.SetScene(Scene.Intro);
-		} else if(GameController.instance.LevelName == "el4celevel10") {
-			IntroController.instance.isPlayable("OutroCE");
+		} else if(GameController.instance.LevelName == "el4celevel10" && IntroController.instance.isPlayable("OutroCE")) {
 			SceneController.instance.SetScene(Scene.Intro);
 		} else {
 			SceneController.instance.SetScene(Scene.Map);

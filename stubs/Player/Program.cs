@@ -110,6 +110,9 @@ public static class Program {
 		if(!t.gameObject.activeSelf) return;
 		string text = Text(t.gameObject);
 		Console.WriteLine(text == null ? path : path + ": " + text.Replace("\n", " | "));
+		// What a person hears: the sounds playing on this object.
+		foreach(var c in t.gameObject.GetComponents<Component>())
+			if(c is AudioSource a && a.isPlaying) Console.WriteLine(path + " plays " + (a.clip ? a.clip.name : "(no clip)") + (a.loop ? " looped" : "") + " at volume " + a.volume.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		foreach(Transform c in t) Show(c, path + "/" + Step(c));
 	}
 

@@ -39,6 +39,13 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType)
 		{
+			// A UI graphic needs a RectTransform: the engine swaps the plain Transform of a new object for one.
+			if (typeof(UI.Graphic).IsAssignableFrom(componentType) && !(transform is RectTransform) && transform.par == null && transform.kids.Count == 0)
+			{
+				comps.Remove(transform);
+				transform = new RectTransform { gameObject = this };
+				comps.Insert(0, transform);
+			}
 			var c = (Component)Activator.CreateInstance(componentType, true);
 			c.gameObject = this;
 			comps.Add(c);

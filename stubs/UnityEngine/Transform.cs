@@ -49,7 +49,12 @@ namespace UnityEngine
 
 		public int childCount => kids.Count;
 		public int GetChildCount() => kids.Count;
-		public Transform GetChild(int index) => kids[index];
+		// A blank placeholder makes the missing children up to the index (named by their index).
+		public Transform GetChild(int index)
+		{
+			while (gameObject.blank && index >= kids.Count) Make(kids.Count.ToString());
+			return kids[index];
+		}
 		public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 		public int GetSiblingIndex() => par == null ? Engine.Roots().IndexOf(gameObject) : par.kids.IndexOf(this);
 		public void SetSiblingIndex(int index)
@@ -79,6 +84,11 @@ namespace UnityEngine
 					any = k;
 				}
 			if (any != null || !gameObject.blank) return null;
+			return Make(name);
+		}
+
+		Transform Make(string name)
+		{
 			var g = new GameObject(name, true, true);
 			g.transform.par = this;
 			kids.Add(g.transform);

@@ -1,0 +1,26 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using UnityHost;
+using Xunit.Abstractions;
+
+public class LevelPlayTests : GameTest {
+	readonly ITestOutputHelper o;
+	public LevelPlayTests(ITestOutputHelper o) { this.o = o; }
+	const string B = "/Level/Buildings/";
+	static string C(string b) => B + b + "/_skins/prototype/_colliders/c0";
+
+	void Load(string level) => Play("press /Map btnLevel " + level, "wait 1", "press /IntroController btnSkip", "wait 5", "click /Level/Background");
+
+	[Fact]
+	public void Probe() {
+		Play("set /GameController GameController LevelName el4level3", "press /SceneController SetScene Loading", "wait 5", "click /Level/Background");
+		var p = (BuildingPlace)BuildingsController.instance.Buildings.First(b => b is BuildingPlace);
+		o.WriteLine(string.Join(",", p.buildingsComponent.Select(b => b.name)));
+		Play("click " + C("BuildingPlace"));
+		var et = (UnityEngine.EventSystems.EventTrigger)Host.Find("/iUI/root/buildPlaceUI/button").GetComponent(typeof(UnityEngine.EventSystems.EventTrigger));
+		o.WriteLine(et.delegates.Count + " " + UIPanel_buildingPlace.instance.Buttons.Length);
+		foreach (var e in et.delegates.ToArray()) { e.callback.Invoke(new UnityEngine.EventSystems.BaseEventData()); Host.Frames(1); o.WriteLine(e.eventID + " " + p.selectedBuilding + " " + GameController.instance.reachableType + " " + iUI.instance.Resources[0]); }
+		o.WriteLine(GameController.instance.reachableType + " " + p.selectedBuilding);
+	}
+}

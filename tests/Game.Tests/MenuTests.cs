@@ -1,0 +1,140 @@
+// The start, the screens, player profiles, options, difficulty, the map, the intro, the pause menu, links, credits and quit.
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityHost;
+using Xunit;
+
+public class MenuTests : GameTest {
+	const string NewName = "/UI_windows/windowNewPlayer/window/content/up/Input";
+
+	// The first launch: logo and video pass, the main menu asks for a player.
+	void FirstPlayer(string name) => Play("wait 10", "type " + NewName + " " + name, "press /UI_windows/windowNewPlayer Ok", "wait 1");
+
+	static string Text(string path) => ((Text)Host.Find(path).GetComponent(typeof(Text))).text;
+	static string Notification => Text("/iUI/root/notification/txt");
+
+	void ToLevel() {
+		FirstPlayer("Anna");
+		Play("press /MenuController btnPlay", "wait 1", "press /UI_windows/windowMode Ok", "wait 2",
+			"click /Map/back/ui/levels/el4level1", "wait 2", "press /IntroController btnSkip", "wait 10", "click /Level/Background", "wait 1");
+		Assert.Equal(Scene.Level, SceneController.instance.currentScene);
+	}
+
+	[Fact]
+	public void StartShowsLogoVideoThenMenuWithPlayerName() {
+		Assert.Equal(Scene.Logo, SceneController.instance.currentScene);
+		Play("wait 4");
+		Assert.Equal(Scene.Video, SceneController.instance.currentScene);
+		FirstPlayer("Anna");
+		Assert.Equal(Scene.MainMenu, SceneController.instance.currentScene);
+		Assert.Equal("Anna", Text("/MenuController/back/ui/btnProfile/UserName"));
+	}
+
+	[Fact]
+	public void ProfilesAreCheckedSelectedDeletedAndKept() {
+		Play("wait 10", "type " + NewName + "  ", "press /UI_windows/windowNewPlayer Ok");
+		Assert.Equal("Please enter a name.", Notification);
+		Play("type " + NewName + " Anna", "press /UI_windows/windowNewPlayer Ok", "wait 1", "press /MenuController btnProfile",
+			"press /UI_windows/windowProfiles Add", "wait 1", "type " + NewName + " Anna", "press /UI_windows/windowNewPlayer Ok");
+		Assert.Equal(1, Players.instance.UserCount);
+		for (int i = 2; i <= 10; i++)
+			Play("type " + NewName + " P" + i, "press /UI_windows/windowNewPlayer Ok", "wait 1", "press /UI_windows/windowProfiles Add", "wait 1");
+		Assert.Equal(10, Players.instance.UserCount);
+		Assert.Equal("There can be no more than 10 players.", Notification);
+		for (int i = 0; i < 9; i++)
+			Play("click /UI_windows/windowProfiles/window/content/up/list/1", "press /UI_windows/windowProfiles Delete", "wait 1", "press /UI_windows/windowAreYouDel Ok", "wait 1");
+		Play("press /UI_windows/windowProfiles Delete");
+		Assert.Equal("The last player cannot be deleted.", Notification);
+		Play("press /UI_windows/windowProfiles Add", "wait 1", "type " + NewName + " Bob", "press /UI_windows/windowNewPlayer Ok", "wait 1",
+			"click /UI_windows/windowProfiles/window/content/up/list/1", "press /UI_windows/windowProfiles Select", "wait 1");
+		Assert.Equal("Bob", Text("/MenuController/back/ui/btnProfile/UserName"));
+		Restart();
+		Play("wait 10");
+		Assert.Equal(new[] { "Anna", "Bob" }, Players.instance.Users.ConvertAll(u => u.name));
+		Assert.Equal("Bob", Text("/MenuController/back/ui/btnProfile/UserName"));
+	}
+
+	[Fact]
+	public void OptionsOkSavesAndCancelRestores() {
+		FirstPlayer("Anna");
+		Play("press /MenuController btnOptions", "wait 1", "press /UI_windows/windowOptions setMusicVolume 30",
+			"press /UI_windows/windowOptions setShowIntro false", "press /UI_windows/windowOptions Cancel", "wait 1");
+		Assert.Equal(75, config.volMuz);
+		Assert.True(config.showIntro);
+		Play("press /MenuController btnOptions", "wait 1", "press /UI_windows/windowOptions setSFXVolume 20",
+			"press /UI_windows/windowOptions setCustomCursor true", "press /UI_windows/windowOptions Ok", "wait 1");
+		Restart();
+		Play("wait 10");
+		Assert.Equal(20, config.volSnd);
+		Assert.True(config.CustomCursor);
+	}
+
+	[Fact]
+	public void DifficultyIsChosenFirstAndSavedForThePlayer() {
+		FirstPlayer("Anna");
+		Play("press /MenuController btnPlay", "wait 1", "press /UI_windows/windowMode setSetHard true", "press /UI_windows/windowMode Ok", "wait 2");
+		Assert.Equal(2, iUI.instance.Difficult);
+		Assert.Equal(Scene.Map, SceneController.instance.currentScene);
+		Play("press /Map btnBack", "wait 2", "press /MenuController btnOptions", "wait 1", "press /UI_windows/windowOptions GameMode", "wait 1",
+			"press /UI_windows/windowMode setEasy true", "press /UI_windows/windowMode Ok", "wait 1", "press /UI_windows/windowOptions Ok", "wait 1");
+		Assert.Contains("<difficult>0</difficult>", File.ReadAllText(Path.Combine(Persistent, "players.xml")));
+	}
+
+	[Fact]
+	public void MapRefusesLockedLevelAndPlaysOpenOne() {
+		FirstPlayer("Anna");
+		Play("press /MenuController btnPlay", "wait 1", "press /UI_windows/windowMode Ok", "wait 2", "show /Map");
+		Assert.True(Host.Find("/Map/back/ui/levels/el4level2/lock").activeSelf);
+		Assert.False(Host.Find("/Map/back/ui/levels/el4level1/lock").activeSelf);
+		Play("click /Map/back/ui/levels/el4level2", "wait 2");
+		Assert.Equal(Scene.Map, SceneController.instance.currentScene);
+		Play("click /Map/back/ui/levels/el4level1", "wait 2");
+		Assert.Equal("el4level1", GameController.instance.LevelName);
+		Assert.Equal(Scene.Intro, SceneController.instance.currentScene);
+	}
+
+	[Fact]
+	public void IntroShowsItsPageThenNextGoesToLoading() {
+		FirstPlayer("Anna");
+		Play("press /MenuController btnPlay", "wait 1", "press /UI_windows/windowMode Ok", "wait 2", "click /Map/back/ui/levels/el4level1", "wait 3");
+		Assert.StartsWith("Long ago", Text("/IntroController/back/ui/back/text"));
+		Assert.True(Host.Find("/IntroController/back/ui/back").activeSelf);
+		Play("press /IntroController btnNext", "wait 1");
+		Assert.Equal(Scene.Loading, SceneController.instance.currentScene);
+	}
+
+	[Fact]
+	public void PauseMenuPausesResumesAndExits() {
+		ToLevel();
+		Play("press /iUI menuInGame", "wait 1");
+		Assert.True(GameController.instance.gamePaused);
+		Play("press /UI_windows/windowInGameMenu Resume", "wait 1");
+		Assert.False(GameController.instance.gamePaused);
+		Play("press /iUI menuInGame", "wait 1", "press /UI_windows/windowInGameMenu Exit", "wait 3");
+		Assert.Equal(Scene.MainMenu, SceneController.instance.currentScene);
+	}
+
+	[Fact]
+	public void MoreGamesAndSurveyOpenTheirLinks() {
+		ToLevel();
+		Play("set /Map MapController SurveyOpen true", "press /iUI menuInGame", "wait 1", "press /UI_windows/windowInGameMenu Map", "wait 3");
+		Assert.Equal(Scene.Survey, SceneController.instance.currentScene);
+		Play("press /SurveyController OpenURL", "wait 2", "press /MenuController btnMoreGames", "wait 1",
+			"click /MoreGamesController/back/games/1", "wait 1", "press /UI_windows/windowMoreGames Ok");
+		Assert.Equal(new[] { "https://example.com/survey", "https://example.com/games/2" }, Host.OpenedUrls);
+		Assert.Equal(Scene.MainMenu, SceneController.instance.currentScene);
+	}
+
+	[Fact]
+	public void CreditsThenQuitAfterConfirmation() {
+		FirstPlayer("Anna");
+		Play("press /MenuController btnOptions", "wait 1", "press /UI_windows/windowOptions Credits", "wait 1");
+		Assert.Equal(WindowState.opened, windowCredits.instance.windowState);
+		Play("press /UI_windows/windowCredits Ok", "wait 1", "press /UI_windows/windowOptions Ok", "wait 1", "press /MenuController btnExit", "wait 1",
+			"press /UI_windows/windowAreYou Cancel", "wait 1");
+		Assert.False(Host.Quitted);
+		Play("press /MenuController btnExit", "wait 1", "press /UI_windows/windowAreYou Ok");
+		Assert.True(Host.Quitted);
+	}
+}

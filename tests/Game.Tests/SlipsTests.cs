@@ -1,0 +1,84 @@
+// The slips of the first commit's code, one test per rule (issue 10).
+using System.Linq;
+using UnityEngine;
+using UnityHost;
+using Xunit;
+
+public class SlipsTests : GameTest {
+	const string W = "/UI_windows/";
+	static string C(string b) => "click /Level/Buildings/" + b + "/_skins/prototype/_colliders/c0";
+	static BuildingComponent B(string name) => BuildingsController.instance.Buildings.FirstOrDefault(b => b.building.Name == name);
+	static int Locks => clickManager.instance.Lockers.Length;
+
+	void Load(string level) =>
+		Play("wait 3", "set /iUI iUI Difficult 1", "set /GameController GameController LevelName " + level,
+			"press /SceneController SetScene Loading", "wait 8", "click /Level/Background", "wait 1");
+
+	// A fresh player's first Play opens the map.
+	[Fact]
+	public void FirstPlayOpensTheMap() {
+		Play("wait 10", "type " + W + "windowNewPlayer/window/content/up/Input Anna", "press " + W + "windowNewPlayer Ok", "wait 1",
+			"press /MenuController btnPlay", "wait 1", "press " + W + "windowMode Ok", "wait 2");
+		Assert.Equal(Scene.Map, SceneController.instance.currentScene);
+	}
+
+	// Every window frees only the click lock it took; the tutorial window closes and its box switches hints.
+	[Fact]
+	public void WindowsKeepClickLocksBalanced() {
+		Play("wait 3", "press " + W + "windowBriffing Show", "press " + W + "windowInGameMenu Show", "press " + W + "windowOptions Show", "wait 1");
+		Assert.Equal(3, Locks);
+		Play("press " + W + "windowOptions OnReplay", "wait 1");
+		Assert.Equal(1, Locks);
+		Play("press " + W + "windowTutorialBrif Show", "press " + W + "windowTutorialBrif Ok", "wait 1");
+		Assert.Equal(WindowState.closed, windowTutorialBrif.instance.windowState);
+		Play("press " + W + "windowBriffing Hide", "wait 1");
+		Assert.Equal(0, Locks);
+		bool hints = Tutorial.instance.dontShowAgain;
+		Play("press " + W + "windowTutorial Show", "click " + W + "windowTutorial/window/content/dontshow/cb", "click " + W + "windowTutorial/window/header/button_x", "wait 1");
+		Assert.Equal(!hints, Tutorial.instance.dontShowAgain);
+		Assert.Equal(WindowState.closed, windowTutorial.instance.windowState);
+	}
+
+	// Winning the last CE level without an outro goes back to the map; the localization offsets load.
+	[Fact]
+	public void MissingOutroLeadsToTheMapAndOffsetsLoad() {
+		Play("wait 3", "set /GameController GameController LevelName el4celevel10", "press " + W + "windowWinner Ok", "wait 2");
+		Assert.Equal(Scene.Map, SceneController.instance.currentScene);
+		var offsets = (System.Collections.IDictionary)typeof(Localization).GetField("params", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Localization.instance);
+		Assert.NotEmpty(offsets);
+	}
+
+	// What the level file sets stays: workers per house level, the bonus building's level, the drop.
+	[Fact]
+	public void LevelLoadKeepsWhatTheFileSets() {
+		Load("el4level33");
+		Assert.Equal(2, UnitsController.instance.Units(B("WorkerHouse")).Length);
+		Assert.Equal(1, B("Shoemaker").Level);
+		Assert.Equal(new[] { 0, 0, 3, 0, 0, 0 }, B("restree").building.LevelParams[0].Drop);
+	}
+
+	// The chosen item and the chosen exchange are the ones given; a food bush uses the item it needs.
+	[Fact]
+	public void ChoicesAndNeedsAreTheOnesUsed() {
+		Load("el4level33");
+		Play(C("chest"), "wait 1", "click /iUI/root/UIPanel/" + Host.Find("/iUI/root/UIPanel").transform.GetChild(1).name, "wait 15");
+		Assert.NotNull(Inventory.instance.Get("gem"));
+		Assert.Null(Inventory.instance.Get("key"));
+		Play(C("market"), "wait 1", "click /iUI/root/UIPanel/" + Host.Find("/iUI/root/UIPanel").transform.GetChild(1).name, "wait 15");
+		Assert.Equal(new[] { 90, 0, 0, 5, 0, 0 }, iUI.instance.Resources);
+		Play(C("Foodbush"), "wait 15");
+		Assert.Null(Inventory.instance.Get("herb"));
+	}
+
+	// A level's action trigger fires, and the next level starts without the last one's triggers.
+	[Fact]
+	public void ActionTriggersFireAndAreCleared() {
+		Load("el4level33");
+		Play(C("restree"), "wait 15");
+		Assert.Null(B("Tree"));
+		Play("press /Level/Buildings/Main AddBonusWorker", "wait 1");
+		Assert.Equal(2, UnitsController.instance.Units(B("Main")).Length);
+		Play("press /SceneController SetScene Map", "wait 3");
+		Assert.Empty(GameController.instance.Actions);
+	}
+}
