@@ -19,9 +19,7 @@ public static class SceneStart {
 		// The cursor shows one of its children only: the registry's prefabs are not among them.
 		Wake(Root("cursor", typeof(cursor)));
 		var res = (Res)Root("Res", typeof(Res)).GetComponent(typeof(Res));
-		// A prefab is an asset, not a scene object: this one waits in an inactive folder, out of FindObjectsOfType's reach.
-		res.prefabItemDropped.transform.SetParent(res.transform.Find("prefabs"));
-		res.prefabItemDropped.transform.parent.gameObject.SetActive(false);
+		res.prefabItemDropped = (GameObject)Resources.Load("Prefabs/prefabItemDropped", typeof(GameObject));
 		res.prefabItemDropped.AddComponent(typeof(ItemDropped));
 		res.craftingItem.AddComponent(typeof(craftingItem));
 		res.multyItem.AddComponent(typeof(craftingItem));
@@ -67,6 +65,7 @@ public static class SceneStart {
 		for(int i = 0; i < 20; i++) { Child(shop.gameObject, "back/ui/src/" + i); shop.links[i] = Child(shop.gameObject, "back/decorations/" + i); }
 		for(int i = 0; i < 12; i++) {
 			var b = Child(shop.gameObject, i < 10 ? "back/ui/frame/mask/buttons/" + i : "back/ui/frame/select/" + (i - 10));
+			if(i < 10) b.transform.localPosition = new Vector3(100 * i - 450, 0, 0);
 			var trigger = (EventTrigger)b.AddComponent(typeof(EventTrigger));
 			foreach(var (type, handler) in new (EventTriggerType, Action<Transform>)[] { (EventTriggerType.PointerEnter, shop.OnButtonEnter),
 				(EventTriggerType.PointerExit, shop.OnButtonExit), (EventTriggerType.PointerClick, shop.OnButtonClick) }) {

@@ -8,13 +8,17 @@ using UnityEngine;
 public class dragable : clickable {
 	public bool freezed = false;
 	public bool dragDisable = false;
+	/// <summary>
+	/// What follows the mouse: this object, or another one (a building dragged by its click box).
+	/// </summary>
+	public virtual Transform target { get; set; }
 	bool _dragging = false;
 	Vector2 _from;
 	Vector3 _start;
 	public virtual void BeginDrag(Vector2 p){
 		_dragging=true;
 		_from=p;
-		_start=transform.position;
+		_start=(target?target:transform).position;
 	}
 	public virtual void EndDrag(){
 		_dragging=false;
@@ -22,6 +26,6 @@ public class dragable : clickable {
 	public virtual void Update(){
 		if(!_dragging || freezed) return;
 		Vector2 d=(Vector2)Input.mousePosition-_from;
-		transform.position=new Vector3(_start.x+d.x,_start.y+d.y,_start.z);
+		(target?target:transform).position=new Vector3(_start.x+d.x,_start.y+d.y,_start.z);
 	}
 }

@@ -34,6 +34,11 @@ public static class Program {
 			case "quit": return false;
 			case "wait": Host.Seconds(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); break;
 			case "click": Host.Click(Need(rest)); Host.Frames(1); break;
+			case "drag": {
+				var a = rest.Split(' ');
+				Host.Drag(Need(a[0]), new Vector3(float.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(a[2], System.Globalization.CultureInfo.InvariantCulture), 0));
+				break;
+			}
 			case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), rest)); break;
 			case "press": {
 				var a = rest.Split(' ', 3);
@@ -76,6 +81,9 @@ public static class Program {
 	static object Convert(string value, Type type) {
 		if(type.IsEnum) return Enum.Parse(type, value);
 		if(type == typeof(string)) return value;
+		// An object of the scene, as the inspector wires one: a path.
+		if(type == typeof(GameObject)) return Need(value);
+		if(typeof(Component).IsAssignableFrom(type)) return Need(value).GetComponent(type);
 		return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 	}
 

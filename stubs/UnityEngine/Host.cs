@@ -58,6 +58,29 @@ namespace UnityHost
 			Send(go, "OnMouseExit", EventTriggerType.PointerExit);
 		}
 
+		// Pressed over the object, the mouse moved by (dx, dy) in ten frames of OnMouseDrag, released; a drag is no click.
+		public static void Drag(GameObject go, Vector3 by)
+		{
+			Vector3 from = go.transform.position;
+			Input.mousePosition = from;
+			Send(go, "OnMouseEnter", EventTriggerType.PointerEnter);
+			Frames(1);
+			Input.mouse[0] = Input.mouseDown[0] = true;
+			Send(go, "OnMouseDown", null);
+			Frames(1);
+			for (int i = 1; i <= 10; i++)
+			{
+				Input.mousePosition = from + by * (i / 10f);
+				Send(go, "OnMouseDrag", null);
+				Frames(1);
+			}
+			Input.mouse[0] = false;
+			Input.mouseUp[0] = true;
+			Send(go, "OnMouseUp", null);
+			Frames(1);
+			Send(go, "OnMouseExit", EventTriggerType.PointerExit);
+		}
+
 		static void Send(GameObject go, string message, EventTriggerType? trigger)
 		{
 			if (!go.activeInHierarchy) return;

@@ -10,6 +10,8 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Sin(float f) => (float)Math.Sin(f);
+		public const float Rad2Deg = 180f / PI;
+		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;

@@ -1,59 +1,109 @@
 using System.Linq;
 using UnityEngine;
+using UnityHost;
 using Xunit;
-using Xunit.Abstractions;
 
+// Level flow (jobs 8, 16-21): levels el4level4-8, 10, 40 loaded as the map does, then played with clicks.
 public class LevelFlowTests : GameTest {
-	readonly ITestOutputHelper o;
-	public LevelFlowTests(ITestOutputHelper o) { this.o = o; }
-
 	void Load(string level, int difficulty = 1) =>
 		Play("wait 3", "set /iUI iUI Difficult " + difficulty, "set /GameController GameController LevelName " + level,
-			"press /SceneController SetScene Loading", "wait 8");
+			"press /SceneController SetScene Loading");
 
 	static string C(string b) => "click /Level/Buildings/" + b + "/_skins/prototype/_colliders/c0";
+	static BuildingComponent B(string name) => BuildingsController.instance.Buildings.FirstOrDefault(b => b.name == name);
+	static bool Shown(string path) => GameObject.Find(path) != null;
 
 	[Fact]
-	public void Debug5() {
+	public void OpeningCinemaThenClickToStartThenTimer() {
+		Load("el4level4");
+		int frames = 0;
+		while (!CinemaController.instance.IsPlaying && frames++ < 300) Host.Frames(1);
+		Assert.True(CinemaController.instance.IsPlaying);
+		Assert.True(GameController.instance.gamePaused);
+		Play("wait 4");
+		Assert.False(CinemaController.instance.IsPlaying);
+		Assert.Equal(new Vector3(200, 100, 0), Camera.main.transform.position);
+		Assert.Equal(5, B("actor").ConnectedPoint.Index);
+		Assert.True(Shown("/ui_helper/ClickToStart"));
+		Play("click /Level/Background", "wait 3");
+		Assert.False(Shown("/ui_helper/ClickToStart"));
+		Assert.InRange(TimerController.instance.TimeCurrent, 2.5f, 3.5f);
+	}
+
+	[Fact]
+	public void TasksTickedOffWinWindowNextLevelOpen() {
+		Load("el4level4");
+		Play("wait 8", "click /Level/Background", C("L04BigRock"));
+		Assert.Equal(ReachableType.nopath, GameController.instance.reachableType);
+		Play(C("L04_river_bett"), "wait 8", C("L04BigRock"), "wait 6");
+		Assert.Null(B("L04BigRock"));
+		Assert.True(GameObject.Find("/LayerMapController/el4level4/water").GetComponent<Animator>().bools["water"]);
+		Play("wait 10");
+		Assert.Equal(WindowState.opened, windowWinner.instance.windowState);
+		Assert.Equal(3, windowWinner.instance.stars);
+		Assert.Equal(200, ScoreController.instance.Score);
+		Play("wait 3");
+		var total = GameObject.Find("/UI_windows/windowWinner/window/content/up/TotalScores").transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text;
+		var l = MapController.instance.Locations;
+		Assert.Equal(3, l.First(x => x.name == "el4level4").stars);
+		Assert.Equal(total, l.First(x => x.name == "el4level4").score.ToString());
+		Assert.False(l.First(x => x.name == "el4level5").locked);
+	}
+
+	[Fact]
+	public void TimeRunsOutLoseWindowContinueRestart() {
+		Load("el4level4");
+		Play("wait 8", "click /Level/Background", "wait 61");
+		Assert.Equal(WindowState.opened, windowLooser.instance.windowState);
+		Assert.True(GameController.instance.gameEnd);
+		Play("press /UI_windows/windowLooser ContinueGame", "wait 2");
+		Assert.NotEqual(WindowState.opened, windowLooser.instance.windowState);
+		Assert.True(TimerController.instance.GameContinue);
+		Play(C("L04_river_bett"), "wait 8");
+		Assert.Null(B("L04_river_bett"));
+		Play("press /UI_windows/windowLooser Restart", "wait 8");
+		Assert.NotNull(B("L04_river_bett"));
+		Assert.False(TimerController.instance.GameContinue);
+		Assert.True(Shown("/ui_helper/ClickToStart"));
+	}
+
+	[Fact]
+	public void BonusChargedAndActivated() {
+		Load("el4level6");
+		Play("wait 8", "click /Level/Background", C("Coffeemaker"), C("Shoemaker"), "wait 16");
+		Assert.Equal(2, B("Coffeemaker").Level);
+		Play(C("Coffeemaker"), C("Shoemaker"));
+		Assert.True(BonusController.instance.IsActiveBonus(BonusType.speedup_x4));
+		Assert.True(BonusController.instance.IsActiveBonus(BonusType.haste));
+		Play("wait 11");
+		Assert.False(BonusController.instance.IsActiveBonus(BonusType.speedup_x4));
+		Assert.Equal(1, B("Shoemaker").Level);
+	}
+
+	[Fact]
+	public void FireBreaksOutAndIsPutOut() {
+		Load("el4level6");
+		Play("wait 8", "click /Level/Background", "wait 3");
+		var t = B("tyll");
+		Assert.True(t.Fire);
+		Assert.Equal(new[] { 0, 0, 0, 20, 0, 20 }, t.Cost);
+		Play(C("tyll"), "wait 12");
+		Assert.False(t.Fire);
+		Assert.Equal(0, iUI.instance.Resources[3]);
+	}
+
+	[Fact]
+	public void SpecialUnitsWorkFromTheirHomes() {
 		Load("el4level5");
-		Play("click /Level/Background");
-		foreach (Unit u in Object.FindObjectsOfType(typeof(Unit))) o.WriteLine("unit " + u.GetType().Name + " home " + u.ownbuilding.name);
+		Play("wait 8", "click /Level/Background");
 		foreach (var b in new[] { "bandit", "ill_master", "monster", "tyll", "TillianL1", "L12_placeForAerin", "Bank" }) {
 			Play(C(b));
-			o.WriteLine(b + " " + GameController.instance.reachableType);
+			Assert.Equal(ReachableType.working, GameController.instance.reachableType);
 		}
 		Play("wait 10");
-		foreach (var b in BuildingsController.instance.Buildings) o.WriteLine(b.name + " L" + b.Level);
-		foreach (Unit u in Object.FindObjectsOfType(typeof(Unit))) o.WriteLine("unit " + u.GetType().Name + " " + u.GetType().GetProperty("CurrentState").GetValue(u));
-	}
-	[Fact]
-	public void Debug6() {
-		Load("el4level6");
-		Play("click /Level/Background", C("Coffeemaker"), C("Shoemaker"), "wait 4");
-		var t = BuildingsController.instance.Buildings.First(b => b.name == "tyll");
-		o.WriteLine("fire " + t.Fire + " cost " + string.Join(",", t.Cost) + " res " + string.Join(",", iUI.instance.Resources));
-		Play(C("tyll"));
-		o.WriteLine("tyll " + GameController.instance.reachableType);
-		Play("wait 6");
-		o.WriteLine("fire " + t.Fire + " res " + string.Join(",", iUI.instance.Resources));
-		foreach (var b in BuildingsController.instance.Buildings) o.WriteLine(b.name + " L" + b.Level);
-		Play("wait 8");
-		foreach (var b in BuildingsController.instance.Buildings) o.WriteLine(b.name + " L" + b.Level);
-		Play(C("Coffeemaker"));
-		o.WriteLine("x4 " + BonusController.instance.IsActiveBonus(BonusType.speedup_x4) + " haste " + BonusController.instance.IsActiveBonus(BonusType.haste));
-		Play(C("Shoemaker"));
-		o.WriteLine("x4 " + BonusController.instance.IsActiveBonus(BonusType.speedup_x4) + " haste " + BonusController.instance.IsActiveBonus(BonusType.haste));
-		Play("wait 11");
-		o.WriteLine("x4 " + BonusController.instance.IsActiveBonus(BonusType.speedup_x4) + " haste " + BonusController.instance.IsActiveBonus(BonusType.haste));
-		foreach (var b in BuildingsController.instance.Buildings) o.WriteLine(b.name + " L" + b.Level+" "+b.GetType().Name);
-	}
-	[Fact]
-	public void Debug() {
-		Load("el4level4");
-		o.WriteLine("tasks " + ((Task[])typeof(TasksController).GetField("_tasks", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(TasksController.instance)).Length + " click " + GameObject.Find("/ui_helper/ClickToStart"));
-		Play("click /Level/Background", C("L04_river_bett"), "wait 8", C("L04BigRock"), "wait 6");
-		foreach (var t in (Task[])typeof(TasksController).GetField("_tasks", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(TasksController.instance)) o.WriteLine(t.building + ":" + t.condition + " " + t.check);
-		Play("wait 10");
-		o.WriteLine("winner " + windowWinner.instance.windowState + " score " + ScoreController.instance.Score + " stars " + windowWinner.instance.stars);
+		Assert.Null(B("bandit"));
+		Assert.Null(B("monster"));
+		foreach (var b in new[] { "ill_master", "tyll", "TillianL1", "L12_placeForAerin", "Crowd" }) Assert.Equal(1, B(b).Level);
+		Assert.IsType<Taxman>(UnitsController.instance.Units(B("Bank")).Single());
 	}
 }

@@ -20,7 +20,13 @@ public class LevelPlayTests : GameTest {
 		Play("click " + C("BuildingPlace"));
 		var et = (UnityEngine.EventSystems.EventTrigger)Host.Find("/iUI/root/buildPlaceUI/button").GetComponent(typeof(UnityEngine.EventSystems.EventTrigger));
 		o.WriteLine(et.delegates.Count + " " + UIPanel_buildingPlace.instance.Buttons.Length);
-		foreach (var e in et.delegates.ToArray()) { e.callback.Invoke(new UnityEngine.EventSystems.BaseEventData()); Host.Frames(1); o.WriteLine(e.eventID + " " + p.selectedBuilding + " " + GameController.instance.reachableType + " " + iUI.instance.Resources[0]); }
+		var go = Host.Find("/iUI/root/buildPlaceUI/button");
+		o.WriteLine(string.Join(",", go.GetComponents<MonoBehaviour>().Select(m => m.GetType().Name)));
+		et.delegates[0].callback.Invoke(null); o.WriteLine("a " + p.selectedBuilding); Host.Frames(1); o.WriteLine("b " + p.selectedBuilding);
+		var f = typeof(UnityEngine.Input).GetField("mouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+		((bool[])f.GetValue(null))[0] = true;
+		foreach (var m in go.GetComponents<MonoBehaviour>()) { var mi = m.GetType().GetMethod("OnMouseDown"); if (mi != null) { o.WriteLine("has " + m.GetType().Name); mi.Invoke(m, null); } }
+		o.WriteLine("c0 " + p.selectedBuilding); Host.Frames(1); o.WriteLine("c " + p.selectedBuilding);
 		o.WriteLine(GameController.instance.reachableType + " " + p.selectedBuilding);
 	}
 }

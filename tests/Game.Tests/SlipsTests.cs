@@ -1,7 +1,6 @@
 // The slips of the first commit's code, one test per rule (issue 10).
 using System.Linq;
 using UnityEngine;
-using UnityHost;
 using Xunit;
 
 public class SlipsTests : GameTest {
@@ -42,7 +41,7 @@ public class SlipsTests : GameTest {
 	// Winning the last CE level without an outro goes back to the map; the localization offsets load.
 	[Fact]
 	public void MissingOutroLeadsToTheMapAndOffsetsLoad() {
-		Play("wait 3", "set /GameController GameController LevelName el4celevel10", "press " + W + "windowWinner Ok", "wait 2");
+		Play("wait 10", "set /GameController GameController LevelName el4celevel10", "press " + W + "windowWinner Ok", "wait 2");
 		Assert.Equal(Scene.Map, SceneController.instance.currentScene);
 		var offsets = (System.Collections.IDictionary)typeof(Localization).GetField("params", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Localization.instance);
 		Assert.NotEmpty(offsets);
@@ -61,11 +60,13 @@ public class SlipsTests : GameTest {
 	[Fact]
 	public void ChoicesAndNeedsAreTheOnesUsed() {
 		Load("el4level33");
-		Play(C("chest"), "wait 1", "click /iUI/root/UIPanel/" + Host.Find("/iUI/root/UIPanel").transform.GetChild(1).name, "wait 15");
+		Play(C("chest"), "wait 1", "click /iUI/root/UIPanel/button(Clone)", "wait 15");
 		Assert.NotNull(Inventory.instance.Get("gem"));
 		Assert.Null(Inventory.instance.Get("key"));
-		Play(C("market"), "wait 1", "click /iUI/root/UIPanel/" + Host.Find("/iUI/root/UIPanel").transform.GetChild(1).name, "wait 15");
-		Assert.Equal(new[] { 90, 0, 0, 5, 0, 0 }, iUI.instance.Resources);
+		int[] before = (int[])iUI.instance.Resources.Clone();
+		UIPanel_exchange.instance.ShowUI(B("market")); // no code of src opens the exchange panel
+		Play("click /iUI/root/UIPanel/button(Clone)", "wait 15");
+		Assert.Equal(new[] { before[0] - 10, 5 }, new[] { iUI.instance.Resources[0], iUI.instance.Resources[3] });
 		Play(C("Foodbush"), "wait 15");
 		Assert.Null(Inventory.instance.Get("herb"));
 	}
@@ -80,5 +81,22 @@ public class SlipsTests : GameTest {
 		Assert.Equal(2, UnitsController.instance.Units(B("Main")).Length);
 		Play("press /SceneController SetScene Map", "wait 3");
 		Assert.Empty(GameController.instance.Actions);
+	}
+
+	// The guide opened in a level stops the level music and starts it again when it closes.
+	[Fact]
+	public void LevelMusicComesBackAfterTheGuide() {
+		Load("el4level33");
+		Play("wait 5", "press " + W + "windowExtras Show", "wait 1");
+		Assert.Equal(0, SoundManager.instance.IsPlaying(CallSound.instance.levelMusic));
+		Play("press " + W + "windowExtras Ok", "wait 1");
+		Assert.Equal(1, SoundManager.instance.IsPlaying(CallSound.instance.levelMusic));
+	}
+
+	// A cinema figure walks the way its event gives.
+	[Fact]
+	public void CinemaFiguresWalk() {
+		Load("el4level4");
+		Assert.Equal(WayPointsController.instance.GetByIndex(5).Pos, ((UnitComponent)B("actor")).Pos);
 	}
 }

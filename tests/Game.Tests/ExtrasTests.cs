@@ -1,0 +1,92 @@
+// Achievements, extras, shop and the level editor (issue 9), played through the start like the player program.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityHost;
+using Xunit;
+
+public class ExtrasTests : GameTest {
+	const string Extras = "/UI_windows/windowExtras/window/content/up/";
+	const string Shop = "/ShopController/back/ui/frame/";
+
+	void FirstPlayer() => Play("wait 3", "type /UI_windows/windowNewPlayer/window/content/up/Input Anna", "press /UI_windows/windowNewPlayer Ok", "wait 1");
+	void Level(string name) => Play("set /GameController GameController LevelName " + name, "press /SceneController SetScene Loading", "wait 5", "click /Level/Background");
+	static string C(string building) => "/Level/Buildings/" + building + "/_skins/prototype/_colliders/c0";
+	static Color Icon(int a) => ((Image)Host.Find("/UI_windows/windowAchivments/window/content/List/ScrollPanel/a" + a + "/window/open/img").GetComponent(typeof(Image))).color;
+
+	[Fact]
+	public void ManagerEarnedInLevelShownAndKept() {
+		FirstPlayer();
+		Level("el4level25");
+		Play("wait 17", "press /SceneController SetScene MainMenu", "wait 2", "press /MenuController btnAchivments", "wait 1");
+		Assert.Equal(Color.white, Icon(20));
+		Assert.NotEqual(Color.white, Icon(7));
+		Restart();
+		Play("wait 3", "press /MenuController btnAchivments", "wait 1");
+		Assert.Equal(Color.white, Icon(20));
+	}
+
+	[Fact]
+	public void GalleryViewSaveSetGuideAndCollectables() {
+		string home = Path.Combine(Persistent, "home");
+		Directory.CreateDirectory(Path.Combine(home, "Documents"));
+		string old = Environment.GetEnvironmentVariable("HOME");
+		Environment.SetEnvironmentVariable("HOME", home);
+		try {
+			FirstPlayer();
+			Play("press /MenuController btnCE", "wait 1", "click " + Extras + "buttons/ui/wallpaper", "click " + Extras + "content/wallpaper/root/wp3");
+			Assert.NotNull(Host.Find("/UI_windows/windowExtras/window/big/wp"));
+			Play("press /UI_windows/windowExtras caSave_wp", "press /UI_windows/windowExtras wpSet", "click /UI_windows/windowExtras/window/big/wp",
+				"click " + Extras + "buttons/ui/conceptart", "click " + Extras + "content/conceptart/root/ca2", "press /UI_windows/windowExtras caSave");
+			Assert.True(File.Exists(Path.Combine(home, "Documents/Elven_Legend_5_Wallpaper_3.jpg")));
+			Assert.True(File.Exists(Path.Combine(home, "Documents/Elven_Legend_5_ConceptArt_2.jpg")));
+			Assert.EndsWith("wallpaper.bmp", Wallpaper.LastPath);
+			Play("click " + Extras + "buttons/ui/guide", "click " + Extras + "buttons/guideButtons/25");
+			Assert.StartsWith("Level 25:", ((Text)Host.Find(Extras + "content/guide/content/txt").GetComponent(typeof(Text))).text);
+		} finally { Environment.SetEnvironmentVariable("HOME", old); }
+		Play("press /UI_windows/windowExtras Ok", "wait 1");
+		Level("el4level25");
+		Play("click " + C("CEBook"), "wait 2");
+		Assert.True(CEController.instance.CollectObjects[24]);
+		Play("press /SceneController SetScene MainMenu", "wait 2", "press /MenuController btnCE", "wait 1", "click " + Extras + "buttons/ui/collectables");
+		Assert.Equal("1/10", ((Text)Host.Find(Extras + "content/collectables/mask/root/3/0").GetComponent(typeof(Text))).text);
+	}
+
+	[Fact]
+	public void ShopBuysRefusesSellsAndKeeps() {
+		FirstPlayer();
+		Play("set /ShopController ShopController money 600", "press /MenuController btnShop", "wait 2",
+			"click " + Shop + "mask/buttons/0", "click " + Shop + "select/0", "wait 1");
+		Assert.Equal(40, ShopController.instance.money);
+		Play("click " + Shop + "mask/buttons/5", "click " + Shop + "select/1", "wait 1");
+		Assert.Equal(40, ShopController.instance.money);
+		Assert.False(ShopController.instance.builded[11]);
+		Play("press /ShopController btnBack", "wait 2");
+		Restart();
+		Play("wait 3", "press /MenuController btnShop", "wait 2");
+		Assert.True(ShopController.instance.builded[0]);
+		Play("click " + Shop + "mask/buttons/0", "click " + Shop + "select/0", "wait 1");
+		Assert.Equal(600, ShopController.instance.money);
+	}
+
+	[Fact]
+	public void EditorDragsSavesAndLoadsBack() {
+		string level = Path.Combine(Application.streamingAssetsPath, "Levels/el4level25.xml"), config = Path.Combine(Application.streamingAssetsPath, "Configs/CEBook.xml");
+		string levelText = File.ReadAllText(level), configText = File.ReadAllText(config), txt = Path.Combine(Application.streamingAssetsPath, "configs.txt"), shot = Path.Combine(Persistent, "shot.jpg");
+		try {
+			FirstPlayer();
+			Play("set /GameModes GameModes EditorDisabled false");
+			Level("el4level25");
+			Play("key F12", "drag " + C("restree") + " 0 30", "drag " + C("CEMorph") + " 50 0",
+				"press /XmlController LevelSave", "press /EditorController SaveBuildingConfig /Level/Buildings/CEBook", "press /EditorController CreateTxt",
+				"press /lines TakeScreenshot " + shot, "wait 1", "key F12");
+			Assert.Contains("name=\"restree\" level=\"0\" point=\"2\" distance=\"70\" angle=\"0\"", File.ReadAllText(level));
+			Assert.Contains("name=\"CEMorph\" level=\"0\" x=\"450\" y=\"300\"", File.ReadAllText(level));
+			Assert.Contains("CEBook_level0 = ", File.ReadAllText(txt));
+			Assert.True(File.Exists(shot));
+			Level("el4level25");
+			Assert.Equal(70, ((BuildingComponent)Host.Find("/Level/Buildings/restree").GetComponent(typeof(BuildingComponent))).Distance);
+		} finally { File.WriteAllText(level, levelText); File.WriteAllText(config, configText); File.Delete(txt); }
+	}
+}
