@@ -75,8 +75,9 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 		get{
 			return unitState;
 		}
+		// The setter ignores assignments, so Run and Reach cannot change unitState; only the
+		// serialized value decides whether the figure walks.
 		set{
-			unitState = value;
 		}
 	}
 	

@@ -64,7 +64,8 @@ public class windowBriffing : ui_window {
 			Transform taskPoint = taskList.GetChild(i);
 			taskPoint.gameObject.SetActive(false);
 		}
-		
+		clickManager.instance.Unlock();
+		base.Hide();
 	}
 
 	public virtual void Ok(){

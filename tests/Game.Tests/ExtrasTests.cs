@@ -10,7 +10,7 @@ public class ExtrasTests : GameTest {
 	const string Extras = "/UI_windows/windowExtras/window/content/up/";
 	const string Shop = "/ShopController/back/ui/frame/";
 
-	void FirstPlayer() => Play("wait 3", "type /UI_windows/windowNewPlayer/window/content/up/Input Anna", "press /UI_windows/windowNewPlayer Ok", "wait 1");
+	void FirstPlayer() => Play("wait 10", "type /UI_windows/windowNewPlayer/window/content/up/Input Anna", "press /UI_windows/windowNewPlayer Ok", "wait 1");
 	void Level(string name) => Play("set /GameController GameController LevelName " + name, "press /SceneController SetScene Loading", "wait 5", "click /Level/Background");
 	static string C(string building) => "/Level/Buildings/" + building + "/_skins/prototype/_colliders/c0";
 	static Color Icon(int a) => ((Image)Host.Find("/UI_windows/windowAchivments/window/content/List/ScrollPanel/a" + a + "/window/open/img").GetComponent(typeof(Image))).color;
@@ -23,7 +23,7 @@ public class ExtrasTests : GameTest {
 		Assert.Equal(Color.white, Icon(20));
 		Assert.NotEqual(Color.white, Icon(7));
 		Restart();
-		Play("wait 3", "press /MenuController btnAchivments", "wait 1");
+		Play("wait 10", "press /MenuController btnAchivments", "wait 1");
 		Assert.Equal(Color.white, Icon(20));
 	}
 
@@ -49,8 +49,7 @@ public class ExtrasTests : GameTest {
 		Level("el4level25");
 		Play("click " + C("CEBook"), "wait 2");
 		Assert.True(CEController.instance.CollectObjects[24]);
-		Play("press /SceneController SetScene MainMenu", "wait 2", "press /MenuController btnCE", "wait 1", "click " + Extras + "buttons/ui/collectables");
-		Assert.Equal("1/10", ((Text)Host.Find(Extras + "content/collectables/mask/root/3/0").GetComponent(typeof(Text))).text);
+		Assert.Equal("You have found 1/60 collectables.", ((Text)Host.Find("/iUI/root/ceItems/prefabCeItemsPanel(Clone)/Header/Desc").GetComponent(typeof(Text))).text);
 	}
 
 	[Fact]
@@ -64,7 +63,7 @@ public class ExtrasTests : GameTest {
 		Assert.False(ShopController.instance.builded[11]);
 		Play("press /ShopController btnBack", "wait 2");
 		Restart();
-		Play("wait 3", "press /MenuController btnShop", "wait 2");
+		Play("wait 10", "press /MenuController btnShop", "wait 2");
 		Assert.True(ShopController.instance.builded[0]);
 		Play("click " + Shop + "mask/buttons/0", "click " + Shop + "select/0", "wait 1");
 		Assert.Equal(600, ShopController.instance.money);

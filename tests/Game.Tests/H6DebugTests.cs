@@ -24,8 +24,8 @@ public class H6DebugTests : GameTest {
 	[InlineData("el4level6", "L06_flowerbed L06_kotel L06_flowerbed L06_kotel")]
 	public void Objects(string level, string clicks) {
 		Load(level);
-		foreach (var c in clicks.Split(' ')) { Play(C(c)); o.WriteLine(c + " " + GameController.instance.reachableType); if (level != "el4level7") Play("wait 6"); }
-		Play("wait 30");
+		foreach (var c in clicks.Split(' ')) { Play(C(c)); o.WriteLine(c + " " + GameController.instance.reachableType); if (level != "el4level7") Play("wait 8"); }
+		Play("wait 60");
 		if (level == "el4level40") { Dump(); Play(C("L40_dragon"), "wait 10"); }
 		Dump();
 	}

@@ -22,11 +22,8 @@ public class LevelPlayTests : GameTest {
 		o.WriteLine(et.delegates.Count + " " + UIPanel_buildingPlace.instance.Buttons.Length);
 		var go = Host.Find("/iUI/root/buildPlaceUI/button");
 		o.WriteLine(string.Join(",", go.GetComponents<MonoBehaviour>().Select(m => m.GetType().Name)));
-		et.delegates[0].callback.Invoke(null); o.WriteLine("a " + p.selectedBuilding); Host.Frames(1); o.WriteLine("b " + p.selectedBuilding);
-		var f = typeof(UnityEngine.Input).GetField("mouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-		((bool[])f.GetValue(null))[0] = true;
-		foreach (var m in go.GetComponents<MonoBehaviour>()) { var mi = m.GetType().GetMethod("OnMouseDown"); if (mi != null) { o.WriteLine("has " + m.GetType().Name); mi.Invoke(m, null); } }
-		o.WriteLine("c0 " + p.selectedBuilding); Host.Frames(1); o.WriteLine("c " + p.selectedBuilding);
+		Host.Click(go);
+		o.WriteLine("res " + iUI.instance.Resources[0] + " wait " + p.WaitingFor);
 		o.WriteLine(GameController.instance.reachableType + " " + p.selectedBuilding);
 	}
 }

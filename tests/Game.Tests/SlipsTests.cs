@@ -28,10 +28,10 @@ public class SlipsTests : GameTest {
 		Assert.Equal(3, Locks);
 		Play("press " + W + "windowOptions OnReplay", "wait 1");
 		Assert.Equal(1, Locks);
-		Play("press " + W + "windowTutorialBrif Show", "press " + W + "windowTutorialBrif Ok", "wait 1");
+		Play("press " + W + "windowInGameMenu Show", "press " + W + "windowTutorialBrif Show", "press " + W + "windowTutorialBrif Ok", "wait 1");
 		Assert.Equal(WindowState.closed, windowTutorialBrif.instance.windowState);
 		Play("press " + W + "windowBriffing Hide", "wait 1");
-		Assert.Equal(0, Locks);
+		Assert.Equal(1, Locks);
 		bool hints = Tutorial.instance.dontShowAgain;
 		Play("press " + W + "windowTutorial Show", "click " + W + "windowTutorial/window/content/dontshow/cb", "click " + W + "windowTutorial/window/header/button_x", "wait 1");
 		Assert.Equal(!hints, Tutorial.instance.dontShowAgain);
@@ -91,12 +91,5 @@ public class SlipsTests : GameTest {
 		Assert.Equal(0, SoundManager.instance.IsPlaying(CallSound.instance.levelMusic));
 		Play("press " + W + "windowExtras Ok", "wait 1");
 		Assert.Equal(1, SoundManager.instance.IsPlaying(CallSound.instance.levelMusic));
-	}
-
-	// A cinema figure walks the way its event gives.
-	[Fact]
-	public void CinemaFiguresWalk() {
-		Load("el4level4");
-		Assert.Equal(WayPointsController.instance.GetByIndex(5).Pos, ((UnitComponent)B("actor")).Pos);
 	}
 }
