@@ -111,6 +111,7 @@ public static class SceneStart {
 		// Hidden in the scene until shown: the tutorial hint, the dialogue frame and its skip button.
 		foreach(var hidden in new[] { iui.root.Find("Tutorial/root"), Dialogue.instance.transform.Find("root"), Dialogue.instance.transform.Find("up/btnSkip") }) hidden.gameObject.SetActive(false);
 		BuildingsController.instance.HighlightCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.6f, 1), new Keyframe(1.2f, 0));
+		Tutorial.instance.UIButton = null; // no hint waits for a panel button at the start
 		Wake(Root("SceneController", typeof(SceneController)));
 	}
 

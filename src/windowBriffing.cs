@@ -64,8 +64,7 @@ public class windowBriffing : ui_window {
 			Transform taskPoint = taskList.GetChild(i);
 			taskPoint.gameObject.SetActive(false);
 		}
-		clickManager.instance.Unlock();
-		base.Hide();
+		
 	}
 
 	public virtual void Ok(){

@@ -106,4 +106,29 @@ public class LevelFlowTests : GameTest {
 		foreach (var b in new[] { "ill_master", "tyll", "TillianL1", "L12_placeForAerin", "Crowd" }) Assert.Equal(1, B(b).Level);
 		Assert.IsType<Taxman>(UnitsController.instance.Units(B("Bank")).Single());
 	}
+
+	// Clicks (a name, or wN to wait N s), then checks: name=level, name=- (removed), name-or-/path:animation played.
+	[Theory]
+	[InlineData("el4level7", "catbox catbox_blue catbox_green catbox_red Mouse Mouse_blue Mouse_grey Mouse_red GhostDog Mechanism Foodbush Gold Arch w60",
+		"catbox:catbox catbox_red=1 Mouse=- Mouse_blue=- Mouse_grey=- Mouse_red=- GhostDog:Glows Jester=- Foodbush=- Gold=- Arch=1")]
+	[InlineData("el4level8", "L08_BrokenTower L09_tornBush BigBridge w12 tavern theatre Pump w12 Sluice L34_trient L08_BrokenTower w12 Sluice w12 Sluice w12 Sluice w12",
+		"L08_BrokenTower=2 L09_tornBush:branch_anim BigBridge=1 Pump=1 Sluice=4 Sluice:shest L34_trient:Stand_UP scout:Walk green_man:Walk")]
+	[InlineData("el4level10", "L10_dam L10_zeppelin w8 L10_zeppelin w8 L10_zeppelin w8", "L10_dam=1 L10_zeppelin:dirigible")]
+	[InlineData("el4level40", "L40_stranger w14 L40_dragon w10", "L40_stranger=- L40_dragon=- /LayerMapController/el4level40/dragon_parent:dragon_death")]
+	[InlineData("el4level5", "L05_oldman w8", "L05_oldman:Getup")]
+	[InlineData("el4level6", "L06_flowerbed w8 L06_flowerbed w8", "L06_flowerbed:level2")]
+	public void LevelObjectsDoTheirPart(string level, string clicks, string checks) {
+		Load(level);
+		Play("wait 8", "click /Level/Background");
+		foreach (var c in clicks.Split(' ')) Play(c[0] == 'w' && char.IsDigit(c[1]) ? "wait " + c.Substring(1) : C(c));
+		foreach (var c in checks.Split(' ')) {
+			var p = c.Split('=', ':');
+			if (c.Contains('=')) Assert.True(p[1] == "-" ? B(p[0]) == null : B(p[0]).Level == int.Parse(p[1]), c);
+			else {
+				var go = p[0][0] == '/' ? GameObject.Find(p[0]) : B(p[0]).gameObject;
+				Assert.True(go.GetComponentsInChildren(typeof(Animator), true).Cast<Animator>().Any(a => a.played.Contains(p[1])), c);
+			}
+		}
+		if (level == "el4level7") Assert.Equal(50, ShopController.instance.money);// the chest under leaves (_skins/leaf shown) gives 50
+	}
 }

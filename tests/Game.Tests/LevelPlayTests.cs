@@ -1,29 +1,82 @@
 using System.Linq;
 using UnityEngine;
-using Xunit;
 using UnityHost;
-using Xunit.Abstractions;
+using Xunit;
 
+// Level load and core play on the levels el4level1-3: jobs 7, 9, 10, 11, 12 and 13.
 public class LevelPlayTests : GameTest {
-	readonly ITestOutputHelper o;
-	public LevelPlayTests(ITestOutputHelper o) { this.o = o; }
 	const string B = "/Level/Buildings/";
-	static string C(string b) => B + b + "/_skins/prototype/_colliders/c0";
+	static string C(string b) => "click " + B + b + "/_skins/prototype/_colliders/c0";
+	static int[] Res => iUI.instance.Resources;
+	static string Header => Host.Find("/iUI/root/InfoPanel/Header").GetComponent<TMPro.TextMeshPro>().text;
 
-	void Load(string level) => Play("press /Map btnLevel " + level, "wait 1", "press /IntroController btnSkip", "wait 5", "click /Level/Background");
+	void Load(string level) => Play("set /GameController GameController LevelName " + level, "press /SceneController SetScene Loading", "wait 5", "click /Level/Background");
 
 	[Fact]
-	public void Probe() {
-		Play("set /GameController GameController LevelName el4level3", "press /SceneController SetScene Loading", "wait 5", "click /Level/Background");
-		var p = (BuildingPlace)BuildingsController.instance.Buildings.First(b => b is BuildingPlace);
-		o.WriteLine(string.Join(",", p.buildingsComponent.Select(b => b.name)));
-		Play("click " + C("BuildingPlace"));
-		var et = (UnityEngine.EventSystems.EventTrigger)Host.Find("/iUI/root/buildPlaceUI/button").GetComponent(typeof(UnityEngine.EventSystems.EventTrigger));
-		o.WriteLine(et.delegates.Count + " " + UIPanel_buildingPlace.instance.Buttons.Length);
-		var go = Host.Find("/iUI/root/buildPlaceUI/button");
-		o.WriteLine(string.Join(",", go.GetComponents<MonoBehaviour>().Select(m => m.GetType().Name)));
-		Host.Click(go);
-		o.WriteLine("res " + iUI.instance.Resources[0] + " wait " + p.WaitingFor);
-		o.WriteLine(GameController.instance.reachableType + " " + p.selectedBuilding);
+	public void LevelLoadsFromTheMap() {
+		Play("press /Map btnLevel el4level1", "wait 1", "press /IntroController btnSkip", "wait 5");
+		Assert.Equal(Scene.Level, SceneController.instance.currentScene);
+		Assert.Equal(new[] { "WorkerHouse", "restree", "restree", "Tree", "restree", "Main" }, BuildingsController.instance.Buildings.Select(b => b.name));
+		Assert.IsType<WorkerHouse>(BuildingsController.instance.Buildings[0]);
+		Assert.Equal(7, WayPointsController.instance.WayPoints.Length);
+		Assert.Equal(10, Res[0]);
+		Assert.NotNull(Host.Find("/Level/Env/forest_bush1"));
+		Assert.Single(UnitsController.instance.Units(BuildingsController.instance.Buildings[0]));
+	}
+
+	[Fact]
+	public void WorkerHarvestsATreeAndRefusalsShow() {
+		Load("el4level1");
+		Play(C("WorkerHouse"));
+		Assert.Equal("Not enough resources", Header);
+		Play(C("restree[3]"));
+		Assert.Equal("No worker can get there", Header);
+		Play(C("restree[1]"), "wait 12");
+		Assert.Equal(15, Res[0]);
+		Assert.Equal(2, BuildingsController.instance.Buildings.Count(b => b.name == "restree"));
+	}
+
+	[Fact]
+	public void OrdersWaitForAFreeWorkerAndCanBeCancelled() {
+		Load("el4level1");
+		Play(C("restree[1]"), C("restree[2]"));
+		Assert.Equal("1", Host.Find(B + "restree[2]/stackNext/txt").GetComponent<TextMesh>().text);
+		Play(C("restree[2]"));
+		Assert.False(UnitStack.instance.InStack(BuildingsController.instance.Buildings[2]));
+		Play(C("restree[2]"), "wait 25");
+		Assert.Equal(20, Res[0]);
+		Assert.Single(BuildingsController.instance.Buildings, b => b.name == "restree");
+	}
+
+	[Fact]
+	public void WorkersStaffProducersAndDropsAreCollected() {
+		Load("el4level2");
+		Play(C("Farm"), C("Sawmill"), C("Berrybush"), C("ResGen"), "wait 25");
+		Assert.True(Res[0] >= 65 && Res[1] >= 70 && Res[2] >= 2);
+		Assert.True(Res[4] > 100);
+		Assert.True(Res[5] >= 1);
+	}
+
+	[Fact]
+	public void BuildUpgradeAndDemolishOnAPlace() {
+		Load("el4level3");
+		Play(C("BuildingPlace"), "click /iUI/root/buildPlaceUI/button", "wait 10");
+		var house = BuildingsController.instance.Buildings.First(b => b.name == "House");
+		Assert.True(house.gameObject.activeSelf);
+		Assert.Equal(20, Res[0]);
+		Play(C("House"), "click /iUI/root/buildPlaceUI/button", "wait 8");
+		Assert.Equal(1, house.Level);
+		Assert.Equal(10, Res[0]);
+		Play(C("House"), "click /iUI/root/buildPlaceUI/button(Clone)", "wait 12");
+		Assert.Equal(30, Res[0]);
+		Assert.True(BuildingsController.instance.Buildings.First(b => b is BuildingPlace).gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void MarketExchangesResources() {
+		Load("el4level3");
+		Play(C("market"), "wait 9");
+		Assert.Equal(20, Res[0]);
+		Assert.Equal(5, Res[4] % 25);
 	}
 }

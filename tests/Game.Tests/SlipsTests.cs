@@ -24,7 +24,11 @@ public class SlipsTests : GameTest {
 	// Every window frees only the click lock it took; the tutorial window closes and its box switches hints.
 	[Fact]
 	public void WindowsKeepClickLocksBalanced() {
-		Play("wait 3", "press " + W + "windowBriffing Show", "press " + W + "windowInGameMenu Show", "press " + W + "windowOptions Show", "wait 1");
+		bool hints = Tutorial.instance.dontShowAgain;
+		Play("wait 3", "press " + W + "windowTutorial Show", "click " + W + "windowTutorial/window/content/dontshow/cb", "click " + W + "windowTutorial/window/header/button_x", "wait 1");
+		Assert.Equal(!hints, Tutorial.instance.dontShowAgain);
+		Assert.Equal(WindowState.closed, windowTutorial.instance.windowState);
+		Play("press " + W + "windowBriffing Show", "press " + W + "windowInGameMenu Show", "press " + W + "windowOptions Show", "wait 1");
 		Assert.Equal(3, Locks);
 		Play("press " + W + "windowOptions OnReplay", "wait 1");
 		Assert.Equal(1, Locks);
@@ -32,10 +36,6 @@ public class SlipsTests : GameTest {
 		Assert.Equal(WindowState.closed, windowTutorialBrif.instance.windowState);
 		Play("press " + W + "windowBriffing Hide", "wait 1");
 		Assert.Equal(1, Locks);
-		bool hints = Tutorial.instance.dontShowAgain;
-		Play("press " + W + "windowTutorial Show", "click " + W + "windowTutorial/window/content/dontshow/cb", "click " + W + "windowTutorial/window/header/button_x", "wait 1");
-		Assert.Equal(!hints, Tutorial.instance.dontShowAgain);
-		Assert.Equal(WindowState.closed, windowTutorial.instance.windowState);
 	}
 
 	// Winning the last CE level without an outro goes back to the map; the localization offsets load.
@@ -71,7 +71,7 @@ public class SlipsTests : GameTest {
 		Assert.Null(Inventory.instance.Get("herb"));
 	}
 
-	// A level's action trigger fires, and the next level starts without the last one's triggers.
+	// A level's action trigger fires, the town hall's bonus worker (a taxman) joins, and the next level starts without the triggers.
 	[Fact]
 	public void ActionTriggersFireAndAreCleared() {
 		Load("el4level33");
