@@ -775,6 +775,13 @@ public class GameController : MonoBehaviour
 			return val2;
 		}
 
+		// A choice of exchanges opens the exchange panel; its click comes back here with the choice.
+		if (building.building.LevelParams[building.Level].ExchangeResources.Length > 1 && building.selectedResource == null && !var_inFlag)
+		{
+			UIPanel_exchange.instance.ShowUI(building);
+			return val2;
+		}
+
 		// An empty BuildingPlace opens the selection panel. With nopath it falls through, so the
 		// no-path feedback shows instead.
 		if ((building as BuildingPlace) && !building.selectedBuilding && !var_inFlag && reachableType != ReachableType.nopath)

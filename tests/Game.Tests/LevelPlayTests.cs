@@ -75,7 +75,7 @@ public class LevelPlayTests : GameTest {
 	[Fact]
 	public void MarketExchangesResources() {
 		Load("el4level3");
-		Play(C("market"), "wait 9");
+		Play(C("market"), "wait 1", "click /iUI/root/UIPanel/button", "wait 9");
 		Assert.Equal(20, Res[0]);
 		Assert.Equal(5, Res[4] % 25);
 	}

@@ -64,8 +64,7 @@ public class SlipsTests : GameTest {
 		Assert.NotNull(Inventory.instance.Get("gem"));
 		Assert.Null(Inventory.instance.Get("key"));
 		int[] before = (int[])iUI.instance.Resources.Clone();
-		UIPanel_exchange.instance.ShowUI(B("market")); // no code of src opens the exchange panel
-		Play("click /iUI/root/UIPanel/button(Clone)", "wait 15");
+		Play(C("market"), "wait 1", "click /iUI/root/UIPanel/button(Clone)", "wait 15");
 		Assert.Equal(new[] { before[0] - 10, 5 }, new[] { iUI.instance.Resources[0], iUI.instance.Resources[3] });
 		Play(C("Foodbush"), "wait 15");
 		Assert.Null(Inventory.instance.Get("herb"));
