@@ -82,10 +82,12 @@ public static class SceneStart {
 			typeof(windowTableOfRecords), typeof(windowTutorial), typeof(windowTutorialBrif), typeof(windowWinner) })
 			Child(windows, window.Name, window);
 		foreach(var button in new[] { "window/header/button_x", "window/content/dontshow/cb" }) Child(windows, "windowTutorial/" + button, typeof(clickable));
-		// The achievements list: entry a<i> with its key in t1, in the order of AchievementScores.
+		// The achievements list: entry a<i> with its key in t1 (translated by its LocalizationLoader after windowAchivments has read it), in the order of AchievementScores.
 		var achievements = "Originator Level1 Level2 Level3 Level4 Level5 Level6 Winner Excellence Collector Richman Waterboy Woodcutter Wizard Repairman Modernizer Traveler Hero Fanat TreeFriends Manager".Split(' ');
-		for(int i = 0; i < achievements.Length; i++)
+		for(int i = 0; i < achievements.Length; i++) {
 			((Text)Child(windows, "windowAchivments/window/content/List/ScrollPanel/a" + i + "/t1").GetComponent(typeof(Text))).text = "Achievements." + achievements[i];
+			Child(windows, "windowAchivments/window/content/List/ScrollPanel/a" + i, typeof(LocalizationLoader));
+		}
 		// The extras' page buttons, and guide buttons named by level (0 = the general guide) with their label.
 		foreach(var page in "wallpaper conceptart morph collectables alchemy guide".Split(' ')) {
 			var b = Child(windows, "windowExtras/window/content/up/buttons/ui/" + page);
