@@ -110,6 +110,9 @@ public static class SceneStart {
 			typeof(Dialogue), typeof(Achievements), typeof(AchievementEditor), typeof(LayerMapController), typeof(UIAnim),
 			typeof(Localization), typeof(lines) })
 			Wake(Root(controller.Name, controller));
+		// The road drawn over a level's background (Path/road/road.jpg) until a level file sets its own.
+		EditorController.instance.TexturePath = true;
+		EditorController.instance.TexturePathSecondTexture = "road";
 		// Hidden in the scene until shown: the tutorial hint, the dialogue frame and its skip button.
 		foreach(var hidden in new[] { iui.root.Find("Tutorial/root"), Dialogue.instance.transform.Find("root"), Dialogue.instance.transform.Find("up/btnSkip") }) hidden.gameObject.SetActive(false);
 		BuildingsController.instance.HighlightCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.6f, 1), new Keyframe(1.2f, 0));

@@ -39,7 +39,7 @@ public static class Program {
 				Host.Drag(Need(a[0]), new Vector3(float.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(a[2], System.Globalization.CultureInfo.InvariantCulture), 0));
 				break;
 			}
-			case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), rest)); break;
+			case "key": Host.Key(rest.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k)).ToArray()); break;
 			case "press": {
 				var a = rest.Split(' ', 3);
 				Call(Need(a[0]), a[1], a.Length > 2 ? a[2] : null);

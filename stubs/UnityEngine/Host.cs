@@ -93,14 +93,12 @@ namespace UnityHost
 		// A fault in a listener is printed like the engine's console does; the click goes on.
 		static void Guard(Action a) { try { a(); } catch (Exception e) { Debug.LogError(e); } }
 
-		// Held down for one frame (GetKeyDown true then), then released (GetKeyUp true the next frame).
-		public static void Key(KeyCode k)
+		// Held down together for one frame (GetKeyDown true then), then released (GetKeyUp true the next frame).
+		public static void Key(params KeyCode[] keys)
 		{
-			Input.held.Add(k);
-			Input.down.Add(k);
+			foreach (var k in keys) { Input.held.Add(k); Input.down.Add(k); }
 			Frames(1);
-			Input.held.Remove(k);
-			Input.up.Add(k);
+			foreach (var k in keys) { Input.held.Remove(k); Input.up.Add(k); }
 		}
 
 		// "/a/b[2]/c": the index picks the nth same-named sibling (1-based); inactive objects are found too.

@@ -1,6 +1,7 @@
 // Achievements, extras, shop and the level editor (issue 9), played through the start like the player program.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityHost;
@@ -50,6 +51,68 @@ public class ExtrasTests : GameTest {
 		Play("click " + C("CEBook"), "wait 2");
 		Assert.True(CEController.instance.CollectObjects[24]);
 		Assert.Equal("You have found 1/60 collectables.", ((Text)Host.Find("/iUI/root/ceItems/prefabCeItemsPanel(Clone)/Header/Desc").GetComponent(typeof(Text))).text);
+	}
+
+	[Fact]
+	public void MorphAndBookPickedUpShownInTheirPagesSecretItemLoaded() {
+		FirstPlayer();
+		Level("el4level25");
+		Play("wait 1", "click " + C("CEMorph"), "click " + C("CEBook"), "wait 2");
+		Assert.True(CEController.instance.MorphObjects[24]);
+		Assert.Equal("key", ((BuildingComponent)Host.Find("/Level/Buildings/Gold").GetComponent(typeof(BuildingComponent))).building.LevelParams[1].GiveSecretItems[0].Name);
+		Play("press /UI_windows/windowSecretItem Show key", "wait 1");
+		Assert.Equal(WindowState.opened, windowSecretItem.instance.windowState);
+		Play("press /UI_windows/windowSecretItem Ok", "press /SceneController SetScene MainMenu", "wait 2", "press /MenuController btnCE", "wait 1",
+			"click " + Extras + "buttons/ui/morph", "click " + Extras + "buttons/ui/collectables");
+		Assert.False(Host.Find(Extras + "content/morph/mask/root/5/5").transform.GetChild(0).gameObject.activeSelf);
+		Assert.Equal("1/10", T(Extras + "content/collectables/mask/root/3/0"));
+	}
+
+	// Wins el4level25 (clicks first), back to the map and the menu; the win window's total.
+	string Win(params string[] clicks) {
+		Play("set /iUI iUI Difficult 1");
+		Level("el4level25");
+		Play("wait 1");
+		foreach(var c in clicks) Play("click " + C(c), "wait 12");
+		Play("wait 12");
+		string total = T("/UI_windows/windowWinner/window/content/up/TotalScores/0");
+		Play("press /UI_windows/windowWinner Ok", "wait 3", "press /Map btnBack", "wait 3");
+		return total;
+	}
+	static string T(string path) => ((Text)Host.Find(path).GetComponent(typeof(Text))).text;
+
+	[Fact]
+	public void RecordsListTwoWinnersBestFirst() {
+		FirstPlayer();
+		string anna = Win("restree");
+		Play("press /MenuController btnProfile", "press /UI_windows/windowProfiles Add", "wait 1", "type /UI_windows/windowNewPlayer/window/content/up/Input Bob",
+			"press /UI_windows/windowNewPlayer Ok", "wait 1", "click /UI_windows/windowProfiles/window/content/up/list/1", "press /UI_windows/windowProfiles Select", "wait 1");
+		string bob = Win("Gold", "restree");
+		Play("press /MenuController btnRecords", "wait 1");
+		const string Row = "/UI_windows/windowTableOfRecords/window/content/up/UserList/userScore(Clone)";
+		var rows = new[] { (T(Row + "[1]/name"), T(Row + "[1]/score")), (T(Row + "[2]/name"), T(Row + "[2]/score")) };
+		var expected = new[] { ("Anna", anna), ("Bob", bob) }.OrderByDescending(r => int.Parse(r.Item2)).ToArray();
+		Assert.Equal(expected, rows);
+	}
+
+	[Fact]
+	public void BackgroundWithRoadCheatKeysFastPlayAndAchievementEditor() {
+		string bg = Path.Combine(Application.streamingAssetsPath, "Backgrounds/bg");
+		Directory.CreateDirectory(bg);
+		try {
+			FirstPlayer();
+			Play("set /GameModes GameModes Cheater true", "set /iUI iUI Difficult 1");
+			Level("el4level25");
+			Play("press /GameController GetTexturePath", "wait 1");
+			Assert.True(File.Exists(Path.Combine(bg, "bg25.jpg")));
+		} finally { Directory.Delete(bg, true); }
+		Play("wait 17", "key F11", "key F1", "key LeftShift+F1", "key F7", "key KeypadPlus");
+		Assert.Equal(109, iUI.instance.Resources[0]);
+		Assert.Equal(10, ShopController.instance.money);
+		Assert.Equal(3f, Time.timeScale);
+		Play("key LeftControl+F3", "wait 12", "press /AchievementEditor windowEditor");
+		Assert.Equal(3, windowWinner.instance.stars);
+		Assert.Equal(1, Achievements.instance.Score.Manager);
 	}
 
 	[Fact]
