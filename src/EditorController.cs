@@ -111,6 +111,8 @@ public class EditorController : MonoBehaviour {
 		ob.AddComponent(t!=null && t.IsSubclassOf(typeof(BuildingComponent))?t:typeof(BuildingComponent));
 		// Tillian's house: its recipe slots UI/0..2 and the two ingredient slots of UI/mini are clicked.
 		if(t==typeof(TillianHouse)) foreach(string p in new string[]{"UI/0","UI/1","UI/2","UI/mini/0","UI/mini/1"}) ob.transform.Find(p).gameObject.AddComponent(typeof(clickable));
+		// The cauldron's prefab holds an animated fire, which it switches on above level 0.
+		if(t==typeof(L06_kotel)) ob.transform.Find("fire").gameObject.GetComponent(typeof(Animator));
 		return ob;
 	}
 }

@@ -118,7 +118,7 @@ public class LevelFlowTests : GameTest {
 	[InlineData("el4level5", "L05_oldman w8", "L05_oldman:Getup")]
 	[InlineData("el4level35", "Jammed_Mechanism Broken_gear1 Broken_gear2 w12 Broken_gear3 L35_dam L35_pit_for_blast w12 L35_pit_for_blast w12",
 		"Jammed_Mechanism=- L35_dam=1 L35_pit_for_blast=2 /LayerMapController/el4level35/gear_anim3_broken_Object/gear_anim3_broken:gear_anim3")]
-	[InlineData("el4level6", "L06_flowerbed w8 L06_flowerbed w8", "L06_flowerbed:level2")]
+	[InlineData("el4level6", "L06_flowerbed w8 L06_flowerbed w8 L06_kotel w8 L06_kotel w30", "L06_flowerbed:level2 L06_kotel=2 hayStack=1 hayStack:Sit")]
 	public void LevelObjectsDoTheirPart(string level, string clicks, string checks) {
 		Load(level);
 		Play("wait 8", "click /Level/Background");
