@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the level's cinemations: Show(name) runs the named one (if the level has it) for its
-/// length in seconds, starting each event at its start second. While one plays, the game is
+/// length in seconds (and on while a dialogue is open), starting each event at its start second. While one plays, the game is
 /// paused and only the cinema figures are updated (UpdateUnitBuildings).
 /// </summary>
 [System.Serializable]
@@ -49,7 +49,8 @@ public class CinemaController : MonoBehaviour {
 		while(true){
 			foreach(CinemaEvent e in c.cinema)
 				if(e.start<=tmr && !started.Contains(e)){started.Add(e);StartCoroutine(PlayEvent(e));}
-			if(tmr>=c.timeLength) break;
+			// An open dialogue holds the cinema until the player closes it.
+			if(tmr>=c.timeLength && !Dialogue.instance.IsShown()) break;
 			tmr+=Time.deltaTime;
 			yield return null;
 		}

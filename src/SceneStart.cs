@@ -16,8 +16,10 @@ public static class SceneStart {
 		Wake(Root("GameModes", typeof(GameModes)));
 		Wake(Root("Players", typeof(Players), typeof(UserSettings), typeof(ScoreController)));
 		Wake(Root("Sound", typeof(SoundManager), typeof(bgMusic), typeof(CallSound)));
-		// The cursor shows one of its children only: the registry's prefabs are not among them.
-		Wake(Root("cursor", typeof(cursor)));
+		// The cursor shows one of its children only: the registry's prefabs are not among them. Its images, one per CursorState.
+		var pointer = Root("cursor", typeof(cursor));
+		foreach(var state in Enum.GetNames(typeof(CursorState))) Child(pointer, state);
+		Wake(pointer);
 		var res = (Res)Root("Res", typeof(Res)).GetComponent(typeof(Res));
 		res.prefabItemDropped = (GameObject)Resources.Load("Prefabs/prefabItemDropped", typeof(GameObject));
 		res.prefabItemDropped.AddComponent(typeof(ItemDropped));
@@ -82,6 +84,8 @@ public static class SceneStart {
 			typeof(windowTableOfRecords), typeof(windowTutorial), typeof(windowTutorialBrif), typeof(windowWinner) })
 			Child(windows, window.Name, window);
 		foreach(var button in new[] { "window/header/button_x", "window/content/dontshow/cb" }) Child(windows, "windowTutorial/" + button, typeof(clickable));
+		// The briefing's four task rows, hidden until it lists the level's tasks.
+		for(int i = 0; i < 4; i++) Child(windows, "windowBriffing/window/content/up/frame/" + i).SetActive(false);
 		// The achievements list: entry a<i> with its key in t1 (translated by its LocalizationLoader after windowAchivments has read it), in the order of AchievementScores.
 		var achievements = "Originator Level1 Level2 Level3 Level4 Level5 Level6 Winner Excellence Collector Richman Waterboy Woodcutter Wizard Repairman Modernizer Traveler Hero Fanat TreeFriends Manager".Split(' ');
 		for(int i = 0; i < achievements.Length; i++) {
@@ -113,8 +117,8 @@ public static class SceneStart {
 		// The road drawn over a level's background (Path/road/road.jpg) until a level file sets its own.
 		EditorController.instance.TexturePath = true;
 		EditorController.instance.TexturePathSecondTexture = "road";
-		// Hidden in the scene until shown: the tutorial hint, the dialogue frame and its skip button.
-		foreach(var hidden in new[] { iui.root.Find("Tutorial/root"), Dialogue.instance.transform.Find("root"), Dialogue.instance.transform.Find("up/btnSkip") }) hidden.gameObject.SetActive(false);
+		// Hidden in the scene until shown: the tutorial hint, the focus-lost pause plane, the dialogue frame and its skip button.
+		foreach(var hidden in new[] { iui.root.Find("Tutorial/root"), iui.root.Find("focusout"), Dialogue.instance.transform.Find("root"), Dialogue.instance.transform.Find("up/btnSkip") }) hidden.gameObject.SetActive(false);
 		BuildingsController.instance.HighlightCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.6f, 1), new Keyframe(1.2f, 0));
 		Tutorial.instance.UIButton = null; // no hint waits for a panel button at the start
 		Wake(Root("SceneController", typeof(SceneController)));

@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 [System.Serializable]
 public class SoundClip {
-	public string name;
 	public SI state = SI.NONE;
 	public AudioClip clip;
 	public SoundType type;
@@ -17,7 +16,6 @@ public class SoundClip {
 	public AudioSource source;
 
 	public SoundClip(string name) {
-		this.name = name;
 		// Kind by name: themes and music tracks are music, "*voice*" is voice, the rest effects.
 		string n = name.ToLower();
 		type = n.Contains("theme") || n.Contains("music") ? SoundType.Music : n.Contains("voice") ? SoundType.Voice : SoundType.SFX;

@@ -397,6 +397,7 @@ public class Unit:MonoBehaviour {
 				WorkOwnBuildingAnd(()=>Reach(b),()=>{},()=>{});
 			}else{
 				TargetPosition=(b as BuildingComponent).ConnectedPoint;
+				if(currentPoint>=path.Length)path=new WayPoint[0];//a path walked to its end: the unit stands at CurrentPosition
 				if(path.Length>0){
 					// This reads currentPoint-1, so a non-empty path needs currentPoint of at
 					// least 1, which Run sets below.

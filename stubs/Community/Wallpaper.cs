@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class Wallpaper
 {
-	public enum Style { Tiled, Centered, Stretched }
+	public enum Style { Stretched }
 	public static string LastPath;
 
 	public static void Set(string path, Style style)

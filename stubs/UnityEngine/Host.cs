@@ -46,10 +46,8 @@ namespace UnityHost
 			Input.mousePosition = go.transform.position;
 			Send(go, "OnMouseEnter", EventTriggerType.PointerEnter);
 			Frames(1);
-			Input.mouse[0] = Input.mouseDown[0] = true;
 			Send(go, "OnMouseDown", null);
 			Frames(1);
-			Input.mouse[0] = false;
 			Input.mouseUp[0] = true;
 			Send(go, "OnMouseUp", null);
 			Send(go, "OnMouseUpAsButton", EventTriggerType.PointerClick);
@@ -65,7 +63,6 @@ namespace UnityHost
 			Input.mousePosition = from;
 			Send(go, "OnMouseEnter", EventTriggerType.PointerEnter);
 			Frames(1);
-			Input.mouse[0] = Input.mouseDown[0] = true;
 			Send(go, "OnMouseDown", null);
 			Frames(1);
 			for (int i = 1; i <= 10; i++)
@@ -74,7 +71,6 @@ namespace UnityHost
 				Send(go, "OnMouseDrag", null);
 				Frames(1);
 			}
-			Input.mouse[0] = false;
 			Input.mouseUp[0] = true;
 			Send(go, "OnMouseUp", null);
 			Frames(1);
@@ -93,12 +89,12 @@ namespace UnityHost
 		// A fault in a listener is printed like the engine's console does; the click goes on.
 		static void Guard(Action a) { try { a(); } catch (Exception e) { Debug.LogError(e); } }
 
-		// Held down together for one frame (GetKeyDown true then), then released (GetKeyUp true the next frame).
+		// Held down together for one frame (GetKeyDown true then), then released.
 		public static void Key(params KeyCode[] keys)
 		{
 			foreach (var k in keys) { Input.held.Add(k); Input.down.Add(k); }
 			Frames(1);
-			foreach (var k in keys) { Input.held.Remove(k); Input.up.Add(k); }
+			foreach (var k in keys) Input.held.Remove(k);
 		}
 
 		// "/a/b[2]/c": the index picks the nth same-named sibling (1-based); inactive objects are found too.

@@ -20,20 +20,17 @@ namespace UnityEngine
 	// Set by the host for one frame.
 	public static class Input
 	{
-		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		internal static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
+		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+		internal static readonly bool[] mouseUp = new bool[3];
 		internal static float scroll;
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-		public static bool GetMouseButton(int button) => mouse[button];
-		public static bool GetMouseButtonDown(int button) => mouseDown[button];
 		public static bool GetMouseButtonUp(int button) => mouseUp[button];
 		public static float GetAxis(string axisName) => axisName == "Mouse ScrollWheel" ? scroll : 0;
 
-		internal static void EndFrame() { down.Clear(); up.Clear(); Array.Clear(mouseDown); Array.Clear(mouseUp); scroll = 0; }
-		internal static void Reset() { EndFrame(); held.Clear(); Array.Clear(mouse); mousePosition = Vector3.zero; }
+		internal static void EndFrame() { down.Clear(); Array.Clear(mouseUp); scroll = 0; }
+		internal static void Reset() { EndFrame(); held.Clear(); mousePosition = Vector3.zero; }
 	}
 
 	public class TextAsset : Object
@@ -48,7 +45,6 @@ namespace UnityEngine
 		static readonly string[] texts = { ".txt", ".xml", ".json", ".csv", ".bytes" };
 
 		public static Object Load(string path) => Load(path, typeof(Object));
-		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static void UnloadUnusedAssets() { }
 
 		public static Object Load(string path, Type systemTypeInstance)
@@ -128,7 +124,6 @@ namespace UnityEngine
 		public static void InitState(int seed) => rng = new System.Random(seed);
 		public static float value => (float)rng.NextDouble();
 		public static int Range(int min, int max) => min == max ? min : min + (int)(rng.NextDouble() * (max - min));
-		public static float Range(float min, float max) => min + value * (max - min);
 	}
 
 	public struct Resolution { public int width, height; }

@@ -69,7 +69,6 @@ namespace UnityEngine
 	public struct Quaternion
 	{
 		Vector3 e;
-		public static Quaternion identity => new Quaternion();
 		public static Quaternion Euler(Vector3 euler) => new Quaternion { e = euler };
 		public Vector3 eulerAngles { get => new Vector3(Deg(e.x), Deg(e.y), Deg(e.z)); set => e = value; }
 		static float Deg(float a) { a %= 360f; return a < 0 ? a + 360f : a; }

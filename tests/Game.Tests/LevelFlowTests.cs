@@ -21,6 +21,8 @@ public class LevelFlowTests : GameTest {
 		Assert.True(CinemaController.instance.IsPlaying);
 		Assert.True(GameController.instance.gamePaused);
 		Play("wait 4");
+		Assert.True(CinemaController.instance.IsPlaying);// held by its dialogue
+		Play("press /Dialogue Next", "wait 1");
 		Assert.False(CinemaController.instance.IsPlaying);
 		Assert.Equal(new Vector3(200, 100, 0), Camera.main.transform.position);
 		Assert.Equal(5, B("actor").ConnectedPoint.Index);
@@ -33,7 +35,7 @@ public class LevelFlowTests : GameTest {
 	[Fact]
 	public void TasksTickedOffWinWindowNextLevelOpen() {
 		Load("el4level4");
-		Play("wait 8", "click /Level/Background", C("L04BigRock"));
+		Play("wait 8", "press /Dialogue Next", "wait 1", "click /Level/Background", C("L04BigRock"));
 		Assert.Equal(ReachableType.nopath, GameController.instance.reachableType);
 		Play(C("L04_river_bett"), "wait 8", C("L04BigRock"), "wait 6");
 		Assert.Null(B("L04BigRock"));
@@ -53,7 +55,7 @@ public class LevelFlowTests : GameTest {
 	[Fact]
 	public void TimeRunsOutLoseWindowContinueRestart() {
 		Load("el4level4");
-		Play("wait 8", "click /Level/Background", "wait 61");
+		Play("wait 8", "press /Dialogue Next", "wait 1", "click /Level/Background", "wait 61");
 		Assert.Equal(WindowState.opened, windowLooser.instance.windowState);
 		Assert.True(GameController.instance.gameEnd);
 		Play("press /UI_windows/windowLooser ContinueGame", "wait 2");
@@ -61,7 +63,7 @@ public class LevelFlowTests : GameTest {
 		Assert.True(TimerController.instance.GameContinue);
 		Play(C("L04_river_bett"), "wait 8");
 		Assert.Null(B("L04_river_bett"));
-		Play("press /UI_windows/windowLooser Restart", "wait 8");
+		Play("press /UI_windows/windowLooser Restart", "wait 8", "press /Dialogue Next", "wait 1");
 		Assert.NotNull(B("L04_river_bett"));
 		Assert.False(TimerController.instance.GameContinue);
 		Assert.True(Shown("/ui_helper/ClickToStart"));

@@ -68,6 +68,7 @@ public class MenuTests : GameTest {
 		Play("wait 10");
 		Assert.Equal(20, config.volSnd);
 		Assert.True(config.CustomCursor);
+		Assert.True(Host.Find("/cursor/arrow").activeSelf);
 	}
 
 	[Fact]
@@ -107,6 +108,10 @@ public class MenuTests : GameTest {
 	[Fact]
 	public void PauseMenuPausesResumesAndExits() {
 		ToLevel();
+		Play("press /iUI OnApplicationFocus false", "wait 1");
+		Assert.Equal(0, Time.timeScale);
+		Play("press /iUI OnApplicationFocus true", "wait 1");
+		Assert.Equal(1, Time.timeScale);
 		Play("press /iUI menuInGame", "wait 1");
 		Assert.True(GameController.instance.gamePaused);
 		Play("press /UI_windows/windowInGameMenu Resume", "wait 1");

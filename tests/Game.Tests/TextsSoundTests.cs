@@ -36,6 +36,7 @@ public class TextsSoundTests : GameTest {
 		Assert.False(Tutorial.instance.isShown);
 		Play("press /UI_windows/windowBriffing Show", "wait 1");
 		Assert.Equal("Build a worker house, then clear the trees and gather berries.", Text("/UI_windows/windowBriffing/window/content/up/brif_text"));
+		Assert.Equal("Build the worker house", Text("/UI_windows/windowBriffing/window/content/up/frame/0/0"));
 		Play("press /UI_windows/windowBriffing Ok", "press /UI_windows/windowHelp Show", "press /UI_windows/windowHelp Right", "wait 1");
 		Assert.Equal("2/4", ((tk2dTextMesh)Host.Find("/UI_windows/windowHelp/window/footer/count/text").GetComponent(typeof(tk2dTextMesh))).text);
 		Assert.True(Host.Find("/UI_windows/windowHelp/window/content/p2").activeSelf);
@@ -44,6 +45,7 @@ public class TextsSoundTests : GameTest {
 
 	[Fact]
 	public void TextsComeFromTheLanguageFileAndUnknownKeysShowBadKey() {
+		Assert.Equal(new Vector3(0, 12, 0), Host.Find("/MenuController/back/art/logo").transform.localPosition);
 		Load("el4level30", 1.5f);
 		Assert.StartsWith("Hint: ", Text("/LoadingController/back/ui/hint"));
 		Play("wait 5", "press /UI_windows/windowBriffing Show", "wait 1");

@@ -7,7 +7,7 @@ namespace UnityEngine.EventSystems
 	public abstract class AbstractEventData { }
 	public class BaseEventData : AbstractEventData { }
 
-	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+	public enum EventTriggerType { PointerEnter, PointerExit, PointerClick }
 
 	public abstract class UIBehaviour : MonoBehaviour { }
 

@@ -16,7 +16,6 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public Color color = Color.white;
-		public virtual Texture mainTexture => null;
 		public virtual void SetNativeSize() { }
 	}
 
@@ -27,7 +26,7 @@ namespace UnityEngine.UI
 		float fill = 1f;
 		public Sprite sprite;
 		public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
-		public override Texture mainTexture => sprite ? sprite.texture : null;
+		public Texture mainTexture => sprite ? sprite.texture : null;
 	}
 
 	public class RawImage : MaskableGraphic { }
