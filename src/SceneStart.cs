@@ -118,6 +118,7 @@ public static class SceneStart {
 		EditorController.instance.TexturePath = true;
 		EditorController.instance.TexturePathSecondTexture = "road";
 		// Hidden in the scene until shown: the tutorial hint, the focus-lost pause plane, the dialogue frame and its skip button.
+		((Text)iui.root.Find("Tutorial/root/window/click").GetComponent(typeof(Text))).text = "Tutorial.click";
 		foreach(var hidden in new[] { iui.root.Find("Tutorial/root"), iui.root.Find("focusout"), Dialogue.instance.transform.Find("root"), Dialogue.instance.transform.Find("up/btnSkip") }) hidden.gameObject.SetActive(false);
 		BuildingsController.instance.HighlightCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.6f, 1), new Keyframe(1.2f, 0));
 		Tutorial.instance.UIButton = null; // no hint waits for a panel button at the start

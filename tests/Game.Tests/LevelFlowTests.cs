@@ -53,6 +53,13 @@ public class LevelFlowTests : GameTest {
 	}
 
 	[Fact]
+	public void TutorialLevelWonByItsWorker() {
+		Load("mslevel1");
+		Play("wait 5", "press /Dialogue Skip", "wait 5", "click /Level/Background", C("WorkerHouse[2]"), "wait 16");
+		Assert.Equal(WindowState.opened, windowWinner.instance.windowState);
+	}
+
+	[Fact]
 	public void TimeRunsOutLoseWindowContinueRestart() {
 		Load("el4level4");
 		Play("wait 8", "press /Dialogue Next", "wait 1", "click /Level/Background", "wait 61");

@@ -29,6 +29,7 @@ public class TextsSoundTests : GameTest {
 		Play("press /Dialogue Skip", "wait 6", "click /Level/Background", "wait 1");
 		Assert.True(Tutorial.instance.isShown);
 		Assert.Equal("Click the worker house to build it. Workers live there.", Text("/iUI/root/Tutorial/root/window/text"));
+		Assert.Equal("Click to continue.", Text("/iUI/root/Tutorial/root/window/click"));
 		Play("press /Tutorial DontShowAgain", "wait 1");
 		Assert.Equal(WindowState.opened, windowAreYouTutorial.instance.windowState);
 		Play("press /UI_windows/windowAreYouTutorial Ok", "wait 1");
