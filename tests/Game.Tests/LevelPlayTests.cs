@@ -49,6 +49,16 @@ public class LevelPlayTests : GameTest {
 	}
 
 	[Fact]
+	public void AWorkerArrivingHomeTakesANewOrder() {
+		Load("el4level3");
+		// The order comes in the frame the builder has walked back to its house's road point.
+		Play(C("BuildingPlace"), "click /iUI/root/buildPlaceUI/button", "wait 7.266667", C("restree"));
+		Assert.Equal(Unit.WalkState.walk, UnitsController.instance.Units(BuildingsController.instance.Buildings[0])[0].walkState);
+		Play("wait 12");
+		Assert.Equal(25, Res[0]);
+	}
+
+	[Fact]
 	public void WorkersStaffProducersAndDropsAreCollected() {
 		Load("el4level2");
 		Play(C("Farm"), C("Sawmill"), C("Berrybush"), C("ResGen"), "wait 25");
