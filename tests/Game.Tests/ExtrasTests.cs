@@ -11,14 +11,15 @@ public class ExtrasTests : GameTest {
 	const string Extras = "/UI_windows/windowExtras/window/content/up/";
 	const string Shop = "/ShopController/back/ui/frame/";
 
-	void FirstPlayer() => Play("wait 10", "type /UI_windows/windowNewPlayer/window/content/up/Input Anna", "press /UI_windows/windowNewPlayer Ok", "wait 1");
-	void Level(string name) => Play("set /GameController GameController LevelName " + name, "press /SceneController SetScene Loading", "wait 5", "click /Level/Background");
-	static string C(string building) => "/Level/Buildings/" + building + "/_skins/prototype/_colliders/c0";
+	void Level(string name) {
+		StartLevel(name);
+		Play("wait 5", "click /Level/Background");
+	}
 	static Color Icon(int a) => ((Image)Host.Find("/UI_windows/windowAchivments/window/content/List/ScrollPanel/a" + a + "/window/open/img").GetComponent(typeof(Image))).color;
 
 	[Fact]
 	public void ManagerEarnedInLevelShownAndKept() {
-		FirstPlayer();
+		FirstPlayer("Anna");
 		Level("el4level25");
 		Play("wait 17", "press /SceneController SetScene MainMenu", "wait 2", "press /MenuController btnAchivments", "wait 1");
 		Assert.Equal(Color.white, Icon(20));
@@ -35,7 +36,7 @@ public class ExtrasTests : GameTest {
 		string old = Environment.GetEnvironmentVariable("HOME");
 		Environment.SetEnvironmentVariable("HOME", home);
 		try {
-			FirstPlayer();
+			FirstPlayer("Anna");
 			Play("press /MenuController btnCE", "wait 1", "click " + Extras + "buttons/ui/wallpaper", "click " + Extras + "content/wallpaper/root/wp3");
 			Assert.NotNull(Host.Find("/UI_windows/windowExtras/window/big/wp"));
 			Play("press /UI_windows/windowExtras caSave_wp", "press /UI_windows/windowExtras wpSet", "click /UI_windows/windowExtras/window/big/wp",
@@ -44,20 +45,20 @@ public class ExtrasTests : GameTest {
 			Assert.True(File.Exists(Path.Combine(home, "Documents/Elven_Legend_5_ConceptArt_2.jpg")));
 			Assert.EndsWith("wallpaper.bmp", Wallpaper.LastPath);
 			Play("click " + Extras + "buttons/ui/guide", "click " + Extras + "buttons/guideButtons/25");
-			Assert.StartsWith("Level 25:", ((Text)Host.Find(Extras + "content/guide/content/txt").GetComponent(typeof(Text))).text);
+			Assert.StartsWith("Level 25:", Text(Extras + "content/guide/content/txt"));
 		} finally { Environment.SetEnvironmentVariable("HOME", old); }
 		Play("press /UI_windows/windowExtras Ok", "wait 1");
 		Level("el4level25");
-		Play("click " + C("CEBook"), "wait 2");
+		Play(ClickOn("CEBook"), "wait 2");
 		Assert.True(CEController.instance.CollectObjects[24]);
-		Assert.Equal("You have found 1/60 collectables.", ((Text)Host.Find("/iUI/root/ceItems/prefabCeItemsPanel(Clone)/Header/Desc").GetComponent(typeof(Text))).text);
+		Assert.Equal("You have found 1/60 collectables.", Text("/iUI/root/ceItems/prefabCeItemsPanel(Clone)/Header/Desc"));
 	}
 
 	[Fact]
 	public void MorphAndBookPickedUpShownInTheirPagesSecretItemLoaded() {
-		FirstPlayer();
+		FirstPlayer("Anna");
 		Level("el4level25");
-		Play("wait 1", "click " + C("CEMorph"), "click " + C("CEBook"), "wait 2");
+		Play("wait 1", ClickOn("CEMorph"), ClickOn("CEBook"), "wait 2");
 		Assert.True(CEController.instance.MorphObjects[24]);
 		Assert.Equal("key", ((BuildingComponent)Host.Find("/Level/Buildings/Gold").GetComponent(typeof(BuildingComponent))).building.LevelParams[1].GiveSecretItems[0].Name);
 		Play("press /UI_windows/windowSecretItem Show key", "wait 1");
@@ -65,7 +66,7 @@ public class ExtrasTests : GameTest {
 		Play("press /UI_windows/windowSecretItem Ok", "press /SceneController SetScene MainMenu", "wait 2", "press /MenuController btnCE", "wait 1",
 			"click " + Extras + "buttons/ui/morph", "click " + Extras + "buttons/ui/collectables");
 		Assert.False(Host.Find(Extras + "content/morph/mask/root/5/5").transform.GetChild(0).gameObject.activeSelf);
-		Assert.Equal("1/10", T(Extras + "content/collectables/mask/root/3/0"));
+		Assert.Equal("1/10", Text(Extras + "content/collectables/mask/root/3/0"));
 	}
 
 	// Wins el4level25 (clicks first), back to the map and the menu; the win window's total.
@@ -73,24 +74,23 @@ public class ExtrasTests : GameTest {
 		Play("set /iUI iUI Difficult 1");
 		Level("el4level25");
 		Play("wait 1");
-		foreach(var c in clicks) Play("click " + C(c), "wait 12");
+		foreach(var c in clicks) Play(ClickOn(c), "wait 12");
 		Play("wait 12");
-		string total = T("/UI_windows/windowWinner/window/content/up/TotalScores/0");
+		string total = Text("/UI_windows/windowWinner/window/content/up/TotalScores/0");
 		Play("press /UI_windows/windowWinner Ok", "wait 3", "press /Map btnBack", "wait 3");
 		return total;
 	}
-	static string T(string path) => ((Text)Host.Find(path).GetComponent(typeof(Text))).text;
 
 	[Fact]
 	public void RecordsListTwoWinnersBestFirst() {
-		FirstPlayer();
+		FirstPlayer("Anna");
 		string anna = Win("restree");
 		Play("press /MenuController btnProfile", "press /UI_windows/windowProfiles Add", "wait 1", "type /UI_windows/windowNewPlayer/window/content/up/Input Bob",
 			"press /UI_windows/windowNewPlayer Ok", "wait 1", "click /UI_windows/windowProfiles/window/content/up/list/1", "press /UI_windows/windowProfiles Select", "wait 1");
 		string bob = Win("Gold", "restree");
 		Play("press /MenuController btnRecords", "wait 1");
 		const string Row = "/UI_windows/windowTableOfRecords/window/content/up/UserList/userScore(Clone)";
-		var rows = new[] { (T(Row + "[1]/name"), T(Row + "[1]/score")), (T(Row + "[2]/name"), T(Row + "[2]/score")) };
+		var rows = new[] { (Text(Row + "[1]/name"), Text(Row + "[1]/score")), (Text(Row + "[2]/name"), Text(Row + "[2]/score")) };
 		var expected = new[] { ("Anna", anna), ("Bob", bob) }.OrderByDescending(r => int.Parse(r.Item2)).ToArray();
 		Assert.Equal(expected, rows);
 	}
@@ -100,7 +100,7 @@ public class ExtrasTests : GameTest {
 		string bg = Path.Combine(Application.streamingAssetsPath, "Backgrounds/bg");
 		Directory.CreateDirectory(bg);
 		try {
-			FirstPlayer();
+			FirstPlayer("Anna");
 			Play("set /GameModes GameModes Cheater true", "set /iUI iUI Difficult 1");
 			Level("el4level25");
 			Play("press /GameController GetTexturePath", "wait 1");
@@ -117,7 +117,7 @@ public class ExtrasTests : GameTest {
 
 	[Fact]
 	public void ShopBuysRefusesSellsAndKeeps() {
-		FirstPlayer();
+		FirstPlayer("Anna");
 		Play("set /ShopController ShopController money 600", "press /MenuController btnShop", "wait 2",
 			"click " + Shop + "mask/buttons/0", "click " + Shop + "select/0", "wait 1");
 		Assert.Equal(40, ShopController.instance.money);
@@ -137,10 +137,10 @@ public class ExtrasTests : GameTest {
 		string level = Path.Combine(Application.streamingAssetsPath, "Levels/el4level25.xml"), config = Path.Combine(Application.streamingAssetsPath, "Configs/CEBook.xml");
 		string levelText = File.ReadAllText(level), configText = File.ReadAllText(config), txt = Path.Combine(Application.streamingAssetsPath, "configs.txt"), shot = Path.Combine(Persistent, "shot.jpg");
 		try {
-			FirstPlayer();
+			FirstPlayer("Anna");
 			Play("set /GameModes GameModes EditorDisabled false");
 			Level("el4level25");
-			Play("key F12", "drag " + C("restree") + " 0 30", "drag " + C("CEMorph") + " 50 0",
+			Play("key F12", "drag " + Box("restree") + " 0 30", "drag " + Box("CEMorph") + " 50 0",
 				"press /XmlController LevelSave", "press /EditorController SaveBuildingConfig /Level/Buildings/CEBook", "press /EditorController CreateTxt",
 				"press /lines TakeScreenshot " + shot, "wait 1", "key F12");
 			Assert.Contains("name=\"restree\" level=\"0\" point=\"2\" distance=\"70\" angle=\"0\"", File.ReadAllText(level));

@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using UnityEngine.UI;
 using UnityHost;
 using Xunit;
 
@@ -31,6 +32,19 @@ public abstract class GameTest : IDisposable {
 		Host.Reset();
 		Start();
 	}
+
+	// The first launch: logo and video pass, then a new player of that name.
+	protected void FirstPlayer(string name) =>
+		Play("wait 10", "type /UI_windows/windowNewPlayer/window/content/up/Input " + name, "press /UI_windows/windowNewPlayer Ok", "wait 1");
+
+	// A level started as the map starts one: its name in the inspector field, then the loading screen.
+	protected void StartLevel(string level) => Play("set /GameController GameController LevelName " + level, "press /SceneController SetScene Loading");
+
+	// The click box of a building, where a player clicks it.
+	protected static string Box(string building) => "/Level/Buildings/" + building + "/_skins/prototype/_colliders/c0";
+	protected static string ClickOn(string building) => "click " + Box(building);
+
+	protected static string Text(string path) => ((Text)Host.Find(path).GetComponent(typeof(Text))).text;
 
 	protected void Play(params string[] lines) {
 		foreach(var line in lines) Program.Run(line);

@@ -1,27 +1,29 @@
 // Items and crafting (jobs 14 and 15): items got from buildings into the inventory and spent on a building that needs
 // them; a recipe at Tillian's house, a recipe of the crafting panel and a multy-item set.
 using UnityEngine;
-using UnityEngine.UI;
 using UnityHost;
 using Xunit;
 
 public class ItemsTests : GameTest {
-	void Load(string level) => Play("wait 3", "set /GameController GameController LevelName " + level, "press /SceneController SetScene Loading", "wait 5", "click /Level/Background");
-	static string Box(string building) => "click /Level/Buildings/" + building + "/_skins/prototype/_colliders/c0";
+	void Load(string level) {
+		Play("wait 3");
+		StartLevel(level);
+		Play("wait 5", "click /Level/Background");
+	}
 	// Opens the chest's item panel and takes its first item; the worker fetches it and comes home.
-	void Take(string chest) => Play(Box(chest), "click /iUI/root/UIPanel/button[1]", "wait 10");
+	void Take(string chest) => Play(ClickOn(chest), "click /iUI/root/UIPanel/button[1]", "wait 10");
 	static int Count(string id) => Inventory.instance.Get(id) == null ? 0 : Inventory.instance.Get(id).count;
 
 	[Fact]
 	public void ItemGotShownInTheInventoryAndSpentOnTheBuildingThatNeedsIt() {
 		Load("el4level20");
-		Play(Box("gate"));
+		Play(ClickOn("gate"));
 		Assert.Equal(ReachableType.noitem, GameController.instance.reachableType);
 		Assert.NotNull(Host.Find("/Level/Buildings/gate"));
 		Take("chest");
 		Assert.Equal(1, Count("key"));
-		Assert.Equal("1", ((Text)Host.Find("/iUI/root/inventory/key/count").GetComponent(typeof(Text))).text);
-		Play(Box("gate"), "wait 8");
+		Assert.Equal("1", Text("/iUI/root/inventory/key/count"));
+		Play(ClickOn("gate"), "wait 8");
 		Assert.Equal(0, Count("key"));
 		Assert.Equal(1, Inventory.instance.GetCollectedCount("key"));
 		Assert.False(Host.Find("/iUI/root/inventory/key").activeSelf);
@@ -33,7 +35,7 @@ public class ItemsTests : GameTest {
 		Load("el4level21");
 		Assert.Equal(1, Count("herb"));
 		Take("chest[1]");
-		Play(Box("TillianHouse"), "click /Level/Buildings/TillianHouse/UI/0");
+		Play(ClickOn("TillianHouse"), "click /Level/Buildings/TillianHouse/UI/0");
 		Assert.Equal(0, Count("herb") + Count("mushroom"));
 		Play("wait 7");
 		Assert.Equal(1, Count("potion"));

@@ -5,11 +5,11 @@ using Xunit;
 
 // Level flow (jobs 8, 16-21): levels el4level4-8, 10, 40 loaded as the map does, then played with clicks.
 public class LevelFlowTests : GameTest {
-	void Load(string level, int difficulty = 1) =>
-		Play("wait 3", "set /iUI iUI Difficult " + difficulty, "set /GameController GameController LevelName " + level,
-			"press /SceneController SetScene Loading");
+	void Load(string level, int difficulty = 1) {
+		Play("wait 3", "set /iUI iUI Difficult " + difficulty);
+		StartLevel(level);
+	}
 
-	static string C(string b) => "click /Level/Buildings/" + b + "/_skins/prototype/_colliders/c0";
 	static BuildingComponent B(string name) => BuildingsController.instance.Buildings.FirstOrDefault(b => b.name == name);
 	static bool Shown(string path) => GameObject.Find(path) != null;
 
@@ -35,9 +35,9 @@ public class LevelFlowTests : GameTest {
 	[Fact]
 	public void TasksTickedOffWinWindowNextLevelOpen() {
 		Load("el4level4");
-		Play("wait 8", "press /Dialogue Next", "wait 1", "click /Level/Background", C("L04BigRock"));
+		Play("wait 8", "press /Dialogue Next", "wait 1", "click /Level/Background", ClickOn("L04BigRock"));
 		Assert.Equal(ReachableType.nopath, GameController.instance.reachableType);
-		Play(C("L04_river_bett"), "wait 8", C("L04BigRock"), "wait 6");
+		Play(ClickOn("L04_river_bett"), "wait 8", ClickOn("L04BigRock"), "wait 6");
 		Assert.Null(B("L04BigRock"));
 		Assert.True(GameObject.Find("/LayerMapController/el4level4/water").GetComponent<Animator>().bools["water"]);
 		Play("wait 10");
@@ -55,7 +55,7 @@ public class LevelFlowTests : GameTest {
 	[Fact]
 	public void TutorialLevelWonByItsWorker() {
 		Load("mslevel1");
-		Play("wait 5", "press /Dialogue Skip", "wait 5", "click /Level/Background", C("WorkerHouse[2]"), "wait 16");
+		Play("wait 5", "press /Dialogue Skip", "wait 5", "click /Level/Background", ClickOn("WorkerHouse[2]"), "wait 16");
 		Assert.Equal(WindowState.opened, windowWinner.instance.windowState);
 	}
 
@@ -68,7 +68,7 @@ public class LevelFlowTests : GameTest {
 		Play("press /UI_windows/windowLooser ContinueGame", "wait 2");
 		Assert.NotEqual(WindowState.opened, windowLooser.instance.windowState);
 		Assert.True(TimerController.instance.GameContinue);
-		Play(C("L04_river_bett"), "wait 8");
+		Play(ClickOn("L04_river_bett"), "wait 8");
 		Assert.Null(B("L04_river_bett"));
 		Play("press /UI_windows/windowLooser Restart", "wait 8", "press /Dialogue Next", "wait 1");
 		Assert.NotNull(B("L04_river_bett"));
@@ -79,9 +79,9 @@ public class LevelFlowTests : GameTest {
 	[Fact]
 	public void BonusChargedAndActivated() {
 		Load("el4level6");
-		Play("wait 8", "click /Level/Background", C("Coffeemaker"), C("Shoemaker"), "wait 16");
+		Play("wait 8", "click /Level/Background", ClickOn("Coffeemaker"), ClickOn("Shoemaker"), "wait 16");
 		Assert.Equal(2, B("Coffeemaker").Level);
-		Play(C("Coffeemaker"), C("Shoemaker"));
+		Play(ClickOn("Coffeemaker"), ClickOn("Shoemaker"));
 		Assert.True(BonusController.instance.IsActiveBonus(BonusType.speedup_x4));
 		Assert.True(BonusController.instance.IsActiveBonus(BonusType.haste));
 		Play("wait 11");
@@ -96,7 +96,7 @@ public class LevelFlowTests : GameTest {
 		var t = B("tyll");
 		Assert.True(t.Fire);
 		Assert.Equal(new[] { 0, 0, 0, 20, 0, 20 }, t.Cost);
-		Play(C("tyll"), "wait 12");
+		Play(ClickOn("tyll"), "wait 12");
 		Assert.False(t.Fire);
 		Assert.Equal(0, iUI.instance.Resources[3]);
 	}
@@ -106,7 +106,7 @@ public class LevelFlowTests : GameTest {
 		Load("el4level5");
 		Play("wait 8", "click /Level/Background");
 		foreach (var b in new[] { "bandit", "ill_master", "monster", "tyll", "TillianL1", "L12_placeForAerin", "Bank" }) {
-			Play(C(b));
+			Play(ClickOn(b));
 			Assert.Equal(ReachableType.working, GameController.instance.reachableType);
 		}
 		Play("wait 10");
@@ -131,7 +131,7 @@ public class LevelFlowTests : GameTest {
 	public void LevelObjectsDoTheirPart(string level, string clicks, string checks) {
 		Load(level);
 		Play("wait 8", "click /Level/Background");
-		foreach (var c in clicks.Split(' ')) Play(c[0] == 'w' && char.IsDigit(c[1]) ? "wait " + c.Substring(1) : C(c));
+		foreach (var c in clicks.Split(' ')) Play(c[0] == 'w' && char.IsDigit(c[1]) ? "wait " + c.Substring(1) : ClickOn(c));
 		foreach (var c in checks.Split(' ')) {
 			var p = c.Split('=', ':');
 			if (c.Contains('=')) Assert.True(p[1] == "-" ? B(p[0]) == null : B(p[0]).Level == int.Parse(p[1]), c);

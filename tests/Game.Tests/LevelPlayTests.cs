@@ -6,11 +6,13 @@ using Xunit;
 // Level load and core play on the levels el4level1-3: jobs 7, 9, 10, 11, 12 and 13.
 public class LevelPlayTests : GameTest {
 	const string B = "/Level/Buildings/";
-	static string C(string b) => "click " + B + b + "/_skins/prototype/_colliders/c0";
 	static int[] Res => iUI.instance.Resources;
 	static string Header => Host.Find("/iUI/root/InfoPanel/Header").GetComponent<TMPro.TextMeshPro>().text;
 
-	void Load(string level) => Play("set /GameController GameController LevelName " + level, "press /SceneController SetScene Loading", "wait 5", "click /Level/Background");
+	void Load(string level) {
+		StartLevel(level);
+		Play("wait 5", "click /Level/Background");
+	}
 
 	[Fact]
 	public void LevelLoadsFromTheMap() {
@@ -27,11 +29,11 @@ public class LevelPlayTests : GameTest {
 	[Fact]
 	public void WorkerHarvestsATreeAndRefusalsShow() {
 		Load("el4level1");
-		Play(C("WorkerHouse"));
+		Play(ClickOn("WorkerHouse"));
 		Assert.Equal("Not enough resources", Header);
-		Play(C("restree[3]"));
+		Play(ClickOn("restree[3]"));
 		Assert.Equal("No worker can get there", Header);
-		Play(C("restree[1]"), "wait 12");
+		Play(ClickOn("restree[1]"), "wait 12");
 		Assert.Equal(15, Res[0]);
 		Assert.Equal(2, BuildingsController.instance.Buildings.Count(b => b.name == "restree"));
 	}
@@ -39,11 +41,11 @@ public class LevelPlayTests : GameTest {
 	[Fact]
 	public void OrdersWaitForAFreeWorkerAndCanBeCancelled() {
 		Load("el4level1");
-		Play(C("restree[1]"), C("restree[2]"));
+		Play(ClickOn("restree[1]"), ClickOn("restree[2]"));
 		Assert.Equal("1", Host.Find(B + "restree[2]/stackNext/txt").GetComponent<TextMesh>().text);
-		Play(C("restree[2]"));
+		Play(ClickOn("restree[2]"));
 		Assert.False(UnitStack.instance.InStack(BuildingsController.instance.Buildings[2]));
-		Play(C("restree[2]"), "wait 25");
+		Play(ClickOn("restree[2]"), "wait 25");
 		Assert.Equal(20, Res[0]);
 		Assert.Single(BuildingsController.instance.Buildings, b => b.name == "restree");
 	}
@@ -52,7 +54,7 @@ public class LevelPlayTests : GameTest {
 	public void AWorkerArrivingHomeTakesANewOrder() {
 		Load("el4level3");
 		// The order comes in the frame the builder has walked back to its house's road point.
-		Play(C("BuildingPlace"), "click /iUI/root/buildPlaceUI/button", "wait 7.266667", C("restree"));
+		Play(ClickOn("BuildingPlace"), "click /iUI/root/buildPlaceUI/button", "wait 7.266667", ClickOn("restree"));
 		Assert.Equal(Unit.WalkState.walk, UnitsController.instance.Units(BuildingsController.instance.Buildings[0])[0].walkState);
 		Play("wait 12");
 		Assert.Equal(25, Res[0]);
@@ -61,7 +63,7 @@ public class LevelPlayTests : GameTest {
 	[Fact]
 	public void WorkersStaffProducersAndDropsAreCollected() {
 		Load("el4level2");
-		Play(C("Farm"), C("Sawmill"), C("Berrybush"), C("ResGen"), "wait 25");
+		Play(ClickOn("Farm"), ClickOn("Sawmill"), ClickOn("Berrybush"), ClickOn("ResGen"), "wait 25");
 		Assert.True(Res[0] >= 65 && Res[1] >= 70 && Res[2] >= 2);
 		Assert.True(Res[4] > 100);
 		Assert.True(Res[5] >= 1);
@@ -70,14 +72,14 @@ public class LevelPlayTests : GameTest {
 	[Fact]
 	public void BuildUpgradeAndDemolishOnAPlace() {
 		Load("el4level3");
-		Play(C("BuildingPlace"), "click /iUI/root/buildPlaceUI/button", "wait 10");
+		Play(ClickOn("BuildingPlace"), "click /iUI/root/buildPlaceUI/button", "wait 10");
 		var house = BuildingsController.instance.Buildings.First(b => b.name == "House");
 		Assert.True(house.gameObject.activeSelf);
 		Assert.Equal(20, Res[0]);
-		Play(C("House"), "click /iUI/root/buildPlaceUI/button", "wait 8");
+		Play(ClickOn("House"), "click /iUI/root/buildPlaceUI/button", "wait 8");
 		Assert.Equal(1, house.Level);
 		Assert.Equal(10, Res[0]);
-		Play(C("House"), "click /iUI/root/buildPlaceUI/button(Clone)", "wait 12");
+		Play(ClickOn("House"), "click /iUI/root/buildPlaceUI/button(Clone)", "wait 12");
 		Assert.Equal(30, Res[0]);
 		Assert.True(BuildingsController.instance.Buildings.First(b => b is BuildingPlace).gameObject.activeSelf);
 	}
@@ -85,7 +87,7 @@ public class LevelPlayTests : GameTest {
 	[Fact]
 	public void MarketExchangesResources() {
 		Load("el4level3");
-		Play(C("market"), "wait 1", "click /iUI/root/UIPanel/button", "wait 9");
+		Play(ClickOn("market"), "wait 1", "click /iUI/root/UIPanel/button", "wait 9");
 		Assert.Equal(20, Res[0]);
 		Assert.Equal(5, Res[4] % 25);
 	}

@@ -8,10 +8,6 @@ using Xunit;
 public class MenuTests : GameTest {
 	const string NewName = "/UI_windows/windowNewPlayer/window/content/up/Input";
 
-	// The first launch: logo and video pass, the main menu asks for a player.
-	void FirstPlayer(string name) => Play("wait 10", "type " + NewName + " " + name, "press /UI_windows/windowNewPlayer Ok", "wait 1");
-
-	static string Text(string path) => ((Text)Host.Find(path).GetComponent(typeof(Text))).text;
 	static string Notification => Text("/iUI/root/notification/txt");
 
 	void ToLevel() {

@@ -5,19 +5,20 @@ using Xunit;
 
 public class SlipsTests : GameTest {
 	const string W = "/UI_windows/";
-	static string C(string b) => "click /Level/Buildings/" + b + "/_skins/prototype/_colliders/c0";
 	static BuildingComponent B(string name) => BuildingsController.instance.Buildings.FirstOrDefault(b => b.building.Name == name);
 	static int Locks => clickManager.instance.Lockers.Length;
 
-	void Load(string level) =>
-		Play("wait 3", "set /iUI iUI Difficult 1", "set /GameController GameController LevelName " + level,
-			"press /SceneController SetScene Loading", "wait 8", "click /Level/Background", "wait 1");
+	void Load(string level) {
+		Play("wait 3", "set /iUI iUI Difficult 1");
+		StartLevel(level);
+		Play("wait 8", "click /Level/Background", "wait 1");
+	}
 
 	// A fresh player's first Play opens the map.
 	[Fact]
 	public void FirstPlayOpensTheMap() {
-		Play("wait 10", "type " + W + "windowNewPlayer/window/content/up/Input Anna", "press " + W + "windowNewPlayer Ok", "wait 1",
-			"press /MenuController btnPlay", "wait 1", "press " + W + "windowMode Ok", "wait 2");
+		FirstPlayer("Anna");
+		Play("press /MenuController btnPlay", "wait 1", "press " + W + "windowMode Ok", "wait 2");
 		Assert.Equal(Scene.Map, SceneController.instance.currentScene);
 	}
 
@@ -60,13 +61,13 @@ public class SlipsTests : GameTest {
 	[Fact]
 	public void ChoicesAndNeedsAreTheOnesUsed() {
 		Load("el4level33");
-		Play(C("chest"), "wait 1", "click /iUI/root/UIPanel/button(Clone)", "wait 15");
+		Play(ClickOn("chest"), "wait 1", "click /iUI/root/UIPanel/button(Clone)", "wait 15");
 		Assert.NotNull(Inventory.instance.Get("gem"));
 		Assert.Null(Inventory.instance.Get("key"));
 		int[] before = (int[])iUI.instance.Resources.Clone();
-		Play(C("market"), "wait 1", "click /iUI/root/UIPanel/button(Clone)", "wait 15");
+		Play(ClickOn("market"), "wait 1", "click /iUI/root/UIPanel/button(Clone)", "wait 15");
 		Assert.Equal(new[] { before[0] - 10, 5 }, new[] { iUI.instance.Resources[0], iUI.instance.Resources[3] });
-		Play(C("Foodbush"), "wait 15");
+		Play(ClickOn("Foodbush"), "wait 15");
 		Assert.Null(Inventory.instance.Get("herb"));
 	}
 
@@ -74,7 +75,7 @@ public class SlipsTests : GameTest {
 	[Fact]
 	public void ActionTriggersFireAndAreCleared() {
 		Load("el4level33");
-		Play(C("restree"), "wait 15");
+		Play(ClickOn("restree"), "wait 15");
 		Assert.Null(B("Tree"));
 		Play("press /Level/Buildings/Main AddBonusWorker", "wait 1");
 		Assert.Equal(2, UnitsController.instance.Units(B("Main")).Length);

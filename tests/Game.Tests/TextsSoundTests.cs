@@ -5,12 +5,14 @@ using UnityHost;
 using Xunit;
 
 public class TextsSoundTests : GameTest {
-	static string Text(string path) => ((Text)Host.Find(path).GetComponent(typeof(Text))).text;
 	static bool Playing(string sound) => SoundManager.instance.IsPlaying(sound) == 1;
 
 	// The map loads LevelName, an inspector field, through the loading screen; the tutorial's levels are named mslevel<N>.
-	void Load(string level, float seconds) =>
-		Play("wait 1", "set /GameController GameController LevelName " + level, "press /SceneController SetScene Loading", "wait " + seconds);
+	void Load(string level, float seconds) {
+		Play("wait 1");
+		StartLevel(level);
+		Play("wait " + seconds);
+	}
 
 	[Fact]
 	public void DialogueGoesToNextPhraseAndSpeechAndSkips() {
