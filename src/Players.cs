@@ -46,6 +46,7 @@ public class Players : MonoBehaviour {
 	}
 
 	[System.Serializable]
+	[XmlRoot("Players")]
 	public class Data {
 		public int active;
 		public User[] users = new User[0];
@@ -74,7 +75,7 @@ public class Players : MonoBehaviour {
 		instance = this;
 		if (File.Exists(path)) {
 			using (StreamReader r = new StreamReader(path)) {
-				Data d = (Data)new XmlSerializer(typeof(Data), new XmlRootAttribute("Players")).Deserialize(r);
+				Data d = (Data)new XmlSerializer(typeof(Data)).Deserialize(r);
 				Users = new List<User>(d.users);
 				active = d.active < Users.Count ? d.active : 0;
 			}
@@ -189,6 +190,6 @@ public class Players : MonoBehaviour {
 		d.active = active;
 		d.users = Users.ToArray();
 		Directory.CreateDirectory(Application.persistentDataPath);
-		using (StreamWriter w = new StreamWriter(path)) new XmlSerializer(typeof(Data), new XmlRootAttribute("Players")).Serialize(w, d);
+		using (StreamWriter w = new StreamWriter(path)) new XmlSerializer(typeof(Data)).Serialize(w, d);
 	}
 }
