@@ -50,7 +50,6 @@ namespace UnityEngine
 			c.gameObject = this;
 			comps.Add(c);
 			if (componentType.Assembly != Engine.Assembly) Serialized(c);
-			if (blank && componentType.Assembly != Engine.Assembly) FillBlanks(c);
 			if (c is MonoBehaviour m)
 			{
 				Engine.behaviours.Add(m);
@@ -122,8 +121,10 @@ namespace UnityEngine
 			return AddComponent(t);
 		}
 
-		// As Unity's serializer leaves a new game component: its serialized strings, arrays and lists are never null.
-		static void Serialized(Component c)
+		// As Unity's serializer leaves a new game component: its serialized str		// As Unity's serializer leaves a new game component: its serialized strings, arrays and lists are never null. On a
+		// blank placeholder, its fields of an engine asset or component type that are still null get blank placeholders
+		// named after the field, as the scene's inspector would have set them.
+		void Serialized(Component c)
 		{
 			for (var t = c.GetType(); t != null && t.Assembly != Engine.Assembly; t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -133,25 +134,15 @@ namespace UnityEngine
 					if (ft == typeof(string)) f.SetValue(c, "");
 					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-				}
-		}
-
-		// What the scene's inspector would have set on a game component: public or [SerializeField] fields of an engine
-		// asset or component type, still null, get blank placeholders named after the field.
-		void FillBlanks(Component c)
-		{
-			for (var t = c.GetType(); t != null && t.Assembly != Engine.Assembly; t = t.BaseType)
-				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					var ft = f.FieldType;
-					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(c) != null
-						|| !typeof(Object).IsAssignableFrom(ft) || ft.Assembly != Engine.Assembly || ft.IsAbstract || ft == typeof(Object)) continue;
-					object v;
-					if (ft == typeof(GameObject)) v = transform.Step(f.Name, false).gameObject;
-					else if (typeof(Component).IsAssignableFrom(ft)) v = transform.Step(f.Name, false).gameObject.GetComponent(ft);
-					else if (ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) continue;
-					else { var a = (Object)Activator.CreateInstance(ft, true); a.name = f.Name; v = a; }
-					if (v != null) f.SetValue(c, v);
+					else if (blank && typeof(Object).IsAssignableFrom(ft) && ft.Assembly == Engine.Assembly && !ft.IsAbstract && ft != typeof(Object))
+					{
+						object v;
+						if (ft == typeof(GameObject)) v = transform.Step(f.Name, false).gameObject;
+						else if (typeof(Component).IsAssignableFrom(ft)) v = transform.Step(f.Name, false).gameObject.GetComponent(ft);
+						else if (ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) continue;
+						else { var a = (Object)Activator.CreateInstance(ft, true); a.name = f.Name; v = a; }
+						if (v != null) f.SetValue(c, v);
+					}
 				}
 		}
 	}
