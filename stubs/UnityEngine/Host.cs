@@ -43,36 +43,41 @@ namespace UnityHost
 		public static void Click(GameObject go)
 		{
 			if (!go.activeInHierarchy) Console.WriteLine("(not active: " + go.name + ")");
-			Input.mousePosition = go.transform.position;
-			Send(go, "OnMouseEnter", EventTriggerType.PointerEnter);
-			Frames(1);
-			Send(go, "OnMouseDown", null);
-			Frames(1);
-			Input.mouseUp[0] = true;
-			Send(go, "OnMouseUp", null);
-			Send(go, "OnMouseUpAsButton", EventTriggerType.PointerClick);
-			if (go.activeInHierarchy) foreach (var b in go.GetComponents<Button>()) if (b.enabled && b.interactable) Guard(() => b.onClick.Invoke());
-			Frames(1);
-			Send(go, "OnMouseExit", EventTriggerType.PointerExit);
+			Press(go, () => { }, true);
 		}
 
 		// Pressed over the object, the mouse moved by (dx, dy) in ten frames of OnMouseDrag, released; a drag is no click.
 		public static void Drag(GameObject go, Vector3 by)
 		{
 			Vector3 from = go.transform.position;
-			Input.mousePosition = from;
+			Press(go, () =>
+			{
+				for (int i = 1; i <= 10; i++)
+				{
+					Input.mousePosition = from + by * (i / 10f);
+					Send(go, "OnMouseDrag", null);
+					Frames(1);
+				}
+			}, false);
+		}
+
+		// The mouse enters the object, a frame, is pressed, a frame, does what it does while held, is released (a click
+		// when asked), a frame, and leaves.
+		static void Press(GameObject go, Action held, bool click)
+		{
+			Input.mousePosition = go.transform.position;
 			Send(go, "OnMouseEnter", EventTriggerType.PointerEnter);
 			Frames(1);
 			Send(go, "OnMouseDown", null);
 			Frames(1);
-			for (int i = 1; i <= 10; i++)
-			{
-				Input.mousePosition = from + by * (i / 10f);
-				Send(go, "OnMouseDrag", null);
-				Frames(1);
-			}
+			held();
 			Input.mouseUp[0] = true;
 			Send(go, "OnMouseUp", null);
+			if (click)
+			{
+				Send(go, "OnMouseUpAsButton", EventTriggerType.PointerClick);
+				if (go.activeInHierarchy) foreach (var b in go.GetComponents<Button>()) if (b.enabled && b.interactable) Guard(() => b.onClick.Invoke());
+			}
 			Frames(1);
 			Send(go, "OnMouseExit", EventTriggerType.PointerExit);
 		}
