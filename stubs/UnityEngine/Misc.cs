@@ -37,25 +37,13 @@ namespace UnityEngine
 		public string text = "";
 	}
 
-	public struct TextGenerationSettings
-	{
-		public int fontSize;
-		public Vector2 generationExtents;
-	}
-
-	// Sizes from the character count: a character is half the font size wide, a line 1.2 font sizes high, lines wrap at the extents' width.
+	public struct TextGenerationSettings { }
+	// Sizes from the character count at the default font size of 14: a character is half of it wide, a line 1.2 of it high.
 	public class TextGenerator
 	{
-		static float Size(TextGenerationSettings s) => s.fontSize > 0 ? s.fontSize : 14;
-		public float GetPreferredWidth(string str, TextGenerationSettings settings) => (str ?? "").Split('\n').Max(l => l.Length) * Size(settings) * 0.5f;
-		public float GetPreferredHeight(string str, TextGenerationSettings settings)
-		{
-			float w = settings.generationExtents.x;
-			int lines = (str ?? "").Split('\n').Sum(l => w > 0 ? Math.Max(1, (int)Math.Ceiling(l.Length * Size(settings) * 0.5f / w)) : 1);
-			return lines * Size(settings) * 1.2f;
-		}
+		public float GetPreferredWidth(string str, TextGenerationSettings settings) => (str ?? "").Split('\n').Max(l => l.Length) * 7f;
+		public float GetPreferredHeight(string str, TextGenerationSettings settings) => (str ?? "").Split('\n').Length * 14 * 1.2f;
 	}
-
 	// Called by the host's reset, so that no state of these stand-ins outlives a run.
 	internal static class StandInStatics
 	{
