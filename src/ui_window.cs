@@ -43,23 +43,29 @@ public class ui_window : MonoBehaviour {
 
 	public virtual void Show() {
 		if (windowState == WindowState.opened || windowState == WindowState.opening) return;
-		// A window still closing is still on the stack.
-		if (windowState == WindowState.closed) ui_helper.instance.windowStackAdd(this);
-		windowState = WindowState.opening;
-		frame.gameObject.SetActive(true);
-		OnWindowBecameActive();
-		OnWindowShowBegin();
+		Open();
 		StartCoroutine(Fade(true));
 	}
 
 	public virtual void ShowWithoutFade() {
 		if (windowState == WindowState.opened) return;
+		Open();
+		Opened();
+	}
+
+	/// <summary>
+	/// On the window stack (a window still closing is on it already), its frame shown, the opening hooks told.
+	/// </summary>
+	private void Open() {
 		if (windowState == WindowState.closed) ui_helper.instance.windowStackAdd(this);
 		windowState = WindowState.opening;
 		frame.gameObject.SetActive(true);
-		transform.localScale = Vector3.one;
 		OnWindowBecameActive();
 		OnWindowShowBegin();
+	}
+
+	private void Opened() {
+		transform.localScale = Vector3.one;
 		windowState = WindowState.opened;
 		OnWindowShowEnd();
 	}
@@ -84,11 +90,9 @@ public class ui_window : MonoBehaviour {
 			yield return null;
 		}
 		if (windowState != state) yield break;
-		transform.localScale = Vector3.one;
-		if (show) {
-			windowState = WindowState.opened;
-			OnWindowShowEnd();
-		} else {
+		if (show) Opened();
+		else {
+			transform.localScale = Vector3.one;
 			frame.gameObject.SetActive(false);
 			windowState = WindowState.closed;
 			ui_helper.instance.windowStackDel(this);
