@@ -11,16 +11,12 @@ public class ExtrasTests : GameTest {
 	const string Extras = "/UI_windows/windowExtras/window/content/up/";
 	const string Shop = "/ShopController/back/ui/frame/";
 
-	void Level(string name) {
-		StartLevel(name);
-		Play("wait 5", "click /Level/Background");
-	}
 	static Color Icon(int a) => ((Image)Host.Find("/UI_windows/windowAchivments/window/content/List/ScrollPanel/a" + a + "/window/open/img").GetComponent(typeof(Image))).color;
 
 	[Fact]
 	public void ManagerEarnedInLevelShownAndKept() {
 		FirstPlayer("Anna");
-		Level("el4level25");
+		PlayLevel("el4level25");
 		Play("wait 17", "press /SceneController SetScene MainMenu", "wait 2", "press /MenuController btnAchivments", "wait 1");
 		Assert.Equal(Color.white, Icon(20));
 		Assert.NotEqual(Color.white, Icon(7));
@@ -48,7 +44,7 @@ public class ExtrasTests : GameTest {
 			Assert.StartsWith("Level 25:", Text(Extras + "content/guide/content/txt"));
 		} finally { Environment.SetEnvironmentVariable("HOME", old); }
 		Play("press /UI_windows/windowExtras Ok", "wait 1");
-		Level("el4level25");
+		PlayLevel("el4level25");
 		Play(ClickOn("CEBook"), "wait 2");
 		Assert.True(CEController.instance.CollectObjects[24]);
 		Assert.Equal("You have found 1/60 collectables.", Text("/iUI/root/ceItems/prefabCeItemsPanel(Clone)/Header/Desc"));
@@ -57,7 +53,7 @@ public class ExtrasTests : GameTest {
 	[Fact]
 	public void MorphAndBookPickedUpShownInTheirPagesSecretItemLoaded() {
 		FirstPlayer("Anna");
-		Level("el4level25");
+		PlayLevel("el4level25");
 		Play("wait 1", ClickOn("CEMorph"), ClickOn("CEBook"), "wait 2");
 		Assert.True(CEController.instance.MorphObjects[24]);
 		Assert.Equal("key", ((BuildingComponent)Host.Find("/Level/Buildings/Gold").GetComponent(typeof(BuildingComponent))).building.LevelParams[1].GiveSecretItems[0].Name);
@@ -72,7 +68,7 @@ public class ExtrasTests : GameTest {
 	// Wins el4level25 (clicks first), back to the map and the menu; the win window's total.
 	string Win(params string[] clicks) {
 		Play("set /iUI iUI Difficult 1");
-		Level("el4level25");
+		PlayLevel("el4level25");
 		Play("wait 1");
 		foreach(var c in clicks) Play(ClickOn(c), "wait 12");
 		Play("wait 12");
@@ -102,7 +98,7 @@ public class ExtrasTests : GameTest {
 		try {
 			FirstPlayer("Anna");
 			Play("set /GameModes GameModes Cheater true", "set /iUI iUI Difficult 1");
-			Level("el4level25");
+			PlayLevel("el4level25");
 			Play("press /GameController GetTexturePath", "wait 1");
 			Assert.True(File.Exists(Path.Combine(bg, "bg25.jpg")));
 		} finally { Directory.Delete(bg, true); }
@@ -139,7 +135,7 @@ public class ExtrasTests : GameTest {
 		try {
 			FirstPlayer("Anna");
 			Play("set /GameModes GameModes EditorDisabled false");
-			Level("el4level25");
+			PlayLevel("el4level25");
 			Play("key F12", "drag " + Box("restree") + " 0 30", "drag " + Box("CEMorph") + " 50 0",
 				"press /XmlController LevelSave", "press /EditorController SaveBuildingConfig /Level/Buildings/CEBook", "press /EditorController CreateTxt",
 				"press /lines TakeScreenshot " + shot, "wait 1", "key F12");
@@ -147,7 +143,7 @@ public class ExtrasTests : GameTest {
 			Assert.Contains("name=\"CEMorph\" level=\"0\" x=\"450\" y=\"300\"", File.ReadAllText(level));
 			Assert.Contains("CEBook_level0 = ", File.ReadAllText(txt));
 			Assert.True(File.Exists(shot));
-			Level("el4level25");
+			PlayLevel("el4level25");
 			Assert.Equal(70, ((BuildingComponent)Host.Find("/Level/Buildings/restree").GetComponent(typeof(BuildingComponent))).Distance);
 		} finally { File.WriteAllText(level, levelText); File.WriteAllText(config, configText); File.Delete(txt); }
 	}

@@ -40,6 +40,12 @@ public abstract class GameTest : IDisposable {
 	// A level started as the map starts one: its name in the inspector field, then the loading screen.
 	protected void StartLevel(string level) => Play("set /GameController GameController LevelName " + level, "press /SceneController SetScene Loading");
 
+	// ... then loaded, and started by the first click.
+	protected void PlayLevel(string level) {
+		StartLevel(level);
+		Play("wait 5", "click /Level/Background");
+	}
+
 	// The click box of a building, where a player clicks it.
 	protected static string Box(string building) => "/Level/Buildings/" + building + "/_skins/prototype/_colliders/c0";
 	protected static string ClickOn(string building) => "click " + Box(building);

@@ -7,8 +7,7 @@ using Xunit;
 public class ItemsTests : GameTest {
 	void Load(string level) {
 		Play("wait 3");
-		StartLevel(level);
-		Play("wait 5", "click /Level/Background");
+		PlayLevel(level);
 	}
 	// Opens the chest's item panel and takes its first item; the worker fetches it and comes home.
 	void Take(string chest) => Play(ClickOn(chest), "click /iUI/root/UIPanel/button[1]", "wait 10");

@@ -9,11 +9,6 @@ public class LevelPlayTests : GameTest {
 	static int[] Res => iUI.instance.Resources;
 	static string Header => Host.Find("/iUI/root/InfoPanel/Header").GetComponent<TMPro.TextMeshPro>().text;
 
-	void Load(string level) {
-		StartLevel(level);
-		Play("wait 5", "click /Level/Background");
-	}
-
 	[Fact]
 	public void LevelLoadsFromTheMap() {
 		Play("press /Map btnLevel el4level1", "wait 1", "press /IntroController btnSkip", "wait 5");
@@ -28,7 +23,7 @@ public class LevelPlayTests : GameTest {
 
 	[Fact]
 	public void WorkerHarvestsATreeAndRefusalsShow() {
-		Load("el4level1");
+		PlayLevel("el4level1");
 		Play(ClickOn("WorkerHouse"));
 		Assert.Equal("Not enough resources", Header);
 		Play(ClickOn("restree[3]"));
@@ -40,7 +35,7 @@ public class LevelPlayTests : GameTest {
 
 	[Fact]
 	public void OrdersWaitForAFreeWorkerAndCanBeCancelled() {
-		Load("el4level1");
+		PlayLevel("el4level1");
 		Play(ClickOn("restree[1]"), ClickOn("restree[2]"));
 		Assert.Equal("1", Host.Find(B + "restree[2]/stackNext/txt").GetComponent<TextMesh>().text);
 		Play(ClickOn("restree[2]"));
@@ -52,7 +47,7 @@ public class LevelPlayTests : GameTest {
 
 	[Fact]
 	public void AWorkerArrivingHomeTakesANewOrder() {
-		Load("el4level3");
+		PlayLevel("el4level3");
 		// The order comes in the frame the builder has walked back to its house's road point.
 		Play(ClickOn("BuildingPlace"), "click /iUI/root/buildPlaceUI/button", "wait 7.266667", ClickOn("restree"));
 		Assert.Equal(Unit.WalkState.walk, UnitsController.instance.Units(BuildingsController.instance.Buildings[0])[0].walkState);
@@ -62,7 +57,7 @@ public class LevelPlayTests : GameTest {
 
 	[Fact]
 	public void WorkersStaffProducersAndDropsAreCollected() {
-		Load("el4level2");
+		PlayLevel("el4level2");
 		Play(ClickOn("Farm"), ClickOn("Sawmill"), ClickOn("Berrybush"), ClickOn("ResGen"), "wait 25");
 		Assert.True(Res[0] >= 65 && Res[1] >= 70 && Res[2] >= 2);
 		Assert.True(Res[4] > 100);
@@ -71,7 +66,7 @@ public class LevelPlayTests : GameTest {
 
 	[Fact]
 	public void BuildUpgradeAndDemolishOnAPlace() {
-		Load("el4level3");
+		PlayLevel("el4level3");
 		Play(ClickOn("BuildingPlace"), "click /iUI/root/buildPlaceUI/button", "wait 10");
 		var house = BuildingsController.instance.Buildings.First(b => b.name == "House");
 		Assert.True(house.gameObject.activeSelf);
@@ -86,7 +81,7 @@ public class LevelPlayTests : GameTest {
 
 	[Fact]
 	public void MarketExchangesResources() {
-		Load("el4level3");
+		PlayLevel("el4level3");
 		Play(ClickOn("market"), "wait 1", "click /iUI/root/UIPanel/button", "wait 9");
 		Assert.Equal(20, Res[0]);
 		Assert.Equal(5, Res[4] % 25);
