@@ -1217,6 +1217,12 @@ public class BuildingComponent : MonoBehaviour
             if (!string.IsNullOrEmpty(building.LevelParams[Level].Item))
                 UIAnim.instance.ItemFly(building.LevelParams[Level].Item, this);
 
+            foreach (GiveSecretItem secretItem in building.LevelParams[Level].GiveSecretItems)
+            {
+                iUI.instance.ShowCeItemsPanel(iUI.CeItemsPanelType.secretitem, 0);
+                windowSecretItem.instance.Show(secretItem.Name);
+            }
+
             // Index 5 of the Give array triggers the special fly-out; the array must have exactly
             // 6 entries.
             if ((Give as Array).Length == 6 && Give[5] > 0)

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the level's cinemations: Show(name) runs the named one (if the level has it) for its
-/// length in seconds (and on while a dialogue is open), starting each event at its start second. While one plays, the game is
+/// length in seconds (and on while a dialogue is open), starting each event at its start second; a
+/// camera move also zooms the main camera from its start scale to its end scale. While one plays, the game is
 /// paused and only the cinema figures are updated (UpdateUnitBuildings).
 /// </summary>
 [System.Serializable]
@@ -65,6 +66,7 @@ public class CinemaController : MonoBehaviour {
 				tmr=e.length>0?tmr+Time.deltaTime/e.length:1;
 				Vector2 p=Vector2.Lerp(e.camStartPos,e.camEndPos,tmr);
 				cam.position=new Vector3(p.x,p.y,cam.position.z);
+				((tk2dCamera)cam.GetComponent(typeof(tk2dCamera))).ZoomFactor=Mathf.Lerp(e.camStartScale,e.camEndScale,tmr);
 				yield return null;
 			}
 		}

@@ -85,7 +85,7 @@ public class EditorController : MonoBehaviour {
 	/// localization skeleton of every config (configs.txt).
 	/// </summary>
 	public virtual void SaveBuildingConfig(BuildingComponent b){
-		XmlController.instance.SaveBuildingConfig(b.building);
+		XmlController.instance.SaveBuildingConfig(b.building, new string[] { b.building.category, b.building.imagepath });
 	}
 	public virtual void CreateTxt(){
 		new ConfigsExporter().CreateTxt();

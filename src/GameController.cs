@@ -863,6 +863,7 @@ public class GameController : MonoBehaviour
 				UnitStack.instance.Del(building);
 				building.selectedItem = null;
 				building.selectedBuilding = null;
+				building.selectedResource = null;
 			}
 			else
 			{
@@ -2024,6 +2025,7 @@ public class GameController : MonoBehaviour
 					GameEnd();
 					itemid = (string)param[0];
 					res = (string)param[1];
+					Cutscenes.instance.DialogEvents(itemid, res);
 					break;
 				}
 			case GameState.taskcomplete:

@@ -49,7 +49,8 @@ public static class SceneStart {
 		Child(iui.root.gameObject, "CraftingPanel", typeof(CraftingPanel));
 		Child(iui.root.gameObject, "MultyItemPanel", typeof(MultyItemPanel));
 		Wake(ui);
-		Wake(Root("ui_helper", typeof(ui_helper)));
+		var helper = Root("ui_helper", typeof(ui_helper));
+		Wake(helper);
 		Wake(WithRoot("Map", "back", typeof(MapController)));
 		foreach(var screen in new[] { typeof(MenuController), typeof(LoadingController), typeof(IntroController), typeof(CEController),
 			typeof(MoreGamesController), typeof(ShopController), typeof(SurveyController), typeof(VideoController), typeof(LogoController) })
@@ -64,7 +65,7 @@ public static class SceneStart {
 		// The shop: category buttons 0..9 and the two item buttons, wired to its pointer handlers; item images and decorations.
 		var shop = ShopController.instance;
 		shop.links = new GameObject[20];
-		for(int i = 0; i < 20; i++) { Child(shop.gameObject, "back/ui/src/" + i); shop.links[i] = Child(shop.gameObject, "back/decorations/" + i); }
+		for(int i = 0; i < 20; i++) { Child(shop.gameObject, "back/ui/src/" + i); shop.links[i] = Child(shop.gameObject, "back/decorations/" + i, typeof(SpriteRenderer)); }
 		for(int i = 0; i < 12; i++) {
 			var b = Child(shop.gameObject, i < 10 ? "back/ui/frame/mask/buttons/" + i : "back/ui/frame/select/" + (i - 10));
 			if(i < 10) b.transform.localPosition = new Vector3(100 * i - 450, 0, 0);
@@ -117,9 +118,10 @@ public static class SceneStart {
 		// The road drawn over a level's background (Path/road/road.jpg) until a level file sets its own.
 		EditorController.instance.TexturePath = true;
 		EditorController.instance.TexturePathSecondTexture = "road";
-		// Hidden in the scene until shown: the tutorial hint, the focus-lost pause plane, the dialogue frame and its skip button.
+		// Hidden in the scene until shown: the tutorial hint, the focus-lost pause plane, the dialogue frame and its skip button, "click to start".
 		((Text)iui.root.Find("Tutorial/root/window/click").GetComponent(typeof(Text))).text = "Tutorial.click";
-		foreach(var hidden in new[] { iui.root.Find("Tutorial/root"), iui.root.Find("focusout"), Dialogue.instance.transform.Find("root"), Dialogue.instance.transform.Find("up/btnSkip") }) hidden.gameObject.SetActive(false);
+		foreach(var hidden in new[] { iui.root.Find("Tutorial/root"), iui.root.Find("focusout"), Dialogue.instance.transform.Find("root"), Dialogue.instance.transform.Find("up/btnSkip"),
+			helper.transform.Find("ClickToStart") }) hidden.gameObject.SetActive(false);
 		BuildingsController.instance.HighlightCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.6f, 1), new Keyframe(1.2f, 0));
 		Tutorial.instance.UIButton = null; // no hint waits for a panel button at the start
 		Wake(Root("SceneController", typeof(SceneController)));

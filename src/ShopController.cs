@@ -86,8 +86,19 @@ public class ShopController : MonoBehaviour
 		money += n;
 	}
 
+	/// <summary>
+	/// Category index holds items 2index and 2index+1: the owned ones are shown in the scene, the
+	/// others stay clear until HighLightObjects previews them.
+	/// </summary>
 	public virtual void SetupItem(int index)
 	{
+		for (int i = index * 2; i < index * 2 + 2; i++)
+			foreach (SpriteRenderer ob in links[i].GetComponentsInChildren(typeof(SpriteRenderer), true))
+			{
+				Color c = ob.color;
+				c.a = builded[i] ? 1 : 0;
+				ob.color = c;
+			}
 	}
 
 	public virtual void Show()

@@ -25,6 +25,7 @@ public class tk2dCamera : MonoBehaviour
 {
 	public Vector2 NativeResolution = new Vector2(1024f, 768f);
 	public bool forceResolutionInEditor;
+	public float ZoomFactor = 1f;
 }
 
 public class tk2dCameraAnchor : MonoBehaviour

@@ -11,6 +11,7 @@ public class ExtrasTests : GameTest {
 	const string Extras = "/UI_windows/windowExtras/window/content/up/";
 	const string Shop = "/ShopController/back/ui/frame/";
 
+	static float Decoration(int i) => ((SpriteRenderer)Host.Find("/ShopController/back/decorations/" + i).GetComponent(typeof(SpriteRenderer))).color.a;
 	static Color Icon(int a) => ((Image)Host.Find("/UI_windows/windowAchivments/window/content/List/ScrollPanel/a" + a + "/window/open/img").GetComponent(typeof(Image))).color;
 
 	[Fact]
@@ -51,13 +52,12 @@ public class ExtrasTests : GameTest {
 	}
 
 	[Fact]
-	public void MorphAndBookPickedUpShownInTheirPagesSecretItemLoaded() {
+	public void MorphAndBookPickedUpShownInTheirPagesSecretItemGiven() {
 		FirstPlayer("Anna");
 		PlayLevel("el4level25");
 		Play("wait 1", ClickOn("CEMorph"), ClickOn("CEBook"), "wait 2");
 		Assert.True(CEController.instance.MorphObjects[24]);
-		Assert.Equal("key", ((BuildingComponent)Host.Find("/Level/Buildings/Gold").GetComponent(typeof(BuildingComponent))).building.LevelParams[1].GiveSecretItems[0].Name);
-		Play("press /UI_windows/windowSecretItem Show key", "wait 1");
+		Play(ClickOn("Gold"), "wait 12");
 		Assert.Equal(WindowState.opened, windowSecretItem.instance.windowState);
 		Play("press /UI_windows/windowSecretItem Ok", "press /SceneController SetScene MainMenu", "wait 2", "press /MenuController btnCE", "wait 1",
 			"click " + Extras + "buttons/ui/morph", "click " + Extras + "buttons/ui/collectables");
@@ -65,12 +65,12 @@ public class ExtrasTests : GameTest {
 		Assert.Equal("1/10", Text(Extras + "content/collectables/mask/root/3/0"));
 	}
 
-	// Wins el4level25 (clicks first), back to the map and the menu; the win window's total.
-	string Win(params string[] clicks) {
+	// Wins el4level25 (its commands first), back to the map and the menu; the win window's total.
+	string Win(params string[] commands) {
 		Play("set /iUI iUI Difficult 1");
 		PlayLevel("el4level25");
 		Play("wait 1");
-		foreach(var c in clicks) Play(ClickOn(c), "wait 12");
+		Play(commands);
 		Play("wait 12");
 		string total = Text("/UI_windows/windowWinner/window/content/up/TotalScores/0");
 		Play("press /UI_windows/windowWinner Ok", "wait 3", "press /Map btnBack", "wait 3");
@@ -80,10 +80,10 @@ public class ExtrasTests : GameTest {
 	[Fact]
 	public void RecordsListTwoWinnersBestFirst() {
 		FirstPlayer("Anna");
-		string anna = Win("restree");
+		string anna = Win(ClickOn("restree"), "wait 12");
 		Play("press /MenuController btnProfile", "press /UI_windows/windowProfiles Add", "wait 1", "type /UI_windows/windowNewPlayer/window/content/up/Input Bob",
 			"press /UI_windows/windowNewPlayer Ok", "wait 1", "click /UI_windows/windowProfiles/window/content/up/list/1", "press /UI_windows/windowProfiles Select", "wait 1");
-		string bob = Win("Gold", "restree");
+		string bob = Win(ClickOn("Gold"), "wait 12", "press /UI_windows/windowSecretItem Ok", "wait 1", ClickOn("restree"), "wait 12");
 		Play("press /MenuController btnRecords", "wait 1");
 		const string Row = "/UI_windows/windowTableOfRecords/window/content/up/UserList/userScore(Clone)";
 		var rows = new[] { (Text(Row + "[1]/name"), Text(Row + "[1]/score")), (Text(Row + "[2]/name"), Text(Row + "[2]/score")) };
@@ -124,8 +124,10 @@ public class ExtrasTests : GameTest {
 		Restart();
 		Play("wait 10", "press /MenuController btnShop", "wait 2");
 		Assert.True(ShopController.instance.builded[0]);
+		Assert.Equal((1f, 0f), (Decoration(0), Decoration(1)));
 		Play("click " + Shop + "mask/buttons/0", "click " + Shop + "select/0", "wait 1");
 		Assert.Equal(600, ShopController.instance.money);
+		Assert.Equal(0f, Decoration(0));
 	}
 
 	[Fact]

@@ -86,4 +86,12 @@ public class LevelPlayTests : GameTest {
 		Assert.Equal(20, Res[0]);
 		Assert.Equal(5, Res[4] % 25);
 	}
+
+	[Fact]
+	public void ACancelledExchangeAsksForItsChoiceAgain() {
+		PlayLevel("el4level3");
+		Play(ClickOn("restree"), ClickOn("market"), "wait 1", "click /iUI/root/UIPanel/button", ClickOn("market"), ClickOn("market"));
+		Assert.False(UnitStack.instance.InStack(BuildingsController.instance.Buildings.First(b => b.name == "market")));
+		Assert.True(Host.Find("/iUI/root/UIPanel/button").activeInHierarchy);
+	}
 }
