@@ -93,8 +93,8 @@ public class EditorController : MonoBehaviour {
 	/// <summary>
 	/// A prototype for a building that has a config but no prefab: a copy of the prototype with one skin
 	/// holding Level0..Level(n-1), which show the image, and a click box _colliders/c0; the component is the
-	/// game class named like the building where there is one, else a plain BuildingComponent. Init is
-	/// left to the caller (BuildingsController.Add).
+	/// game class named like the building where there is one, else a plain BuildingComponent, with the pieces its
+	/// prefab held that the class reads. Init is left to the caller (BuildingsController.Add).
 	/// </summary>
 	public virtual GameObject CreateBuilding(Building b, string imagepath){
 		GameObject ob=(GameObject)Instantiate(prototype);
@@ -113,6 +113,15 @@ public class EditorController : MonoBehaviour {
 		if(t==typeof(TillianHouse)) foreach(string p in new string[]{"UI/0","UI/1","UI/2","UI/mini/0","UI/mini/1"}) ob.transform.Find(p).gameObject.AddComponent(typeof(clickable));
 		// The cauldron's prefab holds an animated fire, which it switches on above level 0.
 		if(t==typeof(L06_kotel)) ob.transform.Find("fire").gameObject.GetComponent(typeof(Animator));
+		// The workshops' own panel: the add, release and upgrade buttons, each animated and with the "inact" mark of a disabled one.
+		if(t==typeof(Farm)||t==typeof(Sawmill)||t==typeof(Mine)||t==typeof(Well)||t==typeof(Bank)) foreach(string n in new string[]{"btn_add","btn_del","btn_up"}){
+			Transform btn=ob.transform.Find("UI/"+n);
+			btn.GetComponent(typeof(UnityEngine.UI.Button)); btn.GetComponent(typeof(Animator)); btn.Find("inact");
+		}
+		// The chest's two skins: the bare chest (skin 0) and the chest under leaves (skin 1).
+		if(t==typeof(Gold)){ skin.name="chest"; Transform leaf=((GameObject)Instantiate(skin.gameObject)).transform; leaf.name="leaf"; leaf.SetParent(skin.parent); }
+		// The torn bush's animated model, whose clip ends in animationEnd.
+		if(t==typeof(L09_tornBush)) ob.transform.Find("model").gameObject.AddComponent(typeof(L09_tornBushAnim)).GetComponent(typeof(Animator));
 		return ob;
 	}
 }

@@ -65,6 +65,15 @@ public class LevelPlayTests : GameTest {
 	}
 
 	[Fact]
+	public void AFarmTakesASecondWorkerAndSendsOneHomeFromItsPanel() {
+		PlayLevel("el4level2");
+		Play(ClickOn("Farm"), "wait 10", ClickOn("Farm"), "click /iUI/root/UI/btn_add", "wait 10");
+		Assert.Equal("2", Text(B + "Farm/root/worker/count/0"));
+		Play(ClickOn("Farm"), "click /iUI/root/UI/btn_del", "wait 10");
+		Assert.False(Host.Find(B + "Farm/root/worker/count").activeSelf);
+	}
+
+	[Fact]
 	public void BuildUpgradeAndDemolishOnAPlace() {
 		PlayLevel("el4level3");
 		Play(ClickOn("BuildingPlace"), "click /iUI/root/buildPlaceUI/button", "wait 10");
