@@ -57,7 +57,7 @@ public class ExtrasTests : GameTest {
 		PlayLevel("el4level25");
 		Play("wait 1", ClickOn("CEMorph"), ClickOn("CEBook"), "wait 2");
 		Assert.True(CEController.instance.MorphObjects[24]);
-		Play(ClickOn("Gold"), "wait 12");
+		Play(ClickOn("Gold", "chest"), "wait 12");
 		Assert.Equal(WindowState.opened, windowSecretItem.instance.windowState);
 		Play("press /UI_windows/windowSecretItem Ok", "press /SceneController SetScene MainMenu", "wait 2", "press /MenuController btnCE", "wait 1",
 			"click " + Extras + "buttons/ui/morph", "click " + Extras + "buttons/ui/collectables");
@@ -83,7 +83,7 @@ public class ExtrasTests : GameTest {
 		string anna = Win(ClickOn("restree"), "wait 12");
 		Play("press /MenuController btnProfile", "press /UI_windows/windowProfiles Add", "wait 1", "type /UI_windows/windowNewPlayer/window/content/up/Input Bob",
 			"press /UI_windows/windowNewPlayer Ok", "wait 1", "click /UI_windows/windowProfiles/window/content/up/list/1", "press /UI_windows/windowProfiles Select", "wait 1");
-		string bob = Win(ClickOn("Gold"), "wait 12", "press /UI_windows/windowSecretItem Ok", "wait 1", ClickOn("restree"), "wait 12");
+		string bob = Win(ClickOn("Gold", "chest"), "wait 12", "press /UI_windows/windowSecretItem Ok", "wait 1", ClickOn("restree"), "wait 12");
 		Play("press /MenuController btnRecords", "wait 1");
 		const string Row = "/UI_windows/windowTableOfRecords/window/content/up/UserList/userScore(Clone)";
 		var rows = new[] { (Text(Row + "[1]/name"), Text(Row + "[1]/score")), (Text(Row + "[2]/name"), Text(Row + "[2]/score")) };

@@ -46,9 +46,9 @@ public abstract class GameTest : IDisposable {
 		Play("wait 5", "click /Level/Background");
 	}
 
-	// The click box of a building, where a player clicks it.
-	protected static string Box(string building) => "/Level/Buildings/" + building + "/_skins/prototype/_colliders/c0";
-	protected static string ClickOn(string building) => "click " + Box(building);
+	// The click box of a building's skin, where a player clicks it.
+	protected static string Box(string building, string skin = "prototype") => "/Level/Buildings/" + building + "/_skins/" + skin + "/_colliders/c0";
+	protected static string ClickOn(string building, string skin = "prototype") => "click " + Box(building, skin);
 
 	protected static string Text(string path) => ((Text)Host.Find(path).GetComponent(typeof(Text))).text;
 

@@ -116,9 +116,9 @@ public class LevelFlowTests : GameTest {
 		Assert.IsType<Taxman>(UnitsController.instance.Units(B("Bank")).Single());
 	}
 
-	// Clicks (a name, or wN to wait N s), then checks: name=level, name=- (removed), name-or-/path:animation played.
+	// Clicks (a name, a /path, or wN to wait N s), then checks: name=level, name=- (removed), name-or-/path:animation played.
 	[Theory]
-	[InlineData("el4level7", "catbox catbox_blue catbox_green catbox_red Mouse Mouse_blue Mouse_grey Mouse_red GhostDog Mechanism Foodbush Gold Arch w60",
+	[InlineData("el4level7", "catbox catbox_blue catbox_green catbox_red Mouse Mouse_blue Mouse_grey Mouse_red GhostDog Mechanism Foodbush /Level/Buildings/Gold/_skins/leaf/_colliders/c0 Arch w60",
 		"catbox:catbox catbox_red=1 Mouse=- Mouse_blue=- Mouse_grey=- Mouse_red=- GhostDog:Glows Jester=- Foodbush=- Gold=- Arch=1")]
 	[InlineData("el4level8", "L08_BrokenTower L09_tornBush BigBridge w12 tavern theatre Pump w12 Sluice L34_trient L08_BrokenTower w12 Sluice w12 Sluice w12 Sluice w12",
 		"L08_BrokenTower=2 L09_tornBush:branch_anim BigBridge=1 Pump=1 Sluice=4 Sluice:shest L34_trient:Stand_UP scout:Walk green_man:Walk")]
@@ -131,7 +131,7 @@ public class LevelFlowTests : GameTest {
 	public void LevelObjectsDoTheirPart(string level, string clicks, string checks) {
 		Load(level);
 		Play("wait 8", "click /Level/Background");
-		foreach (var c in clicks.Split(' ')) Play(c[0] == 'w' && char.IsDigit(c[1]) ? "wait " + c.Substring(1) : ClickOn(c));
+		foreach (var c in clicks.Split(' ')) Play(c[0] == 'w' && char.IsDigit(c[1]) ? "wait " + c.Substring(1) : c[0] == '/' ? "click " + c : ClickOn(c));
 		foreach (var c in checks.Split(' ')) {
 			var p = c.Split('=', ':');
 			if (c.Contains('=')) Assert.True(p[1] == "-" ? B(p[0]) == null : B(p[0]).Level == int.Parse(p[1]), c);
