@@ -6,8 +6,9 @@ using UnityEngine.UI;
 /// <summary>
 /// The level map (child 0 is its root). Locations are the active player's levels: first the
 /// seLevelCount main levels, named SeLevelName + 1.., then the ceLevelCount bonus levels of the
-/// collector's edition, "el4celevel" + 1..: the level files that ship, in the order of their numbers.
-/// Only the first is open at the start; winning a level opens the next one. Each level has a
+/// collector's edition, "el4celevel" + 1.., then the tutorial levels, "mslevel" + 1..: the level files that ship,
+/// in the order of their numbers. Only the first level and the tutorial levels are open at the start; winning a
+/// level opens the next one. Each level has a
 /// button back/ui/levels/&lt;name&gt; with a lock, up to three stars and its score.
 /// </summary>
 [System.Serializable]
@@ -30,6 +31,7 @@ public class MapController : MonoBehaviour {
 		instance = this;
 		seLevelCount = Shipped(SeLevelName);
 		ceLevelCount = Shipped("el4celevel");
+		Shipped("mslevel");
 		foreach (string name in levels)
 			((Button)transform.FindChild("back/ui/levels/" + name).GetComponent(typeof(Button))).onClick.AddListener(delegate { btnLevel(name); });
 	}
@@ -56,7 +58,7 @@ public class MapController : MonoBehaviour {
 				Location[] l = new Location[levels.Count];
 				for (int i = 0; i < l.Length; i++) {
 					l[i].name = levels[i];
-					l[i].locked = i > 0;
+					l[i].locked = i > 0 && i < seLevelCount + ceLevelCount;
 					if (u.locations != null) foreach (Location o in u.locations) if (o.name == levels[i]) l[i] = o;
 				}
 				u.locations = l;
