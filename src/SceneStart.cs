@@ -57,6 +57,7 @@ public static class SceneStart {
 		var intro = IntroController.instance;
 		Child(intro.gameObject, "back/ui/back/text");
 		intro.page3d = (SkinnedMeshRenderer)Child(intro.gameObject, "back/art/book/page3d").GetComponent(typeof(SkinnedMeshRenderer));
+		intro.page3d.materials = new[] { new Material("page front"), new Material("page back") }; // the turning sheet's two faces
 		var games = MoreGamesController.instance;
 		games.messages = new[] { "https://example.com/games/1", "https://example.com/games/2" };
 		foreach(var item in new[] { Child(games.gameObject, "back/games/0"), Child(games.gameObject, "back/games/1") })

@@ -59,7 +59,15 @@ namespace UnityEngine
 			if (found == null) return null;
 			if (texts.Contains(Path.GetExtension(found).ToLowerInvariant()))
 				asset = type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset { name = file, text = File.ReadAllText(found) } : null;
-			else if (type == typeof(Object) || type == typeof(GameObject)) asset = new GameObject(file, true, true);
+			else if (type == typeof(Object) || type == typeof(GameObject))
+			{
+				// A placeholder may name, one a line, the children that its art holds (a storybook's pages): they are made
+				// now, in order, each an image with a blank sprite.
+				var go = new GameObject(file, true, true);
+				foreach (var child in File.ReadAllLines(found)) if (child != "")
+					((UI.Image)go.transform.Find(child).GetComponent(typeof(UI.Image))).sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+				asset = go;
+			}
 			else if (typeof(Component).IsAssignableFrom(type)) asset = new GameObject(file, true, true).GetComponent(type);
 			else if (!type.IsAbstract && type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 			{
