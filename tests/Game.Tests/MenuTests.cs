@@ -92,11 +92,23 @@ public class MenuTests : GameTest {
 	}
 
 	[Fact]
+	public void MapPlaysAnOpenTutorialLevelWithItsHint() {
+		FirstPlayer("Anna");
+		Play("press /MenuController btnPlay", "wait 1", "press /UI_windows/windowMode Ok", "wait 2");
+		Assert.True(Host.Find("/Map/back/ui/levels/el4level2/lock").activeSelf);
+		Assert.False(Host.Find("/Map/back/ui/levels/mslevel1/lock").activeSelf);
+		Play("click /Map/back/ui/levels/mslevel1", "wait 5", "press /Dialogue Skip", "wait 6", "click /Level/Background", "wait 1");
+		Assert.Equal("Click the worker house to build it. Workers live there.", Text("/iUI/root/Tutorial/root/window/text"));
+	}
+
+	[Fact]
 	public void IntroShowsItsPageThenNextGoesToLoading() {
 		FirstPlayer("Anna");
 		Play("press /MenuController btnPlay", "wait 1", "press /UI_windows/windowMode Ok", "wait 2", "click /Map/back/ui/levels/el4level1", "wait 3");
 		Assert.StartsWith("Long ago", Text("/IntroController/back/ui/back/text"));
-		Assert.True(Host.Find("/IntroController/back/ui/back").activeSelf);
+		Play("press /IntroController btnNext", "wait 3");
+		Assert.StartsWith("Then the woods", Text("/IntroController/back/ui/back/text"));
+		Assert.False(Host.Find("/IntroController/back/art/el4level1(Clone)/2").activeSelf);
 		Play("press /IntroController btnNext", "wait 1");
 		Assert.Equal(Scene.Loading, SceneController.instance.currentScene);
 	}
