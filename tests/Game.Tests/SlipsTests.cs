@@ -39,10 +39,10 @@ public class SlipsTests : GameTest {
 		Assert.Equal(1, Locks);
 	}
 
-	// Winning the last CE level without an outro goes back to the map; the localization offsets load.
+	// Winning the last level without its outro (none ships) goes back to the map; the localization offsets load.
 	[Fact]
 	public void MissingOutroLeadsToTheMapAndOffsetsLoad() {
-		Play("wait 10", "set /GameController GameController LevelName el4celevel10", "press " + W + "windowWinner Ok", "wait 2");
+		Play("wait 10", "set /GameController GameController LevelName mslevel40", "press " + W + "windowWinner Ok", "wait 2");
 		Assert.Equal(Scene.Map, SceneController.instance.currentScene);
 		var offsets = (System.Collections.IDictionary)typeof(Localization).GetField("params", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Localization.instance);
 		Assert.NotEmpty(offsets);
