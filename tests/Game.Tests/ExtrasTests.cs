@@ -93,15 +93,14 @@ public class ExtrasTests : GameTest {
 
 	[Fact]
 	public void BackgroundWithRoadCheatKeysFastPlayAndAchievementEditor() {
-		string bg = Path.Combine(Application.streamingAssetsPath, "Backgrounds/bg");
-		Directory.CreateDirectory(bg);
+		string bg = Path.Combine(Application.streamingAssetsPath, "Backgrounds/bg/bg25.jpg");
 		try {
 			FirstPlayer("Anna");
 			Play("set /GameModes GameModes Cheater true", "set /iUI iUI Difficult 1");
 			PlayLevel("el4level25");
 			Play("press /GameController GetTexturePath", "wait 1");
-			Assert.True(File.Exists(Path.Combine(bg, "bg25.jpg")));
-		} finally { Directory.Delete(bg, true); }
+			Assert.True(File.Exists(bg));
+		} finally { File.Delete(bg); }
 		Play("wait 17", "key F11", "key F1", "key LeftShift+F1", "key F7", "key KeypadPlus");
 		Assert.Equal(109, iUI.instance.Resources[0]);
 		Assert.Equal(10, ShopController.instance.money);
