@@ -8,8 +8,8 @@ using UnityEngine.UI;
 /// seLevelCount main levels, named SeLevelName + 1.., then the ceLevelCount bonus levels of the
 /// collector's edition, "el4celevel" + 1.., then the tutorial levels, "mslevel" + 1..: the level files that ship,
 /// in the order of their numbers. Only the first level and the tutorial levels are open at the start; winning a
-/// level opens the next one. Each level has a
-/// button back/ui/levels/&lt;name&gt; with a lock, up to three stars and its score.
+/// level opens the next one. Each level has a button back/ui/levels/&lt;name&gt; with a lock, up to three stars
+/// and its score.
 /// </summary>
 [System.Serializable]
 public class MapController : MonoBehaviour {
