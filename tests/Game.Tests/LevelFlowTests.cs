@@ -50,6 +50,11 @@ public class LevelFlowTests : GameTest {
 		Assert.Equal(3, l.First(x => x.name == "el4level4").stars);
 		Assert.Equal(total, l.First(x => x.name == "el4level4").score.ToString());
 		Assert.False(l.First(x => x.name == "el4level5").locked);
+		// The map: 40 main levels, 10 bonus levels after them, then the tutorial levels; one win completes no group of ten and not the bonus group.
+		Assert.Equal(new[] { "el4level9", "el4level10" }, l.Skip(8).Take(2).Select(x => x.name));
+		Assert.Equal(new[] { "el4level40", "el4celevel1", "el4celevel10", "mslevel1" }, new[] { 39, 40, 49, 50 }.Select(i => l[i].name));
+		var sc = Achievements.instance.Score;
+		Assert.Equal(new[] { 0, 0, 0, 0, 0 }, new[] { sc.Level1, sc.Level2, sc.Level3, sc.Level4, sc.Joke });
 	}
 
 	[Fact]
