@@ -1667,6 +1667,7 @@ public class GameController : MonoBehaviour
 			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
+			fileStream.Close();
 			texture = new Texture2D(1, 1);
 			texture.LoadImage(array);
 		}
@@ -1686,6 +1687,7 @@ public class GameController : MonoBehaviour
 				fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 				binaryReader = new BinaryReader(fileStream);
 				array = binaryReader.ReadBytes(10000000);
+				fileStream.Close();
 				texture = new Texture2D(1, 1);
 				texture.LoadImage(array);
 			}
@@ -1700,6 +1702,7 @@ public class GameController : MonoBehaviour
 			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), "_.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
+			fileStream.Close();
 			click = new Texture2D(1, 1);
 			click.LoadImage(array);
 		}

@@ -55,7 +55,8 @@ public class TextsSoundTests : GameTest {
 		Assert.Equal("Level 30", Text("/UI_windows/windowBriffing/window/content/up/Text"));
 		Assert.Equal("The Quiet Meadow", Text("/UI_windows/windowBriffing/window/content/up/Name"));
 		Assert.Equal("Build the worker house", Text("/iUI/root/upperPanel/panel/tasksBar/tasks/prefabTask(Clone)[1]"));
-		Assert.Equal("BAD KEY", Text("/iUI/root/upperPanel/panel/tasksBar/tasks/prefabTask(Clone)[2]"));
+		Assert.Equal("Upgrade the worker house", Text("/iUI/root/upperPanel/panel/tasksBar/tasks/prefabTask(Clone)[2]"));
+		Assert.Equal("BAD KEY", LanguageManager_js.GetText("Task.el4level30.3"));
 	}
 
 	[Fact]
