@@ -61,12 +61,13 @@ public class CinemaController : MonoBehaviour {
 		if(e.type==cinemaTypes.dialogue) Dialogue.instance.CinemaShow(e.dialogueText);
 		else if(e.type==cinemaTypes.cameraMove){
 			Transform cam=Camera.main.transform;
+			tk2dCamera zoom=(tk2dCamera)cam.GetComponent(typeof(tk2dCamera));
 			float tmr=0;
 			while(tmr<1){
 				tmr=e.length>0?tmr+Time.deltaTime/e.length:1;
 				Vector2 p=Vector2.Lerp(e.camStartPos,e.camEndPos,tmr);
 				cam.position=new Vector3(p.x,p.y,cam.position.z);
-				((tk2dCamera)cam.GetComponent(typeof(tk2dCamera))).ZoomFactor=Mathf.Lerp(e.camStartScale,e.camEndScale,tmr);
+				zoom.ZoomFactor=Mathf.Lerp(e.camStartScale,e.camEndScale,tmr);
 				yield return null;
 			}
 		}
