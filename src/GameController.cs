@@ -2138,8 +2138,8 @@ public class GameController : MonoBehaviour
 
 
 	/// <summary>
-	/// Waits for the info window to close and the stop cinematic to finish before showing the win
-	/// window. Otherwise the windows would overlap.
+	/// Waits for the info window to close and the stop cinematic to finish, and for the crystal window it
+	/// opened to close, before showing the win window. Otherwise the windows would overlap.
 	/// </summary>
 	public virtual IEnumerator Win()
 	{
@@ -2155,7 +2155,7 @@ public class GameController : MonoBehaviour
 			yield return null;
 		}
 
-		while ((windowInfoMorph.instance.windowState) != WindowState.closed)
+		while ((windowInfoMorph.instance.windowState) != WindowState.closed || (windowCrystall.instance.windowState) != WindowState.closed)
 		{
 			yield return null;
 		}

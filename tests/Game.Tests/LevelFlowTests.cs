@@ -24,7 +24,8 @@ public class LevelFlowTests : GameTest {
 		Assert.True(CinemaController.instance.IsPlaying);// held by its dialogue
 		Play("press /Dialogue Next", "wait 1");
 		Assert.False(CinemaController.instance.IsPlaying);
-		Assert.Equal(new Vector3(200, 100, 0), Camera.main.transform.position);
+		Assert.Equal(new Vector3(0, 0, 0), Camera.main.transform.position);// back home from (200,100)
+		Assert.Equal(1f, ((tk2dCamera)Camera.main.GetComponent(typeof(tk2dCamera))).ZoomFactor);
 		Assert.Equal(5, B("actor").ConnectedPoint.Index);
 		Assert.True(Shown("/ui_helper/ClickToStart"));
 		Play("click /Level/Background", "wait 3");
@@ -61,6 +62,16 @@ public class LevelFlowTests : GameTest {
 	public void TutorialLevelWonByItsWorker() {
 		Load("mslevel1");
 		Play("wait 5", "press /Dialogue Skip", "wait 5", "click /Level/Background", ClickOn("WorkerHouse[2]"), "wait 16");
+		Assert.Equal(WindowState.opened, windowWinner.instance.windowState);
+	}
+
+	[Fact]
+	public void WinWindowFollowsTheCrystalWindowItsSpeechOpens() {
+		Load("el4level8");
+		Play("wait 8", "click /Level/Background", ClickOn("WorkerHouse[1]"), "wait 15", "press /Dialogue Next", "wait 10");
+		Assert.Equal(WindowState.opened, windowCrystall.instance.windowState);
+		Assert.Equal(WindowState.closed, windowWinner.instance.windowState);
+		Play("press /UI_windows/windowCrystall Ok", "wait 6");
 		Assert.Equal(WindowState.opened, windowWinner.instance.windowState);
 	}
 
