@@ -59,6 +59,7 @@ public class ExtrasTests : GameTest {
 		Assert.True(CEController.instance.MorphObjects[24]);
 		Play(ClickOn("Gold", "chest"), "wait 12");
 		Assert.Equal(WindowState.opened, windowSecretItem.instance.windowState);
+		Assert.NotNull(((Image)Host.Find("/UI_windows/windowSecretItem/window/content/up/img").GetComponent(typeof(Image))).sprite);
 		Play("press /UI_windows/windowSecretItem Ok", "press /SceneController SetScene MainMenu", "wait 2", "press /MenuController btnCE", "wait 1",
 			"click " + Extras + "buttons/ui/morph", "click " + Extras + "buttons/ui/collectables");
 		Assert.False(Host.Find(Extras + "content/morph/mask/root/5/5").transform.GetChild(0).gameObject.activeSelf);
