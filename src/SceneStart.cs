@@ -45,7 +45,9 @@ public static class SceneStart {
 		Child(iui.root.gameObject, "buildPlaceUI", typeof(UIPanel_buildingPlace));
 		Child(iui.root.gameObject, "UIPanel", typeof(UIPanel_exchange), typeof(UIPanel_items));
 		Child(iui.root.gameObject, "timer_panel", typeof(Cutscenes));
-		Child(iui.root.gameObject, "inventory", typeof(Inventory));
+		// On the screen (1024x768, centred): the upper panel along the top, the inventory at the bottom left; the tutorial points at them.
+		iui.root.Find("upperPanel").localPosition = new Vector3(0, 340, 0);
+		Child(iui.root.gameObject, "inventory", typeof(Inventory)).transform.localPosition = new Vector3(-400, -330, 0);
 		Child(iui.root.gameObject, "CraftingPanel", typeof(CraftingPanel));
 		Child(iui.root.gameObject, "MultyItemPanel", typeof(MultyItemPanel));
 		Wake(ui);
