@@ -101,6 +101,26 @@ public class MenuTests : GameTest {
 		Assert.Equal("Click the worker house to build it. Workers live there.", Text("/iUI/root/Tutorial/root/window/text"));
 	}
 
+	// Clicks (a building, a /path, or wN to wait N s); Lnn_n checks that hint is on screen; the level is won at the end.
+	[Theory]
+	[InlineData("mslevel2", "tree[1] w10 L02_2 /Level/Background w1 L02_3 /Level/Background tree w12 WorkerHouse w22")]
+	[InlineData("mslevel5", "w6 L05_1 flowerbed[1] w1 L05_2 flowerbed[2] Coffeemaker w8 L05_3 woodblock w1 L05_4 w25 Coffeemaker w6 flowerbed[1] w4 flowerbed[2] w4 " +
+		"WorkerHouse[2] w7 WorkerHouse[3] w7 L05_5 rockmountain w13 L05_6 WorkerHouse[1] w8 L05_7 WorkerHouse[2] WorkerHouse[3] w20")]
+	[InlineData("mslevel8", "L08_1 l08_papers w10 L08_2 /Level/Background bandit[2] w16 L06_3 bandit[2] w4 bandit[1] w16")]
+	[InlineData("mslevel10", "L07_1 market w6 L07_2 market market w14")]
+	public void TutorialLevelShowsEachHintInTurnThenIsWon(string level, string steps) {
+		FirstPlayer("Anna");
+		Play("press /MenuController btnPlay", "wait 1", "press /UI_windows/windowMode Ok", "wait 2", "click /Map/back/ui/levels/" + level, "wait 11", "click /Level/Background", "wait 1");
+		foreach (var c in steps.Split(' ')) {
+			if (c[0] == 'L' && char.IsDigit(c[1])) {
+				Assert.True(Tutorial.instance.isShown, c);
+				Assert.Equal(LanguageManager_js.GetText("Tutorial." + c), Text("/iUI/root/Tutorial/root/window/text"));
+			}
+			else Play(c[0] == 'w' && char.IsDigit(c[1]) ? "wait " + c.Substring(1) : c[0] == '/' ? "click " + c : ClickOn(c));
+		}
+		Assert.Equal(WindowState.opened, windowWinner.instance.windowState);
+	}
+
 	[Fact]
 	public void IntroShowsItsPageThenNextGoesToLoading() {
 		FirstPlayer("Anna");
