@@ -60,7 +60,8 @@ public class LevelFlowTests : GameTest {
 	[Fact]
 	public void TutorialLevelWonByItsWorker() {
 		Load("mslevel1");
-		Play("wait 5", "press /Dialogue Skip", "wait 5", "click /Level/Background", ClickOn("WorkerHouse[2]"), "wait 16");
+		Play("wait 5", "press /Dialogue Skip", "wait 5", "click /Level/Background", ClickOn("WorkerHouse[2]"), "wait 7", ClickOn("restree[2]"), ClickOn("restree[1]"), "wait 6",
+			ClickOn("berrybush[1]"), ClickOn("berrybush[2]"), "wait 13", ClickOn("resalchemy"), "wait 5", ClickOn("WorkerHouse[1]"), "wait 13", ClickOn("resalchemy"), "wait 5", ClickOn("WorkerHouse[2]"), "wait 16");
 		Assert.Equal(WindowState.opened, windowWinner.instance.windowState);
 	}
 
