@@ -59,14 +59,6 @@ public class LevelFlowTests : GameTest {
 	}
 
 	[Fact]
-	public void TutorialLevelWonByItsWorker() {
-		Load("mslevel1");
-		Play("wait 5", "press /Dialogue Skip", "wait 5", "click /Level/Background", ClickOn("WorkerHouse[2]"), "wait 7", ClickOn("restree[2]"), ClickOn("restree[1]"), "wait 6",
-			ClickOn("berrybush[1]"), ClickOn("berrybush[2]"), "wait 13", ClickOn("resalchemy"), "wait 5", ClickOn("WorkerHouse[1]"), "wait 13", ClickOn("resalchemy"), "wait 5", ClickOn("WorkerHouse[2]"), "wait 16");
-		Assert.Equal(WindowState.opened, windowWinner.instance.windowState);
-	}
-
-	[Fact]
 	public void WinWindowFollowsTheCrystalWindowItsSpeechOpens() {
 		Load("el4level8");
 		Play("wait 8", "click /Level/Background", ClickOn("WorkerHouse[1]"), "wait 15", "press /Dialogue Next", "wait 10");

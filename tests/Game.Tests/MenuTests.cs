@@ -103,17 +103,23 @@ public class MenuTests : GameTest {
 
 	// Clicks (a building, a /path, or wN to wait N s); Lnn_n checks that hint is on screen; the level is won at the end.
 	[Theory]
+	[InlineData("mslevel1", "L01_1 WorkerHouse[2] w7 L01_2 restree[2] restree[1] w6 L01_3 berrybush[1] berrybush[2] w10 L01_4 resalchemy w5 WorkerHouse[2] w7 L01_5 " +
+		"w6 resalchemy w5 WorkerHouse[1] w23")]
 	[InlineData("mslevel2", "tree[1] w10 L02_2 /Level/Background w1 L02_3 /Level/Background tree w12 WorkerHouse w22")]
+	[InlineData("mslevel3", "L03_1 Main w7 L03_2 Field[1] Field[2] w5 L03_3 w7 L03_4 Field[1] w1 L03_5 Shoemaker w14 L03_6 Field[2] w2 Field[1] w6 Field[2] w6 " +
+		"Shoemaker w4 Field[1] Field[2] w12 Field[1] Field[2] w22")]
 	[InlineData("mslevel5", "w6 L05_1 flowerbed[1] w1 L05_2 flowerbed[2] Coffeemaker w8 L05_3 woodblock w1 L05_4 w25 Coffeemaker w6 flowerbed[1] w4 flowerbed[2] w4 " +
 		"WorkerHouse[2] w7 WorkerHouse[3] w7 L05_5 rockmountain w13 L05_6 WorkerHouse[1] w8 L05_7 WorkerHouse[2] WorkerHouse[3] w20")]
 	[InlineData("mslevel8", "L08_1 l08_papers w10 L08_2 /Level/Background bandit[2] w16 L06_3 bandit[2] w4 bandit[1] w16")]
 	[InlineData("mslevel10", "L07_1 market w6 L07_2 market market w14")]
 	public void TutorialLevelShowsEachHintInTurnThenIsWon(string level, string steps) {
 		FirstPlayer("Anna");
-		Play("press /MenuController btnPlay", "wait 1", "press /UI_windows/windowMode Ok", "wait 2", "click /Map/back/ui/levels/" + level, "wait 11", "click /Level/Background", "wait 1");
+		Play("press /MenuController btnPlay", "wait 1", "press /UI_windows/windowMode Ok", "wait 2", "click /Map/back/ui/levels/" + level, "wait 5");
+		if (Dialogue.instance.IsShown()) Play("press /Dialogue Skip");
+		Play("wait 6", "click /Level/Background", "wait 1");
 		foreach (var c in steps.Split(' ')) {
 			if (c[0] == 'L' && char.IsDigit(c[1])) {
-				Assert.True(Tutorial.instance.isShown, c);
+				Assert.True(Tutorial.instance.isShown && !GameController.instance.gameEnd, c);
 				Assert.Equal(LanguageManager_js.GetText("Tutorial." + c), Text("/iUI/root/Tutorial/root/window/text"));
 			}
 			else Play(c[0] == 'w' && char.IsDigit(c[1]) ? "wait " + c.Substring(1) : c[0] == '/' ? "click " + c : ClickOn(c));
