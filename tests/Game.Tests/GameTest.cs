@@ -50,6 +50,9 @@ public abstract class GameTest : IDisposable {
 	protected static string Box(string building, string skin = "prototype") => "/Level/Buildings/" + building + "/_skins/" + skin + "/_colliders/c0";
 	protected static string ClickOn(string building, string skin = "prototype") => "click " + Box(building, skin);
 
+	// A step of a played line: wN waits N s, a /path is clicked, anything else is a building clicked on its box.
+	protected static string Step(string c) => c[0] == 'w' && char.IsDigit(c[1]) ? "wait " + c.Substring(1) : c[0] == '/' ? "click " + c : ClickOn(c);
+
 	protected static string Text(string path) => ((Text)Host.Find(path).GetComponent(typeof(Text))).text;
 
 	protected void Play(params string[] lines) {

@@ -140,7 +140,7 @@ public class LevelFlowTests : GameTest {
 	public void LevelObjectsDoTheirPart(string level, string clicks, string checks) {
 		Load(level);
 		Play("wait 8", "click /Level/Background");
-		foreach (var c in clicks.Split(' ')) Play(c[0] == 'w' && char.IsDigit(c[1]) ? "wait " + c.Substring(1) : c[0] == '/' ? "click " + c : ClickOn(c));
+		foreach (var c in clicks.Split(' ')) Play(Step(c));
 		foreach (var c in checks.Split(' ')) {
 			var p = c.Split('=', ':');
 			if (c.Contains('=')) Assert.True(p[1] == "-" ? B(p[0]) == null : B(p[0]).Level == int.Parse(p[1]), c);

@@ -122,7 +122,7 @@ public class MenuTests : GameTest {
 				Assert.True(Tutorial.instance.isShown && !GameController.instance.gameEnd, c);
 				Assert.Equal(LanguageManager_js.GetText("Tutorial." + c), Text("/iUI/root/Tutorial/root/window/text"));
 			}
-			else Play(c[0] == 'w' && char.IsDigit(c[1]) ? "wait " + c.Substring(1) : c[0] == '/' ? "click " + c : ClickOn(c));
+			else Play(Step(c));
 		}
 		Assert.Equal(WindowState.opened, windowWinner.instance.windowState);
 	}
