@@ -60,8 +60,10 @@ public class AerinPlace : UnitComponent
 			// Skips replaying the same state, which would restart its clip.
 			if (unitState == value)
 				return;
-			// May be null when no Aerin is waiting; Play would then throw.
+			// Null when no Aerin is waiting: the state is then neither played nor kept.
 			Animator a = unitAnimator ();
+			if (!a)
+				return;
 			unitState = value;
 			a.Play (unitState);
 		}

@@ -57,6 +57,8 @@ public class CounselorPlace : UnitComponent
 			// The same state set twice does not restart its animation.
 			if(unitState == value) return;
 			Animator animator = unitAnimator(); 
+			// No counselor waiting: the state is neither played nor kept.
+			if(!animator) return;
 
 			unitState = value;
 			if(unitState == "Run")
@@ -67,8 +69,7 @@ public class CounselorPlace : UnitComponent
 	}
 	
 	/// <summary>
-	/// Returns the animator of the first counselor in Wait state, or null if there is none. The
-	/// caller does not check for null.
+	/// Returns the animator of the first counselor in Wait state, or null if there is none.
 	/// </summary>
 	public virtual Animator unitAnimator()
 	{

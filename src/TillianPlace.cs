@@ -49,6 +49,8 @@ public class TillianPlace : UnitComponent{
       // Skipping an unchanged state keeps Play from restarting the same clip every time it is set.
       if (unitState == value)return;
       Animator a = unitAnimator();
+      // No Tillian waiting: the state is neither played nor kept.
+      if (!a) return;
       unitState = value;
       a.Play(unitState);
     }

@@ -123,6 +123,9 @@ public class LevelFlowTests : GameTest {
 		Assert.Null(B("monster"));
 		foreach (var b in new[] { "ill_master", "tyll", "TillianL1", "L12_placeForAerin", "Crowd" }) Assert.Equal(1, B(b).Level);
 		Assert.IsType<Taxman>(UnitsController.instance.Units(B("Bank")).Single());
+		// The level's cinemas set the Aerin place talking: first while its Aerin is away at work, then once it is home.
+		Play(ClickOn("Main"), "wait 8");
+		Assert.Contains("Talk", UnitsController.instance.Units(B("AerinPlace")).Single().animator.played);
 	}
 
 	// Clicks (a name, a /path, or wN to wait N s), then checks: name=level, name=- (removed), name-or-/path:animation played.
