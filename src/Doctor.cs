@@ -45,7 +45,7 @@ using UnityEngine;
 					case State.Wait:
 						gameObject.active = false; // прицепить юнита в доме
 						animator.Play("Walk");
-						CurrentPosition = ownbuilding.ConnectedPoint; // отцепить юнита от построки
+						if (ownbuilding) CurrentPosition = ownbuilding.ConnectedPoint; // отцепить юнита от построки
 						if (CurrentPosition != null) {
 							Pos = CurrentPosition.Pos;
 						}						
@@ -132,7 +132,7 @@ using UnityEngine;
 				// Entering Wait registers the unit with its home; leaving Wait for any other state
 				// unregisters it, so UnitIn and UnitOut always pair up across Wait.
 				if (_currentState == State.Wait) {
-					ownbuilding.UnitIn(this);
+					if (ownbuilding) ownbuilding.UnitIn(this);
 				    GameController.instance.UpdateGameState(GameState.unitback, this);
 					UnitStack.instance.RunFreeUnitWork();
 				}

@@ -123,7 +123,7 @@ public class Worker : Unit {
                 case State.Wait: 
 				{
 					active = false;
-                    CurrentPosition = ownbuilding.ConnectedPoint;
+                    if (ownbuilding) CurrentPosition = ownbuilding.ConnectedPoint;
                     if (CurrentPosition!=null) Pos = CurrentPosition.Pos;
                         // Entering Wait with a non-empty bag credits the load: sound, player
                         // totals, flying resource animation, then the bag is emptied.
@@ -307,9 +307,10 @@ public class Worker : Unit {
     {
 		if ( base.Run(b,work) )  {
 			if (work) VoiceOver();
-		    // The target counts as home when its type matches the home building type; without work
-		    // it returns with the bag (GoBack), and with work it runs normally.
-		    if (TargetBuilding.GetType() == ownbuilding.GetType())
+		    // The target counts as home when its type matches the home building type (Main for a
+		    // worker without one); without work it returns with the bag (GoBack), and with work it
+		    // runs normally.
+		    if (TargetBuilding.GetType() == (ownbuilding ? ownbuilding.GetType() : typeof(Main)))
 		    // мы вернулись в главный дом и заходим (заходим по чуть-чуть) в него
 			{
 		        if (work)
@@ -364,7 +365,7 @@ public class Worker : Unit {
                 }
             }
         }
-        else if (TargetBuilding.GetType() == ownbuilding.GetType() && TargetBuilding.WaitingFor != this)
+        else if (TargetBuilding.GetType() == (ownbuilding ? ownbuilding.GetType() : typeof(Main)) && TargetBuilding.WaitingFor != this)
         {
             CurrentState = State.Wait;
             return;

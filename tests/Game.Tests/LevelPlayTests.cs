@@ -86,6 +86,12 @@ public class LevelPlayTests : GameTest {
 		Play(ClickOn("House"), "click /iUI/root/buildPlaceUI/button(Clone)", "wait 12");
 		Assert.Equal(30, Res[0]);
 		Assert.True(BuildingsController.instance.Buildings.First(b => b is BuildingPlace).gameObject.activeSelf);
+		// A worker house there; with the first worker at the market its worker fetches the wood, and the house is
+		// demolished on the way home: the worker takes the wood to the town hall and is gone.
+		Play(ClickOn("BuildingPlace"), "click /iUI/root/buildPlaceUI/button(Clone)[2]", "wait 10", ClickOn("WorkerHouse[2]"), "click /iUI/root/buildPlaceUI/button", "wait 10");
+		Play(ClickOn("market"), "wait 1", "click /iUI/root/UIPanel/button", ClickOn("restree"), "wait 5", ClickOn("WorkerHouse[2]"), "click /iUI/root/buildPlaceUI/button(Clone)", "wait 8");
+		Assert.Equal(25, Res[0]);
+		Assert.Single(UnitsController.instance.GetAllUnits(UnitType.worker));
 	}
 
 	[Fact]
