@@ -87,7 +87,7 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 			if(GameModes.instance.EditorDisabled==false && EditorController.instance!=null && EditorController.instance.Active==true && CinemaController.instance.IsPlaying==false) return;
 			if(CurrentState=="Run"){
 				float distance;
-				if(currentPoint<=path.Length){
+				if(currentPoint<=path.Length && path.Length>0){
 					currentPoint = (currentPoint!=0)?(currentPoint):(1);
 
 					distance = Vector2.Distance(path[currentPoint-1].Pos,( gameplayunit && !object.Equals(GameplayUnitType, 1) ? gameplayunit.Pos : Pos));

@@ -72,7 +72,7 @@ public class hayStack : BuildingComponent
 			float l = 0;
 			for(int i=1; i<path.Length; l+=Vector2.Distance(path[i].Pos, path[i-1].Pos),i++)
 			{
-				if((pos<=l)||(pos>=l+Vector2.Distance(path[i].Pos, path[i-1].Pos)))
+				if((pos<l)||(pos>=l+Vector2.Distance(path[i].Pos, path[i-1].Pos)))
 					continue;
 				
 				WayPoint prevFrom = segmentFrom;
@@ -86,7 +86,7 @@ public class hayStack : BuildingComponent
 				
 				break;
 			}
-			// No segment contains pos, for example exactly on a waypoint, so the walk ends early.
+			// No segment contains pos, so the walk ends.
 			if(p1==p2)
 				break;
 			
