@@ -30,8 +30,12 @@ public class Building
 	public virtual int Levels
 	{
 		get { return _levels.Length; }
-		// Resizing discards every existing level and leaves all new slots null.
-		set { _levels = new LevelParam[value];}
+		// Resizing keeps the existing levels and gives each added slot a default LevelParam.
+		set {
+			int n = _levels.Length;
+			System.Array.Resize(ref _levels, value);
+			for (int i = n; i < value; i++) _levels[i] = new LevelParam();
+		}
 	}
 	
 	public virtual LevelParam[] LevelParams
