@@ -352,8 +352,8 @@ public class BuildingsController : MonoBehaviour {
 			var n=0;
 			foreach (LevelParam l in bl.building.LevelParams) {
 				var item = l.Item;
+				if (n++>bl.Level) continue;
 				if (item==string.Empty) continue;
-				if (bl.Level>n++) continue;
 				if (new ItemParam(item).id==i) return bl;
 				foreach (GiveItem gi in bl.building.LevelParams[bl.Level].GiveItems ?? new GiveItem[0])
 					if (new ItemParam(gi.Name).id==i) return bl;
