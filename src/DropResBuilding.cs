@@ -55,8 +55,9 @@ public class DropResBuilding : BuildingComponent
 	}
 
 	/// <summary>
-	/// Fades the _Cutoff value of every skinned renderer over about one second. It goes from 1 to 0
-	/// when showing and from 0 to 1 when hiding. The audience object is switched on or off at the
+	/// Fades the _Cutoff value of every skinned renderer over about one second. It goes from 0 to 1
+	/// when showing and from 1 to 0 when hiding, as BuildingsController.DelAnimFade lowers it with
+	/// the alpha to fade a removed building out. The audience object is switched on or off at the
 	/// end.
 	/// </summary>
 	public virtual IEnumerator switchTheatreAnimation(bool show)
