@@ -178,18 +178,17 @@ public class FireController : MonoBehaviour
         {
             BuildingComponent[] cs = BuildingsController.instance.Buildings;
             if (cs.Length < iUI.instance.FiresMax) Debug.LogWarning("Зданий меньше чем возможно максимально горящих");
-            // Random.value can reach 1, which would index one past the end; an empty building list
-            // also throws here.
-            BuildingComponent b = cs[(int)(UnityEngine.Random.value * cs.Length)];
+            // With no buildings there is nothing to set on fire.
+            if (cs.Length == 0) return null;
+            BuildingComponent b = cs[UnityEngine.Random.Range(0, cs.Length)];
             int sp = 0;     // бесконечный цикл
             // Up to 50 random redraws are tried before giving up, so a city where no building
-            // qualifies returns null instead of looping forever.
-            while ((builidngs.Contains(b) || b.WaitingFor != null || !b.building.LevelParams[(int)b.Level].CanFire || !CanFireAgain(b)) && sp < 50)
+            // qualifies returns null instead of looping forever; the last redraw is checked too.
+            while ((builidngs.Contains(b) || b.WaitingFor != null || !b.building.LevelParams[(int)b.Level].CanFire || !CanFireAgain(b)) && ++sp <= 50)
             {
-                b = cs[(int)(UnityEngine.Random.value * cs.Length)];
-                sp++;
+                b = cs[UnityEngine.Random.Range(0, cs.Length)];
             }
-            if (sp == 50) b = null;
+            if (sp > 50) b = null;
             return b;
         }
     }
