@@ -120,7 +120,7 @@ public class UnitsController : MonoBehaviour
 			obj_name += iUI.instance.AlternativeLookForTillian ? "_alt" : "";
 		}
 		else if(ut == UnitType.worker)
-			obj_name = new string[] { "worker", "woman" }[(int)(Random.value * 2)];
+			obj_name = new string[] { "worker", "woman" }[Random.Range(0, 2)];
 		
 		GameObject go = Resources.Load("Models/Units/"+ obj_name, typeof(GameObject)) as GameObject;
 		go = (GameObject)Instantiate(go);
