@@ -583,7 +583,7 @@ public class BuildingComponent : MonoBehaviour
         // one second; afterwards the old level is switched off.
         if (_levels_transform != null && !RuntimeServices.EqualityOperator(_levels_transform, new object[] {}) && from != Level)
         {
-            _levels_transform[from].gameObject.SetActive(true);
+            if (_levels_transform[from]) _levels_transform[from].gameObject.SetActive(true);
             Component[] a =
                 _levels_transform[from]
                     ? _levels_transform[from].GetComponentsInChildren(typeof(SpriteRenderer), true)
@@ -617,7 +617,7 @@ public class BuildingComponent : MonoBehaviour
                 yield return null;
             }
 
-            _levels_transform[from].gameObject.SetActive(false);
+            if (_levels_transform[from]) _levels_transform[from].gameObject.SetActive(false);
         }
     }
 
