@@ -154,6 +154,7 @@ public class BuildingComponent : MonoBehaviour
     public virtual void SetupLevelColliders()
     {
         _colliders = new BoxCollider[0];
+        _infoPos = Vector2.zero;
 
         // The building is moved to the local origin while collider bounds are read, and moved back
         // afterwards.
@@ -188,8 +189,7 @@ public class BuildingComponent : MonoBehaviour
 
             Vector3 pos = ((BoxCollider) (gbc[x])).bounds.center +
                           ((Vector3) (new Vector2(0, ((BoxCollider) (gbc[x])).extents.y)));
-            // _infoPos keeps the highest top-edge point over all click colliders. It is never
-            // reset, so after a skin change it can only move up.
+            // _infoPos keeps the highest top-edge point over the current skin's click colliders.
             if (pos.y > _infoPos.y)
                 _infoPos = pos;
         }
