@@ -265,8 +265,8 @@ public class IconsController: MonoBehaviour{
 	    for (int ui__index = 0; ui__index < __size10; ui__index++) {
 	    	var ui = __iterator9[ui__index];
 	        // Hidden icons keep their old position and do not take up a slot, because pos only
-	        // advances for icons that have a transform.
-	        if ((ui != null) && ui.t){
+	        // advances for icons that are shown.
+	        if ((ui != null) && ui.t && ui.t.gameObject.active){
 				ui.t.localPosition = new Vector2(offUI + ((pos++) * ((int)(stepUI))), 0);
 			}
 	    }
