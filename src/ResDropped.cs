@@ -16,6 +16,7 @@ public class ResDropped : MonoBehaviour {
 	}
 	public virtual void Init (int r, bool sound, float d, int perOneAmount) {
 		mouseover = false; resType = 0; usesound = false; delay = 0;
+		if (c) c.enabled = false;
 		SetResource(r);
 		UseSound(sound);
 		SetDelay(d);
