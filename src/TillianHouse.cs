@@ -317,6 +317,8 @@ public class TillianHouse : BuildingComponent
     }
     public virtual IEnumerator Crafting(string item)
     {
+        // A recipe started while another is crafting waits for it, since both share craftTimer.
+        while (craftTimer != -1) yield return null;
         Transform t = transform.FindChild("fx");
         t.GetComponent<Animator>().SetTrigger("fx");
         craftTimer = 0;
