@@ -140,9 +140,11 @@ public class BuildingPlace : BuildingComponent
 		b.Pos = Pos;
 
 		// An empty, missing or "?" entry is rebuilt from the building's own defaults instead of
-		// applied to it.
+		// applied to it, and the rebuilt entry takes its place in allowedBuild.
 		if(bs == null || bs.name == string.Empty || bs.name == "?") {
+			int i = System.Array.IndexOf(allowedBuild, bs);
 			bs = XmlController.instance.BuildingShortFromBuilding(b);
+			if(i >= 0) allowedBuild[i] = bs;
 			print("new"); print(bs.name);
 		}
 		else 
