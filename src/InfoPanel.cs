@@ -131,6 +131,19 @@ public class InfoPanel: MonoBehaviour{
 		// Uses waiting, which equals b when this is called from Show.
 		this.t.position = waiting.InfoPos;
 		this.t.localPosition = new Vector3(this.t.localPosition.x, this.t.localPosition.y, ((int)(0)));
+		const int p = 10;
+		Vector2 wh = new Vector2((Mathf.Max(header.preferredWidth, description.preferredWidth) + p) + 30, description.preferredHeight + 40 + p + 7);
+
+		// The progress bar only appears when the building supplies a hook, it was not opened from
+		// a button, and the building's object is active.
+		progress.gameObject.active = ((b.InfoProgressHook != null) && (!button) && b.gameObject.activeSelf);
+		if (progress.gameObject.active){
+			b.InfoProgressHook(this.progress);
+			wh.y = wh.y + 20;
+			wh.x = Mathf.Max(wh.x, 200);
+		}
+		// The new size is set before the edge clamps below, which read it.
+		this.t.sizeDelta = wh;
 		Vector2 nr = Camera.main.GetComponent<tk2dCamera>().NativeResolution;
 		Vector2 sr = new Vector2(Screen.width, Screen.height);
 		float cr = nr.x / nr.y;
@@ -156,18 +169,6 @@ public class InfoPanel: MonoBehaviour{
 		// Restarts the fade from fully clear even if the panel was already showing.
 		alpha = 0;
 		
-		const int p = 10;
-		Vector2 wh = new Vector2((Mathf.Max(header.preferredWidth, description.preferredWidth) + p) + 30, description.preferredHeight + 40 + p + 7);
-
-		// The progress bar only appears when the building supplies a hook, it was not opened from
-		// a button, and the building's object is active.
-		progress.gameObject.active = ((b.InfoProgressHook != null) && (!button) && b.gameObject.activeSelf);
-		if (progress.gameObject.active){
-			b.InfoProgressHook(this.progress);
-			wh.y = wh.y + 20;
-			wh.x = Mathf.Max(wh.x, 200);
-		}
-		this.t.sizeDelta = wh;
 		building = b;
 		state = InfoPanelState.showing;
 		return true;

@@ -31,6 +31,10 @@ public class LevelPlayTests : GameTest {
 		Play(ClickOn("restree[1]"), "wait 12");
 		Assert.Equal(15, Res[0]);
 		Assert.Equal(2, BuildingsController.instance.Buildings.Count(b => b.name == "restree"));
+		// The info of a tree beyond the screen's top edge is put against that edge at the size of its own text.
+		Play("press /iUI/root/InfoPanel Show " + B + "restree[2]", "wait 1");
+		var panel = (RectTransform)Host.Find("/iUI/root/InfoPanel").transform;
+		Assert.Equal(384f, panel.position.y + panel.sizeDelta.y);
 	}
 
 	[Fact]
