@@ -443,10 +443,9 @@ public class TasksController : MonoBehaviour
 						task.counter = 0;
 						StartCoroutine_Auto(AnimCheckOut(task));
 					}
-					else if (task.counter > 0)
+					else if (task.counter > 0 && task.check)
 					{
 						// Stock has fallen below the goal again, so the tick is animated back off.
-						// This also runs for tasks that were never checked.
 						StartCoroutine_Auto(AnimUncheck(task));
 					}
 				}

@@ -66,6 +66,8 @@ public class LevelPlayTests : GameTest {
 		Assert.True(Res[0] >= 65 && Res[1] >= 70 && Res[2] >= 2);
 		Assert.True(Res[4] > 100);
 		Assert.True(Res[5] >= 1);
+		// The food task, short of its goal and never ticked, keeps its stroke as it was.
+		Assert.Equal(Vector3.one, TasksController.instance.GetTask(0).go.transform.GetChild(0).localScale);
 	}
 
 	[Fact]
