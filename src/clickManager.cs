@@ -41,12 +41,13 @@ public class clickManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Also runs after deserialization, which empties the lock stack.
+	/// Also runs after deserialization, which empties the lock stack and releases its lock.
 	/// </summary>
 	public virtual void Start() {
 		c = (tk2dCamera)Camera.mainCamera.GetComponent(typeof(tk2dCamera));
 		cUI = (Camera)transform.FindChild("cam_ui").GetComponent(typeof(Camera));
 		Lockers = new Transform[0];
+		lockParent = null;
 		float offset = 0;
 		// Direct3D 9 samples half a pixel off. Shifting both cameras by 0.5 keeps sprites on the
 		// pixel grid.
