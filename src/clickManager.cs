@@ -82,6 +82,8 @@ public class clickManager : MonoBehaviour {
 			if(inWhileDrag) {
 				mouseOut((clickable)_dragg);
 				mouseIn(inWhileDrag);
+				// Used once, so a later drag with no enter or exit does not enter it again.
+				inWhileDrag = null;
 			}
 		}
 	}
