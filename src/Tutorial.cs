@@ -1024,7 +1024,8 @@ public virtual IEnumerator L07_6(Func<bool> f)
         {
             yield return null;
         }
-        dropped = (ResDropped[])((UnityEngine.Object.FindObjectsOfType(typeof(ResDropped))));
+        // Only dropped wood is pointed at, so the arrows and the items they follow share one index.
+        dropped = System.Array.FindAll((ResDropped[])((UnityEngine.Object.FindObjectsOfType(typeof(ResDropped)))), d => d.ResType == 0);
         if (dropped.Length == 0)
         {
             triggers = new bool[]{true};
@@ -1040,9 +1041,9 @@ public virtual IEnumerator L07_6(Func<bool> f)
         if (points.Length != 3) Debug.LogWarning(RuntimeServices.op_Addition("Должно быть три стрелки, а не - ", points.Length.ToString()));
         StartCoroutine_Auto(Show("L07_6", new BuildingComponent[0], points, null, () =>
         {
-            // Each frame the arrows follow the first child of the dropped objects. When f returns
-            // true, the hint is ended.
-            for (int i = 0; i < points.Length; i++) _arrows[i].transform.position = dropped[i].transform.GetChild(0).position;
+            // Each frame the arrows follow the first child of the dropped objects that still exist.
+            // When f returns true, the hint is ended.
+            for (int i = 0; i < points.Length; i++) if (dropped[i]) _arrows[i].transform.position = dropped[i].transform.GetChild(0).position;
             if (f())
             {
                 ownbreak = true;
