@@ -502,11 +502,12 @@ public class windowExtras : ui_window
 		{
 			((Text)componentsInChildren[i]).color = (!(str == ((Text)componentsInChildren[i]).transform.parent.name) ? Color.white : Color.yellow);
 		}
-		// Removes the previous level's picture. Destroy takes effect at the end of the frame.
+		// Removes the previous level's picture at once, so a second setup in the same frame finds
+		// the picture the first one made.
 		Transform transforms = root_content.FindChild("guide/content/i/img");
 		if (transforms)
 		{
-			UnityEngine.Object.Destroy(transforms.gameObject);
+			UnityEngine.Object.DestroyImmediate(transforms.gameObject);
 		}
 		Vector2 vector2 = new Vector2(578f, 324f);
 		GameObject gameObject = null;

@@ -43,12 +43,16 @@ public class ExtrasTests : GameTest {
 			Assert.EndsWith("wallpaper.bmp", Wallpaper.LastPath);
 			Play("click " + Extras + "buttons/ui/guide", "click " + Extras + "buttons/guideButtons/25");
 			Assert.StartsWith("Level 25:", Text(Extras + "content/guide/content/txt"));
+			Play("click " + Extras + "buttons/guideButtons/0");
 		} finally { Environment.SetEnvironmentVariable("HOME", old); }
 		Play("press /UI_windows/windowExtras Ok", "wait 1");
 		PlayLevel("el4level25");
 		Play(ClickOn("CEBook"), "wait 2");
 		Assert.True(CEController.instance.CollectObjects[24]);
 		Assert.Equal("You have found 1/60 collectables.", Text("/iUI/root/ceItems/prefabCeItemsPanel(Clone)/Header/Desc"));
+		// Opened in the level, the guide shows that level's page without the general page's picture.
+		Play("press /UI_windows/windowExtras Show", "wait 1");
+		Assert.Null(Host.Find(Extras + "content/guide/content/i/img"));
 	}
 
 	[Fact]
