@@ -97,6 +97,7 @@ public class windowExtras : ui_window
 				binaryReader = new BinaryReader(fileStream);
 				// Reads at most 10,000,000 bytes. A larger file is loaded truncated.
 				numArray = binaryReader.ReadBytes(0x989680);
+				binaryReader.Close();
 				texture2D = new Texture2D(1, 1);
 				texture2D.LoadImage(numArray);
 				// The name is a two-letter prefix plus the number. wpClick reads only the single
@@ -128,6 +129,7 @@ public class windowExtras : ui_window
 				fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/conceptart/"), k.ToString()), "mini.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 				binaryReader = new BinaryReader(fileStream);
 				numArray = binaryReader.ReadBytes(0x989680);
+				binaryReader.Close();
 				texture2D = new Texture2D(1, 1);
 				texture2D.LoadImage(numArray);
 				gameObject = new GameObject(RuntimeServices.op_Addition("ca", k.ToString()));
@@ -328,6 +330,7 @@ public class windowExtras : ui_window
 			fileStream.Seek(0, SeekOrigin.Begin);
 			binaryReader = new BinaryReader(fileStream);
 			numArray = binaryReader.ReadBytes(0x989680);
+			binaryReader.Close();
 			texture2D = new Texture2D(1, 1);
 			texture2D.LoadImage(numArray);
 		}
@@ -363,7 +366,10 @@ public class windowExtras : ui_window
 	public virtual void wallpaperClose(GameObject ob)
 	{
 		// ob is the enlarged image. Each click opens a fresh one, so it is destroyed rather than
-		// hidden.
+		// hidden, with the sprite and full-size texture made for it.
+		Sprite sprite = ((Image)ob.GetComponent(typeof(Image))).sprite;
+		UnityEngine.Object.Destroy(sprite.texture);
+		UnityEngine.Object.Destroy(sprite);
 		UnityEngine.Object.Destroy(ob);
 		transform.FindChild("window/big").gameObject.SetActive(false);
 	}
@@ -372,10 +378,11 @@ public class windowExtras : ui_window
 	{
 		print("set wallpaper");
 		FileStream fileStream = null;
+		System.Drawing.Image image = null;
 		try
 		{
 			fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-			System.Drawing.Image image = System.Drawing.Image.FromStream(fileStream);
+			image = System.Drawing.Image.FromStream(fileStream);
 			// Re-encodes the JPEG as a BMP in the temp folder before it is applied as the desktop
 			// wallpaper.
 			string str = Path.Combine(Path.GetTempPath(), "wallpaper.bmp");
@@ -385,6 +392,11 @@ public class windowExtras : ui_window
 		catch (Exception)
 		{
 			print("can't set wallpaper");
+		}
+		finally
+		{
+			if (image != null) image.Dispose();
+			if (fileStream != null) fileStream.Close();
 		}
 	}
 
@@ -397,12 +409,13 @@ public class windowExtras : ui_window
 		FileStream fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 		BinaryReader binaryReader = new BinaryReader(fileStream);
 		byte[] numArray = binaryReader.ReadBytes(0x989680);
+		binaryReader.Close();
 		// Writes a byte-for-byte copy to the user's Personal folder, overwriting any earlier save
 		// with that number.
 		FileStream fileStream1 = File.Open(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "/Elven_Legend_5_Wallpaper_"), str), ".jpg"), FileMode.Create);
 		BinaryWriter binaryWriter = new BinaryWriter(fileStream1);
-		binaryWriter.Write(numArray);
-		fileStream1.Close();
+		try { binaryWriter.Write(numArray); }
+		finally { fileStream1.Close(); }
 		iUI.instance.ShowNotification("UI.WallpaperSave");
 	}
 
@@ -413,10 +426,11 @@ public class windowExtras : ui_window
 		FileStream fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 		BinaryReader binaryReader = new BinaryReader(fileStream);
 		byte[] numArray = binaryReader.ReadBytes(0x989680);
+		binaryReader.Close();
 		FileStream fileStream1 = File.Open(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "/Elven_Legend_5_ConceptArt_"), str), ".jpg"), FileMode.Create);
 		BinaryWriter binaryWriter = new BinaryWriter(fileStream1);
-		binaryWriter.Write(numArray);
-		fileStream1.Close();
+		try { binaryWriter.Write(numArray); }
+		finally { fileStream1.Close(); }
 		iUI.instance.ShowNotification("UI.ConceptartSave");
 	}
 
@@ -521,6 +535,7 @@ public class windowExtras : ui_window
 			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/guide/img"), selectedGuideLevel.ToString()), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			numArray = binaryReader.ReadBytes(0x989680);
+			binaryReader.Close();
 			texture2D = new Texture2D(1, 1);
 			texture2D.LoadImage(numArray);
 			gameObject = new GameObject("img");
