@@ -420,6 +420,8 @@ public class ShopController : MonoBehaviour
 		}
 		else
 		{
+			if (!selected2)
+				return;
 			int index = selected2.GetSiblingIndex()*2 + btn.GetSiblingIndex();
 			// Selling refunds the full price. Buying needs enough money and no owned partner item.
 			if (builded[index])
