@@ -1345,17 +1345,16 @@ public class iUI : MonoBehaviour
             {
                 tmr_wait = 10 + UnityEngine.Random.value * 20;
                 playing = !playing;
-                if (weatherSound != string.Empty)
-                    if (playing)
-                    {
-                        particles.Play();
-                        bgMusic.inst.play(weatherSound, true);
-                    }
-                    else
-                    {
-                        particles.Stop();
-                        bgMusic.inst.stop(weatherSound);
-                    }
+                if (playing)
+                {
+                    particles.Play();
+                    if (weatherSound != string.Empty) bgMusic.inst.play(weatherSound, true);
+                }
+                else
+                {
+                    particles.Stop();
+                    if (weatherSound != string.Empty) bgMusic.inst.stop(weatherSound);
+                }
             }
             yield return null;
         }
