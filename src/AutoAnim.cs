@@ -24,13 +24,14 @@ public class AutoAnim : MonoBehaviour
 
 	public virtual bool AnimPlay(int level, AutoAnimEventType @event)
 	{
+		bool played = false;
 		for(int i=0, imax=animations.Length; i<imax; i++)
 		{
 			if(animations[i].level == level && animations[i].@event == @event)
 			{
-				// An entry with an empty name stops the search and returns false, so later entries
-				// for the same level and event are never played.
-				if(animations[i].name == string.Empty) return false;
+				// An entry with an empty name stops the search, so later entries for the same level
+				// and event are never played.
+				if(animations[i].name == string.Empty) return played;
 				Animator animator=null;
 				if(animations[i].@object == null)
 				{
@@ -44,13 +45,13 @@ public class AutoAnim : MonoBehaviour
 				{
 					if(animations[i].isTrigger) animator.SetTrigger(animations[i].name);
 					else animator.Play(animations[i].name);			
+					played = true;
 				}
 			}
 		}
 
-		// Returns false even after an animation was played; callers cannot use the result to tell
-		// whether anything matched.
-		return false;
+		// True when a matching entry was played.
+		return played;
 	}
 
 }
