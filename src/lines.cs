@@ -87,6 +87,7 @@ public class lines : UnityEngine.MonoBehaviour
 			UnityEngine.RenderTexture.active = null;
 			UnityEngine.Object.Destroy(renderTexture);
 			byte[] bytes = screenShot.EncodeToJPG();
+			UnityEngine.Object.Destroy(screenShot);
 			System.IO.File.WriteAllBytes(this.screenshotFilename, bytes);
 			this.takeScreenShot = false;
 		}
