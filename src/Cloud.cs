@@ -38,9 +38,9 @@ public class Cloud
 	{
 		get 
 		{
-			// Wraps back to the first text once the end is reached; an empty or null array throws
-			// here.
-			if(_textIndex == _texts.Length) _textIndex = 0;
+			// Wraps back to the first text once the end is reached, or past it after the texts were
+			// replaced by fewer; an empty or null array throws here.
+			if(_textIndex >= _texts.Length) _textIndex = 0;
 			
 			string str = _texts[_textIndex];
 			_textIndex++;
