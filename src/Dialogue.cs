@@ -68,12 +68,12 @@ public class Dialogue : MonoBehaviour
             yield return www;
             xml.LoadXml(www.text);
         }
-        else
+        // The text loaded from the URL above, or else the file, is parsed into speeches.
         {
             try
             {
                 UnityScript.Lang.Array s = new UnityScript.Lang.Array();
-                xml.Load(filePath);
+                if (xml.DocumentElement == null) xml.Load(filePath);
                 XmlNode _globalNode = xml.SelectSingleNode("Speeches");
                 foreach (XmlNode _speechNodes in _globalNode.SelectNodes("speech"))
                 {
@@ -204,7 +204,7 @@ public class Dialogue : MonoBehaviour
                 StartCoroutine(AnimAvaIn(_bg.FindChild("frame/avatar1")));
                 avatar1_prevName = _currentSpeech.person;
             }
-            else if (_bg.FindChild("frame/avatar1").GetChild(0).localScale.y != 1)
+            else if (_bg.FindChild("frame/avatar1").childCount > 0 && _bg.FindChild("frame/avatar1").GetChild(0).localScale.y != 1)
                 prefab = _bg.FindChild("frame/avatar1/avatar").gameObject;
             left = true;
         }
@@ -223,7 +223,7 @@ public class Dialogue : MonoBehaviour
                 StartCoroutine(AnimAvaIn(_bg.FindChild("frame/avatar2")));
                 avatar2_prevName = _currentSpeech.person;
             }
-            else if (_bg.FindChild("frame/avatar2").GetChild(0).localScale.y != 1)
+            else if (_bg.FindChild("frame/avatar2").childCount > 0 && _bg.FindChild("frame/avatar2").GetChild(0).localScale.y != 1)
             {
                 prefab = _bg.FindChild("frame/avatar2/avatar").gameObject;
             }
@@ -326,7 +326,7 @@ public class Dialogue : MonoBehaviour
 
         if (t)
         {
-            if (t.GetChild(0))
+            if (t.childCount > 0)
                 peltaviaTools.SetLayerRecursively(t.GetChild(0).gameObject, LayerMask.NameToLayer("UI"));
         }
         peltaviaTools.Lock(false);
