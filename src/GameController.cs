@@ -1621,6 +1621,8 @@ public class GameController : MonoBehaviour
 				}
 			}
 		}
+		else
+			Destroy(backgroundSpriteRenderer.gameObject);
 
 		// A "_water" image also turns on the water object. Otherwise a "_sky" image is tried in
 		// the same layer. Either one is parented under BackgroundImage, so it must come after the
@@ -1711,7 +1713,7 @@ public class GameController : MonoBehaviour
 			click = null;
 		}
 
-		if (texture == null && click == null)
+		if (texture == null)
 		{
 
 			return null;
@@ -1725,8 +1727,7 @@ public class GameController : MonoBehaviour
 				return Sprite.Create(texture, new Rect(0, 0, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f), 1);
 			}
 
-			// When the base image is missing but the mask loads, texture is null here. The mask
-			// must have the same pixel count as the base image.
+			// The mask must have the same pixel count as the base image.
 			Color[] array2 = texture.GetPixels();
 			Color[] array3 = click.GetPixels();
 			Color[] array4 = new Color[array2.Length];
@@ -1758,6 +1759,7 @@ public class GameController : MonoBehaviour
 			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Path/road/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
+			fileStream.Close();
 			texture = new Texture2D(1, 1);
 			texture.LoadImage(array);
 		}
