@@ -91,6 +91,9 @@ public class XmlController : MonoBehaviour {
 						var attributeGive = xml.CreateAttribute("give");
 						attributeGive.Value=ToString(param.Give);
 						level.Attributes.Append(attributeGive);
+						var attributeDrop = xml.CreateAttribute("drop");
+						attributeDrop.Value=ToString(param.Drop);
+						level.Attributes.Append(attributeDrop);
 						if (param.Item!=string.Empty) {
 							var attributeItem = xml.CreateAttribute("item");
 							attributeItem.Value=param.Item;
@@ -820,9 +823,9 @@ GameController.instance.Reset();
 				EditorController.instance.TexturePathBlur=UnityBuiltins.parseInt(road[2]);
 			}
 		} else {
-			// Without a road attribute, texture paths are still turned on with the existing
-			// settings.
-			EditorController.instance.TexturePath=true;
+			// Without a road attribute, as LevelSave writes a level whose road was off, texture
+			// paths are turned off.
+			EditorController.instance.TexturePath=false;
 		}
 		if (attributes.GetNamedItem("items")!=null) {
 			Inventory.instance.preloadedItems=attributes.GetNamedItem("items").Value;

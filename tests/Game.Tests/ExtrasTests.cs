@@ -134,12 +134,13 @@ public class ExtrasTests : GameTest {
 	public void EditorDragsSavesAndLoadsBack() {
 		string level = Path.Combine(Application.streamingAssetsPath, "Levels/el4level25.xml"), config = Path.Combine(Application.streamingAssetsPath, "Configs/CEBook.xml");
 		string levelText = File.ReadAllText(level), configText = File.ReadAllText(config), txt = Path.Combine(Application.streamingAssetsPath, "configs.txt"), shot = Path.Combine(Persistent, "shot.jpg");
+		string tree = Path.Combine(Application.streamingAssetsPath, "Configs/restree.xml"), treeText = File.ReadAllText(tree);
 		try {
 			FirstPlayer("Anna");
 			Play("set /GameModes GameModes EditorDisabled false");
 			PlayLevel("el4level25");
 			Play("key F12", "drag " + Box("restree") + " 0 30", "drag " + Box("CEMorph") + " 50 0",
-				"press /XmlController LevelSave", "press /EditorController SaveBuildingConfig /Level/Buildings/CEBook", "press /EditorController CreateTxt",
+				"set /EditorController EditorController TexturePath false", "press /XmlController LevelSave", "press /EditorController SaveBuildingConfig /Level/Buildings/CEBook", "press /EditorController CreateTxt",
 				"press /lines TakeScreenshot " + shot, "wait 1", "key F12");
 			Assert.Contains("name=\"restree\" level=\"0\" point=\"2\" distance=\"70\" angle=\"0\"", File.ReadAllText(level));
 			Assert.Contains("name=\"CEMorph\" level=\"0\" x=\"450\" y=\"300\"", File.ReadAllText(level));
@@ -147,6 +148,10 @@ public class ExtrasTests : GameTest {
 			Assert.True(File.Exists(shot));
 			PlayLevel("el4level25");
 			Assert.Equal(70, ((BuildingComponent)Host.Find("/Level/Buildings/restree").GetComponent(typeof(BuildingComponent))).Distance);
-		} finally { File.WriteAllText(level, levelText); File.WriteAllText(config, configText); File.Delete(txt); }
+			Assert.False(EditorController.instance.TexturePath);
+			PlayLevel("el4level33");
+			Play("press /EditorController SaveBuildingConfig /Level/Buildings/restree");
+			Assert.Equal(new[] { 0, 0, 3, 0, 0, 0 }, XmlController.instance.LoadBuildingConfig("restree").LevelParams[0].Drop);
+		} finally { File.WriteAllText(level, levelText); File.WriteAllText(config, configText); File.WriteAllText(tree, treeText); File.Delete(txt); }
 	}
 }
