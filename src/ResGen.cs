@@ -156,7 +156,7 @@ public class ResGen:BuildingComponent
     	switch(k)
     	{
     		case "maxtime":
-    			maxTime=int.Parse(v);
+    			maxTime=float.Parse(v);
     			break;
     		case "res":
     			resource=int.Parse(v);
