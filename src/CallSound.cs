@@ -114,9 +114,8 @@ UnityScript.Lang.Array musics = new string[] {"el4_music1","el4_music2","el4_mus
 levelMusicsIndex = 0;
 levelMusics = new string[] {};
 while ( musics.length > 0 ) {
-// Random.value can return 1.0, which would give an index equal to the count; the cast truncates
-// the product otherwise, e.g. 0.6 * 4 = 2.4 picks index 2.
-var p = (UnityEngine.Random.value*musics.length);
+// An index from 0 to the count less one.
+var p = UnityEngine.Random.Range(0,musics.length);
 levelMusics = (string[])Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(string),levelMusics,new string[] {musics[(int)p] as string});
 // Removal is by value, so a duplicate track name would remove its first copy rather than the one
 // picked.
