@@ -174,6 +174,7 @@ public class Localization : MonoBehaviour
 			binaryReader = new BinaryReader(fileStream);
 			// At most 10,000,000 bytes are read, so a larger PNG is cut short.
 			data = binaryReader.ReadBytes(10000000);
+			fileStream.Close();
 			texture2D = new Texture2D(1, 1);
 			texture2D.LoadImage(data);
 			return texture2D;
