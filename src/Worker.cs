@@ -431,7 +431,7 @@ public class Worker : Unit {
 	    fx = GetFXFor(b);
 	    if (!fx)
 	        yield break;
-	    sfx = ((GameObject)Instantiate(fx)).transform;
+	    sfx = Instantiate(fx).transform;
 	    sfx.position = b.PosBuilding;
 	    // The effect is placed 10 units in front of the building on z so it draws over it.
 	    float z = b.transform.position.z - 10;
@@ -596,7 +596,7 @@ public class Worker : Unit {
         {
             if (!icon)
             {
-                icon = (GameObject)Instantiate(Res.instance.prefabUnitIcon);
+                icon = Instantiate(Res.instance.prefabUnitIcon);
                 icon.name = "worker_icon";
                 Sprite sprite = (Sprite)UnityEngine.Resources.Load("Art/GUI/Icons/units/" + icon.name, typeof(Sprite));
                 (icon.GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).sprite = sprite;
@@ -628,7 +628,7 @@ public class Worker : Unit {
     }
     public virtual void playFearEffects()
     {
-        var trf = ((GameObject)Instantiate(Res.instance.SFX_Fear) ).transform;
+        var trf = Instantiate(Res.instance.SFX_Fear).transform;
         trf.SetParent(transform);
         trf.localPosition = new Vector2(0.0f, 68.0f);
         Destroy(trf.gameObject, 0.5f);
@@ -641,9 +641,9 @@ public class Worker : Unit {
 	/// </summary>
 	public virtual IEnumerator playFinishedParticlesAndDie(BuildingComponent b) {
 		if (colliderSizeForParticles < 150)
-			particlesFinished = (Instantiate(Res.instance.SFX_BuildFinishedSmall) as GameObject).transform;
+			particlesFinished = Instantiate(Res.instance.SFX_BuildFinishedSmall).transform;
 		else
-			particlesFinished = (Instantiate(Res.instance.SFX_BuildFinishedBig) as GameObject).transform;
+			particlesFinished = Instantiate(Res.instance.SFX_BuildFinishedBig).transform;
 		particlesFinished.SetParent(b.transform);
 		particlesFinished.localPosition = Vector3.zero;
 		
@@ -653,7 +653,7 @@ public class Worker : Unit {
 }
     public virtual void playTalkEffect()
     {
-        var trf = ((GameObject)Instantiate(Res.instance.SFX_Talk) ).transform;
+        var trf = Instantiate(Res.instance.SFX_Talk).transform;
         trf.SetParent(transform);
         trf.name = "talkAnim";
         trf.localPosition = new Vector2(0.0f, 68.0f);
