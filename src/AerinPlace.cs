@@ -49,7 +49,7 @@ public class AerinPlace : UnitComponent
 	public virtual Unit gpunit {
 		get {
 			// Lazily creates one aerin unit on first access and reuses it afterwards.
-			if (!(bool)_gpunit)
+			if (!_gpunit)
 				_gpunit = UnitsController.instance.SetUnits (UnitType.aerin, this, 1) [0];
 			return _gpunit;
 		}

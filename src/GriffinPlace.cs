@@ -23,7 +23,7 @@ public class GriffinPlace : BuildingComponent
             Griffin unit = placeUnits[i] as Griffin;
             // Only waiting griffins are moved onto the new waypoint; ones in flight keep their
             // position.
-            if ((bool)unit && unit.CurrentState == Griffin.State.Wait)
+            if (unit && unit.CurrentState == Griffin.State.Wait)
             {
                 placeUnits[i].CurrentPosition = ConnectedPoint;
                 placeUnits[i].Pos = placeUnits[i].CurrentPosition.Pos;
@@ -37,7 +37,7 @@ public class GriffinPlace : BuildingComponent
         if (Level == 0)
         {
             icons = (IconsController)GetComponent(typeof(IconsController));
-            if ((bool)icons)
+            if (icons)
                 UnityEngine.Object.Destroy(icons);
         }
         else
@@ -50,19 +50,19 @@ public class GriffinPlace : BuildingComponent
             for (int i = 0, count = placeUnits.Length; i < count; i++)
             {
                 Unit u = placeUnits[i];
-                units = (Unit[])RuntimeServices.AddArrays(typeof(Unit), ((Array)(object)units), ((Array)(object)new Unit[] { u }));
+                units = (Unit[])RuntimeServices.AddArrays(typeof(Unit), units, new Unit[] { u });
             }
             icons.Setup(units, new UnityEngine.Vector2(0, 100));
         }
     }
     public override void UnitIn(Unit u)
     {
-        if ((bool)icons)
+        if (icons)
             icons.In(u);
     }
     public override void UnitOut(Unit u)
     {
-        if ((bool)icons)
+        if (icons)
             icons.Out(u);
     }
     public override string GetInfoDesc()

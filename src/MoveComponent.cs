@@ -130,7 +130,7 @@ public class MoveComponent : MonoBehaviour, ICinemaUnit
 						}
 					// The shorter turn is chosen: for cur 350 and target 10, cur becomes -10, so
 					// the lerp turns through 0 rather than 340 degrees.
-					if(Mathf.Abs((float)(cur - target))>180){
+					if(Mathf.Abs(cur - target)>180){
 						if(cur == Mathf.Max(cur, target)){
 							cur -= 360;
 						}else{

@@ -99,7 +99,7 @@ public class Soldier : Unit
       iUI.instance.AddResources(_resources);
       // The fly animation starts from the home building, or from the target if the home building
       // is gone.
-      UIAnim.instance.ResourceFly(_resources, !(bool)ownbuilding ? TargetBuilding : ownbuilding);
+      UIAnim.instance.ResourceFly(_resources, !ownbuilding ? TargetBuilding : ownbuilding);
       // A fresh array is assigned because the old one was handed to AddResources and ResourceFly.
       _resources = new int[6];
      }

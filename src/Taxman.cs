@@ -108,11 +108,11 @@ public class Taxman : Unit
       iUI.instance.AddResources(_resources);
       Main m1 = ownbuilding as Main;
       // The fly animation starts from the home building if it exists, otherwise from the target.
-      UIAnim.instance.ResourceFly(_resources, !(bool)ownbuilding ? TargetBuilding : ownbuilding);
+      UIAnim.instance.ResourceFly(_resources, !ownbuilding ? TargetBuilding : ownbuilding);
       _resources = new int[6];
       // A bonus worker is removed after its delivery once the more_workers bonus has ended. The
       // early return skips the state assignment and the UnitIn bookkeeping below.
-      if ((bool)m1 && m1.bonusWorker == this && !BonusController.instance.IsActiveBonus(BonusType.more_workers))
+      if (m1 && m1.bonusWorker == this && !BonusController.instance.IsActiveBonus(BonusType.more_workers))
       {
        m1.DelBonusWorker();
        UnitsController.instance.CalculateWorkers();
@@ -254,7 +254,7 @@ public class Taxman : Unit
 
   // A taxman carrying something goes straight back, to the home building or to the Main building
   // if home is gone. With nothing, it idles first.
-  if (HasResources(_resources)) Run(!(bool)ownbuilding ? BuildingsController.instance.GetBuilding(typeof(Main)) : ownbuilding, false);
+  if (HasResources(_resources)) Run(!ownbuilding ? BuildingsController.instance.GetBuilding(typeof(Main)) : ownbuilding, false);
   else StartCoroutine(Wait());
  }
 
@@ -275,7 +275,7 @@ public class Taxman : Unit
    yield return null;
   }
   // If the home building is gone, the return target is the Main building.
-  if (CurrentState == Taxman.State.Idle) Run(!(bool)ownbuilding ? BuildingsController.instance.GetBuilding(typeof(Main)) : ownbuilding, false);
+  if (CurrentState == Taxman.State.Idle) Run(!ownbuilding ? BuildingsController.instance.GetBuilding(typeof(Main)) : ownbuilding, false);
  }
 
  public virtual void VoiceOver()
@@ -339,6 +339,6 @@ public class Taxman : Unit
  public virtual void stopTalkEffect()
  {
   Transform t = transform.FindChild("talkAnim");
-  if ((bool)t) Destroy(t.gameObject);
+  if (t) Destroy(t.gameObject);
  }
 }

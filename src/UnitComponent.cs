@@ -113,7 +113,7 @@ public class UnitComponent : BuildingComponent, ICinemaUnit
 						Debug.Log("" + path.Length + " - " + e);
 						}
 					
-					if(Mathf.Abs((float)(cur - target))>180){
+					if(Mathf.Abs(cur - target)>180){
 						if(cur == Mathf.Max(cur, target)){
 							cur -= 360;
 						}else{

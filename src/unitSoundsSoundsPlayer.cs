@@ -31,6 +31,6 @@ public class unitSoundsSoundsPlayer : MonoBehaviour
 
 	public virtual void tawernParticles()
 	{
-		((ParticleSystem)((Component)((Component)this.transform.FindChild("music_notes_particles")).GetComponent(typeof(ParticleSystem)))).Play();
+		((ParticleSystem)this.transform.FindChild("music_notes_particles").GetComponent(typeof(ParticleSystem))).Play();
 	}
 }
