@@ -383,11 +383,11 @@ public class Unit:MonoBehaviour {
 		}
 	}
 	public virtual bool Run(BuildingComponent b,bool work){
-		if(b && CurrentPosition!=null && (b as BuildingComponent).ConnectedPoint!=null){
+		if(b && CurrentPosition!=null && b.ConnectedPoint!=null){
 			WayPoint[] p=null;
 			// Already at its own building's road point: instead of pathing, the unit is placed on
 			// the building edge and reaches it at once.
-			if(CurrentPosition==(b as BuildingComponent).ConnectedPoint && (b as BuildingComponent)==ownbuilding){
+			if(CurrentPosition==b.ConnectedPoint && b==ownbuilding){
 				_targetBuilding=b;//ждать вне дома
 				if(work)b.WaitingFor=this;
 				Worker c=this as Worker;
@@ -396,20 +396,20 @@ public class Unit:MonoBehaviour {
 				if(c)c.CurrentState=Worker.State.GoBack;else if(d)d.CurrentState=Aerin.State.GoBack;else if(e)e.CurrentState=Griffin.State.GoBack;
 				WorkOwnBuildingAnd(()=>Reach(b),()=>{},()=>{});
 			}else{
-				TargetPosition=(b as BuildingComponent).ConnectedPoint;
+				TargetPosition=b.ConnectedPoint;
 				if(currentPoint>=path.Length)path=new WayPoint[0];//a path walked to its end: the unit stands at CurrentPosition
 				if(path.Length>0){
 					// This reads currentPoint-1, so a non-empty path needs currentPoint of at
 					// least 1, which Run sets below.
-					if(this.path[currentPoint-1]==(b as BuildingComponent).ConnectedPoint){
-						p=new WayPoint[]{(b as BuildingComponent).ConnectedPoint};
+					if(this.path[currentPoint-1]==b.ConnectedPoint){
+						p=new WayPoint[]{b.ConnectedPoint};
 					}
-					else p=WayPointsController.instance.GetShortestPath(this.path[currentPoint-1],(b as BuildingComponent).ConnectedPoint,this);
+					else p=WayPointsController.instance.GetShortestPath(this.path[currentPoint-1],b.ConnectedPoint,this);
 				}
-				else p=WayPointsController.instance.GetShortestPath(CurrentPosition,(b as BuildingComponent).ConnectedPoint,this);
+				else p=WayPointsController.instance.GetShortestPath(CurrentPosition,b.ConnectedPoint,this);
 
 				workP=null;
-				WorkPoint[] workPoints=(!(b as BuildingComponent).Fire)?(b as BuildingComponent).building.LevelParams[(b as BuildingComponent).Level].WorkPoints:(b as BuildingComponent).building.LevelParams[(b as BuildingComponent).Level].FirePoints;
+				WorkPoint[] workPoints=(!b.Fire)?b.building.LevelParams[b.Level].WorkPoints:b.building.LevelParams[b.Level].FirePoints;
 				if(workPoints.Length>0){
 					// Claim the first free work spot, or the first free fire spot if the building
 					// is burning. With none free, workP stays null and the unit walks straight in.
@@ -421,7 +421,7 @@ public class Unit:MonoBehaviour {
 						}
 					}
 				}
-				_targetBuilding=(b as BuildingComponent);
+				_targetBuilding=b;
 				if(this.path.Length>0){
 					if(p.Length>1 && p[1]==this.path[currentPoint])this.path=p;else
 					this.path=(WayPoint[])RuntimeServices.AddArrays(typeof(WayPoint),new WayPoint[]{this.path[currentPoint]},p);
