@@ -39,8 +39,7 @@ using UnityEngine;
 				// shows the icon again.
 				ShowIcon(false);
 			    var oldState = _currentState;
-			    var newState = value;
-				switch (newState)
+				switch (value)
 				{
 					case State.Wait:
 						gameObject.active = false; // прицепить юнита в доме

@@ -23,8 +23,7 @@ using UnityEngine;
 				// apply after the happy end.
 				gameObject.active = true;
 				var oldState = _currentState;
-			    var newState = value;
-				switch (newState)
+				switch (value)
 				{
 					case State.Wait:
 						gameObject.active = false; // прицепить юнита в доме

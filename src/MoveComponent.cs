@@ -300,8 +300,7 @@ public class MoveComponent : MonoBehaviour, ICinemaUnit
 		GUILayout.Label("индекс точки:");
 		try{
 			// Any text that does not parse sets out to -1.
-			int RESULT = int.Parse(GUILayout.TextField(@out.ToString()));
-			this.@out = RESULT;
+			this.@out = int.Parse(GUILayout.TextField(@out.ToString()));
 		}catch(System.Exception){
 			this.@out = -1;
 		}
@@ -309,8 +308,7 @@ public class MoveComponent : MonoBehaviour, ICinemaUnit
 		GUILayout.BeginVertical();
 		GUILayout.Label("возврат (сек):");
 		try{
-			int RESULT2 = int.Parse(GUILayout.TextField(time.ToString()));
-			this.time = RESULT2;
+			this.time = int.Parse(GUILayout.TextField(time.ToString()));
 		}catch(System.Exception){
 			this.time = -1;
 		}

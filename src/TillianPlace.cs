@@ -26,9 +26,8 @@ public class TillianPlace : UnitComponent{
     set{
 
       base.Angle3D = value;
-      float angle = value;
       Vector3 angles = gpunit.Model.localEulerAngles;
-      angles.y = angle;
+      angles.y = value;
       gpunit.Model.localEulerAngles = angles;
     }
   }

@@ -472,8 +472,7 @@ public class Unit:MonoBehaviour {
 		return null;
 	}
 	public virtual IEnumerator GetOutOfOwnBuildingAnd(Action finish,Action success,Action fail){
-		WayPoint[] _path=null;
-		_path=GetSomePath();
+		WayPoint[] _path=GetSomePath();
 		if(_path!=null){
 			if(success!=null)success();
 			path=_path;
@@ -502,8 +501,7 @@ public class Unit:MonoBehaviour {
 		if(finish!=null)finish();
 	}
 	public virtual void WorkOwnBuildingAnd(Action finish,Action success,Action fail){
-		WayPoint[] p=null;
-		p=GetSomePath();
+		WayPoint[] p=GetSomePath();
 		if(p!=null){
 			if(success!=null)success();
 			

@@ -427,8 +427,7 @@ public class Worker : Unit {
 	public virtual IEnumerator AnimFX(BuildingComponent b)
    {
 	    State ncs = CurrentState;
-	    GameObject fx = null;
-	    fx = GetFXFor(b);
+	    GameObject fx = GetFXFor(b);
 	    if (!fx)
 	        yield break;
 	    sfx = Instantiate(fx).transform;
