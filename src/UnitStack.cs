@@ -197,26 +197,26 @@ public class UnitStack : MonoBehaviour
             {
                 if (bs[i] == b)
                 {
-                    var array = buildings[kvp.Key];
+                    var line = buildings[kvp.Key];
                     UnityRuntimeServices.Update(enumerator, kvp);
-                    var array2 = new BuildingComponent[]
+                    var kept = new BuildingComponent[]
                     {
                     };
                     // Copies every entry except b, so all copies of b are dropped and their
                     // markers removed.
-                    for (int j = 0; j < array.Length; j++)
+                    for (int j = 0; j < line.Length; j++)
                     {
-                        if (array[j] == b)
+                        if (line[j] == b)
                         {
                             DelStackInfo(b);
                         }
                         else
                         {
-                            array2 = (BuildingComponent[]) RuntimeServices.AddArrays(typeof (BuildingComponent),
-                                array2, new BuildingComponent[] {array[j]});
+                            kept = (BuildingComponent[]) RuntimeServices.AddArrays(typeof (BuildingComponent),
+                                kept, new BuildingComponent[] {line[j]});
                         }
                     }
-                    buildings[kvp.Key] = array2;
+                    buildings[kvp.Key] = kept;
                     UnityRuntimeServices.Update(enumerator, kvp);
                     Sort(kvp.Key);
                     UnityRuntimeServices.Update(enumerator, kvp);
