@@ -208,9 +208,9 @@ public class Soldier : Unit
     int i = 0;
     Soldier.State animEnum = Soldier.State.Attack;
     String[] names = Enum.GetNames(typeof(Soldier.State));
-    foreach (string name_1 in names)
+    foreach (string name in names)
     {
-     if (name_1 == anim)
+     if (name == anim)
      {
       animEnum = (Soldier.State)i;
       break;

@@ -106,15 +106,15 @@ public class Taxman : Unit
 
       bgMusic.inst.play("collectres");
       iUI.instance.AddResources(_resources);
-      Main m1 = ownbuilding as Main;
+      Main main = ownbuilding as Main;
       // The fly animation starts from the home building if it exists, otherwise from the target.
       UIAnim.instance.ResourceFly(_resources, !ownbuilding ? TargetBuilding : ownbuilding);
       _resources = new int[6];
       // A bonus worker is removed after its delivery once the more_workers bonus has ended. The
       // early return skips the state assignment and the UnitIn bookkeeping below.
-      if (m1 && m1.bonusWorker == this && !BonusController.instance.IsActiveBonus(BonusType.more_workers))
+      if (main && main.bonusWorker == this && !BonusController.instance.IsActiveBonus(BonusType.more_workers))
       {
-       m1.DelBonusWorker();
+       main.DelBonusWorker();
        UnitsController.instance.CalculateWorkers();
        return;
       }
@@ -218,9 +218,9 @@ public class Taxman : Unit
      int i = 0;
      Taxman.State animEnum = Taxman.State.Pickup;
      String[] names = Enum.GetNames(typeof(Taxman.State));
-     foreach (string name_1 in names)
+     foreach (string name in names)
      {
-      if (name_1 == anim)
+      if (name == anim)
       {
        animEnum = (Taxman.State)i;
        break;
