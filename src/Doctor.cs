@@ -179,19 +179,19 @@ using UnityEngine;
 				if (b.building.LevelParams[b.Level].Time > 0) { // доктор будет лечить монстра. анимируем это
 					var unitAnim = b.building.LevelParams[b.Level].UnitAnim;
 					var 	index = 0;
-					var au = State.Heal;
+					var state = State.Heal;
 					// Matches UnitAnim against the enum names in declaration order; the index cast
 					// is only correct while the enum values stay 0,1,2... with no gaps. An unknown
 					// name keeps Heal.
-					foreach (var en in Enum.GetNames(typeof (State))) {
-						if (en == unitAnim)
+					foreach (var name in Enum.GetNames(typeof (State))) {
+						if (name == unitAnim)
 						{
-                            au = (State)index;
+                            state = (State)index;
 							break;
 						}
 						index++;
 					}
-					CurrentState = au;
+					CurrentState = state;
 					
 					StartCoroutine(AnimFX(b)); // эффекты в момент лечения
 				}
@@ -208,8 +208,8 @@ using UnityEngine;
 			
 			// The large negative z puts the effect in front of the scene sprites.
 			int dz = -9000;
-			var wp = sfx.localPosition; wp.z = dz;
-			sfx.localPosition = wp;
+			var pos = sfx.localPosition; pos.z = dz;
+			sfx.localPosition = pos;
 			
 			// The effect object is removed after four seconds.
 			Destroy(sfx.gameObject, 4);

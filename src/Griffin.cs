@@ -108,18 +108,18 @@ using UnityEngine;
 				if (b.building.LevelParams[b.Level].Time > 0) {
 					var unitAnim = b.building.LevelParams[b.Level].UnitAnim;
 					var 	index = 0;
-					var au = State.Attack;
+					var state = State.Attack;
 					// Name lookup relies on State values matching their declaration index; an
 					// unknown UnitAnim falls back to Attack.
-					foreach (var en in Enum.GetNames(typeof (State))) {
-						if (en == unitAnim)
+					foreach (var name in Enum.GetNames(typeof (State))) {
+						if (name == unitAnim)
 						{
-                            au = (State)index;
+                            state = (State)index;
 							break;
 						}
 						index++;
 					}
-					CurrentState = au;
+					CurrentState = state;
 					StartCoroutine(AnimFX(b)); // эффекты в момент атаки
 				}
 				
