@@ -153,11 +153,11 @@ public class UnitsController : MonoBehaviour
 	/// Destroys only the given unit's GameObject and keeps the others in order. A unit that is not
 	/// in the list leaves it unchanged.
 	/// </summary>
-	public void DelUnit(Unit delunut)
+	public void DelUnit(Unit unit)
 	{
 		Unit[] retVal = new Unit[0];
 		foreach(Unit u in _units)
-			if(u == delunut)
+			if(u == unit)
 				Destroy(u.gameObject);
 			else
 				retVal = retVal.Concat(new Unit[] { u }).ToArray();
@@ -260,21 +260,21 @@ public class UnitsController : MonoBehaviour
 			
 			break;
 		case UnitType.aerin:
-			Aerin f = u as Aerin;
-			if(f)
-				if(f.CurrentState == Aerin.State.Idle || f.CurrentState == Aerin.State.GoBack || f.CurrentState == Aerin.State.Wait)
+			Aerin a = u as Aerin;
+			if(a)
+				if(a.CurrentState == Aerin.State.Idle || a.CurrentState == Aerin.State.GoBack || a.CurrentState == Aerin.State.Wait)
 					canhelp = true;
 			break;
 		case UnitType.griffin:
-			Griffin wi = u as Griffin;
-			if(wi)
-				if(wi.CurrentState == Griffin.State.Idle || wi.CurrentState == Griffin.State.GoBack || wi.CurrentState == Griffin.State.Wait)
+			Griffin g = u as Griffin;
+			if(g)
+				if(g.CurrentState == Griffin.State.Idle || g.CurrentState == Griffin.State.GoBack || g.CurrentState == Griffin.State.Wait)
 					canhelp = true;
 			break;
 		case UnitType.tillian:
-			Tillian di = u as Tillian;
-			if(di)
-				if(di.CurrentState == Tillian.State.Idle || di.CurrentState == Tillian.State.GoBack || di.CurrentState == Tillian.State.Wait)
+			Tillian t = u as Tillian;
+			if(t)
+				if(t.CurrentState == Tillian.State.Idle || t.CurrentState == Tillian.State.GoBack || t.CurrentState == Tillian.State.Wait)
 					canhelp = true;
 			break;
 		case UnitType.taxman:
@@ -424,24 +424,24 @@ public class UnitsController : MonoBehaviour
 							canhelp = true;
 					break;
 				case UnitType.aerin:
-					Aerin f = us as Aerin;
-					if(f)
-						if(f.CurrentState == Aerin.State.Idle || f.CurrentState == Aerin.State.GoBack || f.CurrentState == Aerin.State.Wait)
+					Aerin a = us as Aerin;
+					if(a)
+						if(a.CurrentState == Aerin.State.Idle || a.CurrentState == Aerin.State.GoBack || a.CurrentState == Aerin.State.Wait)
 							canhelp = true;
 					break;
 				case UnitType.griffin:
-					Griffin wi = us as Griffin;
-					if(wi)
-						if(wi.CurrentState == Griffin.State.Idle || wi.CurrentState == Griffin.State.GoBack || wi.CurrentState == Griffin.State.Wait)
+					Griffin g = us as Griffin;
+					if(g)
+						if(g.CurrentState == Griffin.State.Idle || g.CurrentState == Griffin.State.GoBack || g.CurrentState == Griffin.State.Wait)
 							canhelp = true;
 					break;
 				case UnitType.tillian:
-					Tillian di = us as Tillian;
-					if(di)
-						if(di.CurrentState == Tillian.State.Idle || di.CurrentState == Tillian.State.GoBack || di.CurrentState == Tillian.State.Wait)
+					Tillian t = us as Tillian;
+					if(t)
+						if(t.CurrentState == Tillian.State.Idle || t.CurrentState == Tillian.State.GoBack || t.CurrentState == Tillian.State.Wait)
 							canhelp = true;
 						else
-							_busyUnit = di;
+							_busyUnit = t;
 					break;
 				case UnitType.taxman:
 					Taxman ta = us as Taxman;
