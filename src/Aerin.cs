@@ -187,7 +187,7 @@ public class Aerin : Unit
 
 		if (b.building.LevelParams[b.Level].Time > 0)
 		{
-			string ui = b.building.LevelParams[b.Level].UnitAnim;
+			string unitAnim = b.building.LevelParams[b.Level].UnitAnim;
 			// The level's UnitAnim text picks the state by name; the index counts enum names in
 			// declaration order, so State values must stay default 0..n. An unmatched name falls
 			// back to Spell.
@@ -195,7 +195,7 @@ public class Aerin : Unit
 			State s = State.Spell;
 			foreach(string name in System.Enum.GetNames(typeof(State)))
 			{
-				if (name == ui)
+				if (name == unitAnim)
 				{
 					s=(State)i;
 					break;

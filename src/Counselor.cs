@@ -195,14 +195,14 @@ public class Counselor : Unit
 
 		if (b.building.LevelParams[b.Level].Time > 0)
 		{
-			string ui = b.building.LevelParams[b.Level].UnitAnim;
+			string unitAnim = b.building.LevelParams[b.Level].UnitAnim;
 			// UnitAnim selects the state by enum name; the counter assumes State values run 0..n
 			// in declaration order. With no match the unit uses Look.
 			int i=0;
 			State s = State.Look;
 			foreach(string name in System.Enum.GetNames(typeof(State)))
 			{
-				if (name == ui)
+				if (name == unitAnim)
 				{
 					s=(State)i;
 					break;
