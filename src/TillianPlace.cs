@@ -79,9 +79,9 @@ public class TillianPlace : UnitComponent{
   /// A click on the place counts as a click on each Tillian it owns, then the building itself.
   /// </summary>
   public override void BuildingClick (GameObject ob){
-    foreach( Unit ui in UnitsController.instance.Units(this)){
-      Tillian u = ui as Tillian;
-      if(u) u.unitClick();
+    foreach( Unit u in UnitsController.instance.Units(this)){
+      Tillian t = u as Tillian;
+      if(t) t.unitClick();
     }
     base.BuildingClick (ob);
   }

@@ -257,8 +257,8 @@ public class Unit:MonoBehaviour {
 				// Points on the bounds ellipse around the building: sin drives x and cos drives y,
 				// so 0 degrees is straight up.
 				Pos=_targetBuilding.Pos+new Vector2(Mathf.Sin(aa*Mathf.PI/180f)*x,Mathf.Cos(aa*Mathf.PI/180f)*y);
-				float agle=aa+90;
-				Model.localEulerAngles=new Vector3(Model.localEulerAngles.x,agle,Model.localEulerAngles.z);
+				float angle=aa+90;
+				Model.localEulerAngles=new Vector3(Model.localEulerAngles.x,angle,Model.localEulerAngles.z);
 			}else{
 				walkState=WalkState.work;
 			}
@@ -390,10 +390,10 @@ public class Unit:MonoBehaviour {
 			if(CurrentPosition==b.ConnectedPoint && b==ownbuilding){
 				_targetBuilding=b;//ждать вне дома
 				if(work)b.WaitingFor=this;
-				Worker c=this as Worker;
-				Aerin d=this as Aerin;
-				Griffin e=this as Griffin;
-				if(c)c.CurrentState=Worker.State.GoBack;else if(d)d.CurrentState=Aerin.State.GoBack;else if(e)e.CurrentState=Griffin.State.GoBack;
+				Worker worker=this as Worker;
+				Aerin aerin=this as Aerin;
+				Griffin griffin=this as Griffin;
+				if(worker)worker.CurrentState=Worker.State.GoBack;else if(aerin)aerin.CurrentState=Aerin.State.GoBack;else if(griffin)griffin.CurrentState=Griffin.State.GoBack;
 				WorkOwnBuildingAnd(()=>Reach(b),()=>{},()=>{});
 			}else{
 				TargetPosition=b.ConnectedPoint;

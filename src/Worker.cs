@@ -426,7 +426,7 @@ public class Worker : Unit {
 
 	public virtual IEnumerator AnimFX(BuildingComponent b)
    {
-	    State ncs = CurrentState;
+	    State fxState = CurrentState;
 	    GameObject fx = GetFXFor(b);
 	    if (!fx)
 	        yield break;
@@ -441,7 +441,7 @@ public class Worker : Unit {
 	    {
 	        yield return null;
 
-	        if (CurrentState != ncs)
+	        if (CurrentState != fxState)
 	        {
 	            break;
 	        }
@@ -537,7 +537,7 @@ public class Worker : Unit {
 
     public virtual GameObject GetFXFor(BuildingComponent b)
     {
-        GameObject gos = null;
+        GameObject effect = null;
         // Gathering sites get no building effect; any other building gets dust only while
         // hammering or chopping, sized by the width of its "c0" collider: below 150 is small.
         switch (b.building.Name.ToLower())
@@ -563,9 +563,9 @@ public class Worker : Unit {
                             {
                                 colliderSizeForParticles = (int)collider.size.x;
                                 if (colliderSizeForParticles < 150)
-                                    gos = Res.instance.SFX_BuildInProgressSmall;
+                                    effect = Res.instance.SFX_BuildInProgressSmall;
                                 else
-                                    gos = Res.instance.SFX_BuildInProgressBig;
+                                    effect = Res.instance.SFX_BuildInProgressBig;
 
                             }
                         }
@@ -579,7 +579,7 @@ public class Worker : Unit {
                 }
                 break;
         }
-        return gos;
+        return effect;
     }
 
 	public virtual void VoiceOver() {
