@@ -7,7 +7,7 @@ using Boo.Lang;
 public interface ICinemaUnit {
 	string[] GetStates();
 	/// <summary>
-	/// SetState takes an int, presumably an index into the array GetStates returns.
+	/// SetState takes an index into the array GetStates returns.
 	/// </summary>
 	void SetState(int state);
 	void Stay(WayPoint wp);
