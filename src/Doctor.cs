@@ -221,8 +221,8 @@ using UnityEngine;
 			 * вернуться в больницу и перейти в состояние ожидания у ворот больницы
 			 */
 			// если убрали бандитов, проиграть звук
-			string nme = b.building.Name.ToLower();
-			if (nme == "bandit") {
+			string name = b.building.Name.ToLower();
+			if (name == "bandit") {
 				bgMusic.inst.play("bandit_away");
 			}
 			

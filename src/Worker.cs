@@ -383,17 +383,17 @@ public class Worker : Unit {
             if (time > 0)
             {
 
-                string unanim = b.building.LevelParams[b.Level].UnitAnim;
+                string unitAnim = b.building.LevelParams[b.Level].UnitAnim;
                 var i = 0;
-                var st = State.WorkHammer;
+                var state = State.WorkHammer;
 
                 // The level's UnitAnim is matched against the State names by position; an unknown
                 // name falls back to WorkHammer, so the enum order must not change.
                 foreach (string stateName in Enum.GetNames(typeof(State)))
                 {
-					if (stateName == unanim)
+					if (stateName == unitAnim)
                     {
-                        st = (State)i;
+                        state = (State)i;
                         break;
                     }
 
@@ -402,7 +402,7 @@ public class Worker : Unit {
 				
 
 				
-                CurrentState = st;
+                CurrentState = state;
                 workedBuilding = b;
                 StartCoroutine(AnimFX(b));
             }

@@ -93,8 +93,8 @@ public class hayStack : BuildingComponent
 			// l here is the distance to the start of the current segment.
 			float dt = pos-l;
 			model.position = Vector2.Lerp(p1,p2,dt/Vector2.Distance(p1,p2));
-			Vector3 zz =model.localPosition; zz.z=-90;
-			model.localPosition = zz;
+			Vector3 localPos =model.localPosition; localPos.z=-90;
+			model.localPosition = localPos;
 			
 			
 			float ang1 = model.localEulerAngles.y;
