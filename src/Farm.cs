@@ -84,8 +84,7 @@ public class Farm : BuildingComponent
     public override bool UnitStartWork(Unit unit)
     {
         bool super = base.UnitStartWork(unit);
-        string _switch0 = cmd;
-        switch (_switch0)
+        switch (cmd)
         {
             case "btn_up":
                 {
@@ -131,8 +130,7 @@ public class Farm : BuildingComponent
     public override void UpdateButtonState(GameObject button)
     {
         bool state = true;
-        string _switch1 = button.name;
-        switch (_switch1)
+        switch (button.name)
         {
             case "btn_up":
                 {
@@ -272,8 +270,7 @@ public class Farm : BuildingComponent
         string super;
         if ((bool)overUIbtn)
         {
-            string _switch2 = overUIbtn.name;
-            switch (_switch2)
+            switch (overUIbtn.name)
             {
                 case "btn_add":
                     {
@@ -299,8 +296,7 @@ public class Farm : BuildingComponent
     public override string GetInfoDescValue(string val)
     {
         string super;
-        string _match2 = val;
-        if (_match2 == "%gen")
+        if (val == "%gen")
         {
             super = iUI.instance.ResourcesToString(Res);
         }
@@ -351,8 +347,7 @@ public class Farm : BuildingComponent
     public override bool SetAttribute(string k, string v)
     {
         bool res = true;
-        string _switch4 = k;
-        switch (_switch4)
+        switch (k)
         {
             case "ResDropPoint":
                 {

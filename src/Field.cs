@@ -93,8 +93,7 @@ public class Field : BuildingComponent
     public override string GetInfoDescValue(string val)
     {
         string super;
-        string _match10 = val;
-        if (_match10 == "%give")
+        if (val == "%give")
         {
             // The field's stated yield is a fixed 60 food, regardless of level.
             super = iUI.instance.ResourcesToString(new int[] { 0, 60, 0, 0, 0, 0 });

@@ -66,8 +66,7 @@ public class Hospital : BuildingComponent
     public override string GetInfoDescValue(string val)
     {
         string super;
-        string _match4 = val;
-        if (_match4 == "%doctors")
+        if (val == "%doctors")
         {
             super = doctors.ToString();
         }

@@ -109,8 +109,7 @@ public class House : BuildingComponent
     public override string GetInfoDescValue(string val)
     {
         string super;
-        string _match2 = val;
-        if (_match2 == "%gen")
+        if (val == "%gen")
         {
             super = iUI.instance.ResourcesToString(Res);
         }
@@ -160,8 +159,7 @@ public class House : BuildingComponent
     public override bool SetAttribute(string k, string v)
     {
         bool res = true;
-        string _switch2 = k;
-        switch (_switch2)
+        switch (k)
         {
             case "ResDropPoint":
                 {

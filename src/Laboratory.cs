@@ -114,8 +114,7 @@ public class Laboratory : BuildingComponent
     public override string GetInfoDescValue(string val)
     {
         string super;
-        string _match6 = val;
-        if (_match6 == "%gen")
+        if (val == "%gen")
         {
             super = iUI.instance.ResourcesToString(Res);
         }
@@ -166,8 +165,7 @@ public class Laboratory : BuildingComponent
     public override bool SetAttribute(string k, string v)
     {
         bool res = true;
-        string _switch8 = k;
-        switch (_switch8)
+        switch (k)
         {
             case "ResDropPoint":
                 {
