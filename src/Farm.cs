@@ -73,17 +73,17 @@ public class Farm : BuildingComponent
     {
         get
         {
-            bool super = base.isAccessible;
+            bool result = base.isAccessible;
             // Even if the base rule denies access, the farm stays reachable while it holds fewer
             // than three workers.
-            if (!super && units.Length < 3)
-                super = true;
-            return (super);
+            if (!result && units.Length < 3)
+                result = true;
+            return (result);
         }
     }
     public override bool UnitStartWork(Unit unit)
     {
-        bool super = base.UnitStartWork(unit);
+        bool result = base.UnitStartWork(unit);
         switch (cmd)
         {
             case "btn_up":
@@ -102,7 +102,7 @@ public class Farm : BuildingComponent
                     units = (Worker[])RuntimeServices.AddArrays(typeof(Worker), ((System.Array)units), ((System.Array)new Worker[] { ((Worker)(unit as Worker)) }));
                     // Returning false here keeps the worker inside instead of letting the base
                     // work cycle continue.
-                    super = false;
+                    result = false;
                     updateLevel();
                     GameController.instance.UpdateGameState(GameState.unitfinished, new MonoBehaviour[] { unit, this });
                     icons = (IconsController)GetComponent(typeof(IconsController));
@@ -113,18 +113,18 @@ public class Farm : BuildingComponent
                     break;
                 }
         }
-        return (super);
+        return (result);
     }
     public override int[] Cost
     {
         get
         {
-            int[] super = base.Cost;
+            int[] result = base.Cost;
             // Adding workers below the three-worker cap costs nothing: all six resource amounts
             // are zero.
             if (units.Length < 3)
-                super = new int[6];
-            return (super);
+                result = new int[6];
+            return (result);
         }
     }
     public override void UpdateButtonState(GameObject button)
@@ -267,44 +267,44 @@ public class Farm : BuildingComponent
     }
     public override string GetInfoDesc()
     {
-        string super;
+        string result;
         if ((bool)overUIbtn)
         {
             switch (overUIbtn.name)
             {
                 case "btn_add":
                     {
-                        super = "NeedUnit";
-                        return (super);
+                        result = "NeedUnit";
+                        return (result);
                     }
                 case "btn_del":
                     {
-                        super = "FreeUnit";
-                        return (super);
+                        result = "FreeUnit";
+                        return (result);
                     }
                 case "btn_up":
                     {
-                        super = base.GetInfoDesc();
-                        return (super);
+                        result = base.GetInfoDesc();
+                        return (result);
                     }
             }
         }
         // An empty farm shows no description.
-        super = units.Length != 0 ? base.GetInfoDesc() : String.Empty;
-        return (super);
+        result = units.Length != 0 ? base.GetInfoDesc() : String.Empty;
+        return (result);
     }
     public override string GetInfoDescValue(string val)
     {
-        string super;
+        string result;
         if (val == "%gen")
         {
-            super = iUI.instance.ResourcesToString(Res);
+            result = iUI.instance.ResourcesToString(Res);
         }
         else
         {
-            super = base.GetInfoDescValue(val);
+            result = base.GetInfoDescValue(val);
         }
-        return (super);
+        return (result);
     }
     public virtual void updateProgress(Slider slider)
     {

@@ -92,17 +92,17 @@ public class Field : BuildingComponent
     }
     public override string GetInfoDescValue(string val)
     {
-        string super;
+        string result;
         if (val == "%give")
         {
             // The field's stated yield is a fixed 60 food, regardless of level.
-            super = iUI.instance.ResourcesToString(new int[] { 0, 60, 0, 0, 0, 0 });
+            result = iUI.instance.ResourcesToString(new int[] { 0, 60, 0, 0, 0, 0 });
         }
         else
         {
-            super = base.GetInfoDescValue(val);
+            result = base.GetInfoDescValue(val);
         }
-        return (super);
+        return (result);
     }
     public virtual void updateProgress(Slider slider)
     {

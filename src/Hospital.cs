@@ -65,15 +65,15 @@ public class Hospital : BuildingComponent
     }
     public override string GetInfoDescValue(string val)
     {
-        string super;
+        string result;
         if (val == "%doctors")
         {
-            super = doctors.ToString();
+            result = doctors.ToString();
         }
         else
         {
-            super = base.GetInfoDescValue(val);
+            result = base.GetInfoDescValue(val);
         }
-        return (super);
+        return (result);
     }
 }

@@ -108,16 +108,16 @@ public class House : BuildingComponent
     }
     public override string GetInfoDescValue(string val)
     {
-        string super;
+        string result;
         if (val == "%gen")
         {
-            super = iUI.instance.ResourcesToString(Res);
+            result = iUI.instance.ResourcesToString(Res);
         }
         else
         {
-            super = base.GetInfoDescValue(val);
+            result = base.GetInfoDescValue(val);
         }
-        return (super);
+        return (result);
     }
     public virtual void updateProgress(Slider slider)
     {
