@@ -82,7 +82,7 @@ public class BuildingComponent : MonoBehaviour
                     ((Transform[]) (RuntimeServices.AddArrays(typeof (Transform), _skins, new Transform[] {skin})));
             }
 
-            if ((_skins as Array).Length > 0) Skin = 0;
+            if (_skins.Length > 0) Skin = 0;
         }
         else
         {
@@ -111,8 +111,8 @@ public class BuildingComponent : MonoBehaviour
             if (_skin == value) return;
             // An out-of-range value keeps the old skin index but still runs the rest of the
             // setter. On the very first call _skin stays -1 and _skins[-1] throws.
-            if (value < (_skins as Array).Length) _skin = value;
-            for (int i = 0; i < (_skins as Array).Length; i++) _skins[i].gameObject.SetActive(_skin == i);
+            if (value < _skins.Length) _skin = value;
+            for (int i = 0; i < _skins.Length; i++) _skins[i].gameObject.SetActive(_skin == i);
             _skinRoot = _skins[_skin];
 
             SetupLevelTransforms();
@@ -196,7 +196,7 @@ public class BuildingComponent : MonoBehaviour
 
         // The building's Bounds always come from the child "_colliders/c0"; a skin without it
         // throws here.
-        _bounds = ((((BoxCollider) (_skinRoot.FindChild("_colliders/c0").GetComponent(typeof (BoxCollider)))) as Collider)).bounds;
+        _bounds = ((BoxCollider) (_skinRoot.FindChild("_colliders/c0").GetComponent(typeof (BoxCollider)))).bounds;
 
         _ob3D = _skinRoot.FindChild("ModelHolder");
         _cloudPos = _skinRoot.FindChild("CloudPos");
@@ -741,7 +741,7 @@ public class BuildingComponent : MonoBehaviour
 
     public virtual void UIButtonIn(GameObject btn)
     {
-        if (!(((((UnityEngine.Object) (btn.GetComponent(typeof (UnityEngine.UI.Button))))) as UnityEngine.UI.Button).interactable)) return;
+        if (!((btn.GetComponent(typeof (UnityEngine.UI.Button)) as UnityEngine.UI.Button).interactable)) return;
 
         cursor.instance.eventSender = null;
         cursor.instance.ActiveCursor = CursorState.hand;
@@ -752,7 +752,7 @@ public class BuildingComponent : MonoBehaviour
 
     public virtual void UIButtonOut(GameObject btn)
     {
-        if (!(((((UnityEngine.Object) (btn.GetComponent(typeof (UnityEngine.UI.Button))))) as UnityEngine.UI.Button).interactable)) return;
+        if (!((btn.GetComponent(typeof (UnityEngine.UI.Button)) as UnityEngine.UI.Button).interactable)) return;
         cursor.instance.ActiveCursor = CursorState.arrow;
         overUIbtn = null;
         InfoPanel.inst.Hide();
@@ -839,30 +839,30 @@ public class BuildingComponent : MonoBehaviour
                 // A burning building shows the fixed extinguish cost. Otherwise the first
                 // exchange's Take is shown when exchanges exist, and the level Cost when they do
                 // not.
-                return Fire ? iUI.instance.ResourcesToString(new int[] {0, 0, 0, 20, 0, 20}) : (building.LevelParams[Level].ExchangeResources as Array).Length <= 0
+                return Fire ? iUI.instance.ResourcesToString(new int[] {0, 0, 0, 20, 0, 20}) : building.LevelParams[Level].ExchangeResources.Length <= 0
                     ? iUI.instance.ResourcesToString(building.LevelParams[Level].Cost)
                     : iUI.instance.ResourcesToString(building.LevelParams[Level].ExchangeResources[0].Take);
             case "%give":
-                return (building.LevelParams[Level].ExchangeResources as Array).Length <= 0
+                return building.LevelParams[Level].ExchangeResources.Length <= 0
                     ? iUI.instance.ResourcesToString(building.LevelParams[Level].Give)
                     : iUI.instance.ResourcesToString(building.LevelParams[Level].ExchangeResources[0].Give);
             case "%item":
                 return ("!" + building.LevelParams[Level].Item);
             case "%itemNeed":
-                itemParam = Inventory.instance.GetItemParam((string) building.LevelParams[Level].ItemNeed);
+                itemParam = Inventory.instance.GetItemParam(building.LevelParams[Level].ItemNeed);
                 // An empty ItemNeed returns null, which GetInfo uses to drop the text up to and
                 // including the token. A count of 0 or less omits the count prefix.
                 return building.LevelParams[Level].ItemNeed == string.Empty
                     ? null
                     : (itemParam.count <= 0 ? string.Empty : itemParam.count + "!") + itemParam.id;
             case "%itemGive":
-                return "!" + new ItemParam((string) selectedItem.Name).id;
+                return "!" + new ItemParam(selectedItem.Name).id;
             case "%itemCost":
                 return selectedItem.CostType == 0
                     ? iUI.instance.ResourcesToString(selectedItem.Cost)
-                    : "!" + new ItemParam((string) selectedItem.CostItem).id;
+                    : "!" + new ItemParam(selectedItem.CostItem).id;
             case "%itemCount":
-                return new ItemParam((string) building.LevelParams[Level].ItemNeed).count.ToString();
+                return new ItemParam(building.LevelParams[Level].ItemNeed).count.ToString();
             case "%workers":
                 return workerSprite;
             case "%soldiers":
@@ -899,7 +899,7 @@ public class BuildingComponent : MonoBehaviour
             else
                 desc = "upgrade: %cost";
         else if (building.LevelParams[Level].GiveItems != null &&
-                 (building.LevelParams[Level].GiveItems as Array).Length > 0 && selectedItem != null)
+                 building.LevelParams[Level].GiveItems.Length > 0 && selectedItem != null)
         {
             if (selectedItem.CostType == 0)
                 desc += " " + Environment.NewLine + LanguageManager_js.GetText("GiveItem1");
@@ -940,10 +940,10 @@ public class BuildingComponent : MonoBehaviour
         desc = iUI.instance.ReplaceImageInText(desc);
         // The listed requirement counts fire points while burning and work points otherwise.
         WorkPoint[] workers = !Fire ? building.LevelParams[Level].WorkPoints : building.LevelParams[Level].FirePoints;
-        if ((workers as Array).Length > 0)
+        if (workers.Length > 0)
         {
             desc +=
-                (Environment.NewLine + LanguageManager_js.GetText("REQUIRE") + ": " + (workers as Array).Length +
+                (Environment.NewLine + LanguageManager_js.GetText("REQUIRE") + ": " + workers.Length +
                  GetUnitSprite());
         }
 
@@ -993,10 +993,10 @@ public class BuildingComponent : MonoBehaviour
         desc = iUI.instance.ReplaceImageInText(desc);
         WorkPoint[] workers = !Fire ? building.LevelParams[Level].WorkPoints : building.LevelParams[Level].FirePoints;
 
-        if ((workers as Array).Length > 0)
+        if (workers.Length > 0)
         {
             desc +=
-                (Environment.NewLine + LanguageManager_js.GetText("REQUIRE") + ": " + (workers as Array).Length +
+                (Environment.NewLine + LanguageManager_js.GetText("REQUIRE") + ": " + workers.Length +
                  GetUnitSprite());
         }
 
@@ -1052,7 +1052,7 @@ public class BuildingComponent : MonoBehaviour
                     ? selectedItem.Cost
                     : (selectedBuilding
                         ? selectedBuilding.building.LevelParams[selectedBuilding.Level].Cost
-                        : (selectedResource != null ? selectedResource.Take : ((building.LevelParams[Level].ExchangeResources as Array).Length <= 0 ? building.LevelParams[Level].Cost : building.LevelParams[Level].ExchangeResources[0].Take))))
+                        : (selectedResource != null ? selectedResource.Take : (building.LevelParams[Level].ExchangeResources.Length <= 0 ? building.LevelParams[Level].Cost : building.LevelParams[Level].ExchangeResources[0].Take))))
                 : new int[] {0, 0, 0, 20, 0, 20};
         }
     }
@@ -1064,7 +1064,7 @@ public class BuildingComponent : MonoBehaviour
             int[] select = building.LevelParams[Level].Give;
             if (selectedResource != null)
                 select = selectedResource.Give;
-            else if ((building.LevelParams[Level].ExchangeResources as Array).Length > 0)
+            else if (building.LevelParams[Level].ExchangeResources.Length > 0)
                 select = building.LevelParams[Level].ExchangeResources[0].Give;
 
             return select;
@@ -1102,11 +1102,11 @@ public class BuildingComponent : MonoBehaviour
             // Every Animator under the panel is reset to unit scale, and its button state is
             // refreshed when the panel opens.
             for (int i = 0,
-                     count = (ownui.GetComponentsInChildren(typeof (Animator), true) as Array).Length; i < count; i++)
+                     count = ownui.GetComponentsInChildren(typeof (Animator), true).Length; i < count; i++)
             {
-                ((ownui.GetComponentsInChildren(typeof (Animator), true) as Array).GetValue(i) as Animator).transform.localScale = Vector3.one;
+                (ownui.GetComponentsInChildren(typeof (Animator), true).GetValue(i) as Animator).transform.localScale = Vector3.one;
                 if (value)
-                    UpdateButtonState(((ownui.GetComponentsInChildren(typeof (Animator), true) as Array).GetValue(i) as Animator).gameObject);
+                    UpdateButtonState((ownui.GetComponentsInChildren(typeof (Animator), true).GetValue(i) as Animator).gameObject);
             }
 
             ownui.gameObject.SetActive(value);
@@ -1137,7 +1137,7 @@ public class BuildingComponent : MonoBehaviour
 
         int b = 0;
         WorkPoint[] workers = !Fire ? building.LevelParams[Level].WorkPoints : building.LevelParams[Level].FirePoints;
-        if ((workers as Array).Length > 0)
+        if (workers.Length > 0)
             for (int x = 0,
                      count = workers.Length; x < count; x++)
             {
@@ -1152,14 +1152,14 @@ public class BuildingComponent : MonoBehaviour
         {
             // Items are taken from the inventory only once, when the last of the needed units
             // arrives: no work points, or all but one still running.
-            if ((workers as Array).Length == 0 || b == (workers as Array).Length - 1)
+            if (workers.Length == 0 || b == workers.Length - 1)
             {
                 string need = building.LevelParams[Level].ItemNeed;
                 if (!string.IsNullOrEmpty(need))
-                    Inventory.instance.Del((string) need);
+                    Inventory.instance.Del(need);
 
                 if (selectedItem != null && selectedItem.CostType == 1)
-                    Inventory.instance.Del((String) selectedItem.CostItem);
+                    Inventory.instance.Del(selectedItem.CostItem);
             }
         }
 
@@ -1177,7 +1177,7 @@ public class BuildingComponent : MonoBehaviour
         WaitingFor = null;
 
         WorkPoint[] workPoint = !Fire ? building.LevelParams[Level].WorkPoints : building.LevelParams[Level].FirePoints;
-        if ((workPoint as Array).Length > 0)
+        if (workPoint.Length > 0)
         {
             int d = 0;
             for (int x = 0,
@@ -1190,7 +1190,7 @@ public class BuildingComponent : MonoBehaviour
                 }
 
             // The reward is given only after every work point is free; earlier units return here.
-            if (d < (workPoint as Array).Length) return;
+            if (d < workPoint.Length) return;
         }
 
         if (Fire) FireController.instance.StopFire(this);
@@ -1225,7 +1225,7 @@ public class BuildingComponent : MonoBehaviour
 
             // Index 5 of the Give array triggers the special fly-out; the array must have exactly
             // 6 entries.
-            if ((Give as Array).Length == 6 && Give[5] > 0)
+            if (Give.Length == 6 && Give[5] > 0)
                 UIAnim.instance.ResourceFly(Give, this, true, 10);
             selectedResource = null;
 
@@ -1399,7 +1399,7 @@ public class BuildingComponent : MonoBehaviour
                 if (Give[5] > 0)
                     newStatus = StatusIconType.happy;
                 else if (needResources)
-                    if ((building.LevelParams[Level].ExchangeResources as Array).Length > 0) // Для популяции
+                    if (building.LevelParams[Level].ExchangeResources.Length > 0) // Для популяции
                         newStatus = StatusIconType.exchange;
                     else if (Level == 0)
                         newStatus = StatusIconType.build;

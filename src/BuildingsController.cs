@@ -634,7 +634,7 @@ public class BuildingsController : MonoBehaviour {
 			foreach (SpriteRenderer h in hl) 
 				if (h) {
 					var c = h.color;
-					c.a=Mathf.Abs(Mathf.Sin((float)(tmr*Mathf.PI*3)))*0.5f;
+					c.a=Mathf.Abs(Mathf.Sin(tmr*Mathf.PI*3))*0.5f;
 					h.color=c;
 				}
 			yield return null;

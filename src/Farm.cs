@@ -50,10 +50,10 @@ public class Farm : BuildingComponent
             unit.ownbuilding = ownbuildings[0];
             // The worker list and its parallel list of previous owners are edited by index 0
             // together, so the first worker released always gets the first stored owner back.
-            UnityScript.Lang.Array array = (UnityScript.Lang.Array)(System.Array)units;
+            UnityScript.Lang.Array array = (UnityScript.Lang.Array)units;
             array.RemoveAt(0);
             units = (Worker[])array.ToBuiltin(typeof(Worker));
-            UnityScript.Lang.Array array2 = (UnityScript.Lang.Array)(System.Array)ownbuildings;
+            UnityScript.Lang.Array array2 = (UnityScript.Lang.Array)ownbuildings;
             array2.RemoveAt(0);
             ownbuildings = (BuildingComponent[])array2.ToBuiltin(typeof(BuildingComponent));
             unit._Wait();
@@ -95,11 +95,11 @@ public class Farm : BuildingComponent
                     firstTimeClick = false;
                     // The worker's previous owner is stored before ownership moves here; the
                     // release path relies on this pairing.
-                    ownbuildings = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), ((System.Array)ownbuildings), ((System.Array)new BuildingComponent[] { unit.ownbuilding }));
+                    ownbuildings = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), ownbuildings, new BuildingComponent[] { unit.ownbuilding });
                     unit.ownbuilding = this;
-                    ((Worker)(unit as Worker)).CurrentState = Worker.State.Inside;
+                    (unit as Worker).CurrentState = Worker.State.Inside;
                     WaitingFor = null;
-                    units = (Worker[])RuntimeServices.AddArrays(typeof(Worker), ((System.Array)units), ((System.Array)new Worker[] { ((Worker)(unit as Worker)) }));
+                    units = (Worker[])RuntimeServices.AddArrays(typeof(Worker), units, new Worker[] { (unit as Worker) });
                     // Returning false here keeps the worker inside instead of letting the base
                     // work cycle continue.
                     result = false;
@@ -108,7 +108,7 @@ public class Farm : BuildingComponent
                     icons = (IconsController)GetComponent(typeof(IconsController));
                     if (!icons)
                         icons = (IconsController)gameObject.AddComponent(typeof(IconsController));
-                    icons.Setup((Unit[])(object)units, new Vector2(0, 100));
+                    icons.Setup(units, new Vector2(0, 100));
                     icons.In(unit);
                     break;
                 }
@@ -209,7 +209,7 @@ public class Farm : BuildingComponent
                 pt = WayPointsController.instance.GetByIndex(_avaliablePoints[_resDropPoint]);
                 if (pt != null)
                     bc = BuildingsController.instance.GetConnected(pt);
-                if ((UnityEngine.Object)bc != (UnityEngine.Object)null)
+                if (bc != null)
                 {
                     time = 0;
                     return;
@@ -223,7 +223,7 @@ public class Farm : BuildingComponent
                 if (pt != null && WayPointsController.instance.Connected(pt, ConnectedPoint))
                 {
                     bc = BuildingsController.instance.GetConnected(pt);
-                    if ((UnityEngine.Object)bc != (UnityEngine.Object)null)
+                    if (bc != null)
                     {
                         time = 0;
                         return;
@@ -318,7 +318,7 @@ public class Farm : BuildingComponent
             yield return null;
             // The loop stops once the slider is hidden or another building is selected, so stale
             // coroutines end.
-            if (!slider.active || (UnityEngine.Object)GameController.instance.activeBuilding != (UnityEngine.Object)this)
+            if (!slider.active || GameController.instance.activeBuilding != this)
             {
                 break;
             }

@@ -39,7 +39,7 @@ public class Field : BuildingComponent
         while (_animwork)
         {
             if (!GameController.instance.gamePaused)
-                animator.speed = (float)(!BonusController.instance.IsActiveBonus(BonusType.speedup_x4) ? 1 : 4);
+                animator.speed = (!BonusController.instance.IsActiveBonus(BonusType.speedup_x4) ? 1 : 4);
             yield return null;
         }
     }
@@ -114,7 +114,7 @@ public class Field : BuildingComponent
         {
             slider.value = time / maxTime;
             yield return null;
-            if (!slider.active || (UnityEngine.Object)GameController.instance.activeBuilding != (UnityEngine.Object)this)
+            if (!slider.active || GameController.instance.activeBuilding != this)
             {
                 break;
             }

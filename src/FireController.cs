@@ -137,7 +137,7 @@ public class FireController : MonoBehaviour
 
         foreach (var b2 in builidngsFired) if (b2.b == b)
             {
-                int t = b.building.LevelParams[(int)b.Level].FireAgain;
+                int t = b.building.LevelParams[b.Level].FireAgain;
                 // FireAgain of 0 means the building never burns again; otherwise it may after more
                 // than FireAgain seconds, for example stopped at 40 with FireAgain 30 allows it
                 // from just past 70.
@@ -184,7 +184,7 @@ public class FireController : MonoBehaviour
             int sp = 0;     // бесконечный цикл
             // Up to 50 random redraws are tried before giving up, so a city where no building
             // qualifies returns null instead of looping forever; the last redraw is checked too.
-            while ((builidngs.Contains(b) || b.WaitingFor != null || !b.building.LevelParams[(int)b.Level].CanFire || !CanFireAgain(b)) && ++sp <= 50)
+            while ((builidngs.Contains(b) || b.WaitingFor != null || !b.building.LevelParams[b.Level].CanFire || !CanFireAgain(b)) && ++sp <= 50)
             {
                 b = cs[UnityEngine.Random.Range(0, cs.Length)];
             }

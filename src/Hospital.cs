@@ -42,7 +42,7 @@ public class Hospital : BuildingComponent
         for (int i = 0, count = placeUnits.Length; i < count; i++)
         {
             Unit u = placeUnits[i];
-            units = (Unit[])RuntimeServices.AddArrays(typeof(Unit), ((Array)(object)units), ((Array)(object)new Unit[] { u }));
+            units = (Unit[])RuntimeServices.AddArrays(typeof(Unit), units, new Unit[] { u });
         }
         icons.Setup(units, new UnityEngine.Vector2(15, 150));
         // The count is read after SetUnits, so it matches the new level.

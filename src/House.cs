@@ -63,7 +63,7 @@ public class House : BuildingComponent
             {
                 // With no chosen point, the nearest connected waypoint within 150 serves as drop
                 // target and blocker check.
-                pt = (WayPoint)WayPointsController.instance.GetNearestInRange(ConnectedPoint, 150);
+                pt = WayPointsController.instance.GetNearestInRange(ConnectedPoint, 150);
                 if (pt != null && WayPointsController.instance.Connected(pt, ConnectedPoint))
                 {
                     bc = BuildingsController.instance.GetConnected(pt);

@@ -67,7 +67,7 @@ public class Laboratory : BuildingComponent
             {
                 // Without a chosen point, the nearest connected waypoint within 150 is both drop
                 // target and blocker check.
-                pt = (WayPoint)WayPointsController.instance.GetNearestInRange(ConnectedPoint, 150);
+                pt = WayPointsController.instance.GetNearestInRange(ConnectedPoint, 150);
                 if (pt != null && WayPointsController.instance.Connected(pt, ConnectedPoint))
                 {
                     bc = BuildingsController.instance.GetConnected(pt);

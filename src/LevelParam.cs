@@ -177,7 +177,7 @@ public class LevelParam
 		}
 		// Converts to a UnityScript array to remove by reference, then copies back to a typed
 		// array.
-		var arr = (UnityScript.Lang.Array)(System.Array)_giveitem;
+		var arr = (UnityScript.Lang.Array)_giveitem;
 		arr.Remove(item);
 		_giveitem = (GiveItem[])arr.ToBuiltin(typeof(GiveItem));
 		// The emptied list becomes null rather than zero-length, so readers of GiveItems must
@@ -199,7 +199,7 @@ public class LevelParam
 	
 	public virtual void DelWorkPoint(WorkPoint point)
 	{
-		var arr = (UnityScript.Lang.Array)(System.Array)_workPoints; 
+		var arr = (UnityScript.Lang.Array)_workPoints; 
 		arr.Remove(point);
 		_workPoints = (WorkPoint[])arr.ToBuiltin(typeof(WorkPoint));
 	}
@@ -217,7 +217,7 @@ public class LevelParam
 	
 	public virtual void DelExchangeResources(ExchangeResource res)
 	{
-		var arr = (UnityScript.Lang.Array)(System.Array)_exchangeResource;
+		var arr = (UnityScript.Lang.Array)_exchangeResource;
 		arr.Remove(res);
 		_exchangeResource = (ExchangeResource[])arr.ToBuiltin(typeof(ExchangeResource));
 	}

@@ -258,7 +258,7 @@ public class Sawmill : BuildingComponent
             if (!building.AlternativeResGenAnim)
                 UIAnim.instance.ResourceFly(Res, this,true, 5);
             else
-                 StartCoroutine(GameController.instance.AlternativeDropResources("restree", this, Res,w as WayPoint));
+                 StartCoroutine(GameController.instance.AlternativeDropResources("restree", this, Res,w));
         }
 
         // Lightup

@@ -153,7 +153,7 @@ public class TillianHouse : BuildingComponent
 
         foreach (Transform Child in ui)
         {
-            t = (Transform)Child;
+            t = Child;
             if (t.name == "mini")continue;
             c  = ((clickable)t.GetComponent(typeof(clickable)));
 
@@ -181,7 +181,7 @@ public class TillianHouse : BuildingComponent
 
         foreach (Transform Child in miniItems)
         {
-            t = (Transform)Child;
+            t = Child;
             c  = ((clickable)t.GetComponent(typeof(clickable)));
 
             c.OnIn = uiIn;

@@ -85,7 +85,7 @@ public class Well : BuildingComponent {
           icons  = (IconsController)GetComponent(typeof(IconsController));
       if(!icons)icons = (IconsController)gameObject.AddComponent(typeof(IconsController));
           // Icon layout is rebuilt from the full list on every addition.
-          icons.Setup(units as Unit[], new Vector2( 0,100));
+          icons.Setup(units, new Vector2( 0,100));
           icons.In (unit);
       break;
     }
