@@ -23,8 +23,8 @@ public class FireController : MonoBehaviour
     }
     State state;
 
-    BuildingComponent[] builidngs;  // горящие здания
-    BuildingFired[] builidngsFired; // склероз 
+    BuildingComponent[] buildings;  // горящие здания
+    BuildingFired[] buildingsFired; // склероз 
     float timer;        // таймер
     float tmr;          // таймер состояний
 
@@ -37,8 +37,8 @@ public class FireController : MonoBehaviour
     public void Reset()
     {
         state = State.first;
-        builidngs = new BuildingComponent[0];
-        builidngsFired = new BuildingFired[0];
+        buildings = new BuildingComponent[0];
+        buildingsFired = new BuildingFired[0];
         tmr = (timer = 0);
     }
 
@@ -61,7 +61,7 @@ public class FireController : MonoBehaviour
         t.name = "BuildingFire";
         t.SetParent(b.transform);
         t.localPosition = Vector3.zero;
-        builidngs = builidngs.Concat(new BuildingComponent[] { b }).ToArray();
+        buildings = buildings.Concat(new BuildingComponent[] { b }).ToArray();
         b.Fire = true;
         GameController.instance.UpdateGameState(GameState.fire, b);
         bgMusic.inst.play("fire", true);
@@ -69,30 +69,30 @@ public class FireController : MonoBehaviour
 
     public void StopFire(BuildingComponent b)
     {
-        if (!builidngs.Contains(b)) Debug.LogWarning("Этого здание нет в списке горящих: " + b);
+        if (!buildings.Contains(b)) Debug.LogWarning("Этого здание нет в списке горящих: " + b);
         Destroy(b.transform.FindChild("BuildingFire").gameObject);
-        var list = builidngs.ToList();
+        var list = buildings.ToList();
         list.Remove(b);
-        builidngs = list.ToArray();
+        buildings = list.ToArray();
         // Putting out any fire returns to the next state and restarts the delay, which is the only
         // way out of wait.
         state = State.next;
         b.Fire = false;
         tmr = 0;
         GameController.instance.UpdateGameState(GameState.firestop, b);
-        if (builidngs.Length == 0) bgMusic.inst.stop("fire");
+        if (buildings.Length == 0) bgMusic.inst.stop("fire");
 
         // Each building keeps one entry; a repeat fire only moves its stop time forward to the
         // current timer.
-        foreach (var bf in builidngsFired) if (bf.b == b)
+        foreach (var bf in buildingsFired) if (bf.b == b)
             {
                 bf.time = timer;
                 return;
             }
-        BuildingFired bf1 = new BuildingFired();
-        bf1.b = b;
-        bf1.time = timer;
-        builidngsFired = builidngsFired.Concat(new BuildingFired[] { bf1 }).ToArray(); 
+        BuildingFired fired = new BuildingFired();
+        fired.b = b;
+        fired.time = timer;
+        buildingsFired = buildingsFired.Concat(new BuildingFired[] { fired }).ToArray(); 
     }
 
     // обновление состояний тушения
@@ -121,7 +121,7 @@ public class FireController : MonoBehaviour
                     NewFire(GetBuilding);
                     // Equality is checked, so if the count ever skips past FiresMax the controller
                     // keeps adding fires.
-                    state = (builidngs.Length == iUI.instance.FiresMax) ? State.wait : State.next;
+                    state = (buildings.Length == iUI.instance.FiresMax) ? State.wait : State.next;
                 }
                 break;
         }
@@ -135,13 +135,13 @@ public class FireController : MonoBehaviour
         // если в здании непотушенный пожар пусть еще поартусит
         // или сохрани в склерозе время и проверяй
 
-        foreach (var b2 in builidngsFired) if (b2.b == b)
+        foreach (var fired in buildingsFired) if (fired.b == b)
             {
                 int t = b.building.LevelParams[b.Level].FireAgain;
                 // FireAgain of 0 means the building never burns again; otherwise it may after more
                 // than FireAgain seconds, for example stopped at 40 with FireAgain 30 allows it
                 // from just past 70.
-                can = (t == 0) ? false : ((timer - b2.time > t) ? true : false);
+                can = (t == 0) ? false : ((timer - fired.time > t) ? true : false);
                 break;
             }
 
@@ -184,7 +184,7 @@ public class FireController : MonoBehaviour
             int sp = 0;     // бесконечный цикл
             // Up to 50 random redraws are tried before giving up, so a city where no building
             // qualifies returns null instead of looping forever; the last redraw is checked too.
-            while ((builidngs.Contains(b) || b.WaitingFor != null || !b.building.LevelParams[b.Level].CanFire || !CanFireAgain(b)) && ++sp <= 50)
+            while ((buildings.Contains(b) || b.WaitingFor != null || !b.building.LevelParams[b.Level].CanFire || !CanFireAgain(b)) && ++sp <= 50)
             {
                 b = cs[UnityEngine.Random.Range(0, cs.Length)];
             }
