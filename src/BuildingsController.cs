@@ -457,17 +457,17 @@ public class BuildingsController : MonoBehaviour {
 	}
 	public virtual void AddConfigLink(FileInfo file)
 	{
-		var xmlNodeList = new XmlDocument();
-		xmlNodeList.XmlResolver = null;
+		var xml = new XmlDocument();
+		xml.XmlResolver = null;
 		try {
-			xmlNodeList.Load(file.FullName);
+			xml.Load(file.FullName);
 		} catch (XmlException e) {
 			Debug.LogWarning(e);
 			return;
 		}
 		// Throws if the file lacks config/building or the building has no name attribute; only
 		// XmlException is caught above.
-		var config = xmlNodeList.SelectSingleNode("config");
+		var config = xml.SelectSingleNode("config");
 		string category = "Buildings/";
 		var node = config.SelectSingleNode("building").Attributes.GetNamedItem("category");
 		if (node!=null) category = node.Value;

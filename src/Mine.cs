@@ -191,17 +191,17 @@ public class Mine:BuildingComponent
 	
 	public virtual void updateState()
 	{
-		WayPoint everyOne = null;
+		WayPoint dropPoint = null;
 		if(building.AlternativeResGenAnim)
 		{
-			everyOne = null;
+			dropPoint = null;
 			BuildingComponent check = null;
 			// With the alternative animation, production is paused and the timer reset while the
 			// drop point has a building on it.
 			if(_resDropPoint != 0)
 			{
-				everyOne = WayPointsController.instance.GetByIndex(_avaliablePoints[_resDropPoint]);
-				if(everyOne != null) check = BuildingsController.instance.GetConnected(everyOne);
+				dropPoint = WayPointsController.instance.GetByIndex(_avaliablePoints[_resDropPoint]);
+				if(dropPoint != null) check = BuildingsController.instance.GetConnected(dropPoint);
 				if(check != null)
 				{
 					time=0;
@@ -211,10 +211,10 @@ public class Mine:BuildingComponent
 			else
 			{
 				// Without a chosen point, the nearest connected waypoint within 150 is used.
-				everyOne = WayPointsController.instance.GetNearestInRange(ConnectedPoint, 150);
-				if(everyOne != null && WayPointsController.instance.Connected(everyOne, ConnectedPoint))
+				dropPoint = WayPointsController.instance.GetNearestInRange(ConnectedPoint, 150);
+				if(dropPoint != null && WayPointsController.instance.Connected(dropPoint, ConnectedPoint))
 				{
-					check = BuildingsController.instance.GetConnected(everyOne);
+					check = BuildingsController.instance.GetConnected(dropPoint);
 					if(check != null)
 					{
 						time=0;
@@ -232,7 +232,7 @@ public class Mine:BuildingComponent
 			time = time-10;
 			
 			if(!building.AlternativeResGenAnim) UIAnim.instance.ResourceFly(Res, this, true, 5);
-			else StartCoroutine( GameController.instance.AlternativeDropResources("restree", this, Res, everyOne)); //new anim
+			else StartCoroutine( GameController.instance.AlternativeDropResources("restree", this, Res, dropPoint)); //new anim
 		}
 		// Highlight fires once in the last second of each cycle and is re-armed after the timer
 		// wraps.

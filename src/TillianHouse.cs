@@ -33,9 +33,9 @@ public class TillianHouse : BuildingComponent
         UpdateLevel = updateLevel;
         updateLevel();
         TurnOnRightPatricles();
-        var nameseedtab = (GameObject)Instantiate(global::Res.instance.prefabIconCraft);
-        nameseedtab.transform.SetParent(transform);
-        nameseedtab.transform.localPosition = new Vector3(nameseedtab.transform.localPosition.x, nameseedtab.transform.localPosition.y, -50f);
+        var craftIcon = (GameObject)Instantiate(global::Res.instance.prefabIconCraft);
+        craftIcon.transform.SetParent(transform);
+        craftIcon.transform.localPosition = new Vector3(craftIcon.transform.localPosition.x, craftIcon.transform.localPosition.y, -50f);
         // Subscribed to inventory additions here and unsubscribed in OnDestroy, so each instance
         // listens only while alive.
         Inventory.instance.Add_OnAdd(ItemAdd);

@@ -35,12 +35,12 @@ Unit[] units = new Unit[0];
     updateLevel();
   }
   public override void OnWayPointConnect (){
-    foreach( Unit ui in UnitsController.instance.Units(this)){
-      Worker u = ui as Worker;
+    foreach( Unit unit in UnitsController.instance.Units(this)){
+      Worker worker = unit as Worker;
       // Only waiting workers are moved to the new connected point; busy ones keep going.
-      if(u && u.CurrentState == Worker.State.Wait){
-          ui.CurrentPosition = ConnectedPoint;
-          ui.Pos = ui.CurrentPosition.Pos;
+      if(worker && worker.CurrentState == Worker.State.Wait){
+          unit.CurrentPosition = ConnectedPoint;
+          unit.Pos = unit.CurrentPosition.Pos;
       }
     }
     WayPoint[] points = ConnectedPoint.ConnectedWayPoints;
@@ -96,17 +96,17 @@ Unit[] units = new Unit[0];
     if(!buildingPlace)base.OnDestroy ();
     else{
       BuildingComponent main = BuildingsController.instance.GetBuilding (typeof(Main));
-      foreach( Unit ui in UnitsController.instance.Units(this)){
-        Worker u = ui as Worker;
-        Worker.State state  = u.CurrentState;
+      foreach( Unit unit in UnitsController.instance.Units(this)){
+        Worker worker = unit as Worker;
+        Worker.State state  = worker.CurrentState;
         switch (state) {
           case Worker.State.Wait:
-            UnitsController.instance.DelUnit(ui);
+            UnitsController.instance.DelUnit(unit);
 
           break;
           case Worker.State.GoBack:
-            u.ownbuilding = null;
-            u._Wait ();
+            worker.ownbuilding = null;
+            worker._Wait ();
           break;
         }
       }
