@@ -205,9 +205,8 @@ public class BuildingComponent : MonoBehaviour
 
         if (_ob3D)
         {
-            int angle = _angle3D;
             Vector3 euler = _ob3D.localEulerAngles;
-            euler.y = angle;
+            euler.y = _angle3D;
             _ob3D.localEulerAngles = euler;
         }
     }
@@ -216,9 +215,7 @@ public class BuildingComponent : MonoBehaviour
     {
         get
         {
-            var uiPos = Vector2.zero;
-            uiPos = Bounds.center - ((Vector3) (new Vector2(0, Bounds.extents.y/2)));
-            return uiPos;
+            return Bounds.center - ((Vector3) (new Vector2(0, Bounds.extents.y/2)));
         }
     }
 
@@ -448,9 +445,8 @@ public class BuildingComponent : MonoBehaviour
             if (value == _angle3D)
                 return;
             _angle3D = (int) value;
-            int angle = _angle3D;
             Vector3 euler = _ob3D.localEulerAngles;
-            euler.y = angle;
+            euler.y = _angle3D;
             _ob3D.localEulerAngles = euler;
         }
     }
@@ -1328,9 +1324,8 @@ public class BuildingComponent : MonoBehaviour
     {
         transform.FindChild("!Message").localPosition = Vector2.zero + value;
 
-        int zorder = -10;
         Vector3 messagePos = transform.FindChild("!Message").localPosition;
-        messagePos.z = zorder;
+        messagePos.z = -10;
         transform.FindChild("!Message").localPosition = messagePos;
     }
 

@@ -489,13 +489,12 @@ public class BuildingsController : MonoBehaviour {
 	/// mode gives a half-second bounce, else one fifth of that; peak scale is 1.1 times the start.
 	/// </summary>
 	public virtual IEnumerator AnimBulk(BuildingComponent b,bool snd) {
-		bool boom=true;
 		if (DontBulk(b)) yield break;
 		var sc=.5f;
 		if (axiTools.Contains(animBulks, b)) yield break;
 		if (snd) bgMusic.inst.playforce("block_error",2);
 		animBulks=ArrayAdd(animBulks,b);
-		var timerScaler = slowAnim!=boom ? 5f : 2f;
+		var timerScaler = !slowAnim ? 5f : 2f;
 		float tmr=0;
 		var t=b.transform;
 		var scale = t.localScale;
@@ -522,12 +521,11 @@ public class BuildingsController : MonoBehaviour {
 		return result;
 	}
 	public virtual bool SlowBulk(BuildingComponent b) {
-		var boom = true;
 		slowAnim=false;
 		switch (b.building.Name.ToLower()) {
 		case "resalchemy" :case "rescoin" :case "rescrystal" :case "resfood" :case "resgold" :
 		case "restree" :case "reswater" :case "tree" :
-			slowAnim=boom;
+			slowAnim=true;
 			bgMusic.inst.play("click_resource_sound");
 			break;
 		case "berrybush" :case "watersource" :

@@ -62,7 +62,6 @@ public class DropResBuilding : BuildingComponent
 	/// </summary>
 	public virtual IEnumerator switchTheatreAnimation(bool show)
 	{ 
-		bool d = true;
 		Component[] skms = transform.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
 		Transform p = transform.FindChild("Level1/public");
 		float tmr = 0;
@@ -74,7 +73,7 @@ public class DropResBuilding : BuildingComponent
 			if(skms.Length > 0) {
 				foreach(SkinnedMeshRenderer skm in skms)
 					if(skm.material.HasProperty("_Cutoff"))
-						skm.material.SetFloat("_Cutoff", show != d ? 1 - tmr : 0 + tmr);
+						skm.material.SetFloat("_Cutoff", !show ? 1 - tmr : 0 + tmr);
 			}
 			
 			yield return null;

@@ -38,9 +38,8 @@ public class Pump : BuildingComponent
 			yield return null;
 		}		
 		// Once the level leaves 1, the plank is reset flat at zero degrees.
-		int b = 0;	
 		e = t.eulerAngles;
-		e.z = b;
+		e.z = 0;
 		t.eulerAngles = e;
 	}
 	public virtual IEnumerator WaterGone()

@@ -28,7 +28,7 @@ public class Sluice : BuildingComponent
         float tmr = 0;
         while (tmr < 1)
         {
-            tmr += Time.deltaTime; float a; var b = t.eulerAngles; b.z = a = Mathf.SmoothStep(60, 0, tmr); t.eulerAngles = b;
+            tmr += Time.deltaTime; var b = t.eulerAngles; b.z = Mathf.SmoothStep(60, 0, tmr); t.eulerAngles = b;
             yield return null;
         }
     }

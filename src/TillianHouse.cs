@@ -206,7 +206,7 @@ public class TillianHouse : BuildingComponent
             tmr+=Time.deltaTime * 6;
             t.localScale = Vector3.Lerp(scale1,scale2,tmr);
             Color c = sr.color;
-            float a = c.a = Mathf.Lerp(0,1,tmr);
+            c.a = Mathf.Lerp(0,1,tmr);
             sr.color = c;
             yield return null;
         }
