@@ -1467,8 +1467,8 @@ public class BuildingComponent : MonoBehaviour
     {
         StatusIconAnim = 1;
         float tmr = 0;
-        Vector3 s1 = StatusIcon.localScale/2;
-        Vector3 s2 = StatusIcon.localScale;
+        Vector3 startScale = StatusIcon.localScale/2;
+        Vector3 endScale = StatusIcon.localScale;
 
         CanvasGroup spr = (StatusIcon.GetComponent(typeof (CanvasGroup)) as CanvasGroup);
         Animator anim = StatusIcon.GetComponent(typeof(Animator)) as Animator;
@@ -1480,12 +1480,12 @@ public class BuildingComponent : MonoBehaviour
             // The icon grows past full size, peaking at about 2x by mid-way, then lerps down to
             // its normal scale over about 1/3 second while fading in. The animator is paused so it
             // does not override the scale.
-            StatusIcon.localScale = Vector3.Lerp(s1*(1 + Mathf.Sin(tmr*Mathf.PI)*2), s2, tmr);
+            StatusIcon.localScale = Vector3.Lerp(startScale*(1 + Mathf.Sin(tmr*Mathf.PI)*2), endScale, tmr);
             spr.alpha = (tmr);
             yield return null;
         }
 
-        StatusIcon.localScale = s2;
+        StatusIcon.localScale = endScale;
         anim.enabled = true;
         StatusIconAnim = 0;
     }

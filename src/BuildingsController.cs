@@ -276,20 +276,20 @@ public class BuildingsController : MonoBehaviour {
 	}
 	/// <summary>
 	/// Runs four times faster than the fade, about a quarter second; scale lerps toward half size
-	/// with a sine bump that peaks at twice half size, e.g. at tmr=0.5 the target is s2*3.
+	/// with a sine bump that peaks at twice half size, e.g. at tmr=0.5 the target is endScale*3.
 	/// </summary>
 	public virtual IEnumerator DelAnimBulk(BuildingComponent building) 
 	{
 		DelFX(building);
 		var t=building.transform;
 		float tmr=0;
-		var s1 = t.localScale;
-		var s2 = t.localScale/2;
+		var startScale = t.localScale;
+		var endScale = t.localScale/2;
 		var sprs = building.transform.GetComponentsInChildren(typeof(SpriteRenderer));
 		while (tmr<1) {
 			tmr+=Time.deltaTime*4;
 			// The transform check guards against the object being destroyed mid-animation.
-			if (t) t.localScale=Vector3.Lerp(s1,s2*(1+Mathf.Sin(tmr*Mathf.PI)*2),tmr);
+			if (t) t.localScale=Vector3.Lerp(startScale,endScale*(1+Mathf.Sin(tmr*Mathf.PI)*2),tmr);
 			foreach (SpriteRenderer spr in sprs)
 				if (spr) 
 				{

@@ -195,9 +195,9 @@ public class CraftingPanel : MonoBehaviour
 			// Hides the tooltip before the frame goes, so it does not show text for a destroyed
 			// element.
 			ShowInfo(null);
-			var array2 = new List<CraftingItem>(CraftingItems);
-			array2.Remove(craftingItemJustCreated);
-			CraftingItems = array2.ToArray();
+			var remaining = new List<CraftingItem>(CraftingItems);
+			remaining.Remove(craftingItemJustCreated);
+			CraftingItems = remaining.ToArray();
 			Destroy(t.gameObject);
 		}
 		else
@@ -314,26 +314,26 @@ public class CraftingItem
 	{
 		get
 		{
-			bool[] s = new bool[_items.Length];
-			int counter1 = 0;
-			foreach (string s1 in _items)
+			bool[] collected = new bool[_items.Length];
+			int slot = 0;
+			foreach (string item in _items)
 			{
-				s[counter1] = _t.FindChild("Container/ribbon/items/part" + (++counter1) + "/on").active;
+				collected[slot] = _t.FindChild("Container/ribbon/items/part" + (++slot) + "/on").active;
 			}
-			return s;
+			return collected;
 			
 		}
 		set
 		{
 			// The value must have at least Items.Length entries, or indexing throws.
-			bool[] s = value;
-			int counter1 = 0;
+			bool[] collected = value;
+			int slot = 0;
 			bool allTrue = true;
-			foreach (string s1 in _items)
+			foreach (string item in _items)
 			{
-				if (!(s[counter1])) allTrue = false;
-				_t.FindChild("Container/ribbon/items/part" + (counter1 + 1) + "/on").active = s[counter1];
-				counter1++;
+				if (!(collected[slot])) allTrue = false;
+				_t.FindChild("Container/ribbon/items/part" + (slot + 1) + "/on").active = collected[slot];
+				slot++;
 			}
 		}
 	}
@@ -387,16 +387,16 @@ public class CraftingItem
 	{
 		Sprite s = Resources.Load("Art/Inventory/ui/" + new ItemParam(_name).id, typeof(Sprite)) as Sprite;
 		(_t.FindChild("frame/fullItemImage").GetComponent(typeof(Image)) as Image).sprite = s;
-		int counter1 = 1;
-		Sprite s1;
+		int part = 1;
+		Sprite sprite;
 		Sprite s_dis;
 		foreach (string p in _items)
 		{
-			s1 = Resources.Load("Art/Inventory/ui/" + p, typeof(Sprite)) as Sprite;
+			sprite = Resources.Load("Art/Inventory/ui/" + p, typeof(Sprite)) as Sprite;
 			s_dis = Resources.Load("Art/Inventory/ui/" + p + "_dis", typeof(Sprite)) as Sprite;
-			(_t.FindChild("Container/ribbon/items/part" + counter1.ToString()).GetComponent(typeof(Image)) as Image).sprite = (s_dis == null) ? s1 : s_dis;
-			(_t.FindChild("Container/ribbon/items/part" + counter1.ToString() + "/on").GetComponent(typeof(Image)) as Image).sprite = s1;
-			counter1++;
+			(_t.FindChild("Container/ribbon/items/part" + part.ToString()).GetComponent(typeof(Image)) as Image).sprite = (s_dis == null) ? sprite : s_dis;
+			(_t.FindChild("Container/ribbon/items/part" + part.ToString() + "/on").GetComponent(typeof(Image)) as Image).sprite = sprite;
+			part++;
 		}
 	}
 	

@@ -50,12 +50,12 @@ public class Farm : BuildingComponent
             unit.ownbuilding = ownbuildings[0];
             // The worker list and its parallel list of previous owners are edited by index 0
             // together, so the first worker released always gets the first stored owner back.
-            UnityScript.Lang.Array array = (UnityScript.Lang.Array)units;
-            array.RemoveAt(0);
-            units = (Worker[])array.ToBuiltin(typeof(Worker));
-            UnityScript.Lang.Array array2 = (UnityScript.Lang.Array)ownbuildings;
-            array2.RemoveAt(0);
-            ownbuildings = (BuildingComponent[])array2.ToBuiltin(typeof(BuildingComponent));
+            UnityScript.Lang.Array unitList = (UnityScript.Lang.Array)units;
+            unitList.RemoveAt(0);
+            units = (Worker[])unitList.ToBuiltin(typeof(Worker));
+            UnityScript.Lang.Array ownerList = (UnityScript.Lang.Array)ownbuildings;
+            ownerList.RemoveAt(0);
+            ownbuildings = (BuildingComponent[])ownerList.ToBuiltin(typeof(BuildingComponent));
             unit._Wait();
             updateLevel();
             icons.Out(unit);

@@ -181,15 +181,15 @@ public class ResGen:BuildingComponent
     public virtual System.Collections.IEnumerator ResIn(Transform t)
     {
     	float tmr=0;
-    	Vector3 s1 = Vector3.one*0.4f;
-    	Vector3 s2 = Vector3.one*0.75f;
+    	Vector3 startScale = Vector3.one*0.4f;
+    	Vector3 endScale = Vector3.one*0.75f;
     	SpriteRenderer spr = (SpriteRenderer)t.GetComponent(typeof(SpriteRenderer));
     	while( tmr<1 )
     	{
     		// The animation lasts about a third of a second; the sine term gives a brief size
     		// overshoot midway.
     		tmr+=Time.deltaTime*3;
-    		t.localScale = Vector3.Lerp(s1*(1+Mathf.Sin(tmr*Mathf.PI)*2),s2,tmr);
+    		t.localScale = Vector3.Lerp(startScale*(1+Mathf.Sin(tmr*Mathf.PI)*2),endScale,tmr);
     		Color pp = spr.color; pp.a = tmr; spr.color = pp;
     		yield return null;
     	}
@@ -197,13 +197,13 @@ public class ResGen:BuildingComponent
     public virtual System.Collections.IEnumerator ResOut(Transform t)
     {
     	float tmr=0;
-    	Vector3 s1 = Vector3.one*0.75f;
-    	Vector3 s2 = Vector3.one*0.4f;
+    	Vector3 startScale = Vector3.one*0.75f;
+    	Vector3 endScale = Vector3.one*0.4f;
     	SpriteRenderer spr = (SpriteRenderer)t.GetComponent(typeof(SpriteRenderer));
     	while( tmr<1 )
     	{
     		tmr+=Time.deltaTime*3;
-    		t.localScale = Vector3.Lerp(s1,s2*(1+Mathf.Sin(tmr*Mathf.PI)*2),tmr);
+    		t.localScale = Vector3.Lerp(startScale,endScale*(1+Mathf.Sin(tmr*Mathf.PI)*2),tmr);
     		Color pp = spr.color; pp.a = 1-tmr; spr.color = pp;
     		yield return null;
     	}
