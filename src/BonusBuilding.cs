@@ -111,7 +111,7 @@ public class BonusBuilding : BuildingComponent
 			if(!GameController.instance.gamePaused) tmr += Time.deltaTime;
 			// Stops quietly if the Image has been destroyed, such as on demolition, while the
 			// bonus is running.
-			if(!(bool)sliderImage) yield break;
+			if(!sliderImage) yield break;
 			sliderImage.fillAmount = 1 - tmr / _bonus.bonusTime;
 			// Switching the state away from active is what ends the loop on the next frame.
 			if(sliderImage.fillAmount <= 0) {

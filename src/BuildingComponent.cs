@@ -1140,8 +1140,8 @@ public class BuildingComponent : MonoBehaviour
                 Worker worker = workers[x].WaitingFor as Worker;
                 Soldier soldier = workers[x].WaitingFor as Soldier;
                 // b counts the other units that are still on their way.
-                if ((bool) (worker) && worker.CurrentState == Worker.State.Run) b++;
-                if ((bool) (soldier) && soldier.CurrentState == Soldier.State.Run) b++;
+                if (worker && worker.CurrentState == Worker.State.Run) b++;
+                if (soldier && soldier.CurrentState == Soldier.State.Run) b++;
             }
 
         if (!Fire)

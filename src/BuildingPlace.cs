@@ -45,7 +45,7 @@ public class BuildingPlace : BuildingComponent
 			SetupBuilding(bc, b);
 
 			if(typeof (EditorController) != null)
-				if((bool)EditorController.instance && EditorController.instance.Active)
+				if(EditorController.instance && EditorController.instance.Active)
 					EditorController.instance.AddDragBuilding(bc);
 
 			buildingsComponent = Append(buildingsComponent, bc);
@@ -318,7 +318,7 @@ public class BuildingPlace : BuildingComponent
 		// Skips cleanup while the application quits, when other objects may already be destroyed.
 		if(quiting) return;
 		foreach(BuildingComponent bc in buildingsComponent)
-			if((bool)bc) BuildingsController.instance.Del(bc, false);
+			if(bc) BuildingsController.instance.Del(bc, false);
 	}
 
 	public virtual int Prebuild { 

@@ -268,7 +268,7 @@ public class Farm : BuildingComponent
     public override string GetInfoDesc()
     {
         string result;
-        if ((bool)overUIbtn)
+        if (overUIbtn)
         {
             switch (overUIbtn.name)
             {

@@ -24,7 +24,7 @@ public class Hospital : BuildingComponent
             Doctor unit = placeUnits[i] as Doctor;
             // Only waiting doctors are moved to the connected waypoint; busy ones stay where they
             // are.
-            if ((bool)unit && unit.CurrentState == Doctor.State.Wait)
+            if (unit && unit.CurrentState == Doctor.State.Wait)
             {
                 placeUnits[i].CurrentPosition = ConnectedPoint;
                 placeUnits[i].Pos = placeUnits[i].CurrentPosition.Pos;
@@ -50,12 +50,12 @@ public class Hospital : BuildingComponent
     }
     public override void UnitIn(Unit u)
     {
-        if ((bool)icons)
+        if (icons)
             icons.In(u);
     }
     public override void UnitOut(Unit u)
     {
-        if ((bool)icons)
+        if (icons)
             icons.Out(u);
     }
     public override string GetInfoDesc()

@@ -53,7 +53,7 @@ public class House : BuildingComponent
                 pt = WayPointsController.instance.GetByIndex(_avaliablePoints[_resDropPoint]);
                 if (pt != null)
                     bc = BuildingsController.instance.GetConnected(pt);
-                if ((bool)bc)
+                if (bc)
                 {
                     time = 0;
                     return;
@@ -67,7 +67,7 @@ public class House : BuildingComponent
                 if (pt != null && WayPointsController.instance.Connected(pt, ConnectedPoint))
                 {
                     bc = BuildingsController.instance.GetConnected(pt);
-                    if ((bool)bc)
+                    if (bc)
                     {
                         time = 0;
                         return;

@@ -57,7 +57,7 @@ public class Laboratory : BuildingComponent
                 pt = WayPointsController.instance.GetByIndex(_avaliablePoints[_resDropPoint]);
                 if (pt != null)
                     bc = BuildingsController.instance.GetConnected(pt);
-                if ((bool)bc)
+                if (bc)
                 {
                     time = 0;
                     return;
@@ -71,7 +71,7 @@ public class Laboratory : BuildingComponent
                 if (pt != null && WayPointsController.instance.Connected(pt, ConnectedPoint))
                 {
                     bc = BuildingsController.instance.GetConnected(pt);
-                    if ((bool)bc)
+                    if (bc)
                     {
                         time = 0;
                         return;

@@ -68,7 +68,7 @@ Unit[] units = new Unit[0];
     }
     else if(Level == 0){
       // At Level 0 the icons are removed and no production hooks are set.
-      if((bool)icons) Destroy(icons);
+      if(icons) Destroy(icons);
       return;
     }
     icons  = (IconsController)GetComponent(typeof(IconsController));
@@ -76,16 +76,16 @@ Unit[] units = new Unit[0];
     icons.Setup(units, new Vector2( -22,  38+ 23));
   }
   public override void UnitIn (Unit u){
-    if((bool)icons) icons.In (u);
+    if(icons) icons.In (u);
     if(!GameController.instance.gameEnd)bgMusic.inst.play("door_close");
   }
   public virtual bool AllHome (){
-    return (bool)icons && icons.AllHome();
+    return icons && icons.AllHome();
 
   }
   public override void UnitOut (Unit u){
 
-    if((bool)icons) icons.Out(u);
+    if(icons) icons.Out(u);
     bgMusic.inst.play("door_open");
     bgMusic.inst.playforce("running",2);
   }
