@@ -61,7 +61,7 @@ public class Hospital : BuildingComponent
     public override string GetInfoDesc()
     {
         // At the top level the description key becomes the building name plus "_level3".
-        return ((LevelMax > 0) && (Level == LevelMax) ? Boo.Lang.Runtime.RuntimeServices.op_Addition(building.Name, "_level3") : base.GetInfoDesc());
+        return ((LevelMax > 0) && (Level == LevelMax) ? building.Name + "_level3" : base.GetInfoDesc());
     }
     public override string GetInfoDescValue(string val)
     {

@@ -109,7 +109,7 @@ public class Laboratory : BuildingComponent
     }
     public override string GetInfoDesc()
     {
-        return ((LevelMax > 0) && (Level == LevelMax) ? Boo.Lang.Runtime.RuntimeServices.op_Addition(building.Name, "_level3") : base.GetInfoDesc());
+        return ((LevelMax > 0) && (Level == LevelMax) ? building.Name + "_level3" : base.GetInfoDesc());
     }
     public override string GetInfoDescValue(string val)
     {
