@@ -98,16 +98,16 @@ public class BuildingsController : MonoBehaviour {
 			var n = l;
 			// The building name is the text after the last slash, so "Buildings/Farm/farm" matches
 			// the name "farm"; entries without a slash are skipped.
-			var i1 = n.LastIndexOf("/");
-			if (i1==-1) continue;
-			n = n.Substring(i1+1);
+			var slash = n.LastIndexOf("/");
+			if (slash==-1) continue;
+			n = n.Substring(slash+1);
 			// Only links starting "Buildings/" (index 0) or "*Buildings/" (index 1) can load; the
 			// "*" marks a config link from AddConfigLink and is stripped from the stored entry
 			// here, so "*Buildings/hut" becomes "Buildings/hut".
-			var i2 = l.IndexOf("Buildings/");
+			var prefixAt = l.IndexOf("Buildings/");
 			if (name==n)
-			if (i2==0 || i2==1) {
-				if (i2==1) l=links[j]=l.Substring(1);
+			if (prefixAt==0 || prefixAt==1) {
+				if (prefixAt==1) l=links[j]=l.Substring(1);
 				try {
 					var ob = (GameObject)Resources.Load(l,typeof(GameObject));
 					if (ob) result = (BuildingComponent)((GameObject)Instantiate(ob)).GetComponent(typeof(BuildingComponent));

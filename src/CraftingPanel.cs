@@ -186,12 +186,12 @@ public class CraftingPanel : MonoBehaviour
 		{
 			// The crafted item appears at the frame's on-screen spot: world position goes to
 			// screen pixels with the main camera, then back to world space with the UI camera.
-			Transform t2 = (Instantiate(Res.instance.prefabItemDropped) as GameObject).transform;		//FIRST CRAFTED
+			Transform dropped = (Instantiate(Res.instance.prefabItemDropped) as GameObject).transform;		//FIRST CRAFTED
 			Vector3 newPos = t.position;
 			newPos = Camera.mainCamera.WorldToScreenPoint(newPos);
 			newPos = iUI.instance.camUI.camera.ScreenToWorldPoint(newPos);
-			t2.position = newPos;
-			(t2.GetComponent(typeof(ItemDropped)) as ItemDropped).SetItem(craftingItemJustCreated.Name);
+			dropped.position = newPos;
+			(dropped.GetComponent(typeof(ItemDropped)) as ItemDropped).SetItem(craftingItemJustCreated.Name);
 			// Hides the tooltip before the frame goes, so it does not show text for a destroyed
 			// element.
 			ShowInfo(null);

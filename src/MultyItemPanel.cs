@@ -48,10 +48,10 @@ public class MultyItemPanel : MonoBehaviour {
 	public virtual void Craft(Transform t){
 		MultyItem m=Get(t);
 		if(m!=null && m.CollectedAll){
-			Transform t2=((GameObject)Instantiate(Res.instance.prefabItemDropped)).transform;
+			Transform dropped=((GameObject)Instantiate(Res.instance.prefabItemDropped)).transform;
 			Vector3 p=Camera.mainCamera.WorldToScreenPoint(t.position);
-			t2.position=iUI.instance.camUI.camera.ScreenToWorldPoint(p);
-			((ItemDropped)t2.GetComponent(typeof(ItemDropped))).SetItem(m.Name);
+			dropped.position=iUI.instance.camUI.camera.ScreenToWorldPoint(p);
+			((ItemDropped)dropped.GetComponent(typeof(ItemDropped))).SetItem(m.Name);
 			ShowInfo(null);
 			List<MultyItem> l=new List<MultyItem>(_multyItems);
 			l.Remove(m);

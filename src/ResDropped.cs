@@ -41,14 +41,14 @@ public class ResDropped : MonoBehaviour {
 		if(delay>0) yield return new WaitForSeconds(delay);
 		// Launch angle is picked between 120 and 240 degrees, fed to Sin for x and Cos for y, so
 		// drops always land below the origin.
-		float c = (120+ Random.value*120)*Mathf.PI/180;
+		float angle = (120+ Random.value*120)*Mathf.PI/180;
 		float len = 25 + Random.value*10;
 		float dtm = 0;
 		float vertical = 0;
 		if(GameController.instance.LevelName=="mslevel7"&&resType==0) StartCoroutine_Auto(Tutorial.instance.L07_6(MouseOver));
 		while(dtm<1 && !mouseover){
 			dtm+=Time.deltaTime;
-			t.localPosition = new Vector3( Mathf.Lerp(0,Mathf.Sin(c)*len,dtm), Mathf.Lerp(0,Mathf.Cos(c)*len,dtm), t.localPosition.z);
+			t.localPosition = new Vector3( Mathf.Lerp(0,Mathf.Sin(angle)*len,dtm), Mathf.Lerp(0,Mathf.Cos(angle)*len,dtm), t.localPosition.z);
 			// Three bounces, from |sin(3*pi*t)|, shrinking from 30 to 0 height over the one-second
 			// arc.
 			vertical = Mathf.Abs(Mathf.Sin(dtm*3*Mathf.PI))*Mathf.Lerp(30,0,dtm);
