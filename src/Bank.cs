@@ -237,8 +237,7 @@ public class Bank : BuildingComponent
 	public override string GetInfoDescValue (string val)
 	{
 		if (val == "%gen") {
-			iUI ui = iUI.instance;
-			return ui.ResourcesToString (Res);
+			return iUI.instance.ResourcesToString (Res);
 		}
 		return base.GetInfoDescValue (val);
 	}

@@ -82,8 +82,7 @@ public class Berrybush : BuildingComponent
 	public override string GetInfoDescValue (string val)
 	{
 		if (val == "%give") {
-			iUI ui = iUI.instance;
-			return ui.ResourcesToString (new int[] { 0, 50, 0, 0, 0, 0 });
+			return iUI.instance.ResourcesToString (new int[] { 0, 50, 0, 0, 0, 0 });
 		}
 		return base.GetInfoDescValue (val);
 	}
