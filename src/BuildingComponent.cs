@@ -328,24 +328,24 @@ public class BuildingComponent : MonoBehaviour
             var place = this as BuildingPlace;
             if (place)
             {
-                BuildingComponent[] bb = place.buildingsComponent;
+                BuildingComponent[] held = place.buildingsComponent;
                 for (int x = 0,
-                         count = bb.Length; x < count; x++)
+                         count = held.Length; x < count; x++)
                 {
                     // buildingPlace is cleared before each setter call so the child's own Pos
                     // setter does not push back into this place and recurse.
-                    bb[x].buildingPlace = null;
-                    bb[x].Angle = (Angle);
+                    held[x].buildingPlace = null;
+                    held[x].Angle = (Angle);
                 }
 
 
                 for (int x = 0,
-                         count = bb.Length; x < count; x++)
+                         count = held.Length; x < count; x++)
                 {
-                    bb[x].Distance = (Distance);
-                    bb[x].Invert = (Invert);
-                    bb[x].Pos = (Pos);
-                    bb[x].buildingPlace = place;
+                    held[x].Distance = (Distance);
+                    held[x].Invert = (Invert);
+                    held[x].Pos = (Pos);
+                    held[x].buildingPlace = place;
                 }
             }
 
@@ -361,16 +361,16 @@ public class BuildingComponent : MonoBehaviour
                 buildingPlace.Invert = (Invert);
                 buildingPlace.buildingsComponent = old;
 
-                BuildingComponent[] aa = buildingPlace.buildingsComponent;
+                BuildingComponent[] siblings = buildingPlace.buildingsComponent;
                 for (int x = 0,
-                         count = aa.Length; x < count; x++)
-                    if (aa[x] && aa[x] != this)
+                         count = siblings.Length; x < count; x++)
+                    if (siblings[x] && siblings[x] != this)
                     {
-                        aa[x].buildingPlace = null;
-                        aa[x].Angle = (Angle);
-                        aa[x].Distance = (Distance);
-                        aa[x].Invert = (Invert);
-                        aa[x].buildingPlace = buildingPlace;
+                        siblings[x].buildingPlace = null;
+                        siblings[x].Angle = (Angle);
+                        siblings[x].Distance = (Distance);
+                        siblings[x].Invert = (Invert);
+                        siblings[x].buildingPlace = buildingPlace;
                     }
             }
 
