@@ -428,10 +428,10 @@ public class BuildingsController : MonoBehaviour {
 		var links = (TextAsset)Resources.Load("links",typeof(TextAsset));
 		// Splitting on single \r and \n leaves empty strings between CRLF pairs; those are dropped
 		// below.
-		var n = Regex.Split(links.text,"\n|\r|\r\n");
+		var lines = Regex.Split(links.text,"\n|\r|\r\n");
 		prefabLinks = new string[0];
 		
-		foreach (string l in n) if (l!=string.Empty)
+		foreach (string l in lines) if (l!=string.Empty)
 			prefabLinks=ArrayAdd(prefabLinks,l);
 		var di = new DirectoryInfo(Application.streamingAssetsPath+"/Configs/");
 		var ls = di.GetFiles();
@@ -440,10 +440,10 @@ public class BuildingsController : MonoBehaviour {
 			// XML configs not already named by a link are added as "*" links; tempBuilding is
 			// always excluded.
 			if (f.Extension == ".xml") {
-				bool t = false;
+				bool linked = false;
 				foreach (string o in prefabLinks) 
-					if (o.EndsWith("/"+gn)) t = true;
-				if (!t && gn!="tempBuilding" ) 
+					if (o.EndsWith("/"+gn)) linked = true;
+				if (!linked && gn!="tempBuilding" ) 
 					AddConfigLink(f);
 			}
 		}

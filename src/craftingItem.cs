@@ -40,7 +40,7 @@ public class craftingItem : MonoBehaviour {
 
 		// The arrow is expected to be the first child of go. The ribbon is go's parent, and the
 		// container is the ribbon's parent.
-		var arraow = go.transform.GetChild(0);
+		var arrow = go.transform.GetChild(0);
 
 		panelOpening = true;
 
@@ -82,11 +82,11 @@ public class craftingItem : MonoBehaviour {
 
 				container.sizeDelta = size;
 
-				var eul = arraow.localRotation.eulerAngles;
+				var eul = arrow.localRotation.eulerAngles;
 
 				eul.z = Mathf.Lerp(270, 90, tmr);
 
-				arraow.localRotation = Quaternion.Euler(eul);
+				arrow.localRotation = Quaternion.Euler(eul);
 
 				yield return null;
 
@@ -122,11 +122,11 @@ public class craftingItem : MonoBehaviour {
 
 				container.sizeDelta = size;
 
-				var eul = arraow.localRotation.eulerAngles;
+				var eul = arrow.localRotation.eulerAngles;
 
 				eul.z = Mathf.Lerp(90, 270, tmr);
 
-				arraow.localRotation = Quaternion.Euler(eul);
+				arrow.localRotation = Quaternion.Euler(eul);
 
 				yield return null;
 
