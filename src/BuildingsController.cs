@@ -98,16 +98,16 @@ public class BuildingsController : MonoBehaviour {
 			var n = l;
 			// The building name is the text after the last slash, so "Buildings/Farm/farm" matches
 			// the name "farm"; entries without a slash are skipped.
-			var i1 = n.LastIndexOf("/");
-			if (i1==-1) continue;
-			n = n.Substring(i1+1);
+			var slash = n.LastIndexOf("/");
+			if (slash==-1) continue;
+			n = n.Substring(slash+1);
 			// Only links starting "Buildings/" (index 0) or "*Buildings/" (index 1) can load; the
 			// "*" marks a config link from AddConfigLink and is stripped from the stored entry
 			// here, so "*Buildings/hut" becomes "Buildings/hut".
-			var i2 = l.IndexOf("Buildings/");
+			var prefixAt = l.IndexOf("Buildings/");
 			if (name==n)
-			if (i2==0 || i2==1) {
-				if (i2==1) l=links[j]=l.Substring(1);
+			if (prefixAt==0 || prefixAt==1) {
+				if (prefixAt==1) l=links[j]=l.Substring(1);
 				try {
 					var ob = (GameObject)Resources.Load(l,typeof(GameObject));
 					if (ob) result = (BuildingComponent)((GameObject)Instantiate(ob)).GetComponent(typeof(BuildingComponent));
@@ -276,20 +276,20 @@ public class BuildingsController : MonoBehaviour {
 	}
 	/// <summary>
 	/// Runs four times faster than the fade, about a quarter second; scale lerps toward half size
-	/// with a sine bump that peaks at twice half size, e.g. at tmr=0.5 the target is s2*3.
+	/// with a sine bump that peaks at twice half size, e.g. at tmr=0.5 the target is endScale*3.
 	/// </summary>
 	public virtual IEnumerator DelAnimBulk(BuildingComponent building) 
 	{
 		DelFX(building);
 		var t=building.transform;
 		float tmr=0;
-		var s1 = t.localScale;
-		var s2 = t.localScale/2;
+		var startScale = t.localScale;
+		var endScale = t.localScale/2;
 		var sprs = building.transform.GetComponentsInChildren(typeof(SpriteRenderer));
 		while (tmr<1) {
 			tmr+=Time.deltaTime*4;
 			// The transform check guards against the object being destroyed mid-animation.
-			if (t) t.localScale=Vector3.Lerp(s1,s2*(1+Mathf.Sin(tmr*Mathf.PI)*2),tmr);
+			if (t) t.localScale=Vector3.Lerp(startScale,endScale*(1+Mathf.Sin(tmr*Mathf.PI)*2),tmr);
 			foreach (SpriteRenderer spr in sprs)
 				if (spr) 
 				{
@@ -428,10 +428,10 @@ public class BuildingsController : MonoBehaviour {
 		var links = (TextAsset)Resources.Load("links",typeof(TextAsset));
 		// Splitting on single \r and \n leaves empty strings between CRLF pairs; those are dropped
 		// below.
-		var n = Regex.Split(links.text,"\n|\r|\r\n");
+		var lines = Regex.Split(links.text,"\n|\r|\r\n");
 		prefabLinks = new string[0];
 		
-		foreach (string l in n) if (l!=string.Empty)
+		foreach (string l in lines) if (l!=string.Empty)
 			prefabLinks=ArrayAdd(prefabLinks,l);
 		var di = new DirectoryInfo(Application.streamingAssetsPath+"/Configs/");
 		var ls = di.GetFiles();
@@ -440,10 +440,10 @@ public class BuildingsController : MonoBehaviour {
 			// XML configs not already named by a link are added as "*" links; tempBuilding is
 			// always excluded.
 			if (f.Extension == ".xml") {
-				bool t = false;
+				bool linked = false;
 				foreach (string o in prefabLinks) 
-					if (o.EndsWith("/"+gn)) t = true;
-				if (!t && gn!="tempBuilding" ) 
+					if (o.EndsWith("/"+gn)) linked = true;
+				if (!linked && gn!="tempBuilding" ) 
 					AddConfigLink(f);
 			}
 		}
@@ -457,17 +457,17 @@ public class BuildingsController : MonoBehaviour {
 	}
 	public virtual void AddConfigLink(FileInfo file)
 	{
-		var xmlNodeList = new XmlDocument();
-		xmlNodeList.XmlResolver = null;
+		var xml = new XmlDocument();
+		xml.XmlResolver = null;
 		try {
-			xmlNodeList.Load(file.FullName);
+			xml.Load(file.FullName);
 		} catch (XmlException e) {
 			Debug.LogWarning(e);
 			return;
 		}
 		// Throws if the file lacks config/building or the building has no name attribute; only
 		// XmlException is caught above.
-		var config = xmlNodeList.SelectSingleNode("config");
+		var config = xml.SelectSingleNode("config");
 		string category = "Buildings/";
 		var node = config.SelectSingleNode("building").Attributes.GetNamedItem("category");
 		if (node!=null) category = node.Value;
@@ -489,13 +489,12 @@ public class BuildingsController : MonoBehaviour {
 	/// mode gives a half-second bounce, else one fifth of that; peak scale is 1.1 times the start.
 	/// </summary>
 	public virtual IEnumerator AnimBulk(BuildingComponent b,bool snd) {
-		bool boom=true;
 		if (DontBulk(b)) yield break;
 		var sc=.5f;
 		if (axiTools.Contains(animBulks, b)) yield break;
 		if (snd) bgMusic.inst.playforce("block_error",2);
 		animBulks=ArrayAdd(animBulks,b);
-		var timerScaler = slowAnim!=boom ? 5f : 2f;
+		var timerScaler = !slowAnim ? 5f : 2f;
 		float tmr=0;
 		var t=b.transform;
 		var scale = t.localScale;
@@ -522,12 +521,11 @@ public class BuildingsController : MonoBehaviour {
 		return result;
 	}
 	public virtual bool SlowBulk(BuildingComponent b) {
-		var boom = true;
 		slowAnim=false;
 		switch (b.building.Name.ToLower()) {
 		case "resalchemy" :case "rescoin" :case "rescrystal" :case "resfood" :case "resgold" :
 		case "restree" :case "reswater" :case "tree" :
-			slowAnim=boom;
+			slowAnim=true;
 			bgMusic.inst.play("click_resource_sound");
 			break;
 		case "berrybush" :case "watersource" :
@@ -634,7 +632,7 @@ public class BuildingsController : MonoBehaviour {
 			foreach (SpriteRenderer h in hl) 
 				if (h) {
 					var c = h.color;
-					c.a=Mathf.Abs(Mathf.Sin((float)(tmr*Mathf.PI*3)))*0.5f;
+					c.a=Mathf.Abs(Mathf.Sin(tmr*Mathf.PI*3))*0.5f;
 					h.color=c;
 				}
 			yield return null;

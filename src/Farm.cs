@@ -50,12 +50,12 @@ public class Farm : BuildingComponent
             unit.ownbuilding = ownbuildings[0];
             // The worker list and its parallel list of previous owners are edited by index 0
             // together, so the first worker released always gets the first stored owner back.
-            UnityScript.Lang.Array array = (UnityScript.Lang.Array)(System.Array)units;
-            array.RemoveAt(0);
-            units = (Worker[])array.ToBuiltin(typeof(Worker));
-            UnityScript.Lang.Array array2 = (UnityScript.Lang.Array)(System.Array)ownbuildings;
-            array2.RemoveAt(0);
-            ownbuildings = (BuildingComponent[])array2.ToBuiltin(typeof(BuildingComponent));
+            UnityScript.Lang.Array unitList = (UnityScript.Lang.Array)units;
+            unitList.RemoveAt(0);
+            units = (Worker[])unitList.ToBuiltin(typeof(Worker));
+            UnityScript.Lang.Array ownerList = (UnityScript.Lang.Array)ownbuildings;
+            ownerList.RemoveAt(0);
+            ownbuildings = (BuildingComponent[])ownerList.ToBuiltin(typeof(BuildingComponent));
             unit._Wait();
             updateLevel();
             icons.Out(unit);
@@ -73,19 +73,18 @@ public class Farm : BuildingComponent
     {
         get
         {
-            bool super = base.isAccessible;
+            bool result = base.isAccessible;
             // Even if the base rule denies access, the farm stays reachable while it holds fewer
             // than three workers.
-            if (!super && units.Length < 3)
-                super = true;
-            return (super);
+            if (!result && units.Length < 3)
+                result = true;
+            return (result);
         }
     }
     public override bool UnitStartWork(Unit unit)
     {
-        bool super = base.UnitStartWork(unit);
-        string _switch0 = cmd;
-        switch (_switch0)
+        bool result = base.UnitStartWork(unit);
+        switch (cmd)
         {
             case "btn_up":
                 {
@@ -96,43 +95,42 @@ public class Farm : BuildingComponent
                     firstTimeClick = false;
                     // The worker's previous owner is stored before ownership moves here; the
                     // release path relies on this pairing.
-                    ownbuildings = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), ((System.Array)ownbuildings), ((System.Array)new BuildingComponent[] { unit.ownbuilding }));
+                    ownbuildings = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), ownbuildings, new BuildingComponent[] { unit.ownbuilding });
                     unit.ownbuilding = this;
-                    ((Worker)(unit as Worker)).CurrentState = Worker.State.Inside;
+                    (unit as Worker).CurrentState = Worker.State.Inside;
                     WaitingFor = null;
-                    units = (Worker[])RuntimeServices.AddArrays(typeof(Worker), ((System.Array)units), ((System.Array)new Worker[] { ((Worker)(unit as Worker)) }));
+                    units = (Worker[])RuntimeServices.AddArrays(typeof(Worker), units, new Worker[] { (unit as Worker) });
                     // Returning false here keeps the worker inside instead of letting the base
                     // work cycle continue.
-                    super = false;
+                    result = false;
                     updateLevel();
                     GameController.instance.UpdateGameState(GameState.unitfinished, new MonoBehaviour[] { unit, this });
                     icons = (IconsController)GetComponent(typeof(IconsController));
                     if (!icons)
                         icons = (IconsController)gameObject.AddComponent(typeof(IconsController));
-                    icons.Setup((Unit[])(object)units, new Vector2(0, 100));
+                    icons.Setup(units, new Vector2(0, 100));
                     icons.In(unit);
                     break;
                 }
         }
-        return (super);
+        return (result);
     }
     public override int[] Cost
     {
         get
         {
-            int[] super = base.Cost;
+            int[] result = base.Cost;
             // Adding workers below the three-worker cap costs nothing: all six resource amounts
             // are zero.
             if (units.Length < 3)
-                super = new int[6];
-            return (super);
+                result = new int[6];
+            return (result);
         }
     }
     public override void UpdateButtonState(GameObject button)
     {
         bool state = true;
-        string _switch1 = button.name;
-        switch (_switch1)
+        switch (button.name)
         {
             case "btn_up":
                 {
@@ -211,7 +209,7 @@ public class Farm : BuildingComponent
                 pt = WayPointsController.instance.GetByIndex(_avaliablePoints[_resDropPoint]);
                 if (pt != null)
                     bc = BuildingsController.instance.GetConnected(pt);
-                if ((UnityEngine.Object)bc != (UnityEngine.Object)null)
+                if (bc != null)
                 {
                     time = 0;
                     return;
@@ -225,7 +223,7 @@ public class Farm : BuildingComponent
                 if (pt != null && WayPointsController.instance.Connected(pt, ConnectedPoint))
                 {
                     bc = BuildingsController.instance.GetConnected(pt);
-                    if ((UnityEngine.Object)bc != (UnityEngine.Object)null)
+                    if (bc != null)
                     {
                         time = 0;
                         return;
@@ -269,46 +267,44 @@ public class Farm : BuildingComponent
     }
     public override string GetInfoDesc()
     {
-        string super;
-        if ((bool)overUIbtn)
+        string result;
+        if (overUIbtn)
         {
-            string _switch2 = overUIbtn.name;
-            switch (_switch2)
+            switch (overUIbtn.name)
             {
                 case "btn_add":
                     {
-                        super = "NeedUnit";
-                        return (super);
+                        result = "NeedUnit";
+                        return (result);
                     }
                 case "btn_del":
                     {
-                        super = "FreeUnit";
-                        return (super);
+                        result = "FreeUnit";
+                        return (result);
                     }
                 case "btn_up":
                     {
-                        super = base.GetInfoDesc();
-                        return (super);
+                        result = base.GetInfoDesc();
+                        return (result);
                     }
             }
         }
         // An empty farm shows no description.
-        super = units.Length != 0 ? base.GetInfoDesc() : String.Empty;
-        return (super);
+        result = units.Length != 0 ? base.GetInfoDesc() : String.Empty;
+        return (result);
     }
     public override string GetInfoDescValue(string val)
     {
-        string super;
-        string _match2 = val;
-        if (_match2 == "%gen")
+        string result;
+        if (val == "%gen")
         {
-            super = iUI.instance.ResourcesToString(Res);
+            result = iUI.instance.ResourcesToString(Res);
         }
         else
         {
-            super = base.GetInfoDescValue(val);
+            result = base.GetInfoDescValue(val);
         }
-        return (super);
+        return (result);
     }
     public virtual void updateProgress(Slider slider)
     {
@@ -322,7 +318,7 @@ public class Farm : BuildingComponent
             yield return null;
             // The loop stops once the slider is hidden or another building is selected, so stale
             // coroutines end.
-            if (!slider.active || (UnityEngine.Object)GameController.instance.activeBuilding != (UnityEngine.Object)this)
+            if (!slider.active || GameController.instance.activeBuilding != this)
             {
                 break;
             }
@@ -351,8 +347,7 @@ public class Farm : BuildingComponent
     public override bool SetAttribute(string k, string v)
     {
         bool res = true;
-        string _switch4 = k;
-        switch (_switch4)
+        switch (k)
         {
             case "ResDropPoint":
                 {

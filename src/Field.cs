@@ -39,7 +39,7 @@ public class Field : BuildingComponent
         while (_animwork)
         {
             if (!GameController.instance.gamePaused)
-                animator.speed = (float)(!BonusController.instance.IsActiveBonus(BonusType.speedup_x4) ? 1 : 4);
+                animator.speed = (!BonusController.instance.IsActiveBonus(BonusType.speedup_x4) ? 1 : 4);
             yield return null;
         }
     }
@@ -92,18 +92,17 @@ public class Field : BuildingComponent
     }
     public override string GetInfoDescValue(string val)
     {
-        string super;
-        string _match10 = val;
-        if (_match10 == "%give")
+        string result;
+        if (val == "%give")
         {
             // The field's stated yield is a fixed 60 food, regardless of level.
-            super = iUI.instance.ResourcesToString(new int[] { 0, 60, 0, 0, 0, 0 });
+            result = iUI.instance.ResourcesToString(new int[] { 0, 60, 0, 0, 0, 0 });
         }
         else
         {
-            super = base.GetInfoDescValue(val);
+            result = base.GetInfoDescValue(val);
         }
-        return (super);
+        return (result);
     }
     public virtual void updateProgress(Slider slider)
     {
@@ -115,7 +114,7 @@ public class Field : BuildingComponent
         {
             slider.value = time / maxTime;
             yield return null;
-            if (!slider.active || (UnityEngine.Object)GameController.instance.activeBuilding != (UnityEngine.Object)this)
+            if (!slider.active || GameController.instance.activeBuilding != this)
             {
                 break;
             }

@@ -24,7 +24,7 @@ public class Hospital : BuildingComponent
             Doctor unit = placeUnits[i] as Doctor;
             // Only waiting doctors are moved to the connected waypoint; busy ones stay where they
             // are.
-            if ((bool)unit && unit.CurrentState == Doctor.State.Wait)
+            if (unit && unit.CurrentState == Doctor.State.Wait)
             {
                 placeUnits[i].CurrentPosition = ConnectedPoint;
                 placeUnits[i].Pos = placeUnits[i].CurrentPosition.Pos;
@@ -42,7 +42,7 @@ public class Hospital : BuildingComponent
         for (int i = 0, count = placeUnits.Length; i < count; i++)
         {
             Unit u = placeUnits[i];
-            units = (Unit[])RuntimeServices.AddArrays(typeof(Unit), ((Array)(object)units), ((Array)(object)new Unit[] { u }));
+            units = (Unit[])RuntimeServices.AddArrays(typeof(Unit), units, new Unit[] { u });
         }
         icons.Setup(units, new UnityEngine.Vector2(15, 150));
         // The count is read after SetUnits, so it matches the new level.
@@ -50,31 +50,30 @@ public class Hospital : BuildingComponent
     }
     public override void UnitIn(Unit u)
     {
-        if ((bool)icons)
+        if (icons)
             icons.In(u);
     }
     public override void UnitOut(Unit u)
     {
-        if ((bool)icons)
+        if (icons)
             icons.Out(u);
     }
     public override string GetInfoDesc()
     {
         // At the top level the description key becomes the building name plus "_level3".
-        return ((LevelMax > 0) && (Level == LevelMax) ? Boo.Lang.Runtime.RuntimeServices.op_Addition(building.Name, "_level3") : base.GetInfoDesc());
+        return ((LevelMax > 0) && (Level == LevelMax) ? building.Name + "_level3" : base.GetInfoDesc());
     }
     public override string GetInfoDescValue(string val)
     {
-        string super;
-        string _match4 = val;
-        if (_match4 == "%doctors")
+        string result;
+        if (val == "%doctors")
         {
-            super = doctors.ToString();
+            result = doctors.ToString();
         }
         else
         {
-            super = base.GetInfoDescValue(val);
+            result = base.GetInfoDescValue(val);
         }
-        return (super);
+        return (result);
     }
 }

@@ -53,7 +53,7 @@ public class House : BuildingComponent
                 pt = WayPointsController.instance.GetByIndex(_avaliablePoints[_resDropPoint]);
                 if (pt != null)
                     bc = BuildingsController.instance.GetConnected(pt);
-                if ((bool)bc)
+                if (bc)
                 {
                     time = 0;
                     return;
@@ -63,11 +63,11 @@ public class House : BuildingComponent
             {
                 // With no chosen point, the nearest connected waypoint within 150 serves as drop
                 // target and blocker check.
-                pt = (WayPoint)WayPointsController.instance.GetNearestInRange(ConnectedPoint, 150);
+                pt = WayPointsController.instance.GetNearestInRange(ConnectedPoint, 150);
                 if (pt != null && WayPointsController.instance.Connected(pt, ConnectedPoint))
                 {
                     bc = BuildingsController.instance.GetConnected(pt);
-                    if ((bool)bc)
+                    if (bc)
                     {
                         time = 0;
                         return;
@@ -104,21 +104,20 @@ public class House : BuildingComponent
     }
     public override string GetInfoDesc()
     {
-        return ((LevelMax > 0) && (Level == LevelMax) ? Boo.Lang.Runtime.RuntimeServices.op_Addition(building.Name, "_level3") : base.GetInfoDesc());
+        return ((LevelMax > 0) && (Level == LevelMax) ? building.Name + "_level3" : base.GetInfoDesc());
     }
     public override string GetInfoDescValue(string val)
     {
-        string super;
-        string _match2 = val;
-        if (_match2 == "%gen")
+        string result;
+        if (val == "%gen")
         {
-            super = iUI.instance.ResourcesToString(Res);
+            result = iUI.instance.ResourcesToString(Res);
         }
         else
         {
-            super = base.GetInfoDescValue(val);
+            result = base.GetInfoDescValue(val);
         }
-        return (super);
+        return (result);
     }
     public virtual void updateProgress(Slider slider)
     {
@@ -160,8 +159,7 @@ public class House : BuildingComponent
     public override bool SetAttribute(string k, string v)
     {
         bool res = true;
-        string _switch2 = k;
-        switch (_switch2)
+        switch (k)
         {
             case "ResDropPoint":
                 {

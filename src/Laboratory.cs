@@ -57,7 +57,7 @@ public class Laboratory : BuildingComponent
                 pt = WayPointsController.instance.GetByIndex(_avaliablePoints[_resDropPoint]);
                 if (pt != null)
                     bc = BuildingsController.instance.GetConnected(pt);
-                if ((bool)bc)
+                if (bc)
                 {
                     time = 0;
                     return;
@@ -67,11 +67,11 @@ public class Laboratory : BuildingComponent
             {
                 // Without a chosen point, the nearest connected waypoint within 150 is both drop
                 // target and blocker check.
-                pt = (WayPoint)WayPointsController.instance.GetNearestInRange(ConnectedPoint, 150);
+                pt = WayPointsController.instance.GetNearestInRange(ConnectedPoint, 150);
                 if (pt != null && WayPointsController.instance.Connected(pt, ConnectedPoint))
                 {
                     bc = BuildingsController.instance.GetConnected(pt);
-                    if ((bool)bc)
+                    if (bc)
                     {
                         time = 0;
                         return;
@@ -109,21 +109,20 @@ public class Laboratory : BuildingComponent
     }
     public override string GetInfoDesc()
     {
-        return ((LevelMax > 0) && (Level == LevelMax) ? Boo.Lang.Runtime.RuntimeServices.op_Addition(building.Name, "_level3") : base.GetInfoDesc());
+        return ((LevelMax > 0) && (Level == LevelMax) ? building.Name + "_level3" : base.GetInfoDesc());
     }
     public override string GetInfoDescValue(string val)
     {
-        string super;
-        string _match6 = val;
-        if (_match6 == "%gen")
+        string result;
+        if (val == "%gen")
         {
-            super = iUI.instance.ResourcesToString(Res);
+            result = iUI.instance.ResourcesToString(Res);
         }
         else
         {
-            super = base.GetInfoDescValue(val);
+            result = base.GetInfoDescValue(val);
         }
-        return (super);
+        return (result);
     }
     public virtual void updateProgress(Slider slider)
     {
@@ -166,8 +165,7 @@ public class Laboratory : BuildingComponent
     public override bool SetAttribute(string k, string v)
     {
         bool res = true;
-        string _switch8 = k;
-        switch (_switch8)
+        switch (k)
         {
             case "ResDropPoint":
                 {

@@ -33,9 +33,9 @@ public class TillianHouse : BuildingComponent
         UpdateLevel = updateLevel;
         updateLevel();
         TurnOnRightPatricles();
-        var nameseedtab = (GameObject)Instantiate(global::Res.instance.prefabIconCraft);
-        nameseedtab.transform.SetParent(transform);
-        nameseedtab.transform.localPosition = new Vector3(nameseedtab.transform.localPosition.x, nameseedtab.transform.localPosition.y, -50f);
+        var craftIcon = (GameObject)Instantiate(global::Res.instance.prefabIconCraft);
+        craftIcon.transform.SetParent(transform);
+        craftIcon.transform.localPosition = new Vector3(craftIcon.transform.localPosition.x, craftIcon.transform.localPosition.y, -50f);
         // Subscribed to inventory additions here and unsubscribed in OnDestroy, so each instance
         // listens only while alive.
         Inventory.instance.Add_OnAdd(ItemAdd);
@@ -153,7 +153,7 @@ public class TillianHouse : BuildingComponent
 
         foreach (Transform Child in ui)
         {
-            t = (Transform)Child;
+            t = Child;
             if (t.name == "mini")continue;
             c  = ((clickable)t.GetComponent(typeof(clickable)));
 
@@ -181,7 +181,7 @@ public class TillianHouse : BuildingComponent
 
         foreach (Transform Child in miniItems)
         {
-            t = (Transform)Child;
+            t = Child;
             c  = ((clickable)t.GetComponent(typeof(clickable)));
 
             c.OnIn = uiIn;
@@ -206,7 +206,7 @@ public class TillianHouse : BuildingComponent
             tmr+=Time.deltaTime * 6;
             t.localScale = Vector3.Lerp(scale1,scale2,tmr);
             Color c = sr.color;
-            float a = c.a = Mathf.Lerp(0,1,tmr);
+            c.a = Mathf.Lerp(0,1,tmr);
             sr.color = c;
             yield return null;
         }

@@ -35,12 +35,12 @@ Unit[] units = new Unit[0];
     updateLevel();
   }
   public override void OnWayPointConnect (){
-    foreach( Unit ui in UnitsController.instance.Units(this)){
-      Worker u = ui as Worker;
+    foreach( Unit unit in UnitsController.instance.Units(this)){
+      Worker worker = unit as Worker;
       // Only waiting workers are moved to the new connected point; busy ones keep going.
-      if(u && u.CurrentState == Worker.State.Wait){
-          ui.CurrentPosition = ConnectedPoint;
-          ui.Pos = ui.CurrentPosition.Pos;
+      if(worker && worker.CurrentState == Worker.State.Wait){
+          unit.CurrentPosition = ConnectedPoint;
+          unit.Pos = unit.CurrentPosition.Pos;
       }
     }
     WayPoint[] points = ConnectedPoint.ConnectedWayPoints;
@@ -68,7 +68,7 @@ Unit[] units = new Unit[0];
     }
     else if(Level == 0){
       // At Level 0 the icons are removed and no production hooks are set.
-      if((bool)icons) Destroy(icons);
+      if(icons) Destroy(icons);
       return;
     }
     icons  = (IconsController)GetComponent(typeof(IconsController));
@@ -76,16 +76,16 @@ Unit[] units = new Unit[0];
     icons.Setup(units, new Vector2( -22,  38+ 23));
   }
   public override void UnitIn (Unit u){
-    if((bool)icons) icons.In (u);
+    if(icons) icons.In (u);
     if(!GameController.instance.gameEnd)bgMusic.inst.play("door_close");
   }
   public virtual bool AllHome (){
-    return (bool)icons && icons.AllHome();
+    return icons && icons.AllHome();
 
   }
   public override void UnitOut (Unit u){
 
-    if((bool)icons) icons.Out(u);
+    if(icons) icons.Out(u);
     bgMusic.inst.play("door_open");
     bgMusic.inst.playforce("running",2);
   }
@@ -96,17 +96,17 @@ Unit[] units = new Unit[0];
     if(!buildingPlace)base.OnDestroy ();
     else{
       BuildingComponent main = BuildingsController.instance.GetBuilding (typeof(Main));
-      foreach( Unit ui in UnitsController.instance.Units(this)){
-        Worker u = ui as Worker;
-        Worker.State state  = u.CurrentState;
+      foreach( Unit unit in UnitsController.instance.Units(this)){
+        Worker worker = unit as Worker;
+        Worker.State state  = worker.CurrentState;
         switch (state) {
           case Worker.State.Wait:
-            UnitsController.instance.DelUnit(ui);
+            UnitsController.instance.DelUnit(unit);
 
           break;
           case Worker.State.GoBack:
-            u.ownbuilding = null;
-            u._Wait ();
+            worker.ownbuilding = null;
+            worker._Wait ();
           break;
         }
       }
