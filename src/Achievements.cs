@@ -719,8 +719,7 @@ public class Achievements : MonoBehaviour {
 		tk2dSprite spr1 = back.FindChild("a/" + s).GetComponent(typeof(tk2dSprite)) as tk2dSprite;
 		tk2dSprite spr2 = spr1.transform.FindChild("HL").GetComponent(typeof(tk2dSprite)) as tk2dSprite;
 		
-		tk2dTextMesh t = null;
-		t = info.FindChild("header").GetComponent(typeof(tk2dTextMesh)) as tk2dTextMesh;
+		tk2dTextMesh t = info.FindChild("header").GetComponent(typeof(tk2dTextMesh)) as tk2dTextMesh;
 		t.text = LanguageManager_js.GetText("Achievements." + s);
 		t.Commit();
 		
@@ -731,46 +730,41 @@ public class Achievements : MonoBehaviour {
 		// Places the info panel at the sprite's anchor, then pulls it forward to local z = -20 so
 		// it draws in front.
 		info.position = spr1.transform.FindChild("infopos").position;
-		int a = -20;
-		Vector3 b = info.localPosition;
-		b.z = a;
-		info.localPosition = b;
+		Vector3 infoPos = info.localPosition;
+		infoPos.z = -20;
+		info.localPosition = infoPos;
 		info.gameObject.SetActive(true);
 		
 		float tmr = 0;
 		// Fades the icon in over about half a second, keeping the highlight hidden.
 		while (tmr < 1) {
 			tmr = tmr + Time.deltaTime * 2;
-			float c = Mathf.Clamp(tmr, 0, 1);
-			Color d = spr1.color;
-			d.a = c;
-			spr1.color = d;
-			int e = 0;
-			Color f = spr2.color;
-			f.a = e;
-			spr2.color = f;
+			float alpha = Mathf.Clamp(tmr, 0, 1);
+			Color iconColor = spr1.color;
+			iconColor.a = alpha;
+			spr1.color = iconColor;
+			Color glowColor = spr2.color;
+			glowColor.a = 0;
+			spr2.color = glowColor;
 			yield return null;
 		}
 		tmr = 0;
 		// Pulses the highlight through two |sin| peaks over about 2π/3 ≈ 2.1 seconds.
 		while (tmr < Mathf.PI * 2) {
 			tmr = tmr + Time.deltaTime * 3;
-			float g = Mathf.Abs(Mathf.Sin(tmr));
-			Color h = spr2.color;
-			h.a = g;
-			spr2.color = h;
+			Color glowColor = spr2.color;
+			glowColor.a = Mathf.Abs(Mathf.Sin(tmr));
+			spr2.color = glowColor;
 			yield return null;
 		}
 		
 		// Final alphas are set exactly, since the loops can stop short of or past their targets.
-		int i = 1;
-		Color k = spr1.color;
-		k.a = i;
-		spr1.color = k;
-		int m = 0;
-		Color n = spr2.color;
-		n.a = m;
-		spr2.color = n;
+		Color iconEnd = spr1.color;
+		iconEnd.a = 1;
+		spr1.color = iconEnd;
+		Color glowEnd = spr2.color;
+		glowEnd.a = 0;
+		spr2.color = glowEnd;
 		axiTools.Lock(false);
 	}
 }
