@@ -66,34 +66,25 @@ public class InfoPanel: MonoBehaviour{
 			if ((state == InfoPanelState.showing) || (state == InfoPanelState.hiding)) {
 				alpha += Time.deltaTime * ((state != InfoPanelState.showing) ? (-1) : (1)) * 10;
 				alpha = Mathf.Clamp01(alpha);
-			    var __iterator11 = images;
-			    var __size12 = __iterator11.Length;
-			    for (int img__index = 0; img__index < __size12; img__index++) {
-			    	var img = (Image)__iterator11[img__index];
-					Color i = img.color;
-					float a = alpha;
-					i.a = a;
-					img.color = i;
+			    for (int k = 0; k < images.Length; k++) {
+			    	var img = (Image)images[k];
+					Color c = img.color;
+					c.a = alpha;
+					img.color = c;
 			    }
 			    
-				var __iterator13 = texts;
-				var __size14 = __iterator13.Length;
-				for (int txt__index = 0; txt__index < __size14; txt__index++) {
-					var txt = (TextMeshPro) __iterator13[txt__index];
-					Color i = txt.color;
-					float a = alpha;
-					i.a = a;
-					txt.color = i;
+				for (int k = 0; k < texts.Length; k++) {
+					var txt = (TextMeshPro) texts[k];
+					Color c = txt.color;
+					c.a = alpha;
+					txt.color = c;
 				}
 				
-				var __iterator15 = textUGUIs;
-				var __size16 = __iterator15.Length;
-				for (int txt__index = 0; txt__index < __size16; txt__index++) {
-					var txt = (TextMeshProUGUI) __iterator15[txt__index];
-					Color i = txt.color;
-					float a = alpha;
-					i.a = a;
-					txt.color = i;
+				for (int k = 0; k < textUGUIs.Length; k++) {
+					var txt = (TextMeshProUGUI) textUGUIs[k];
+					Color c = txt.color;
+					c.a = alpha;
+					txt.color = c;
 				}
 
 				if ((alpha >= 1) && (state == InfoPanelState.showing)) state = InfoPanelState.show;
@@ -111,7 +102,7 @@ public class InfoPanel: MonoBehaviour{
 	/// </summary>
 	public virtual IEnumerator Show(BuildingComponent b, Transform button){
 		waiting = b;
-		float tmr = (float)0;
+		float tmr = 0;
 		while (tmr < 0.750f) {
 			tmr += Time.deltaTime * 1;
 			if (waiting != b) break;
@@ -120,8 +111,7 @@ public class InfoPanel: MonoBehaviour{
 		if (waiting == b) Showing(waiting, button);
 	}
 	public virtual bool Showing(BuildingComponent b, Transform button){
-		string[] infoText = null;
-		infoText = b.GetInfo();
+		string[] infoText = b.GetInfo();
 		// An empty title means there is nothing to show, and the panel stays as it was.
 		if (infoText[0] == string.Empty) return false;
 		this.header.text = infoText[0];
@@ -130,7 +120,7 @@ public class InfoPanel: MonoBehaviour{
 		this.description.ForceMeshUpdate();
 		// Uses waiting, which equals b when this is called from Show.
 		this.t.position = waiting.InfoPos;
-		this.t.localPosition = new Vector3(this.t.localPosition.x, this.t.localPosition.y, ((int)(0)));
+		this.t.localPosition = new Vector3(this.t.localPosition.x, this.t.localPosition.y, 0);
 		const int p = 10;
 		Vector2 wh = new Vector2((Mathf.Max(header.preferredWidth, description.preferredWidth) + p) + 30, description.preferredHeight + 40 + p + 7);
 
@@ -150,15 +140,15 @@ public class InfoPanel: MonoBehaviour{
 		float r = sr.x / sr.y;
 		// Scales the native width by how much wider the screen is than the native aspect, for the
 		// horizontal clamps below.
-		float nx = ((float)(r / cr));
+		float nx = r / cr;
 		{
 			// Pushes the panel back inside if it runs past the left edge, then the right edge,
 			// then the top at y 384.
-			float x1 = ((float)(((nr.x * nx) / 2) + this.t.position.x)) - this.GetComponent<RectTransform>().sizeDelta.x / 2f;
+			float x1 = (((nr.x * nx) / 2) + this.t.position.x) - this.GetComponent<RectTransform>().sizeDelta.x / 2f;
 			if (x1 < 0) this.t.position = new Vector3(this.t.position.x - x1, this.t.position.y, this.t.position.z);
 		}
 		{
-			float x2 = ((float)(((nr.x * nx) / 2) - this.t.position.x)) - this.GetComponent<RectTransform>().sizeDelta.x / 2f;
+			float x2 = (((nr.x * nx) / 2) - this.t.position.x) - this.GetComponent<RectTransform>().sizeDelta.x / 2f;
 			if (x2 < 0) this.t.position = new Vector3(this.t.position.x + x2, this.t.position.y, this.t.position.z);
 		}
 		{
