@@ -75,12 +75,12 @@ public class clickManager : MonoBehaviour {
 		if(_drag && _drag.dragDisable) return;
 		if(_drag && _drag.enabled) {
 			_drag.EndDrag();
-			var _dragg = _drag;
+			var dragged = _drag;
 			// _drag must be cleared first, because mouseOut and mouseIn only record inWhileDrag
 			// while a drag is active.
 			_drag = null;
 			if(inWhileDrag) {
-				mouseOut((clickable)_dragg);
+				mouseOut(dragged);
 				mouseIn(inWhileDrag);
 				// Used once, so a later drag with no enter or exit does not enter it again.
 				inWhileDrag = null;
@@ -92,8 +92,7 @@ public class clickManager : MonoBehaviour {
 	/// Locks form a stack, and the newest one limits input to its own subtree.
 	/// </summary>
 	public virtual void Lock(Transform t) {
-		var a = new UnityScript.Lang.Array();
-		a = Lockers;
+		UnityScript.Lang.Array a = Lockers;
 		a.Add(t);
 		Lockers = ((Transform[])a.ToBuiltin(typeof(Transform)));
 		lockParent = t;
@@ -105,8 +104,7 @@ public class clickManager : MonoBehaviour {
 	/// </summary>
 	public virtual void Unlock() {
 		if(Lockers.Length>0) {
-			var a = new UnityScript.Lang.Array();
-			a = Lockers;
+			UnityScript.Lang.Array a = Lockers;
 			a.Remove(Lockers[Lockers.Length -1]);
 			Lockers = ((Transform[])a.ToBuiltin(typeof(Transform)));
 		}
@@ -158,7 +156,7 @@ public class clickManager : MonoBehaviour {
 		msDown = false;
 		if(ob.OnUp != null) ob.OnUp(ob.gameObject);
 		dragEnd();
-		msDownAt = ((GameObject)null);
+		msDownAt = null;
 	}
 	
 	public virtual void mouseClick(clickable ob) {
@@ -213,19 +211,18 @@ public class clickManager : MonoBehaviour {
 	/// </summary>
 	public virtual GameObject MousePick(Camera cam) {
 		if(Input.mousePosition.x < 0 || Input.mousePosition.x > Screen.width || Input.mousePosition.y < 0 || !(Input.mousePosition.y <= Screen.height)) return null; //might be coming back from alt-tab
-		Ray r = (Ray)cam.ScreenPointToRay(Input.mousePosition);
-		var hit = new RaycastHit();
-		RaycastHit[] hits = null;
+		Ray r = cam.ScreenPointToRay(Input.mousePosition);
+		RaycastHit hit;
 		var coll = new UnityScript.Lang.Array();
-		var target = (GameObject)null;
-		hits = (RaycastHit[])Physics.RaycastAll(r);
+		GameObject target = null;
+		RaycastHit[] hits = Physics.RaycastAll(r);
 		for(var i = 0; i < hits.Length; i++) {
-			hit = (RaycastHit)hits[i];
+			hit = hits[i];
 			if(!hit.collider.enabled)  continue;
 			if(!CanPass(hit.transform)) continue;
 			// Masking with 31 keeps the shift within 0..31.
 			if((cam.cullingMask & (1 << (hit.transform.gameObject.layer & 31 )))==0) continue;
-			target = (GameObject)hit.transform.gameObject;
+			target = hit.transform.gameObject;
 			coll.Push(target);
 		}
 		GameObject q = null;
@@ -245,11 +242,11 @@ public class clickManager : MonoBehaviour {
 	/// </summary>
 	public virtual bool Moved {
 		get {
-			var o = false;
+			var moved = false;
 			if(currentPosition != new Vector2(Input.mousePosition.x, Input.mousePosition.y))
-				o = true;
+				moved = true;
 			currentPosition = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-			return o;
+			return moved;
 		}
 	}
 	
