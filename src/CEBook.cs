@@ -32,13 +32,13 @@ public class CEBook : BuildingComponent {
       if(EditorController.instance && EditorController.instance.Active) return true;
       else {
         int num = 0;
-        bool isU;
+        bool isSE;
         bool isCE;
             try{
-              isU = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
+              isSE = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
               isCE = GameController.instance.LevelName.ToUpper().StartsWith("EL4CELEVEL");
               // The level number follows the prefix: 8 characters for EL4LEVEL, 10 for EL4CELEVEL.
-              if(isU) num = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(8));
+              if(isSE) num = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(8));
               else if(isCE) num = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(10));
               else return false;
               // CE levels use flags from 40 up; level n reads index offset+n-1, so EL4LEVEL3

@@ -94,12 +94,11 @@ public class CEController : MonoBehaviour
 	public virtual int GetLevelIndexByName(string s)
 	{
 		int i = 0;
-		bool h1 = false;
-		bool h2 = false;
+		bool isSE = false;
 		try
 		{
-			h1 = s.ToUpper().StartsWith(MapController.instance.SeLevelName.ToUpper());
-			if (h1)
+			isSE = s.ToUpper().StartsWith(MapController.instance.SeLevelName.ToUpper());
+			if (isSE)
 				i = int.Parse(s.Substring(MapController.instance.SeLevelName.Length));
 			else return 0;
 		}
@@ -111,15 +110,15 @@ public class CEController : MonoBehaviour
 	public virtual void BookClick(CEBook ob)
 	{
 		int i = 0;
-		bool h1 = false;
-		bool h2 = false;
+		bool isSE = false;
+		bool isCE = false;
 		try
 		{
-			h1 = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
-			h2 = GameController.instance.LevelName.ToUpper().StartsWith("EL4CELEVEL");
-			if (h1)
+			isSE = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
+			isCE = GameController.instance.LevelName.ToUpper().StartsWith("EL4CELEVEL");
+			if (isSE)
 				i = int.Parse(GameController.instance.LevelName.Substring(8));
-			else if (h2)
+			else if (isCE)
 				i = int.Parse(GameController.instance.LevelName.Substring(10));
 			else
 			{
@@ -127,7 +126,7 @@ public class CEController : MonoBehaviour
 				ob.Delete();
 				return;
 			}
-			CollectObjects[(h2 ? 40 : 0) + i - 1] = true;
+			CollectObjects[(isCE ? 40 : 0) + i - 1] = true;
 		}
 		catch (System.Exception)
 		{

@@ -51,18 +51,18 @@ public class CEMorph : BuildingComponent
 		get
 		{
 			int i = 0;
-			bool h1 = false;
-			bool h2 = false;
+			bool isSE = false;
+			bool isCE = false;
 			try
 			{
-				h1 = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
-				h2 = GameController.instance.LevelName.ToUpper().StartsWith("EL4CELEVEL");
-				if (h1)
+				isSE = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
+				isCE = GameController.instance.LevelName.ToUpper().StartsWith("EL4CELEVEL");
+				if (isSE)
 					i = int.Parse(GameController.instance.LevelName.Substring(8));
-				else if (h2)
+				else if (isCE)
 					i = int.Parse(GameController.instance.LevelName.Substring(10));
 				else return -1;
-				return (h2 ? 40 : 0) + i;
+				return (isCE ? 40 : 0) + i;
 			}
 			catch (System.Exception) { return -1; }
 		}
@@ -102,19 +102,19 @@ public class CEMorph : BuildingComponent
 			// In the level editor every symbol is shown regardless of progress.
 			if (EditorController.instance && EditorController.instance.Active)
 				return true;
-			bool h1 = false;
-			bool h2 = false;
+			bool isSE = false;
+			bool isCE = false;
 			int i = 0;
 
-			h1 = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
-			h2 = GameController.instance.LevelName.ToUpper().StartsWith("EL4CELEVEL");
-			if (h1)
+			isSE = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
+			isCE = GameController.instance.LevelName.ToUpper().StartsWith("EL4CELEVEL");
+			if (isSE)
 				i = int.Parse(GameController.instance.LevelName.Substring(8));
-			else if (h2)
+			else if (isCE)
 				i = int.Parse(GameController.instance.LevelName.Substring(10));
 			else return false;
 			// Visible only while not yet collected; an unrecognised level name hides it.
-			return !CEController.instance.MorphObjects[(h2 ? 40 : 0) + i - 1];
+			return !CEController.instance.MorphObjects[(isCE ? 40 : 0) + i - 1];
 		}
 		catch (System.Exception) { return false; }
 	}
