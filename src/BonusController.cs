@@ -112,11 +112,11 @@ public class BonusController : MonoBehaviour {
 	}
 
 	public Bonus Add(BonusType type) {
-		Bonus bnus = new Bonus(type);
+		Bonus bonus = new Bonus(type);
 
-		_bonuses = AddToArray(_bonuses, bnus);
+		_bonuses = AddToArray(_bonuses, bonus);
 
-		return bnus;
+		return bonus;
 	}
 
 	public void Del(Bonus bonus) {
@@ -189,9 +189,9 @@ public class BonusController : MonoBehaviour {
 			yield return null;
 		}
 
-		var _a = new List<BonusType>(_activatedBonuses);
-		_a.Remove(b.Type);
-		_activatedBonuses = _a.ToArray();
+		var remaining = new List<BonusType>(_activatedBonuses);
+		remaining.Remove(b.Type);
+		_activatedBonuses = remaining.ToArray();
 
 		if(b.Type == BonusType.more_workers) {
 			var i = 0;
