@@ -82,13 +82,13 @@ public class Cutscenes : MonoBehaviour
 			tmr += Time.deltaTime;
 			
 			Vector2 offset_res = panel_res.AnchorOffsetPixels;
-			offset_res.y = Mathf.SmoothStep((float)100, (float)4, tmr);
+			offset_res.y = Mathf.SmoothStep(100, 4, tmr);
 			panel_res.AnchorOffsetPixels = offset_res;
 			Vector2 offset_tsk = panel_tsk.AnchorOffsetPixels;
-			offset_tsk.x = Mathf.SmoothStep((float)300, (float)180, tmr);
+			offset_tsk.x = Mathf.SmoothStep(300, 180, tmr);
 			panel_tsk.AnchorOffsetPixels = offset_tsk;
 			Vector2 offset_tmr = panel_tmr.AnchorOffsetPixels;
-			offset_tmr.x = Mathf.SmoothStep((float)-100, (float)-6, tmr);
+			offset_tmr.x = Mathf.SmoothStep(-100, -6, tmr);
 			panel_tmr.AnchorOffsetPixels = offset_tmr;
 			
 			yield return null;
@@ -110,15 +110,15 @@ public class Cutscenes : MonoBehaviour
 			tmr += Time.deltaTime;
 			
 			Vector2 offset_res = panel_res.AnchorOffsetPixels;
-			offset_res.y = Mathf.SmoothStep((float)4, (float)100, tmr);
+			offset_res.y = Mathf.SmoothStep(4, 100, tmr);
 			panel_res.AnchorOffsetPixels = offset_res;
 			Vector2 offset_tsk = panel_tsk.AnchorOffsetPixels;
 			// Lerp starts from the current offset each frame, so the tasks panel eases out toward
 			// 300 rather than following a fixed curve.
-			offset_tsk.x = Mathf.Lerp(panel_tsk.AnchorOffsetPixels.x, (float)300, tmr);
+			offset_tsk.x = Mathf.Lerp(panel_tsk.AnchorOffsetPixels.x, 300, tmr);
 			panel_tsk.AnchorOffsetPixels = offset_tsk;
 			Vector2 offset_tmr = panel_tmr.AnchorOffsetPixels;
-			offset_tmr.x = Mathf.SmoothStep((float)-6, (float)-100, tmr);
+			offset_tmr.x = Mathf.SmoothStep(-6, -100, tmr);
 			panel_tmr.AnchorOffsetPixels = offset_tmr;
 			
 			yield return null;
