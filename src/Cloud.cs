@@ -9,15 +9,15 @@ public class Cloud
 	[SerializeField] private string[] _texts;
 	[SerializeField] private int _autoPeriod;
 	[SerializeField] private int _textIndex;
-	bool vk=false;
+	bool initialized=false;
 	public Cloud(string[] texts)
 	{
-		// vk starts false in every new instance, so this branch always runs and its empty array is
+		// initialized starts false in every new instance, so this branch always runs and its empty array is
 		// replaced on the next line.
-		if(!vk) 
+		if(!initialized) 
 		{
 			_texts = new string[0];
-			vk=true;			
+			initialized=true;			
 		}
 		_texts = texts;
 		_autoPeriod = 5;
@@ -25,10 +25,10 @@ public class Cloud
 	
 	public Cloud(string[] texts, int period)
 	{
-		if(!vk) 
+		if(!initialized) 
 		{
 			_texts = new string[0];
-			vk=true;	
+			initialized=true;	
 		}
 		_texts = texts;
 		_autoPeriod = period;
