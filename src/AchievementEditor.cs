@@ -20,7 +20,6 @@ public class AchievementEditor : MonoBehaviour
     /// </summary>
     public virtual void windowEditor()
     {
-        bool b;
         int i;
         string[] star = new string[] { "☆☆☆", "★☆☆", "★★☆", "★★★" };
         AchievementScores ach = Achievements.instance.Score;
