@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The build's flags, as the inspector sets them: the collector's edition with every job on, logo
+/// The build's flags, as the inspector sets them: the collector's edition with the survey on, logo
 /// and video shown, cheats and the level editor off.
 /// </summary>
 [System.Serializable]
