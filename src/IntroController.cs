@@ -40,7 +40,7 @@ public class IntroController : MonoBehaviour
 	//this will translate all included text into a translatable value, see LanguageManager.js
 	public virtual void Start ()
 	{
-		foreach (Text texts in transform.FindChild("back/ui").GetComponentsInChildren(typeof(Text), true)) texts.text = LanguageManager_js.GetText(texts.text);
+		foreach (Text text in transform.FindChild("back/ui").GetComponentsInChildren(typeof(Text), true)) text.text = LanguageManager_js.GetText(text.text);
 		root.FindChild("ui/back").active = false;//I forget why this is here
 	}
 
@@ -126,22 +126,22 @@ public class IntroController : MonoBehaviour
 	{
 		_opening = true;
 
-		CanvasGroup txt = (CanvasGroup)root.FindChild("ui/back").GetComponent(typeof(CanvasGroup));
-		Text _txt = (Text)txt.transform.GetChild(0).GetComponent(typeof(Text));
+		CanvasGroup textGroup = (CanvasGroup)root.FindChild("ui/back").GetComponent(typeof(CanvasGroup));
+		Text text = (Text)textGroup.transform.GetChild(0).GetComponent(typeof(Text));
 		float tmr = 0;
 
 		// Skip the fade-out when no valid text was shown, such as the first call after Start hides
 		// the text panel.
-		if (_txt.text != "BAD KEY" && _txt.active)
+		if (text.text != "BAD KEY" && text.active)
 		{
 			while (tmr < 1)
 			{
 				// The factor of 2 makes each fade last half a second.
 				tmr += Time.deltaTime * 2;
-				txt.alpha = 1 - tmr;
+				textGroup.alpha = 1 - tmr;
 				yield return null;
 			}
-			txt.alpha = 0;
+			textGroup.alpha = 0;
 		}
 		
 
@@ -197,20 +197,20 @@ public class IntroController : MonoBehaviour
 		_opening = false;
 
 		// Text keys number spreads from 1, so page 4 loads "Cutscene.<level>.3".
-		_txt.text = LanguageManager_js.GetText("Cutscene." + selectedLevel + "." + ((page / 2) + 1).ToString());//it loads the intro text dynamically - based on the selected Level's name. the levels are named in such a way that text is loaded intelligently
+		text.text = LanguageManager_js.GetText("Cutscene." + selectedLevel + "." + ((page / 2) + 1).ToString());//it loads the intro text dynamically - based on the selected Level's name. the levels are named in such a way that text is loaded intelligently
 
 		//places new text into the Cutscene text. If any bad characters are in the text, it indicates a bad text key has been given with the word "BAD KEY".
-		if (_txt.text != "BAD KEY")
+		if (text.text != "BAD KEY")
 		{
-			txt.transform.active = true;
+			textGroup.transform.active = true;
 			tmr = 0;
 			while (tmr < 1)
 			{
 				tmr += Time.deltaTime * 2;
-				txt.alpha = tmr;
+				textGroup.alpha = tmr;
 				yield return null;
 			}
-			txt.alpha = 1;
+			textGroup.alpha = 1;
 		}
 	}
 
