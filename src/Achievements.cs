@@ -110,17 +110,17 @@ public class Achievements : MonoBehaviour {
 	public virtual void CheckWinner() {
 		AchievementScores sc = Score;
 		MapController mc = MapController.instance;
-		int l = 1;
+		int allUnlocked = 1;
 		// Every main-campaign location (the first seLevelCount entries) must be unlocked. With
 		// seLevelCount 0 the loop never runs and Winner unlocks at once.
 		for (int i = 0; i < mc.seLevelCount; i++) {
 			if (mc.Locations[i].locked) {
-				l = 0;
+				allUnlocked = 0;
 				break;
 			}
 		}
 
-		if ((l == 1) && (sc.Winner != 1)) {
+		if ((allUnlocked == 1) && (sc.Winner != 1)) {
 			sc.Winner = 1;
 			AchievementUnlock("Winner", 1);
 		}
@@ -131,15 +131,15 @@ public class Achievements : MonoBehaviour {
 	public virtual void CheckExcellence() {
 		AchievementScores sc = Score;
 		MapController mc = MapController.instance;
-		int l = 1;
+		int allStars = 1;
 		for (int i = 0; i < mc.seLevelCount; i++) {
 			if (mc.Locations[i].stars != 3) {
-				l = 0;
+				allStars = 0;
 				break;
 			}
 		}
 
-		if ((l == 1) && (sc.Excellence != 1)) {
+		if ((allStars == 1) && (sc.Excellence != 1)) {
 			sc.Excellence = 1;
 			AchievementUnlock("Excellence", 1);
 		}
@@ -147,19 +147,19 @@ public class Achievements : MonoBehaviour {
 	public virtual void CheckCEExcellence() {
 		AchievementScores sc = Score;
 		MapController mc = MapController.instance;
-		int l = 1;
+		int allStars = 1;
 		// The bonus locations sit right after the main ones in Locations, from seLevelCount up to
 		// seLevelCount + ceLevelCount.
 		for (int i = mc.seLevelCount; i < mc.seLevelCount + mc.ceLevelCount; i++) {
 			if (mc.Locations[i].stars != 3) {
-				l = 0;
+				allStars = 0;
 				break;
 			}
 		}
 
 		// Full stars in the bonus locations award "Joke". CheckCELevels awards the same flag, and
 		// whichever runs first sets it.
-		if ((l == 1) && (sc.Joke != 1)) {
+		if ((allStars == 1) && (sc.Joke != 1)) {
 			sc.Joke = 1;
 			AchievementUnlock("Joke", 1);
 		}
@@ -446,39 +446,39 @@ public class Achievements : MonoBehaviour {
 		// Each of the six groups covers ten consecutive locations (index / 10). For example,
 		// location 23 falls in group 2, which is Level3. With more than 60 main locations, the
 		// index runs past this array.
-		int[] l = new int[] {1,1,1,1,1,1};
+		int[] groupStars = new int[] {1,1,1,1,1,1};
 		for (int i = 0; i < mc.seLevelCount; i++) {
 			if (mc.Locations[i].stars != 3) {
-				l[i / 10] = 0;
+				groupStars[i / 10] = 0;
 			}
 		}
 
-		if ((l[0] == 1) && (sc.Level1 != 1)) {
+		if ((groupStars[0] == 1) && (sc.Level1 != 1)) {
 			sc.Level1 = 1;
 			AchievementUnlock("Level1", 1);
 			print("#Level1");
 		}
-		if ((l[1] == 1) && (sc.Level2 != 1)) {
+		if ((groupStars[1] == 1) && (sc.Level2 != 1)) {
 			sc.Level2 = 1;
 			AchievementUnlock("Level2", 1);
 			print("#Level2");
 		}
-		if ((l[2] == 1) && (sc.Level3 != 1)) {
+		if ((groupStars[2] == 1) && (sc.Level3 != 1)) {
 			sc.Level3 = 1;
 			AchievementUnlock("Level3", 1);
 			print("#Level3");
 		}
-		if ((l[3] == 1) && (sc.Level4 != 1)) {
+		if ((groupStars[3] == 1) && (sc.Level4 != 1)) {
 			sc.Level4 = 1;
 			AchievementUnlock("Level4", 1);
 			print("#Level4");
 		}
-		if ((l[4] == 1) && (sc.Level5 != 1)) {
+		if ((groupStars[4] == 1) && (sc.Level5 != 1)) {
 			sc.Level5 = 1;
 			AchievementUnlock("Level5", 1);
 			print("#Level5");
 		}
-		if ((l[5] == 1) && (sc.Level6 != 1)) {
+		if ((groupStars[5] == 1) && (sc.Level6 != 1)) {
 			sc.Level6 = 1;
 			AchievementUnlock("Level6", 1);
 			print("#Level6");
@@ -488,16 +488,16 @@ public class Achievements : MonoBehaviour {
 		AchievementScores sc = Score;
 		MapController mc = MapController.instance;
 
-		int l = 1;
+		int allStars = 1;
 		for (int i = mc.seLevelCount; i < mc.seLevelCount + mc.ceLevelCount; i++) {
 			if (mc.Locations[i].stars != 3) {
 				// Unlike CheckCEExcellence, this loop scans every location without breaking early.
 				// The result is the same.
-				l = 0;
+				allStars = 0;
 			}
 		}
 
-		if ((l == 1) && (sc.Joke != 1)) {
+		if ((allStars == 1) && (sc.Joke != 1)) {
 			sc.Joke = 1;
 			AchievementUnlock("Joke", 1);
 			print("#Joke");
@@ -506,17 +506,17 @@ public class Achievements : MonoBehaviour {
 	public virtual void CheckTraveler() {
 		AchievementScores sc = Score;
 		MapController mc = MapController.instance;
-		int l = 1;
+		int allUnlocked = 1;
 		// Only the first half of all locations plus one must be unlocked. With 10 locations, that
 		// means indices 0 to 5.
 		for (int i = 0; i < mc.Locations.Length / 2 + 1; i++) {
 			if (mc.Locations[i].locked) {
-				l = 0;
+				allUnlocked = 0;
 				break;
 			}
 		}
 
-		if ((l == 1) && (sc.Traveler != 1)) {
+		if ((allUnlocked == 1) && (sc.Traveler != 1)) {
 			sc.Traveler = 1;
 			AchievementUnlock("Traveler", 1);
 			print("#Traveler");
