@@ -266,9 +266,9 @@ public void Activate_more_workers(GameObject ob) {
 			BonusTime = 0;
 
 			// The extra worker is given to the first Main building only.
-			foreach (var bb in BuildingsController.instance.Buildings)
-				if(bb as Main) {
-					(bb as Main).AddBonusWorker();
+			foreach (var building in BuildingsController.instance.Buildings)
+				if(building as Main) {
+					(building as Main).AddBonusWorker();
 					break; // just one building
 				}
 
