@@ -185,10 +185,10 @@ public class AchievementEditor : MonoBehaviour
         // Star level uses the element count: 4 gives 0, 5 gives 1, 15 gives 2, 20 gives 3.
         ach.Fanat = ach.fanat.Length < 5 ? 0 : ach.fanat.Length < 15 ? 1 : ach.fanat.Length < 20 ? 2 : 3;
         GUILayout.Label(star[ach.Fanat]);
-        string ss = string.Empty;
+        string entries = string.Empty;
         // Entries are shown dot-separated, such as "1.2.3.".
-        for (int j = 0; j < ach.fanat.Length; j++) ss += ach.fanat[j].ToString() + ".";
-        GUILayout.Label(ss);
+        for (int j = 0; j < ach.fanat.Length; j++) entries += ach.fanat[j].ToString() + ".";
+        GUILayout.Label(entries);
         GUILayout.EndHorizontal();
     }
 }
