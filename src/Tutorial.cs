@@ -589,8 +589,7 @@ public virtual IEnumerator Show(string text, BuildingComponent[] bb, Vector3[] p
         _arrows = arrows;
         SetOrientation(orientation);
         yield return null;
-        bool find;
-        find = new bool();
+        bool find = false;
         BuildingComponent click_b = null;
         // The wait ends when ownbreak is raised or a click lands on one of the target buildings.
         // If any target has been destroyed in the meantime, ownbreak is raised so the hint cannot
@@ -640,8 +639,7 @@ public virtual IEnumerator DestroyArrow(GameObject[] arrows, BuildingComponent[]
         if (bb.Length > 0)
         {
             GameObject click = clickManager.instance.ClickAt;
-            bool find;
-            find = new bool();
+            bool find = false;
             do
             {
                 click = clickManager.instance.ClickAt;
