@@ -602,38 +602,35 @@ public class iUI : MonoBehaviour
                 IPAnimType = InfoPanelAnimType.wait;
                 tmr = 0;
             }
-            int _m = 0;
-            Component[] _a = images;
-            for (int _l = _a.Length; _m < _l; _m++)
+            int imageIndex = 0;
+            for (int imageCount = images.Length; imageIndex < imageCount; imageIndex++)
             {
-                var imgl = (Image)images[_m];
+                var img = (Image)images[imageIndex];
                 // Alpha is clamped to 0..1, so the negative delay values keep everything
                 // invisible.
-                float newime1 = Mathf.Clamp01(tmr);
-                Color nenee = imgl.color;
-                nenee.a = newime1;
-                imgl.color = nenee;
+                float alpha = Mathf.Clamp01(tmr);
+                Color col = img.color;
+                col.a = alpha;
+                img.color = col;
             }
-            int _p = 0;
-            Component[] _o = texts;
-            for (int _n = _o.Length; _p < _n; _p++)
+            int textIndex = 0;
+            for (int textCount = texts.Length; textIndex < textCount; textIndex++)
             {
-                var newvar = (TextMeshPro)texts[_p];
-                float neo = Mathf.Clamp01(tmr);
-                Color neegm = newvar.color;
-                neegm.a = neo;
-                newvar.color = neegm;
+                var tm = (TextMeshPro)texts[textIndex];
+                float alpha = Mathf.Clamp01(tmr);
+                Color col = tm.color;
+                col.a = alpha;
+                tm.color = col;
             }
-            int _s = 0;
+            int uguiIndex = 0;
 
-            Component[] _r = textUGUIs;
-            for (int _q = _r.Length; _s < _q; _s++)
+            for (int uguiCount = textUGUIs.Length; uguiIndex < uguiCount; uguiIndex++)
             {
-                TextMeshProUGUI newtmui = (TextMeshProUGUI)textUGUIs[_s];
-                float kek1 = Mathf.Clamp01(tmr);
-                Color col = newtmui.color;
-                col.a = kek1;
-                newtmui.color = col;
+                TextMeshProUGUI tmu = (TextMeshProUGUI)textUGUIs[uguiIndex];
+                float alpha = Mathf.Clamp01(tmr);
+                Color col = tmu.color;
+                col.a = alpha;
+                tmu.color = col;
             }
             yield return null;
         }
