@@ -538,13 +538,13 @@ public class iUI : MonoBehaviour
         Component[] texts = InfoPanel.gameObject.GetComponentsInChildren(typeof(TextMeshPro), true);
         Component[] textUGUIs = InfoPanel.gameObject.GetComponentsInChildren(typeof(TextMeshProUGUI), true);
         foreach (Image img in images) {
-            img.color = img.color = new Color(img.color.r, img.color.g, img.color.b, 0);
+            img.color = new Color(img.color.r, img.color.g, img.color.b, 0);
         }
         foreach (TextMeshPro tm in texts) {
-            tm.color = tm.color = new Color(tm.color.r, tm.color.g, tm.color.b, 0);
+            tm.color = new Color(tm.color.r, tm.color.g, tm.color.b, 0);
         }
         foreach (TextMeshProUGUI tmu in textUGUIs) {
-            tmu.color = tmu.color = new Color(tmu.color.r, tmu.color.g, tmu.color.b, 0);
+            tmu.color = new Color(tmu.color.r, tmu.color.g, tmu.color.b, 0);
         }
 
         IPAnimType = InfoPanelAnimType.wait;
@@ -652,22 +652,20 @@ public class iUI : MonoBehaviour
             yield break;
         _showInfo = true;
         InfoPanel.position = building.InfoPos;
-        float infoX;
-        float infoY;
         // Z is zeroed in local space so the panel draws on the UI plane whatever the building's
         // depth.
-        InfoPanel.localPosition = InfoPanel.localPosition =
-            new Vector3(infoX = InfoPanel.localPosition.x, infoY = InfoPanel.localPosition.y, 0);
+        InfoPanel.localPosition =
+            new Vector3(InfoPanel.localPosition.x, InfoPanel.localPosition.y, 0);
         // Compares the left edge with the screen's left edge, assuming screen-centred coordinates;
         // a negative value is the overflow and shifts the panel right by that much.
         float dif_l = Screen.width / 2 + InfoPanel.position.x - ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta.x / 2;
         if (!(dif_l >= 0))
-            InfoPanel.position = InfoPanel.position =
-                new Vector3(infoX = InfoPanel.position.x - dif_l, infoY = InfoPanel.position.y, InfoPanel.position.z);
+            InfoPanel.position =
+                new Vector3(InfoPanel.position.x - dif_l, InfoPanel.position.y, InfoPanel.position.z);
         float dif_r = Screen.width / 2 - InfoPanel.position.x - ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta.x / 2;
         if (!(dif_r >= 0))
-            InfoPanel.position = InfoPanel.position =
-                new Vector3(infoX = InfoPanel.position.x + dif_r, infoY = InfoPanel.position.y, InfoPanel.position.z);
+            InfoPanel.position =
+                new Vector3(InfoPanel.position.x + dif_r, InfoPanel.position.y, InfoPanel.position.z);
         while (GameController.instance.activeBuilding == building && !_updateInfo) yield return null;
         // On a refresh the panel stays visible and the recursive ShowInfo below redraws it in
         // place instead of fading out.
@@ -725,10 +723,8 @@ public class iUI : MonoBehaviour
             infoY += 25;
         }
         ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta =
-            ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta =
                 new Vector2(infoX, ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta.y);
         ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta =
-            ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta =
                 new Vector2(((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta.x, infoY);
     }
 
@@ -1123,17 +1119,14 @@ public class iUI : MonoBehaviour
         // so only this call animates the frame.
         select_forcedbreak = true;
         yield return null;
-        float a;
         if (!b || !buildingSelect) {
-            a = 0;
-            spr.color = spr.color = new Color(spr.color.r, spr.color.g, spr.color.b, a);
+            spr.color = new Color(spr.color.r, spr.color.g, spr.color.b, 0);
             yield break;
         }
         select_forcedbreak = false;
         buildingSelect.position = b.PosBuilding + (Vector2)b.Bounds.center;
 
-        float s;
-        buildingSelect.position = buildingSelect.position = new Vector3(s = buildingSelect.position.x, s = buildingSelect.position.y, s =  ((Component)b).transform.position.z + 1);
+        buildingSelect.position = new Vector3(buildingSelect.position.x, buildingSelect.position.y, ((Component)b).transform.position.z + 1);
         // The frame sprite is treated as 140 by 70 units; a 280 by 70 building gives scales 2 and
         // 1.
         var scX = b.Bounds.extents.x * 2 / 140;
@@ -1143,10 +1136,9 @@ public class iUI : MonoBehaviour
         while (b == GameController.instance.activeBuilding && rt == GameController.instance.reachableType &&
                !select_forcedbreak)
         {
-            float v;
-            spr.color = spr.color =
+            spr.color =
                 new Color(spr.color.r, spr.color.g, spr.color.b,
-                    v = Mathf.Clamp(spr.color.a + Time.deltaTime * 5, 0, 1));
+                    Mathf.Clamp(spr.color.a + Time.deltaTime * 5, 0, 1));
             pulse = Mathf.Sin(Time.realtimeSinceStartup * 6) * 0.02f;
             buildingSelect.localScale = new Vector3(scX + pulse, scY + pulse, 1);
             yield return null;
@@ -1158,9 +1150,8 @@ public class iUI : MonoBehaviour
             while (!(tmr >= 1) && !select_forcedbreak)
             {
                 tmr += Time.deltaTime * 5;
-                float _z;
-                spr.color = spr.color =
-                    new Color(spr.color.r, spr.color.g, spr.color.b, _z = 1 - tmr);
+                spr.color =
+                    new Color(spr.color.r, spr.color.g, spr.color.b, 1 - tmr);
                 buildingSelect.localScale = new Vector3(scX + tmr * (scX * 0.5f), scY + tmr * (scY * 0.5f), 1);
                 yield return null;
             }
@@ -1168,9 +1159,8 @@ public class iUI : MonoBehaviour
             while (!(tmr >= 1) && !select_forcedbreak)
             {
                 tmr += Time.deltaTime * 5;
-                float _z;
-                spr.color = spr.color =
-                    new Color(spr.color.r, spr.color.g, spr.color.b, _z = 1 - tmr);
+                spr.color =
+                    new Color(spr.color.r, spr.color.g, spr.color.b, 1 - tmr);
                 pulse = Mathf.Sin(Time.realtimeSinceStartup * 6) * 0.02f;
                 buildingSelect.localScale = new Vector3(scX + pulse, scY + pulse, 1);
                 yield return null;
@@ -1217,16 +1207,14 @@ public class iUI : MonoBehaviour
     /// </summary>
     public virtual void SetUIStar1(int i)
     {
-        float inf;
-        star1ob.localPosition = star1ob.localPosition =
-            new Vector3(inf = star1ob.localPosition.x, inf = 120 - (i / 100f) * 240, inf = star1ob.localPosition.z);
+        star1ob.localPosition =
+            new Vector3(star1ob.localPosition.x, 120 - (i / 100f) * 240, star1ob.localPosition.z);
     }
 
     public virtual void SetUIStar2(int i)
     {
-        float inf;
-        star2ob.localPosition = star2ob.localPosition =
-            new Vector3(inf = star2ob.localPosition.x, inf = 120 - (i / 100f) * 240, inf = star2ob.localPosition.z);
+        star2ob.localPosition =
+            new Vector3(star2ob.localPosition.x, 120 - (i / 100f) * 240, star2ob.localPosition.z);
     }
 
     public virtual void menuInGame()
@@ -1393,9 +1381,8 @@ public class iUI : MonoBehaviour
         Transform birdbody = GameObject.Find("/Level").transform.FindChild("bird");
         Animator bird = (Animator)birdbody.transform.FindChild("eagle_parent").gameObject.GetComponent(typeof(Animator));
         var firsttime = true;
-        int infoY;
-        birdbody.localPosition = birdbody.localPosition =
-            new Vector3(birdbody.localPosition.x, infoY =  UnityEngine.Random.Range(500, -250), birdbody.localPosition.z);
+        birdbody.localPosition =
+            new Vector3(birdbody.localPosition.x, UnityEngine.Random.Range(500, -250), birdbody.localPosition.z);
         if ((firsttime && UnityEngine.Random.value > 0.6f) || !firsttime)
         {
             bird.Play("eagle_anim", -1, 0);
@@ -1417,9 +1404,8 @@ public class iUI : MonoBehaviour
             t.localScale = Vector3.Lerp(s1 * (1 + Mathf.Sin(tmr * Mathf.PI) * 2), s2, tmr);
             for (int _i = 0, _l = sprs.Length; _i < _l; _i++)
             {
-                float _v;
                 Color c = ((Image)sprs[_i]).color;
-                c.a = _v = tmr;
+                c.a = tmr;
                 ((Image)sprs[_i]).color = c;
             }
             yield return null;
@@ -1440,9 +1426,8 @@ public class iUI : MonoBehaviour
             for (int _i = 0, _l = sprs.Length; _i < _l; _i++)
                 if ((bool)(Image)sprs[_i])
                 {
-                    float _v;
                     Color c = ((Image)sprs[_i]).color;
-                    c.a = _v = 1 - tmr;
+                    c.a = 1 - tmr;
                     ((Image)sprs[_i]).color = c;
                 }
             yield return null;
@@ -1820,7 +1805,7 @@ public class iUI : MonoBehaviour
         }
         // Open panels stack downwards 115 units apart; cePanelOpenCounterDecrease frees a slot.
         var y = cePanelOpenCounter * -115;
-        ceItemsPanel.transform.localPosition = ceItemsPanel.transform.localPosition =
+        ceItemsPanel.transform.localPosition =
             new Vector3(ceItemsPanel.transform.localPosition.x, y, ceItemsPanel.transform.localPosition.z);
         bgMusic.inst.play("achievement");
         ((Animator)ceItemsPanel.transform.gameObject.GetComponent(typeof(Animator))).Play("show");
