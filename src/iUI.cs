@@ -285,8 +285,7 @@ public class iUI : MonoBehaviour
 
         while (v.MoveNext())
         {
-            object yy = v.Current;
-            t = (Transform)yy;
+            t = (Transform)v.Current;
             t.gameObject.active = true;
         }
         // Two icons sit 30 to each side of the centre; a single icon is centred.
@@ -560,7 +559,6 @@ public class iUI : MonoBehaviour
         var IPBuilding_old = IPBuilding;
         IPAnimType = show ? InfoPanelAnimType.show : InfoPanelAnimType.hide;
         IPBuilding = GameController.instance.activeBuilding;
-        var nnn = nn;
         // A loop is already running (state not wait) or the active building changed: leave the new
         // direction for that loop instead of starting a second fader.
         if (IPAnimType_old != InfoPanelAnimType.wait || (IPBuilding_old && IPBuilding_old != IPBuilding))
@@ -586,7 +584,6 @@ public class iUI : MonoBehaviour
                 tmr = -delay;
             else if (building != GameController.instance.activeBuilding && (bool)GameController.instance.activeBuilding)
             {
-                var from = building;
                 building = GameController.instance.activeBuilding;
                 tmr = -delay;
             }
@@ -1320,8 +1317,7 @@ public class iUI : MonoBehaviour
         ParticleSystem particles = (ParticleSystem)fx.GetComponent(typeof(ParticleSystem));
         var playing = default(bool);
         var weatherSound = string.Empty;
-        var fi = fx.name;
-        if (fi == "rain_fx") weatherSound = "rain";
+        if (fx.name == "rain_fx") weatherSound = "rain";
         var tmr_wait = 10 + UnityEngine.Random.value * 20;
         while (fx.active)
         {
