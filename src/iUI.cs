@@ -405,11 +405,11 @@ public class iUI : MonoBehaviour
         get => _UIPanelT;
         set
         {
-            var roott = root.FindChild("UIPanel");
-            if ((bool)value && value != roott)
+            var defaultPanel = root.FindChild("UIPanel");
+            if ((bool)value && value != defaultPanel)
                 _UIPanelT = value;
             else
-                _UIPanelT = roott;
+                _UIPanelT = defaultPanel;
         }
     }
 
@@ -811,25 +811,25 @@ public class iUI : MonoBehaviour
 
     public virtual IEnumerator ShowProgress(BuildingComponent b, Unit u)
     {
-        var byb = (GameObject)Instantiate((UnityEngine.Object)global::Res.instance.prefabProgressPanel);
-        progressPanels = (GameObject[])RuntimeServices.AddArrays(typeof(GameObject), progressPanels, new GameObject[1] { byb });
-        byb.name = "progress";
-        byb.transform.SetParent(b.transform.parent);
-        byb.transform.position = b.ProgressPos;
-        byb.transform.localPosition =
-            new Vector3(byb.transform.localPosition.x, byb.transform.localPosition.y, -100);
-        StartCoroutine_Auto(IconIn(byb.transform));
-        var img = (Image)byb.transform.FindChild("fill").gameObject.GetComponent(typeof(Image));
+        var progressPanel = (GameObject)Instantiate((UnityEngine.Object)global::Res.instance.prefabProgressPanel);
+        progressPanels = (GameObject[])RuntimeServices.AddArrays(typeof(GameObject), progressPanels, new GameObject[1] { progressPanel });
+        progressPanel.name = "progress";
+        progressPanel.transform.SetParent(b.transform.parent);
+        progressPanel.transform.position = b.ProgressPos;
+        progressPanel.transform.localPosition =
+            new Vector3(progressPanel.transform.localPosition.x, progressPanel.transform.localPosition.y, -100);
+        StartCoroutine_Auto(IconIn(progressPanel.transform));
+        var img = (Image)progressPanel.transform.FindChild("fill").gameObject.GetComponent(typeof(Image));
         while (u.WorkProgress < 1)
         {
             img.fillAmount = u.WorkProgress;
             yield return null;
         }
-        StartCoroutine_Auto(IconOut(byb.transform, () => {
+        StartCoroutine_Auto(IconOut(progressPanel.transform, () => {
                                                    var panels = (UnityScript.Lang.Array)(System.Array)progressPanels;
-                                                   panels.Remove(byb);
+                                                   panels.Remove(progressPanel);
                                                    progressPanels = (GameObject[])panels.ToBuiltin(typeof(GameObject));
-                                                   Destroy(byb);
+                                                   Destroy(progressPanel);
                                                }));
     }
 
@@ -1391,13 +1391,13 @@ public class iUI : MonoBehaviour
     public virtual IEnumerator IconIn(Transform t)
     {
         var tmr = 0f;
-        var s1 = t.localScale / 2;
-        var s2 = t.localScale;
+        var from = t.localScale / 2;
+        var to = t.localScale;
         Component[] sprs = t.gameObject.GetComponentsInChildren(typeof(Image), true);
         while (!(tmr >= 1) && (bool)t)
         {
             tmr += Time.deltaTime * 3;
-            t.localScale = Vector3.Lerp(s1 * (1 + Mathf.Sin(tmr * Mathf.PI) * 2), s2, tmr);
+            t.localScale = Vector3.Lerp(from * (1 + Mathf.Sin(tmr * Mathf.PI) * 2), to, tmr);
             for (int _i = 0, _l = sprs.Length; _i < _l; _i++)
             {
                 Color c = ((Image)sprs[_i]).color;
@@ -1411,14 +1411,14 @@ public class iUI : MonoBehaviour
     public virtual IEnumerator IconOut(Transform t, Action f)
     {
         var tmr = 0f;
-        var s1 = t.localScale;
-        var s2 = t.localScale / 2;
+        var from = t.localScale;
+        var to = t.localScale / 2;
         Component[] sprs = t.gameObject.GetComponentsInChildren(typeof(Image), true);
         while (tmr < 1)
         {
             tmr += Time.deltaTime * 3;
             if ((bool)t)
-                t.localScale = Vector3.Lerp(s1, s2 * (1 + Mathf.Sin(tmr * Mathf.PI) * 2), tmr);
+                t.localScale = Vector3.Lerp(from, to * (1 + Mathf.Sin(tmr * Mathf.PI) * 2), tmr);
             for (int _i = 0, _l = sprs.Length; _i < _l; _i++)
                 if ((bool)(Image)sprs[_i])
                 {
