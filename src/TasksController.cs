@@ -188,16 +188,16 @@ public class TasksController : MonoBehaviour
 
 	public virtual int GetBuildingCount(string b)
 	{
-		int num = 0;
+		int count = 0;
 		Task[] array = _tasks;
 		foreach (Task task in array)
 		{
 			if (b == task.building)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public virtual void Add(string building, string condition, string text, int counter, string hiddentaskbuilding, string hiddentaskcondition)
@@ -214,26 +214,26 @@ public class TasksController : MonoBehaviour
 		UnityScript.Lang.Array list = (UnityScript.Lang.Array)_tasks;
 		UnityScript.Lang.Array visible = new UnityScript.Lang.Array();
 		UnityScript.Lang.Array hidden = new UnityScript.Lang.Array();
-		int num = 0;
-		while (num < list.length)
+		int i = 0;
+		while (i < list.length)
 		{
-			object obj = list[num];
-			if (!(obj is Task))
+			object item = list[i];
+			if (!(item is Task))
 			{
-				obj = RuntimeServices.Coerce(obj, typeof(Task));
+				item = RuntimeServices.Coerce(item, typeof(Task));
 			}
-			Task task = (Task)obj;
+			Task task = (Task)item;
 			// A task counts as hidden only while hiddenTaskBuilding is non-empty. ShowHiddenTask
 			// clears it, which moves the task into the visible group.
 			if (task.hiddenTaskBuilding != string.Empty)
 			{
-				hidden.Push(list[num]);
+				hidden.Push(list[i]);
 			}
 			else
 			{
-				visible.Push(list[num]);
+				visible.Push(list[i]);
 			}
-			num++;
+			i++;
 		}
 		UnityScript.Lang.Array sorted = visible.Concat(hidden);
 		_tasks = (Task[])sorted.ToBuiltin(typeof(Task));
@@ -244,13 +244,13 @@ public class TasksController : MonoBehaviour
 	{
 		UnityScript.Lang.Array list = (UnityScript.Lang.Array)_tasks;
 		Task[] array = _tasks;
-		for (int num = 0; num < array.Length; num++)
+		for (int i = 0; i < array.Length; i++)
 		{
 			// Only the first match is removed, so duplicate entries need one call each.
-			if (RuntimeServices.EqualityOperator(array[num], t))
+			if (RuntimeServices.EqualityOperator(array[i], t))
 			{
-				Destroy(array[num].go);
-				list.Remove(array[num]);
+				Destroy(array[i].go);
+				list.Remove(array[i]);
 				break;
 			}
 		}
@@ -265,15 +265,15 @@ public class TasksController : MonoBehaviour
 		Task[] array = _tasks;
 		foreach (Task task in array)
 		{
-			int num3 = CalculateLengthOfMessage((Text)task.go.GetComponent(typeof(Text)));
+			int slotWidth = CalculateLengthOfMessage((Text)task.go.GetComponent(typeof(Text)));
 			// Takes off the 22 units of padding so the strike-through stroke spans the text only.
-			int num4 = num3 - 22;
+			int strokeWidth = slotWidth - 22;
 			RectTransform strokeRect = (RectTransform)task.go.transform.GetChild(0).GetComponent(typeof(RectTransform));
 			Vector2 sizeDelta = strokeRect.sizeDelta;
-			sizeDelta.x = num4;
+			sizeDelta.x = strokeWidth;
 			strokeRect.sizeDelta = sizeDelta;
 			task.go.transform.localPosition = currentline;
-			currentline += new Vector2((float)num3, 0f);
+			currentline += new Vector2((float)slotWidth, 0f);
 		}
 		Transform tasksRoot = iUI.instance.transform.FindChild("root/upperPanel/panel/tasksBar/tasks");
 		Vector3 localPosition = tasksRoot.localPosition;
@@ -287,7 +287,7 @@ public class TasksController : MonoBehaviour
 		{
 			return false;
 		}
-		bool flag = false;
+		bool matched = false;
 		switch (gs)
 		{
 			case GameState.buildingupgrade:
@@ -296,22 +296,22 @@ public class TasksController : MonoBehaviour
 					// The ":ALL" form is tried first, only when every building of this kind has
 					// reached the level. If no task wants it, the check falls back to the
 					// single-building form.
-					flag = CheckEvent(b.building.Name + ":LEVEL:" + b.Level + ":ALL");
+					matched = CheckEvent(b.building.Name + ":LEVEL:" + b.Level + ":ALL");
 				}
-				if (!flag)
+				if (!matched)
 				{
-					flag = CheckEvent(b.building.Name + ":LEVEL:" + b.Level);
+					matched = CheckEvent(b.building.Name + ":LEVEL:" + b.Level);
 				}
 				break;
 			case GameState.buildingdelete:
 			{
 				if (BuildingsController.instance.CountOf(b) == 0)
 				{
-					flag = CheckEvent(b.building.Name + ":DELETE:ALL");
+					matched = CheckEvent(b.building.Name + ":DELETE:ALL");
 				}
-				if (!flag)
+				if (!matched)
 				{
-					flag = CheckEvent(b.building.Name + ":DELETE");
+					matched = CheckEvent(b.building.Name + ":DELETE");
 				}
 				break;
 			}
@@ -322,19 +322,19 @@ public class TasksController : MonoBehaviour
 			case GameState.unitfinished:
 				break;
 		}
-		if (flag)
+		if (matched)
 		{
-			Transform transform = ((GameObject)Instantiate(Res.instance.SFX_TaskCompleete)).transform;
-			transform.position = b.InfoPos;
-			Destroy(transform.gameObject, 1f);
-			Transform transform2 = b.transform.FindChild("icons/TaskIcon/goal_particles");
-			if ((bool)transform2)
+			Transform effect = ((GameObject)Instantiate(Res.instance.SFX_TaskCompleete)).transform;
+			effect.position = b.InfoPos;
+			Destroy(effect.gameObject, 1f);
+			Transform goalParticles = b.transform.FindChild("icons/TaskIcon/goal_particles");
+			if ((bool)goalParticles)
 			{
-				Vector3 localPosition = transform2.localPosition;
+				Vector3 localPosition = goalParticles.localPosition;
 				// Moving the goal particles off z = 0 ends the _AnimTaskIcon loop, and that
 				// coroutine then destroys the icon.
 				localPosition.z = -1f;
-				transform2.localPosition = localPosition;
+				goalParticles.localPosition = localPosition;
 			}
 		}
 		// This always returns false, even when a task matched; the match only triggers the effects
@@ -383,22 +383,22 @@ public class TasksController : MonoBehaviour
 					}
 					return true;
 				}
-				string text = "1";
-				string text2 = null;
+				string targetCount = "1";
+				string itemName = null;
 				// Splits a condition such as "X:3" into the item "X" and the target "3". With no
 				// colon, the target defaults to 1.
-				text2 = ((task.condition.IndexOf(":") != -1) ? task.condition.Substring(0, task.condition.IndexOf(":")) : task.condition);
+				itemName = ((task.condition.IndexOf(":") != -1) ? task.condition.Substring(0, task.condition.IndexOf(":")) : task.condition);
 				if (task.condition.IndexOf(":") != -1)
 				{
-					text = task.condition.Substring(task.condition.IndexOf(":") + 1);
+					targetCount = task.condition.Substring(task.condition.IndexOf(":") + 1);
 				}
-				if (Inventory.instance.GetCollectedCount(text2) == UnityBuiltins.parseInt(text))
+				if (Inventory.instance.GetCollectedCount(itemName) == UnityBuiltins.parseInt(targetCount))
 				{
 					// DING
 					StartCoroutine_Auto(AnimCheckOut(task));
 					return true;
 				}
-				if ((Inventory.instance.Get(text2) != null) && Inventory.instance.Get(text2).count == UnityBuiltins.parseInt(text))
+				if ((Inventory.instance.Get(itemName) != null) && Inventory.instance.Get(itemName).count == UnityBuiltins.parseInt(targetCount))
 				{
 					StartCoroutine_Auto(AnimCheckOut(task));
 					return true;
@@ -417,11 +417,11 @@ public class TasksController : MonoBehaviour
 				if (task.condition.Contains("COLLECT:") && e.Contains(":COLLECT:"))
 				{
 					string text3 = e;
-					string text4 = task.building + ":" + task.condition;
+					string taskEvent = task.building + ":" + task.condition;
 					// Passes when the event and the task agree on everything before the last colon
 					// and the event's count is at least the task's. For example, "A:COLLECT:5"
 					// completes "A:COLLECT:3".
-					if (text3.Substring(0, text3.LastIndexOf(":")) == text4.Substring(0, text4.LastIndexOf(":")) && UnityBuiltins.parseInt(text3.Substring(text3.LastIndexOf(":") + 1)) >= UnityBuiltins.parseInt(text4.Substring(text4.LastIndexOf(":") + 1)))
+					if (text3.Substring(0, text3.LastIndexOf(":")) == taskEvent.Substring(0, taskEvent.LastIndexOf(":")) && UnityBuiltins.parseInt(text3.Substring(text3.LastIndexOf(":") + 1)) >= UnityBuiltins.parseInt(taskEvent.Substring(taskEvent.LastIndexOf(":") + 1)))
 					{
 						StartCoroutine_Auto(AnimCheckOut(task));
 						return true;
@@ -456,28 +456,28 @@ public class TasksController : MonoBehaviour
 
 	public virtual bool CheckHiddenEvent(BuildingComponent b, GameState gs)
 	{
-		bool flag = false;
+		bool matched = false;
 		switch (gs)
 		{
 			case GameState.buildingupgrade:
 				if (BuildingsController.instance.AllBuildingSameOrAboveLevel(b))
 				{
-					flag = CheckHiddenEvent(b.building.Name + ":LEVEL:" + b.Level + ":ALL");
+					matched = CheckHiddenEvent(b.building.Name + ":LEVEL:" + b.Level + ":ALL");
 				}
-				if (!flag)
+				if (!matched)
 				{
-					flag = CheckHiddenEvent(b.building.Name + ":LEVEL:" + b.Level);
+					matched = CheckHiddenEvent(b.building.Name + ":LEVEL:" + b.Level);
 				}
 				break;
 			case GameState.buildingdelete:
 			{
 				if (BuildingsController.instance.CountOf(b) == 0)
 				{
-					flag = CheckHiddenEvent(b.building.Name + ":DELETE:ALL");
+					matched = CheckHiddenEvent(b.building.Name + ":DELETE:ALL");
 				}
-				if (!flag)
+				if (!matched)
 				{
-					flag = CheckHiddenEvent(b.building.Name + ":DELETE");
+					matched = CheckHiddenEvent(b.building.Name + ":DELETE");
 				}
 				break;
 			}
@@ -488,7 +488,7 @@ public class TasksController : MonoBehaviour
 			case GameState.unitfinished:
 				break;
 		}
-		if (flag)
+		if (matched)
 		{
 			MonoBehaviour.print("HIDDEN TASK COMPLETE");
 		}
@@ -518,19 +518,19 @@ public class TasksController : MonoBehaviour
 					return true;
 				}
 				MonoBehaviour.print(task.building + ":" + task.condition);
-				string text = "1";
-				string text2 = null;
-				text2 = ((task.hiddenTaskCondition.IndexOf(":") != -1) ? task.hiddenTaskCondition.Substring(0, task.hiddenTaskCondition.IndexOf(":")) : task.hiddenTaskCondition);
+				string targetCount = "1";
+				string itemName = null;
+				itemName = ((task.hiddenTaskCondition.IndexOf(":") != -1) ? task.hiddenTaskCondition.Substring(0, task.hiddenTaskCondition.IndexOf(":")) : task.hiddenTaskCondition);
 				if (task.hiddenTaskCondition.IndexOf(":") != -1)
 				{
-					text = task.hiddenTaskCondition.Substring(task.hiddenTaskCondition.IndexOf(":") + 1);
+					targetCount = task.hiddenTaskCondition.Substring(task.hiddenTaskCondition.IndexOf(":") + 1);
 				}
-				if (Inventory.instance.GetCollectedCount(text2) == UnityBuiltins.parseInt(text))
+				if (Inventory.instance.GetCollectedCount(itemName) == UnityBuiltins.parseInt(targetCount))
 				{
 					ShowHiddenTask(task);
 					return true;
 				}
-				if ((Inventory.instance.Get(text2) != null) && Inventory.instance.Get(text2).count == UnityBuiltins.parseInt(text))
+				if ((Inventory.instance.Get(itemName) != null) && Inventory.instance.Get(itemName).count == UnityBuiltins.parseInt(targetCount))
 				{
 					ShowHiddenTask(task);
 					return true;
@@ -549,8 +549,8 @@ public class TasksController : MonoBehaviour
 				if (task.hiddenTaskCondition.Contains("COLLECT:") && e.Contains(":COLLECT:"))
 				{
 					string text3 = e;
-					string text4 = task.hiddenTaskBuilding + ":" + task.hiddenTaskCondition;
-					if (text3.Substring(0, text3.LastIndexOf(":")) == text4.Substring(0, text4.LastIndexOf(":")) && UnityBuiltins.parseInt(text3.Substring(text3.LastIndexOf(":") + 1)) >= UnityBuiltins.parseInt(text4.Substring(text4.LastIndexOf(":") + 1)))
+					string taskEvent = task.hiddenTaskBuilding + ":" + task.hiddenTaskCondition;
+					if (text3.Substring(0, text3.LastIndexOf(":")) == taskEvent.Substring(0, taskEvent.LastIndexOf(":")) && UnityBuiltins.parseInt(text3.Substring(text3.LastIndexOf(":") + 1)) >= UnityBuiltins.parseInt(taskEvent.Substring(taskEvent.LastIndexOf(":") + 1)))
 					{
 						ShowHiddenTask(task);
 						return true;
@@ -584,7 +584,7 @@ public class TasksController : MonoBehaviour
 			return;
 		}
 
-		bool flag = true;
+		bool allChecked = true;
 		Task[] array = _tasks;
 		foreach (Task task in array)
 		{
@@ -592,18 +592,18 @@ public class TasksController : MonoBehaviour
 			// calls this method just before Check.
 			if (!task.check && !RuntimeServices.EqualityOperator(task, s))
 			{
-				flag = false;
+				allChecked = false;
 			}
 		}
-		if (flag)
+		if (allChecked)
 		{
 			if (!UnitsController.instance.AnimHappy)
 			{
 				StartCoroutine_Auto(UnitsController.instance.HappyAnim());
 			}
 			// On a full win, any dropped resources left in the scene are removed.
-			ResDropped[] array2 = (ResDropped[])UnityEngine.Object.FindObjectsOfType(typeof(ResDropped));
-			foreach (ResDropped resDropped in array2)
+			ResDropped[] dropped = (ResDropped[])UnityEngine.Object.FindObjectsOfType(typeof(ResDropped));
+			foreach (ResDropped resDropped in dropped)
 			{
 				Destroy(resDropped.gameObject);
 			}
