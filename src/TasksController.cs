@@ -151,8 +151,7 @@ public class TasksController : MonoBehaviour
 
 	public virtual void ClearTasks()
 	{
-		Task[] array = _tasks;
-		foreach (Task t in array)
+		foreach (Task t in _tasks)
 		{
 			Del(t);
 		}
@@ -189,8 +188,7 @@ public class TasksController : MonoBehaviour
 	public virtual int GetBuildingCount(string b)
 	{
 		int count = 0;
-		Task[] array = _tasks;
-		foreach (Task task in array)
+		foreach (Task task in _tasks)
 		{
 			if (b == task.building)
 			{
@@ -262,8 +260,7 @@ public class TasksController : MonoBehaviour
 	public virtual void Rearange()
 	{
 		currentline = Vector2.zero;
-		Task[] array = _tasks;
-		foreach (Task task in array)
+		foreach (Task task in _tasks)
 		{
 			int slotWidth = CalculateLengthOfMessage((Text)task.go.GetComponent(typeof(Text)));
 			// Takes off the 22 units of padding so the strike-through stroke spans the text only.
@@ -349,8 +346,7 @@ public class TasksController : MonoBehaviour
 		{
 			return false;
 		}
-		Task[] array = _tasks;
-		foreach (Task task in array)
+		foreach (Task task in _tasks)
 		{
 			// Finished tasks are skipped, except resource-collection tasks, which stay live so
 			// they can be unchecked again when stock drops.
@@ -384,10 +380,9 @@ public class TasksController : MonoBehaviour
 					return true;
 				}
 				string targetCount = "1";
-				string itemName = null;
 				// Splits a condition such as "X:3" into the item "X" and the target "3". With no
 				// colon, the target defaults to 1.
-				itemName = ((task.condition.IndexOf(":") != -1) ? task.condition.Substring(0, task.condition.IndexOf(":")) : task.condition);
+				string itemName = ((task.condition.IndexOf(":") != -1) ? task.condition.Substring(0, task.condition.IndexOf(":")) : task.condition);
 				if (task.condition.IndexOf(":") != -1)
 				{
 					targetCount = task.condition.Substring(task.condition.IndexOf(":") + 1);
@@ -416,12 +411,11 @@ public class TasksController : MonoBehaviour
 				}
 				if (task.condition.Contains("COLLECT:") && e.Contains(":COLLECT:"))
 				{
-					string text3 = e;
 					string taskEvent = task.building + ":" + task.condition;
 					// Passes when the event and the task agree on everything before the last colon
 					// and the event's count is at least the task's. For example, "A:COLLECT:5"
 					// completes "A:COLLECT:3".
-					if (text3.Substring(0, text3.LastIndexOf(":")) == taskEvent.Substring(0, taskEvent.LastIndexOf(":")) && UnityBuiltins.parseInt(text3.Substring(text3.LastIndexOf(":") + 1)) >= UnityBuiltins.parseInt(taskEvent.Substring(taskEvent.LastIndexOf(":") + 1)))
+					if (e.Substring(0, e.LastIndexOf(":")) == taskEvent.Substring(0, taskEvent.LastIndexOf(":")) && UnityBuiltins.parseInt(e.Substring(e.LastIndexOf(":") + 1)) >= UnityBuiltins.parseInt(taskEvent.Substring(taskEvent.LastIndexOf(":") + 1)))
 					{
 						StartCoroutine_Auto(AnimCheckOut(task));
 						return true;
@@ -498,8 +492,7 @@ public class TasksController : MonoBehaviour
 	// CHECK HIDDEN TASKS
 	public virtual bool CheckHiddenEvent(string e)
 	{
-		Task[] array = _tasks;
-		foreach (Task task in array)
+		foreach (Task task in _tasks)
 		{
 			// Once a task is checked, its hidden trigger is no longer considered.
 			if (task.check)
@@ -519,8 +512,7 @@ public class TasksController : MonoBehaviour
 				}
 				MonoBehaviour.print(task.building + ":" + task.condition);
 				string targetCount = "1";
-				string itemName = null;
-				itemName = ((task.hiddenTaskCondition.IndexOf(":") != -1) ? task.hiddenTaskCondition.Substring(0, task.hiddenTaskCondition.IndexOf(":")) : task.hiddenTaskCondition);
+				string itemName = ((task.hiddenTaskCondition.IndexOf(":") != -1) ? task.hiddenTaskCondition.Substring(0, task.hiddenTaskCondition.IndexOf(":")) : task.hiddenTaskCondition);
 				if (task.hiddenTaskCondition.IndexOf(":") != -1)
 				{
 					targetCount = task.hiddenTaskCondition.Substring(task.hiddenTaskCondition.IndexOf(":") + 1);
@@ -548,9 +540,8 @@ public class TasksController : MonoBehaviour
 				}
 				if (task.hiddenTaskCondition.Contains("COLLECT:") && e.Contains(":COLLECT:"))
 				{
-					string text3 = e;
 					string taskEvent = task.hiddenTaskBuilding + ":" + task.hiddenTaskCondition;
-					if (text3.Substring(0, text3.LastIndexOf(":")) == taskEvent.Substring(0, taskEvent.LastIndexOf(":")) && UnityBuiltins.parseInt(text3.Substring(text3.LastIndexOf(":") + 1)) >= UnityBuiltins.parseInt(taskEvent.Substring(taskEvent.LastIndexOf(":") + 1)))
+					if (e.Substring(0, e.LastIndexOf(":")) == taskEvent.Substring(0, taskEvent.LastIndexOf(":")) && UnityBuiltins.parseInt(e.Substring(e.LastIndexOf(":") + 1)) >= UnityBuiltins.parseInt(taskEvent.Substring(taskEvent.LastIndexOf(":") + 1)))
 					{
 						ShowHiddenTask(task);
 						return true;
@@ -585,8 +576,7 @@ public class TasksController : MonoBehaviour
 		}
 
 		bool allChecked = true;
-		Task[] array = _tasks;
-		foreach (Task task in array)
+		foreach (Task task in _tasks)
 		{
 			// Task s counts as done even though it has not been flagged yet, because AnimCheckOut
 			// calls this method just before Check.
