@@ -78,15 +78,15 @@ public class windowExtras : ui_window
 		}
 		// Thumbnail size. Sprite.Create cuts this rect from the bottom-left of the texture, so a
 		// mini image smaller than 289x163 throws and ends the loop.
-		Vector2 vector2 = new Vector2(289f, 163f);
+		Vector2 thumbSize = new Vector2(289f, 163f);
 		// 3x3 grid on a 190-unit pitch. Slot j-1 holds image j, so image 5 lands at the centre
 		// (0,0).
-		Vector2[] vector21 = new Vector2[] { new Vector2(-190f, 190f), new Vector2(0f, 190f), new Vector2(190f, 190f), new Vector2(-190f, 0f), new Vector2(0f, 0f), new Vector2(190f, 0f), new Vector2(-190f, -190f), new Vector2(0f, -190f), new Vector2(190f, -190f) };
+		Vector2[] slots = new Vector2[] { new Vector2(-190f, 190f), new Vector2(0f, 190f), new Vector2(190f, 190f), new Vector2(-190f, 0f), new Vector2(0f, 0f), new Vector2(190f, 0f), new Vector2(-190f, -190f), new Vector2(0f, -190f), new Vector2(190f, -190f) };
 		GameObject gameObject = null;
 		Texture2D texture2D = null;
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
-		byte[] numArray = null;
+		byte[] bytes = null;
 		// Loads wallpapers 1mini.jpg to 9mini.jpg. The first file that is missing or fails stops
 		// the loop, so later images are never shown.
 		for (int j = 1; j < 10; j++)
@@ -96,20 +96,20 @@ public class windowExtras : ui_window
 				fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/wallpaper/"), j.ToString()), "mini.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 				binaryReader = new BinaryReader(fileStream);
 				// Reads at most 10,000,000 bytes. A larger file is loaded truncated.
-				numArray = binaryReader.ReadBytes(0x989680);
+				bytes = binaryReader.ReadBytes(0x989680);
 				binaryReader.Close();
 				texture2D = new Texture2D(1, 1);
-				texture2D.LoadImage(numArray);
+				texture2D.LoadImage(bytes);
 				// The name is a two-letter prefix plus the number. wpClick reads only the single
 				// character after the prefix, so numbers above 9 would not map back to their file.
 				gameObject = new GameObject(RuntimeServices.op_Addition("wp", j.ToString()));
-				((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, vector2.x, vector2.y), vector2 / 2f);
+				((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
 				gameObject.transform.SetParent(root_content.FindChild("wallpaper/root"));
-				gameObject.transform.localPosition = vector21[j - 1];
+				gameObject.transform.localPosition = slots[j - 1];
 				gameObject.transform.localScale = Vector3.one;
-				((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = vector2;
+				((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = thumbSize;
 				gameObject.layer = LayerMask.NameToLayer("UI");
-				((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(vector2.x, vector2.y, 1f);
+				((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(thumbSize.x, thumbSize.y, 1f);
 				((clickable)gameObject.AddComponent(typeof(clickable))).OnClick = wpClick;
 			}
 			catch (Exception)
@@ -119,8 +119,8 @@ public class windowExtras : ui_window
 			}
 		}
 		// Concept-art thumbnails are 260x214. They reuse the same 3x3 slots.
-		vector2 = new Vector2(260f, 214f);
-        vector21 = new Vector2[] { new Vector2(-190f, 190f), new Vector2(0f, 190f), new Vector2(190f, 190f), new Vector2(-190f, 0f), new Vector2(0f, 0f), new Vector2(190f, 0f), new Vector2(-190f, -190f), new Vector2(0f, -190f), new Vector2(190f, -190f) };
+		thumbSize = new Vector2(260f, 214f);
+        slots = new Vector2[] { new Vector2(-190f, 190f), new Vector2(0f, 190f), new Vector2(190f, 190f), new Vector2(-190f, 0f), new Vector2(0f, 0f), new Vector2(190f, 0f), new Vector2(-190f, -190f), new Vector2(0f, -190f), new Vector2(190f, -190f) };
 		// Only images 1 to 8 are loaded, so the ninth slot stays empty.
 		for (int k = 1; k < 9; k++)
 		{
@@ -128,18 +128,18 @@ public class windowExtras : ui_window
 			{
 				fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/conceptart/"), k.ToString()), "mini.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 				binaryReader = new BinaryReader(fileStream);
-				numArray = binaryReader.ReadBytes(0x989680);
+				bytes = binaryReader.ReadBytes(0x989680);
 				binaryReader.Close();
 				texture2D = new Texture2D(1, 1);
-				texture2D.LoadImage(numArray);
+				texture2D.LoadImage(bytes);
 				gameObject = new GameObject(RuntimeServices.op_Addition("ca", k.ToString()));
-				((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, vector2.x, vector2.y), vector2 / 2f);
+				((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
 				gameObject.transform.SetParent(root_content.FindChild("conceptart/root"));
-				gameObject.transform.localPosition = vector21[k - 1];
+				gameObject.transform.localPosition = slots[k - 1];
 				gameObject.transform.localScale = Vector3.one;
-				((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = vector2;
+				((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = thumbSize;
 				gameObject.layer = LayerMask.NameToLayer("UI");
-				((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(vector2.x, vector2.y, 1f);
+				((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(thumbSize.x, thumbSize.y, 1f);
 				((clickable)gameObject.AddComponent(typeof(clickable))).OnClick = wpClick;
 			}
 			catch (Exception)
@@ -195,7 +195,7 @@ public class windowExtras : ui_window
 	public virtual int GetLevelIndexByName(string s)
 	{
 		bool flag;
-		int num = 0;
+		int index = 0;
 		try
 		{
 			flag = GameController.instance.LevelName.ToUpper().StartsWith(MapController.instance.SeLevelName.ToUpper());
@@ -203,13 +203,13 @@ public class windowExtras : ui_window
 			{
 				return 0;
 			}
-			num = UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(MapController.instance.SeLevelName.Length));
+			index = UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(MapController.instance.SeLevelName.Length));
 		}
 		catch (Exception)
 		{
 			return 0;
 		}
-		return num;
+		return index;
 	}
 
 	public virtual IEnumerator UpdateCycle()
@@ -314,10 +314,10 @@ public class windowExtras : ui_window
 		// The thumbnail sits under "<folder>/root", so the grandparent's name is the asset folder:
 		// "wallpaper" or "conceptart".
 		string str = ob.transform.parent.parent.name;
-		Vector2 vector2 = new Vector2(1366f, 768f);
+		Vector2 screenSize = new Vector2(1366f, 768f);
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
-		byte[] numArray = null;
+		byte[] bytes = null;
 		Texture2D texture2D = null;
 		// Wallpapers narrower than 1.5:1 (for example 4:3 = 1.33) load from the "_" subfolder.
 		// 16:9 (1.78) and all concept art use the main folder.
@@ -329,10 +329,10 @@ public class windowExtras : ui_window
 			fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 			fileStream.Seek(0, SeekOrigin.Begin);
 			binaryReader = new BinaryReader(fileStream);
-			numArray = binaryReader.ReadBytes(0x989680);
+			bytes = binaryReader.ReadBytes(0x989680);
 			binaryReader.Close();
 			texture2D = new Texture2D(1, 1);
-			texture2D.LoadImage(numArray);
+			texture2D.LoadImage(bytes);
 		}
 		catch (Exception)
 		{
@@ -344,10 +344,10 @@ public class windowExtras : ui_window
 		}
 		else
 		{
-			Vector2 vector21 = new Vector2(texture2D.width, (float)texture2D.height);
+			Vector2 imageSize = new Vector2(texture2D.width, (float)texture2D.height);
 			GameObject gameObject = new GameObject("wp");
-			((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, vector21.x, vector21.y), vector21 / 2f);
-			((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = vector21;
+			((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, imageSize.x, imageSize.y), imageSize / 2f);
+			((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = imageSize;
 			gameObject.transform.SetParent(transform.FindChild("window/big"));
 			// Index 2 places the image at a fixed depth among the children of "big", which sets
 			// what draws over it.
@@ -355,9 +355,9 @@ public class windowExtras : ui_window
 			gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
 			gameObject.layer = LayerMask.NameToLayer("UI");
 			// Scales the image to a height of 768 units. A 1080-pixel image gets 768/1080 ≈ 0.711.
-			float num = vector2.y / vector21.y;
-			gameObject.transform.localScale = new Vector2(num, num);
-			((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(vector21.x, vector21.y, 1f);
+			float scale = screenSize.y / imageSize.y;
+			gameObject.transform.localScale = new Vector2(scale, scale);
+			((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(imageSize.x, imageSize.y, 1f);
 			((clickable)gameObject.AddComponent(typeof(clickable))).OnClick = wallpaperClose;
 			transform.FindChild("window/big").gameObject.SetActive(true);
 		}
@@ -439,23 +439,23 @@ public class windowExtras : ui_window
 		Transform transforms = root_content.FindChild("collectables/mask/root");
 		// Collectibles come in 5 groups of 10. Item 23 counts toward group 2, which is the label
 		// named "3".
-		int[] numArray = new int[5];
-		int num = 0;
-		while (num < CEController.instance.MorphObjects.Length)
+		int[] groupCounts = new int[5];
+		int i = 0;
+		while (i < CEController.instance.MorphObjects.Length)
 		{
-			if (CEController.instance.CollectObjects[num])
+			if (CEController.instance.CollectObjects[i])
 			{
-				numArray[num / 10]++;
+				groupCounts[i / 10]++;
 			}
-			num++;
+			i++;
 		}
-		int num1 = 0;
-		while (num1 < 5)
+		int group = 0;
+		while (group < 5)
 		{
 			// Labels are children "1" to "5". Their first child holds the "n/10" text.
-			Text text = (Text)transforms.FindChild((num1 + 1).ToString()).GetChild(0).GetComponent(typeof(Text));
-			text.text = RuntimeServices.op_Addition(numArray[num1].ToString(), "/10");
-			num1++;
+			Text text = (Text)transforms.FindChild((group + 1).ToString()).GetChild(0).GetComponent(typeof(Text));
+			text.text = RuntimeServices.op_Addition(groupCounts[group].ToString(), "/10");
+			group++;
 		}
 	}
 
