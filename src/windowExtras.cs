@@ -461,11 +461,9 @@ public class windowExtras : ui_window
 
 	public virtual void morphDrag(float value)
 	{
-		float position = value;
-		Vector3 vector3 = morphScroll.transform.localPosition;
-		vector3.y = position;
-		Vector3 vector31 = vector3;
-		morphScroll.transform.localPosition = vector31;
+		Vector3 pos = morphScroll.transform.localPosition;
+		pos.y = value;
+		morphScroll.transform.localPosition = pos;
 	}
 
 	public virtual void SetupMorph()
@@ -482,22 +480,19 @@ public class windowExtras : ui_window
 
 	public virtual void guideMenuDrag(float value)
 	{
-		float position = value;
-		Vector3 vector3 = guideMenuScroll.transform.localPosition;
-		vector3.y = position;
-		Vector3 vector31 = vector3;
-		guideMenuScroll.transform.localPosition = vector31;
+		Vector3 pos = guideMenuScroll.transform.localPosition;
+		pos.y = value;
+		guideMenuScroll.transform.localPosition = pos;
 	}
 
 	public virtual void guideContentDrag(float value)
 	{
 		// The scroll range is the text height minus 140. A slider value of 1 brings the bottom of
 		// the text into view, and 0 returns it to the top.
-		float single = value * (-140f + guideContentTxt.preferredHeight);
-		Vector3 vector3 = guideContentScroll.transform.localPosition;
-		vector3.y = single;
-		Vector3 vector31 = vector3;
-		guideContentScroll.transform.localPosition = vector31;
+		float y = value * (-140f + guideContentTxt.preferredHeight);
+		Vector3 pos = guideContentScroll.transform.localPosition;
+		pos.y = y;
+		guideContentScroll.transform.localPosition = pos;
 	}
 
 	public virtual void btnGuideClick(GameObject ob)
@@ -554,12 +549,10 @@ public class windowExtras : ui_window
 		// Text key is "UI.CE.GUIDE.txt" followed by the level number. Level 0 is the general
 		// guide.
 		guideContentTxt.text = LanguageManager_js.GetText(RuntimeServices.op_Addition("UI.CE.GUIDE.txt", selectedGuideLevel.ToString()));
-		float single = 0f;
-		Vector3 vector3 = guideContentScroll.transform.localPosition;
-		vector3.y = single;
-		Vector3 vector31 = vector3;
+		Vector3 pos = guideContentScroll.transform.localPosition;
+		pos.y = 0f;
 		// Resets the scroll to the top for the new level.
-		guideContentScroll.transform.localPosition = vector31;
+		guideContentScroll.transform.localPosition = pos;
 	}
 
 	public virtual void SetupGuideButtons()
@@ -592,22 +585,17 @@ public class windowExtras : ui_window
 	public static void EditorSetupGuideButtons()
 	{
 		Transform transforms = GameObject.Find("/UI_windows/windowExtras/window/content/up/buttons").transform;
-		int num = -27;
-		int num1 = 0;
+		int y = -27;
+		int index = 0;
 		Component[] componentsInChildren = transforms.FindChild("guideButtons").GetComponentsInChildren(typeof(Button), true);
 		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
-			int num2 = num;
-			Vector3 vector3 = ((Button)componentsInChildren[i]).transform.localPosition;
-			vector3.y = num2;
-			Vector3 vector31 = vector3;
-			((Button)componentsInChildren[i]).transform.localPosition = vector31;
-			num += -70;
+			Vector3 pos = ((Button)componentsInChildren[i]).transform.localPosition;
+			pos.y = y;
+			((Button)componentsInChildren[i]).transform.localPosition = pos;
+			y += -70;
 			Button button = (Button)componentsInChildren[i];
-			int num3 = num1;
-			num1 = num3 + 1;
-			int num4 = num3;
-			button.name = num4.ToString();
+			button.name = (index++).ToString();
 		}
 	}
 }
