@@ -88,23 +88,23 @@ public class windowAchivments : ui_window {
 		Text text = null;
 		string[][] achList = new string[][] { new string[] {"a9", "Collector"}, new string[] {"a10", "Richman"}, new string[] {"a11", "Waterboy"}, new string[] {"a12", "Woodcutter"}, new string[] {"a13", "Wizard"}, new string[] {"a14", "Repairman"}, new string[] {"a15", "Modernizer"}, new string[] {"a17", "Hero"}, new string[] {"a18", "Fanat"} };
 		string newStr;
-		string ss;
-		int shit;
+		string desc;
+		int level;
 		float[] progress = new float[] { 0.0f, 0.33f, 0.66f, 1.0f };
 		int ai = 0;
 		int len = achList.Length;
 		for (ai = 0; ai < len; ai++) {
 				// Level 0 to 3 indexes the progress table, so a level outside that range throws on
 				// fillAmount.
-				shit = Achievements.instance.GetAchievementLevel(achList[ai][1]);
-				ss= LanguageManager_js.GetText("Achievements." + achList[ai][1] + "_desc");
-				var indexBracket = ss.IndexOf("(");
+				level = Achievements.instance.GetAchievementLevel(achList[ai][1]);
+				desc= LanguageManager_js.GetText("Achievements." + achList[ai][1] + "_desc");
+				var indexBracket = desc.IndexOf("(");
 				// The description ends with "(a b c)"; the text between the brackets is split on
 				// spaces into the three goal values.
-				var enums = ss.Substring(indexBracket + 1, ss.Length - indexBracket - 2).Split(" "[0]);
+				var enums = desc.Substring(indexBracket + 1, desc.Length - indexBracket - 2).Split(" "[0]);
 				// Drops the bracket and the character before it, then puts the goal for this level
 				// in place of "N"; level 3 or more reuses the last goal.
-				newStr = ss.Substring(0, indexBracket - 1).Replace("N", enums[shit >= 3 ? 2 : shit]);
+				newStr = desc.Substring(0, indexBracket - 1).Replace("N", enums[level >= 3 ? 2 : level]);
 
 				ach = transform.FindChild("window/content/List/ScrollPanel/" + achList[ai][0] + "/t2");
 				text = (Text)ach.GetComponent(typeof(Text));
@@ -114,7 +114,7 @@ public class windowAchivments : ui_window {
 				((Image)(ach.parent.FindChild("window/open")).GetComponent(typeof(Image))).color = new Color(0.25f, 0.25f, 0.25f, 1);
 				Image img = (Image)ach.parent.FindChild("window/open/progress").GetComponent(typeof(Image));
 
-				img.fillAmount = progress[shit];
+				img.fillAmount = progress[level];
 
 		}
 		
