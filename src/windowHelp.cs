@@ -51,11 +51,11 @@ public class windowHelp : ui_window
 	/// </summary>
 	public virtual void SetScreen()
 	{
-		int num = 1;
-		while (num <= count)
+		int page = 1;
+		while (page <= count)
 		{
-			transform.FindChild(RuntimeServices.op_Addition("window/content/p", num.ToString())).gameObject.SetActive(num == p);
-			num++;
+			transform.FindChild(RuntimeServices.op_Addition("window/content/p", page.ToString())).gameObject.SetActive(page == p);
+			page++;
 		}
 		tk2dTextMesh tk2dTextMesh = (tk2dTextMesh)transform.FindChild("window/footer/count/text").GetComponent(typeof(tk2dTextMesh));
 		tk2dTextMesh.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(p.ToString(), "/"), count.ToString());
