@@ -18,8 +18,8 @@ public class windowBriffing : ui_window {
 
 		clickManager.instance.Lock(transform);
 		string s = LanguageManager_js.GetText("Brif." + GameController.instance.LevelName);
-		Text text1 = (Text)(transform.FindChild("window/content/up/brif_text")).GetComponent(typeof(Text));
-        text1.text = s;
+		Text briefText = (Text)(transform.FindChild("window/content/up/brif_text")).GetComponent(typeof(Text));
+        briefText.text = s;
 		
 		// Tasks beyond the frame's child count only print a notice; Hide resets just the first
 		// four rows.
