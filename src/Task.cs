@@ -159,28 +159,28 @@ public class Task
 				// Every building whose name matches gets the marker, not just the first one.
 				if (building == building_script.building.Name) 
 				{
-					Transform it1 = building_script.transform.FindChild("icons");
+					Transform icons = building_script.transform.FindChild("icons");
 					// A missing icons holder is created at the building's info position; z is set
 					// to -120 before parenting.
-					if(!it1){
-						it1 = new GameObject("icons").transform;
-						it1.position = building_script.InfoPos;
-						Vector3 v = it1.localPosition;
+					if(!icons){
+						icons = new GameObject("icons").transform;
+						icons.position = building_script.InfoPos;
+						Vector3 v = icons.localPosition;
 						v.z = -120;
-						it1.localPosition = v;
-						it1.SetParent(building_script.transform);
+						icons.localPosition = v;
+						icons.SetParent(building_script.transform);
 					}
-					Transform it = it1.FindChild("TaskIcon");
+					Transform taskIcon = icons.FindChild("TaskIcon");
 					// The marker is added only for unchecked tasks, and only once per building,
 					// because an existing TaskIcon is reused; checking a task does not remove a
 					// marker here.
-					if (!_task_check && !it)
+					if (!_task_check && !taskIcon)
 					{
-						it = ((GameObject)GameObject.Instantiate(Res.instance.prefabTaskIcon)).transform;
-						it.name = "TaskIcon";
-						it.SetParent(it1);
-						it.localPosition = Vector3.zero;
-						TasksController.instance.AnimTaskIcon(it.GetChild(0));
+						taskIcon = ((GameObject)GameObject.Instantiate(Res.instance.prefabTaskIcon)).transform;
+						taskIcon.name = "TaskIcon";
+						taskIcon.SetParent(icons);
+						taskIcon.localPosition = Vector3.zero;
+						TasksController.instance.AnimTaskIcon(taskIcon.GetChild(0));
 					}
 				}
 			}
