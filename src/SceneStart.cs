@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The start. Unity would load the one scene, which is not here: this creates the scene's root objects from a blank
 /// placeholder, adds the game's components to them in an order in which each Awake finds what it reads, and sets the
-/// inspector values that the jobs need. SceneController.Start then opens the first screen.
+/// inspector values that the scripts need. SceneController.Start then opens the first screen.
 /// </summary>
 public static class SceneStart {
 	[RuntimeInitializeOnLoadMethod]
