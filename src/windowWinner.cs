@@ -322,7 +322,7 @@ public class windowWinner : ui_window {
 	/// fireworks are turned off and animators are re-enabled.
 	/// </summary>
 	public override void OnWindowHideEnd() {
-		((GameObject) transform.FindChild("window/content/up/particles_line").gameObject).SetActive(false);
+		transform.FindChild("window/content/up/particles_line").gameObject.SetActive(false);
 		transform.FindChild("window/content/up/TotalScores").active = false;
 		transform.FindChild("window/content/up/TotalRes").active = false;
 		transform.FindChild("window/content/up/TotalTime").active = false;
