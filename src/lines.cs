@@ -40,7 +40,7 @@ public class lines : UnityEngine.MonoBehaviour
 		UnityEngine.GL.Begin(1);
 		UnityEngine.GL.Color(color);
 		int i = default(int);
-		Line[] aclines = (Line[])lines;
+		Line[] aclines = lines;
 		for (i = 0; i < aclines.Length; ++i)
 		{
 			UnityEngine.GL.Vertex(aclines[i].from);
@@ -243,7 +243,7 @@ public class UIAnimEvents : UnityEngine.MonoBehaviour
 		s.FindChild("back").active = true;
 		tk2dSprite p;
 		int i = default(int);
-		UnityEngine.Component[] acps = (UnityEngine.Component[])this.transform.FindChild("star_fly_1").GetComponentsInChildren(typeof(tk2dSprite), true);
+		UnityEngine.Component[] acps = this.transform.FindChild("star_fly_1").GetComponentsInChildren(typeof(tk2dSprite), true);
 		for (i = 0; i < acps.Length; ++i)
 		{
 			p = ((tk2dSprite)acps[i]);
@@ -261,7 +261,7 @@ public class UIAnimEvents : UnityEngine.MonoBehaviour
 		s.FindChild("back").active = true;
 		tk2dSprite p;
 		int i = default(int);
-		UnityEngine.Component[] acps = (UnityEngine.Component[])this.transform.FindChild("star_fly_2").GetComponentsInChildren(typeof(tk2dSprite), true);
+		UnityEngine.Component[] acps = this.transform.FindChild("star_fly_2").GetComponentsInChildren(typeof(tk2dSprite), true);
 		for (i = 0; i < acps.Length; ++i)
 		{
 			p = ((tk2dSprite)acps[i]);
@@ -277,7 +277,7 @@ public class UIAnimEvents : UnityEngine.MonoBehaviour
 		s.FindChild("back").active = true;
 		tk2dSprite p;
 		int i = default(int);
-		UnityEngine.Component[] acps = (UnityEngine.Component[])this.transform.FindChild("star_fly_3").GetComponentsInChildren(typeof(tk2dSprite), true);
+		UnityEngine.Component[] acps = this.transform.FindChild("star_fly_3").GetComponentsInChildren(typeof(tk2dSprite), true);
 		for (i = 0; i < acps.Length; ++i)
 		{
 			p = ((tk2dSprite)acps[i]);
@@ -397,7 +397,7 @@ public class ui_button : UnityEngine.MonoBehaviour
 		// whenever an "hl" child exists.
 		if (this.cl.MouseOver) this.alfa += Time2.deltaTime * 2f; else this.alfa -= Time2.deltaTime * 2f;
 		this.alfa = UnityEngine.Mathf.Clamp(this.alfa, (float)0, (float)1);
-		if (!(((float)this.hl.color.a) == ((float)this.alfa)))
+		if (!(this.hl.color.a == this.alfa))
 		{
 			UnityEngine.Color color = this.hl.color;
 			color.a = this.alfa;
@@ -416,7 +416,7 @@ public class ui_button : UnityEngine.MonoBehaviour
 		this.frame.dimensions = new UnityEngine.Vector2((float)this.width, (float)this.height);
 		// The highlight is 70 units wider than the button and has a fixed height of 51.
 		if ((bool)this.hl) this.hl.dimensions = new UnityEngine.Vector2((float)(this.width + 70), (float)51);
-		if ((bool)this.boxcollider) this.boxcollider.size = (UnityEngine.Vector2)new UnityEngine.Vector2((float)this.width, (float)this.height);
+		if ((bool)this.boxcollider) this.boxcollider.size = new UnityEngine.Vector2((float)this.width, (float)this.height);
 		if ((bool)this._l)
 		{
 			UnityEngine.Vector3 leftPosition = this._l.localPosition;
@@ -506,7 +506,7 @@ public class ui_helper : UnityEngine.MonoBehaviour
 	}
 	virtual public void SetupUIButtons()
 	{
-		UnityEngine.Component[] acbtns = (UnityEngine.Component[])((UnityEngine.Component)this).GetComponentsInChildren(typeof(UnityEngine.UI.Button), true);
+		UnityEngine.Component[] acbtns = this.GetComponentsInChildren(typeof(UnityEngine.UI.Button), true);
 		// Also wires the buttons under /Map back/ui, which are outside this object's hierarchy;
 		// this requires that path to exist.
 		acbtns = (UnityEngine.Component[])Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(UnityEngine.Component), acbtns, (UnityEngine.Component[])((UnityEngine.Component)UnityEngine.GameObject.Find("/Map").transform.FindChild("back/ui")).GetComponentsInChildren(typeof(UnityEngine.UI.Button), true));
@@ -518,7 +518,7 @@ public class ui_helper : UnityEngine.MonoBehaviour
 		UnityEngine.EventSystems.EventTrigger.Entry ev_onenter;
 		UnityEngine.EventSystems.EventTrigger.Entry ev_onexit;
 		int i = 0;
-		UnityEngine.Component[] ac = (UnityEngine.Component[])acbtns;
+		UnityEngine.Component[] ac = acbtns;
 		for (i = 0; i < ac.Length; i++)
 		{
 			p = ac[i];
@@ -560,9 +560,9 @@ public class ui_helper : UnityEngine.MonoBehaviour
 				ev_onexit = new UnityEngine.EventSystems.EventTrigger.Entry();
 				ev_onexit.eventID = UnityEngine.EventSystems.EventTriggerType.PointerExit;
 				ev_onexit.callback.AddListener(eventData => exitHandler.Invoke());
-				((UnityEngine.EventSystems.EventTrigger)ev).delegates.Clear();
-				((UnityEngine.EventSystems.EventTrigger)ev).delegates.Add(ev_onenter);
-				((UnityEngine.EventSystems.EventTrigger)ev).delegates.Add(ev_onexit);
+				ev.delegates.Clear();
+				ev.delegates.Add(ev_onenter);
+				ev.delegates.Add(ev_onexit);
 			}
 		}
 	}
@@ -572,7 +572,7 @@ public class ui_helper : UnityEngine.MonoBehaviour
 	virtual public void windowStackAdd(ui_window wnd)
 	{
 		if (!wnd) return;
-		this._windowStack = (ui_window[])Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(ui_window), (ui_window[])this._windowStack, new ui_window[]{wnd});
+		this._windowStack = (ui_window[])Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(ui_window), this._windowStack, new ui_window[]{wnd});
 	}
 	/// <summary>
 	/// Removes the window by building a new array from a UnityScript Array.
@@ -597,7 +597,7 @@ public class ui_helper : UnityEngine.MonoBehaviour
 		{
 			// True moves this object far back along z (-10000), which hides the UI; false brings
 			// it back to -10.
-			int t = ((int)((!Boo.Lang.Runtime.RuntimeServices.ToBool(value) ? -10 : -10000)));
+			int t = (!Boo.Lang.Runtime.RuntimeServices.ToBool(value) ? -10 : -10000);
 			UnityEngine.Vector3 position = ((UnityEngine.Component)this).transform.localPosition;
 			position.z = t;
 			((UnityEngine.Component)this).transform.localPosition = position;
@@ -613,12 +613,12 @@ public class ui_helper : UnityEngine.MonoBehaviour
 		internal int index;
 		public PointerEnterHandler(UnityEngine.Component[] ap, int bi) : base()
 		{
-			this.buttons = (UnityEngine.Component[])ap;
-			this.index = ((int)bi);
+			this.buttons = ap;
+			this.index = bi;
 		}
 		public void Invoke()
 		{
-			CallSound.instance.btnIn((UnityEngine.Transform)this.buttons[this.index].transform);
+			CallSound.instance.btnIn(this.buttons[this.index].transform);
 		}
 	}
 	[System.Serializable]
@@ -628,12 +628,12 @@ public class ui_helper : UnityEngine.MonoBehaviour
 		internal int index;
 		public PointerExitHandler(UnityEngine.Component[] ap, int bi) : base()
 		{
-			this.buttons = (UnityEngine.Component[])ap;
-			this.index = ((int)bi);
+			this.buttons = ap;
+			this.index = bi;
 		}
 		public void Invoke()
 		{
-			CallSound.instance.btnOut((UnityEngine.Transform)this.buttons[this.index].transform);
+			CallSound.instance.btnOut(this.buttons[this.index].transform);
 		}
 	}
 }
