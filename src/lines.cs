@@ -39,7 +39,7 @@ public class lines : UnityEngine.MonoBehaviour
 		// Mode 1 is GL.LINES: each from/to pair is drawn as its own segment.
 		UnityEngine.GL.Begin(1);
 		UnityEngine.GL.Color(color);
-		int i = default(int);
+		int i = 0;
 		Line[] aclines = lines;
 		for (i = 0; i < aclines.Length; ++i)
 		{
@@ -242,7 +242,7 @@ public class UIAnimEvents : UnityEngine.MonoBehaviour
 		UnityEngine.Transform s = this.transform.FindChild("1");
 		s.FindChild("back").active = true;
 		tk2dSprite p;
-		int i = default(int);
+		int i = 0;
 		UnityEngine.Component[] acps = this.transform.FindChild("star_fly_1").GetComponentsInChildren(typeof(tk2dSprite), true);
 		for (i = 0; i < acps.Length; ++i)
 		{
@@ -260,7 +260,7 @@ public class UIAnimEvents : UnityEngine.MonoBehaviour
 		UnityEngine.Transform s = this.transform.FindChild("2");
 		s.FindChild("back").active = true;
 		tk2dSprite p;
-		int i = default(int);
+		int i = 0;
 		UnityEngine.Component[] acps = this.transform.FindChild("star_fly_2").GetComponentsInChildren(typeof(tk2dSprite), true);
 		for (i = 0; i < acps.Length; ++i)
 		{
@@ -276,7 +276,7 @@ public class UIAnimEvents : UnityEngine.MonoBehaviour
 		UnityEngine.Transform s = this.transform.FindChild("3");
 		s.FindChild("back").active = true;
 		tk2dSprite p;
-		int i = default(int);
+		int i = 0;
 		UnityEngine.Component[] acps = this.transform.FindChild("star_fly_3").GetComponentsInChildren(typeof(tk2dSprite), true);
 		for (i = 0; i < acps.Length; ++i)
 		{
