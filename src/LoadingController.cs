@@ -25,7 +25,7 @@ public class LoadingController : MonoBehaviour
 	{
 		int i = 0;
 		Component[] texts = transform.FindChild("back/ui").GetComponentsInChildren(typeof(Text), true);
-		int length = ((System.Array)texts).Length;
+		int length = texts.Length;
 		while (i < length)
 		{
 			// Empty labels are skipped; every other label text is used as a lookup key and

@@ -123,7 +123,7 @@ public class UIAnim : UnityEngine.MonoBehaviour {
 		System.Collections.IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.stackposition);
 		{
 			while (enumerator.MoveNext()) {
-				object current = (object)enumerator.Current;
+				object current = enumerator.Current;
 				// stackposition is an untyped array, so each element is coerced before comparison.
 				if (!(current is BuildingComponent)) current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(BuildingComponent));
 				BuildingComponent item = (BuildingComponent)current;
