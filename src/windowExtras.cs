@@ -194,12 +194,10 @@ public class windowExtras : ui_window
 	/// </summary>
 	public virtual int GetLevelIndexByName(string s)
 	{
-		bool flag;
 		int index = 0;
 		try
 		{
-			flag = GameController.instance.LevelName.ToUpper().StartsWith(MapController.instance.SeLevelName.ToUpper());
-			if (!flag)
+			if (!GameController.instance.LevelName.ToUpper().StartsWith(MapController.instance.SeLevelName.ToUpper()))
 			{
 				return 0;
 			}
@@ -259,23 +257,22 @@ public class windowExtras : ui_window
 	public virtual bool HideAllMenus()
 	{
 		bool activeSelf = false;
-		string[] strArrays = new string[] { "wallpaper", "conceptart", "morph", "collectables", "alchemy", "guide" };
-		string[] strArrays1 = strArrays;
-		for (int i = 0; i < strArrays1.Length; i++)
+		string[] pages = new string[] { "wallpaper", "conceptart", "morph", "collectables", "alchemy", "guide" };
+		for (int i = 0; i < pages.Length; i++)
 		{
-			Transform transforms = root_content.FindChild(strArrays1[i]);
-			if (transforms.gameObject.activeSelf)
+			Transform page = root_content.FindChild(pages[i]);
+			if (page.gameObject.activeSelf)
 			{
 				activeSelf = true;
 			}
-			transforms.gameObject.SetActive(false);
+			page.gameObject.SetActive(false);
 		}
 		return activeSelf;
 	}
 
 	public virtual void btnSelect(GameObject ob)
 	{
-		bool flag = HideAllMenus();
+		HideAllMenus();
 		print(root_content);
 		root_content.FindChild(ob.name).gameObject.SetActive(true);
 		// Guide mode swaps the category buttons for the level list and slider, and swaps Ok for
