@@ -184,9 +184,9 @@ public class windowWinner : ui_window {
 		outTotal += res;
 		int[] reses = iUI.instance.Resources;
 		// Only the first six resource slots count, and the array must hold at least six.
-		int res2=reses[0]+reses[1]+reses[2]+reses[3]+reses[4]+reses[5];
-		res2*=10;
-		outTotal += res2;
+		int resourceBonus=reses[0]+reses[1]+reses[2]+reses[3]+reses[4]+reses[5];
+		resourceBonus*=10;
+		outTotal += resourceBonus;
 		int time = ((iUI.instance.Difficult == 0) || TimerController.instance.GameContinue)==true?0:(int) Math.Round((double) (TimerController.instance.TimeLimit - TimerController.instance.TimeCurrent));
 		time*=10;
 		outTotal += time;
@@ -259,7 +259,7 @@ public class windowWinner : ui_window {
 			if (showCounter == 1) {
 				resT.text = outTotal.ToString();
 			} else if (showCounter == 2) {
-				resT.text = res2.ToString();
+				resT.text = resourceBonus.ToString();
 			} else if (showCounter == 3) {
 				resT.text = time.ToString();
 			}
