@@ -285,8 +285,7 @@ public class iUI : MonoBehaviour
 
         while (v.MoveNext())
         {
-            object yy = v.Current;
-            t = (Transform)yy;
+            t = (Transform)v.Current;
             t.gameObject.active = true;
         }
         // Two icons sit 30 to each side of the centre; a single icon is centred.
@@ -406,11 +405,11 @@ public class iUI : MonoBehaviour
         get => _UIPanelT;
         set
         {
-            var roott = root.FindChild("UIPanel");
-            if ((bool)value && value != roott)
+            var defaultPanel = root.FindChild("UIPanel");
+            if ((bool)value && value != defaultPanel)
                 _UIPanelT = value;
             else
-                _UIPanelT = roott;
+                _UIPanelT = defaultPanel;
         }
     }
 
@@ -538,13 +537,13 @@ public class iUI : MonoBehaviour
         Component[] texts = InfoPanel.gameObject.GetComponentsInChildren(typeof(TextMeshPro), true);
         Component[] textUGUIs = InfoPanel.gameObject.GetComponentsInChildren(typeof(TextMeshProUGUI), true);
         foreach (Image img in images) {
-            img.color = img.color = new Color(img.color.r, img.color.g, img.color.b, 0);
+            img.color = new Color(img.color.r, img.color.g, img.color.b, 0);
         }
         foreach (TextMeshPro tm in texts) {
-            tm.color = tm.color = new Color(tm.color.r, tm.color.g, tm.color.b, 0);
+            tm.color = new Color(tm.color.r, tm.color.g, tm.color.b, 0);
         }
         foreach (TextMeshProUGUI tmu in textUGUIs) {
-            tmu.color = tmu.color = new Color(tmu.color.r, tmu.color.g, tmu.color.b, 0);
+            tmu.color = new Color(tmu.color.r, tmu.color.g, tmu.color.b, 0);
         }
 
         IPAnimType = InfoPanelAnimType.wait;
@@ -560,7 +559,6 @@ public class iUI : MonoBehaviour
         var IPBuilding_old = IPBuilding;
         IPAnimType = show ? InfoPanelAnimType.show : InfoPanelAnimType.hide;
         IPBuilding = GameController.instance.activeBuilding;
-        var nnn = nn;
         // A loop is already running (state not wait) or the active building changed: leave the new
         // direction for that loop instead of starting a second fader.
         if (IPAnimType_old != InfoPanelAnimType.wait || (IPBuilding_old && IPBuilding_old != IPBuilding))
@@ -586,7 +584,6 @@ public class iUI : MonoBehaviour
                 tmr = -delay;
             else if (building != GameController.instance.activeBuilding && (bool)GameController.instance.activeBuilding)
             {
-                var from = building;
                 building = GameController.instance.activeBuilding;
                 tmr = -delay;
             }
@@ -602,38 +599,35 @@ public class iUI : MonoBehaviour
                 IPAnimType = InfoPanelAnimType.wait;
                 tmr = 0;
             }
-            int _m = 0;
-            Component[] _a = images;
-            for (int _l = _a.Length; _m < _l; _m++)
+            int imageIndex = 0;
+            for (int imageCount = images.Length; imageIndex < imageCount; imageIndex++)
             {
-                var imgl = (Image)images[_m];
+                var img = (Image)images[imageIndex];
                 // Alpha is clamped to 0..1, so the negative delay values keep everything
                 // invisible.
-                float newime1 = Mathf.Clamp01(tmr);
-                Color nenee = imgl.color;
-                nenee.a = newime1;
-                imgl.color = nenee;
+                float alpha = Mathf.Clamp01(tmr);
+                Color col = img.color;
+                col.a = alpha;
+                img.color = col;
             }
-            int _p = 0;
-            Component[] _o = texts;
-            for (int _n = _o.Length; _p < _n; _p++)
+            int textIndex = 0;
+            for (int textCount = texts.Length; textIndex < textCount; textIndex++)
             {
-                var newvar = (TextMeshPro)texts[_p];
-                float neo = Mathf.Clamp01(tmr);
-                Color neegm = newvar.color;
-                neegm.a = neo;
-                newvar.color = neegm;
+                var tm = (TextMeshPro)texts[textIndex];
+                float alpha = Mathf.Clamp01(tmr);
+                Color col = tm.color;
+                col.a = alpha;
+                tm.color = col;
             }
-            int _s = 0;
+            int uguiIndex = 0;
 
-            Component[] _r = textUGUIs;
-            for (int _q = _r.Length; _s < _q; _s++)
+            for (int uguiCount = textUGUIs.Length; uguiIndex < uguiCount; uguiIndex++)
             {
-                TextMeshProUGUI newtmui = (TextMeshProUGUI)textUGUIs[_s];
-                float kek1 = Mathf.Clamp01(tmr);
-                Color col = newtmui.color;
-                col.a = kek1;
-                newtmui.color = col;
+                TextMeshProUGUI tmu = (TextMeshProUGUI)textUGUIs[uguiIndex];
+                float alpha = Mathf.Clamp01(tmr);
+                Color col = tmu.color;
+                col.a = alpha;
+                tmu.color = col;
             }
             yield return null;
         }
@@ -655,22 +649,20 @@ public class iUI : MonoBehaviour
             yield break;
         _showInfo = true;
         InfoPanel.position = building.InfoPos;
-        float infoX;
-        float infoY;
         // Z is zeroed in local space so the panel draws on the UI plane whatever the building's
         // depth.
-        InfoPanel.localPosition = InfoPanel.localPosition =
-            new Vector3(infoX = InfoPanel.localPosition.x, infoY = InfoPanel.localPosition.y, 0);
+        InfoPanel.localPosition =
+            new Vector3(InfoPanel.localPosition.x, InfoPanel.localPosition.y, 0);
         // Compares the left edge with the screen's left edge, assuming screen-centred coordinates;
         // a negative value is the overflow and shifts the panel right by that much.
         float dif_l = Screen.width / 2 + InfoPanel.position.x - ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta.x / 2;
         if (!(dif_l >= 0))
-            InfoPanel.position = InfoPanel.position =
-                new Vector3(infoX = InfoPanel.position.x - dif_l, infoY = InfoPanel.position.y, InfoPanel.position.z);
+            InfoPanel.position =
+                new Vector3(InfoPanel.position.x - dif_l, InfoPanel.position.y, InfoPanel.position.z);
         float dif_r = Screen.width / 2 - InfoPanel.position.x - ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta.x / 2;
         if (!(dif_r >= 0))
-            InfoPanel.position = InfoPanel.position =
-                new Vector3(infoX = InfoPanel.position.x + dif_r, infoY = InfoPanel.position.y, InfoPanel.position.z);
+            InfoPanel.position =
+                new Vector3(InfoPanel.position.x + dif_r, InfoPanel.position.y, InfoPanel.position.z);
         while (GameController.instance.activeBuilding == building && !_updateInfo) yield return null;
         // On a refresh the panel stays visible and the recursive ShowInfo below redraws it in
         // place instead of fading out.
@@ -728,10 +720,8 @@ public class iUI : MonoBehaviour
             infoY += 25;
         }
         ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta =
-            ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta =
                 new Vector2(infoX, ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta.y);
         ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta =
-            ((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta =
                 new Vector2(((RectTransform)InfoPanel.GetComponent(typeof(RectTransform))).sizeDelta.x, infoY);
     }
 
@@ -821,25 +811,25 @@ public class iUI : MonoBehaviour
 
     public virtual IEnumerator ShowProgress(BuildingComponent b, Unit u)
     {
-        var byb = (GameObject)Instantiate((UnityEngine.Object)global::Res.instance.prefabProgressPanel);
-        progressPanels = (GameObject[])RuntimeServices.AddArrays(typeof(GameObject), progressPanels, new GameObject[1] { byb });
-        byb.name = "progress";
-        byb.transform.SetParent(b.transform.parent);
-        byb.transform.position = b.ProgressPos;
-        byb.transform.localPosition =
-            new Vector3(byb.transform.localPosition.x, byb.transform.localPosition.y, -100);
-        StartCoroutine_Auto(IconIn(byb.transform));
-        var img = (Image)byb.transform.FindChild("fill").gameObject.GetComponent(typeof(Image));
+        var progressPanel = (GameObject)Instantiate((UnityEngine.Object)global::Res.instance.prefabProgressPanel);
+        progressPanels = (GameObject[])RuntimeServices.AddArrays(typeof(GameObject), progressPanels, new GameObject[1] { progressPanel });
+        progressPanel.name = "progress";
+        progressPanel.transform.SetParent(b.transform.parent);
+        progressPanel.transform.position = b.ProgressPos;
+        progressPanel.transform.localPosition =
+            new Vector3(progressPanel.transform.localPosition.x, progressPanel.transform.localPosition.y, -100);
+        StartCoroutine_Auto(IconIn(progressPanel.transform));
+        var img = (Image)progressPanel.transform.FindChild("fill").gameObject.GetComponent(typeof(Image));
         while (u.WorkProgress < 1)
         {
             img.fillAmount = u.WorkProgress;
             yield return null;
         }
-        StartCoroutine_Auto(IconOut(byb.transform, () => {
+        StartCoroutine_Auto(IconOut(progressPanel.transform, () => {
                                                    var panels = (UnityScript.Lang.Array)(System.Array)progressPanels;
-                                                   panels.Remove(byb);
+                                                   panels.Remove(progressPanel);
                                                    progressPanels = (GameObject[])panels.ToBuiltin(typeof(GameObject));
-                                                   Destroy(byb);
+                                                   Destroy(progressPanel);
                                                }));
     }
 
@@ -1126,17 +1116,14 @@ public class iUI : MonoBehaviour
         // so only this call animates the frame.
         select_forcedbreak = true;
         yield return null;
-        float a;
         if (!b || !buildingSelect) {
-            a = 0;
-            spr.color = spr.color = new Color(spr.color.r, spr.color.g, spr.color.b, a);
+            spr.color = new Color(spr.color.r, spr.color.g, spr.color.b, 0);
             yield break;
         }
         select_forcedbreak = false;
         buildingSelect.position = b.PosBuilding + (Vector2)b.Bounds.center;
 
-        float s;
-        buildingSelect.position = buildingSelect.position = new Vector3(s = buildingSelect.position.x, s = buildingSelect.position.y, s =  ((Component)b).transform.position.z + 1);
+        buildingSelect.position = new Vector3(buildingSelect.position.x, buildingSelect.position.y, ((Component)b).transform.position.z + 1);
         // The frame sprite is treated as 140 by 70 units; a 280 by 70 building gives scales 2 and
         // 1.
         var scX = b.Bounds.extents.x * 2 / 140;
@@ -1146,10 +1133,9 @@ public class iUI : MonoBehaviour
         while (b == GameController.instance.activeBuilding && rt == GameController.instance.reachableType &&
                !select_forcedbreak)
         {
-            float v;
-            spr.color = spr.color =
+            spr.color =
                 new Color(spr.color.r, spr.color.g, spr.color.b,
-                    v = Mathf.Clamp(spr.color.a + Time.deltaTime * 5, 0, 1));
+                    Mathf.Clamp(spr.color.a + Time.deltaTime * 5, 0, 1));
             pulse = Mathf.Sin(Time.realtimeSinceStartup * 6) * 0.02f;
             buildingSelect.localScale = new Vector3(scX + pulse, scY + pulse, 1);
             yield return null;
@@ -1161,9 +1147,8 @@ public class iUI : MonoBehaviour
             while (!(tmr >= 1) && !select_forcedbreak)
             {
                 tmr += Time.deltaTime * 5;
-                float _z;
-                spr.color = spr.color =
-                    new Color(spr.color.r, spr.color.g, spr.color.b, _z = 1 - tmr);
+                spr.color =
+                    new Color(spr.color.r, spr.color.g, spr.color.b, 1 - tmr);
                 buildingSelect.localScale = new Vector3(scX + tmr * (scX * 0.5f), scY + tmr * (scY * 0.5f), 1);
                 yield return null;
             }
@@ -1171,9 +1156,8 @@ public class iUI : MonoBehaviour
             while (!(tmr >= 1) && !select_forcedbreak)
             {
                 tmr += Time.deltaTime * 5;
-                float _z;
-                spr.color = spr.color =
-                    new Color(spr.color.r, spr.color.g, spr.color.b, _z = 1 - tmr);
+                spr.color =
+                    new Color(spr.color.r, spr.color.g, spr.color.b, 1 - tmr);
                 pulse = Mathf.Sin(Time.realtimeSinceStartup * 6) * 0.02f;
                 buildingSelect.localScale = new Vector3(scX + pulse, scY + pulse, 1);
                 yield return null;
@@ -1220,16 +1204,14 @@ public class iUI : MonoBehaviour
     /// </summary>
     public virtual void SetUIStar1(int i)
     {
-        float inf;
-        star1ob.localPosition = star1ob.localPosition =
-            new Vector3(inf = star1ob.localPosition.x, inf = 120 - (i / 100f) * 240, inf = star1ob.localPosition.z);
+        star1ob.localPosition =
+            new Vector3(star1ob.localPosition.x, 120 - (i / 100f) * 240, star1ob.localPosition.z);
     }
 
     public virtual void SetUIStar2(int i)
     {
-        float inf;
-        star2ob.localPosition = star2ob.localPosition =
-            new Vector3(inf = star2ob.localPosition.x, inf = 120 - (i / 100f) * 240, inf = star2ob.localPosition.z);
+        star2ob.localPosition =
+            new Vector3(star2ob.localPosition.x, 120 - (i / 100f) * 240, star2ob.localPosition.z);
     }
 
     public virtual void menuInGame()
@@ -1335,8 +1317,7 @@ public class iUI : MonoBehaviour
         ParticleSystem particles = (ParticleSystem)fx.GetComponent(typeof(ParticleSystem));
         var playing = default(bool);
         var weatherSound = string.Empty;
-        var fi = fx.name;
-        if (fi == "rain_fx") weatherSound = "rain";
+        if (fx.name == "rain_fx") weatherSound = "rain";
         var tmr_wait = 10 + UnityEngine.Random.value * 20;
         while (fx.active)
         {
@@ -1396,9 +1377,8 @@ public class iUI : MonoBehaviour
         Transform birdbody = GameObject.Find("/Level").transform.FindChild("bird");
         Animator bird = (Animator)birdbody.transform.FindChild("eagle_parent").gameObject.GetComponent(typeof(Animator));
         var firsttime = true;
-        int infoY;
-        birdbody.localPosition = birdbody.localPosition =
-            new Vector3(birdbody.localPosition.x, infoY =  UnityEngine.Random.Range(500, -250), birdbody.localPosition.z);
+        birdbody.localPosition =
+            new Vector3(birdbody.localPosition.x, UnityEngine.Random.Range(500, -250), birdbody.localPosition.z);
         if ((firsttime && UnityEngine.Random.value > 0.6f) || !firsttime)
         {
             bird.Play("eagle_anim", -1, 0);
@@ -1411,18 +1391,17 @@ public class iUI : MonoBehaviour
     public virtual IEnumerator IconIn(Transform t)
     {
         var tmr = 0f;
-        var s1 = t.localScale / 2;
-        var s2 = t.localScale;
+        var from = t.localScale / 2;
+        var to = t.localScale;
         Component[] sprs = t.gameObject.GetComponentsInChildren(typeof(Image), true);
         while (!(tmr >= 1) && (bool)t)
         {
             tmr += Time.deltaTime * 3;
-            t.localScale = Vector3.Lerp(s1 * (1 + Mathf.Sin(tmr * Mathf.PI) * 2), s2, tmr);
+            t.localScale = Vector3.Lerp(from * (1 + Mathf.Sin(tmr * Mathf.PI) * 2), to, tmr);
             for (int _i = 0, _l = sprs.Length; _i < _l; _i++)
             {
-                float _v;
                 Color c = ((Image)sprs[_i]).color;
-                c.a = _v = tmr;
+                c.a = tmr;
                 ((Image)sprs[_i]).color = c;
             }
             yield return null;
@@ -1432,20 +1411,19 @@ public class iUI : MonoBehaviour
     public virtual IEnumerator IconOut(Transform t, Action f)
     {
         var tmr = 0f;
-        var s1 = t.localScale;
-        var s2 = t.localScale / 2;
+        var from = t.localScale;
+        var to = t.localScale / 2;
         Component[] sprs = t.gameObject.GetComponentsInChildren(typeof(Image), true);
         while (tmr < 1)
         {
             tmr += Time.deltaTime * 3;
             if ((bool)t)
-                t.localScale = Vector3.Lerp(s1, s2 * (1 + Mathf.Sin(tmr * Mathf.PI) * 2), tmr);
+                t.localScale = Vector3.Lerp(from, to * (1 + Mathf.Sin(tmr * Mathf.PI) * 2), tmr);
             for (int _i = 0, _l = sprs.Length; _i < _l; _i++)
                 if ((bool)(Image)sprs[_i])
                 {
-                    float _v;
                     Color c = ((Image)sprs[_i]).color;
-                    c.a = _v = 1 - tmr;
+                    c.a = 1 - tmr;
                     ((Image)sprs[_i]).color = c;
                 }
             yield return null;
@@ -1823,7 +1801,7 @@ public class iUI : MonoBehaviour
         }
         // Open panels stack downwards 115 units apart; cePanelOpenCounterDecrease frees a slot.
         var y = cePanelOpenCounter * -115;
-        ceItemsPanel.transform.localPosition = ceItemsPanel.transform.localPosition =
+        ceItemsPanel.transform.localPosition =
             new Vector3(ceItemsPanel.transform.localPosition.x, y, ceItemsPanel.transform.localPosition.z);
         bgMusic.inst.play("achievement");
         ((Animator)ceItemsPanel.transform.gameObject.GetComponent(typeof(Animator))).Play("show");
