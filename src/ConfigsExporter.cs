@@ -17,20 +17,18 @@ public class ConfigsExporter
 	public virtual void CreateTxt()
 	{
 		Debug.Log((object) "Начинаем читать конфиги в файл!");
-		string text = RuntimeServices.op_Addition(Application.streamingAssetsPath, "/configs.txt");
-		string text2 = RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Configs/");
+		string outputPath = RuntimeServices.op_Addition(Application.streamingAssetsPath, "/configs.txt");
+		string configsFolder = RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Configs/");
 		XmlDocument xmlDocument = new XmlDocument();
 		xmlDocument.XmlResolver = null;
-		List<string> list = new List<string>();
-		string text3 = null;
-		string[] array = Directory.GetFiles(text2, "*.xml", SearchOption.AllDirectories);
+		List<string> lines = new List<string>();
+		string[] files = Directory.GetFiles(configsFolder, "*.xml", SearchOption.AllDirectories);
 		int i = 0;
-		string[] array2 = array;
-		for (int length = array2.Length; i < length; i++)
+		for (int length = files.Length; i < length; i++)
 		{
 			try
 			{
-				xmlDocument.Load(array2[i]);
+				xmlDocument.Load(files[i]);
 			}
 			catch (XmlException exc)
 			{
@@ -39,102 +37,99 @@ public class ConfigsExporter
 				// is written.
 				return;
 			}
-			XmlNode xmlNode = ((XmlNode)xmlDocument).SelectSingleNode("config");
-			XmlNode xmlNode2 = xmlNode.SelectSingleNode("building");
-			string text4 = ((XmlNamedNodeMap)xmlNode2.Attributes).GetNamedItem("name").Value;
-			list.Add(RuntimeServices.op_Addition(text4, "_header = "));
-			XmlNodeList xmlNodeList = xmlNode.SelectSingleNode("levels").SelectNodes("level");
-			// num is the zero-based position of the level, so the third <level> becomes
+			XmlNode config = ((XmlNode)xmlDocument).SelectSingleNode("config");
+			XmlNode building = config.SelectSingleNode("building");
+			string buildingName = ((XmlNamedNodeMap)building.Attributes).GetNamedItem("name").Value;
+			lines.Add(RuntimeServices.op_Addition(buildingName, "_header = "));
+			XmlNodeList xmlNodeList = config.SelectSingleNode("levels").SelectNodes("level");
+			// levelIndex is the zero-based position of the level, so the third <level> becomes
 			// "<name>_level2".
-			int num = 0;
+			int levelIndex = 0;
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(xmlNodeList);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (!(obj is XmlNode))
+				object current = enumerator.Current;
+				if (!(current is XmlNode))
 				{
-					obj = RuntimeServices.Coerce(obj, typeof(XmlNode));
+					current = RuntimeServices.Coerce(current, typeof(XmlNode));
 				}
-				XmlNode xmlNode3 = ((XmlNode)obj);
-				string text5 = string.Empty;
-				string value = ((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("accessible").Value;
+				XmlNode level = ((XmlNode)current);
+				string line = string.Empty;
+				string accessible = ((XmlNamedNodeMap)level.Attributes).GetNamedItem("accessible").Value;
 				// The comparison is exact, so "true" counts as inaccessible.
-				if (value == "True")
+				if (accessible == "True")
 				{
-					text5 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text4, "_level"), num), " = {REQUIRE}: ");
-					if (((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("cost") != null)
+					line = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(buildingName, "_level"), levelIndex), " = {REQUIRE}: ");
+					if (((XmlNamedNodeMap)level.Attributes).GetNamedItem("cost") != null)
 					{
-						text5 = RuntimeServices.op_Addition(text5, "%cost");
+						line = RuntimeServices.op_Addition(line, "%cost");
 					}
-					text3 = text4;
-					bool workerHouse = text3 == "bigworkerhouse" || text3 == "WorkerHouse";
-					if (workerHouse || text3 == "Farm" || text3 == "Mine")
+					bool workerHouse = buildingName == "bigworkerhouse" || buildingName == "WorkerHouse";
+					if (workerHouse || buildingName == "Farm" || buildingName == "Mine")
 					{
 						// Level 0 of worker houses, farms and mines never lists workers or
 						// production.
-						if (workerHouse && num > 0)
+						if (workerHouse && levelIndex > 0)
 						{
-							text5 = RuntimeServices.op_Addition(text5, " %workers");
+							line = RuntimeServices.op_Addition(line, " %workers");
 						}
-						if (num > 0)
+						if (levelIndex > 0)
 						{
-							text5 = RuntimeServices.op_Addition(text5, " #n{PROVIDES} %gen");
+							line = RuntimeServices.op_Addition(line, " #n{PROVIDES} %gen");
 						}
 					}
-					else if (((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("give") != null)
+					else if (((XmlNamedNodeMap)level.Attributes).GetNamedItem("give") != null)
 					{
-						int[] array3 = XmlController.FromString(((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("give").Value);
-						UnityRuntimeServices.Update(enumerator, (object)xmlNode3);
+						int[] give = XmlController.FromString(((XmlNamedNodeMap)level.Attributes).GetNamedItem("give").Value);
+						UnityRuntimeServices.Update(enumerator, (object)level);
 						int j = 0;
-						int[] array4 = array3;
-						for (int length2 = array4.Length; j < length2; j++)
+						for (int length2 = give.Length; j < length2; j++)
 						{
 							// %give is added once at most, and only if some value is nonzero.
-							if (array4[j] != 0)
+							if (give[j] != 0)
 							{
-								text5 = RuntimeServices.op_Addition(text5, " %give");
+								line = RuntimeServices.op_Addition(line, " %give");
 								break;
 							}
 						}
 					}
-					if (((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("itemNeed") != null)
+					if (((XmlNamedNodeMap)level.Attributes).GetNamedItem("itemNeed") != null)
 					{
-						text5 = RuntimeServices.op_Addition(text5, " %itemNeed");
+						line = RuntimeServices.op_Addition(line, " %itemNeed");
 					}
-					if (((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("item") != null)
+					if (((XmlNamedNodeMap)level.Attributes).GetNamedItem("item") != null)
 					{
-						text5 = RuntimeServices.op_Addition(text5, " #n%item");
+						line = RuntimeServices.op_Addition(line, " #n%item");
 					}
 				}
 				else
 				{
-					text5 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text4, "_level"), num), " = ");
-					text3 = text4;
-					bool workerHouse = text3 == "bigworkerhouse" || text3 == "WorkerHouse";
-					if (workerHouse || text3 == "Farm" || text3 == "Mine")
+					line = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(buildingName, "_level"), levelIndex), " = ");
+					bool workerHouse = buildingName == "bigworkerhouse" || buildingName == "WorkerHouse";
+					if (workerHouse || buildingName == "Farm" || buildingName == "Mine")
 					{
-						if (workerHouse && num == 3)
+						if (workerHouse && levelIndex == 3)
 						{
-							text5 = RuntimeServices.op_Addition(text5, " %workers");
+							line = RuntimeServices.op_Addition(line, " %workers");
 						}
 						// An inaccessible level gets these tokens only at index 3.
-						if (num == 3)
+						if (levelIndex == 3)
 						{
-							text5 = RuntimeServices.op_Addition(text5, " #n{PROVIDES} %gen");
+							line = RuntimeServices.op_Addition(line, " #n{PROVIDES} %gen");
 						}
 					}
 				}
-				num++;
-				list.Add(text5);
+				levelIndex++;
+				lines.Add(line);
 			}
-			list.Add(string.Empty);
+			lines.Add(string.Empty);
 		}
-		StreamWriter streamWriter = new StreamWriter(text);
-		for (int k = 0; k < list.Count; k++)
+		StreamWriter streamWriter = new StreamWriter(outputPath);
+		for (int k = 0; k < lines.Count; k++)
 		{
-			((TextWriter)streamWriter).WriteLine(list[k]);
+			((TextWriter)streamWriter).WriteLine(lines[k]);
 		}
 		((TextWriter)streamWriter).Dispose();
-		Debug.Log((object) RuntimeServices.op_Addition("Готово! Создан файл ", text));
+		Debug.Log((object) RuntimeServices.op_Addition("Готово! Создан файл ", outputPath));
 	}
 }
