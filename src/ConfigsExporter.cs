@@ -16,7 +16,7 @@ public class ConfigsExporter
 	/// </summary>
 	public virtual void CreateTxt()
 	{
-		Debug.Log((object) "Начинаем читать конфиги в файл!");
+		Debug.Log("Начинаем читать конфиги в файл!");
 		string outputPath = RuntimeServices.op_Addition(Application.streamingAssetsPath, "/configs.txt");
 		string configsFolder = RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Configs/");
 		XmlDocument xmlDocument = new XmlDocument();
@@ -32,14 +32,14 @@ public class ConfigsExporter
 			}
 			catch (XmlException exc)
 			{
-				Debug.LogWarning((object) exc);
+				Debug.LogWarning(exc);
 				// One malformed XML ends the whole export before configs.txt is opened, so no file
 				// is written.
 				return;
 			}
-			XmlNode config = ((XmlNode)xmlDocument).SelectSingleNode("config");
+			XmlNode config = xmlDocument.SelectSingleNode("config");
 			XmlNode building = config.SelectSingleNode("building");
-			string buildingName = ((XmlNamedNodeMap)building.Attributes).GetNamedItem("name").Value;
+			string buildingName = building.Attributes.GetNamedItem("name").Value;
 			lines.Add(RuntimeServices.op_Addition(buildingName, "_header = "));
 			XmlNodeList xmlNodeList = config.SelectSingleNode("levels").SelectNodes("level");
 			// levelIndex is the zero-based position of the level, so the third <level> becomes
@@ -55,12 +55,12 @@ public class ConfigsExporter
 				}
 				XmlNode level = ((XmlNode)current);
 				string line = string.Empty;
-				string accessible = ((XmlNamedNodeMap)level.Attributes).GetNamedItem("accessible").Value;
+				string accessible = level.Attributes.GetNamedItem("accessible").Value;
 				// The comparison is exact, so "true" counts as inaccessible.
 				if (accessible == "True")
 				{
 					line = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(buildingName, "_level"), levelIndex), " = {REQUIRE}: ");
-					if (((XmlNamedNodeMap)level.Attributes).GetNamedItem("cost") != null)
+					if (level.Attributes.GetNamedItem("cost") != null)
 					{
 						line = RuntimeServices.op_Addition(line, "%cost");
 					}
@@ -78,10 +78,10 @@ public class ConfigsExporter
 							line = RuntimeServices.op_Addition(line, " #n{PROVIDES} %gen");
 						}
 					}
-					else if (((XmlNamedNodeMap)level.Attributes).GetNamedItem("give") != null)
+					else if (level.Attributes.GetNamedItem("give") != null)
 					{
-						int[] give = XmlController.FromString(((XmlNamedNodeMap)level.Attributes).GetNamedItem("give").Value);
-						UnityRuntimeServices.Update(enumerator, (object)level);
+						int[] give = XmlController.FromString(level.Attributes.GetNamedItem("give").Value);
+						UnityRuntimeServices.Update(enumerator, level);
 						int j = 0;
 						for (int length2 = give.Length; j < length2; j++)
 						{
@@ -93,11 +93,11 @@ public class ConfigsExporter
 							}
 						}
 					}
-					if (((XmlNamedNodeMap)level.Attributes).GetNamedItem("itemNeed") != null)
+					if (level.Attributes.GetNamedItem("itemNeed") != null)
 					{
 						line = RuntimeServices.op_Addition(line, " %itemNeed");
 					}
-					if (((XmlNamedNodeMap)level.Attributes).GetNamedItem("item") != null)
+					if (level.Attributes.GetNamedItem("item") != null)
 					{
 						line = RuntimeServices.op_Addition(line, " #n%item");
 					}
@@ -127,9 +127,9 @@ public class ConfigsExporter
 		StreamWriter streamWriter = new StreamWriter(outputPath);
 		for (int k = 0; k < lines.Count; k++)
 		{
-			((TextWriter)streamWriter).WriteLine(lines[k]);
+			streamWriter.WriteLine(lines[k]);
 		}
-		((TextWriter)streamWriter).Dispose();
-		Debug.Log((object) RuntimeServices.op_Addition("Готово! Создан файл ", outputPath));
+		streamWriter.Dispose();
+		Debug.Log(RuntimeServices.op_Addition("Готово! Создан файл ", outputPath));
 	}
 }
