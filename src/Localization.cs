@@ -39,11 +39,11 @@ public class Localization : MonoBehaviour
 		// Appending string.Empty leaves the key unchanged, so the ContainsKey check and the
 		// indexer look up the same key.
 		texture2D = GetLocalizationImage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("extras_", label), string.Empty));
-		Transform transform = ((Component)CEController.instance).transform.FindChild("back/back/extras");
+		Transform extras = ((Component)CEController.instance).transform.FindChild("back/back/extras");
 		Image image;
-		if ((bool)transform)
+		if ((bool)extras)
 		{
-			image = (Image)((Component)transform).GetComponent(typeof(Image));
+			image = (Image)((Component)extras).GetComponent(typeof(Image));
 			if ((bool)texture2D && (bool)image)
 			{
 				v = new Vector2((float)texture2D.width, (float)texture2D.height);
@@ -53,44 +53,44 @@ public class Localization : MonoBehaviour
 				// missing key leaves the scene position as it is.
 				if (this.@params.ContainsKey(RuntimeServices.op_Addition("extras_", label)))
 				{
-					((Component)transform).transform.localPosition +=(Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("extras_", label), string.Empty)];
+					((Component)extras).transform.localPosition +=(Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("extras_", label), string.Empty)];
 				}
 			}
 		}
 		texture2D = GetLocalizationImage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("logo_", label), string.Empty));
-		Transform transform2 = ((Component)CEController.instance).transform.FindChild("back/back/logo");
-		Transform transform3 = ((Component)MenuController.instance).transform.FindChild("back/art/logo");
+		Transform logo = ((Component)CEController.instance).transform.FindChild("back/back/logo");
+		Transform menuLogo = ((Component)MenuController.instance).transform.FindChild("back/art/logo");
 		if ((bool)texture2D)
 		{
 			v = new Vector2((float)texture2D.width, (float)texture2D.height);
-			if ((bool)transform2)
+			if ((bool)logo)
 			{
 				// The UI sprite is created separately from the menu sprite because the menu sprite
 				// uses a centred pivot and 1 pixel per unit.
 				Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, v.x, v.y), v / 2f);
-				image = (Image)((Component)transform2).GetComponent(typeof(Image));
+				image = (Image)((Component)logo).GetComponent(typeof(Image));
 				if ((bool)image)
 				{
 					image.sprite = sprite;
 					image.SetNativeSize();
 					if (this.@params.ContainsKey(RuntimeServices.op_Addition("logo_", label)))
 					{
-						((Component)transform2).transform.localPosition += (Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("logo_", label), string.Empty)];
+						((Component)logo).transform.localPosition += (Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("logo_", label), string.Empty)];
 					}
 				}
 			}
-			if ((bool)transform3)
+			if ((bool)menuLogo)
 			{
-				Sprite sprite2 = Sprite.Create(texture2D, new Rect(0f, 0f, v.x, v.y), new Vector2(0.5f, 0.5f), 1f);
-				SpriteRenderer spriteRenderer = (SpriteRenderer)((Component)transform3).GetComponent(typeof(SpriteRenderer));
+				Sprite menuSprite = Sprite.Create(texture2D, new Rect(0f, 0f, v.x, v.y), new Vector2(0.5f, 0.5f), 1f);
+				SpriteRenderer spriteRenderer = (SpriteRenderer)((Component)menuLogo).GetComponent(typeof(SpriteRenderer));
 				if ((bool)spriteRenderer)
 				{
-					spriteRenderer.sprite = sprite2;
+					spriteRenderer.sprite = menuSprite;
 					// The menu logo uses its own "menu_logo_" key, so it can have a different
 					// offset from the "logo_" one on the CE screen.
 					if (this.@params.ContainsKey(RuntimeServices.op_Addition("menu_logo_", label)))
 					{
-						((Component)transform3).transform.localPosition +=(Vector3) this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("menu_logo_", label), string.Empty)];
+						((Component)menuLogo).transform.localPosition +=(Vector3) this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("menu_logo_", label), string.Empty)];
 					}
 				}
 			}
@@ -131,26 +131,26 @@ public class Localization : MonoBehaviour
 					// Replaced before parsing, so an entry that is absent in the file leaves no
 					// old offset. A duplicate name keeps the last value.
 					this.@params = new Dictionary<string, Vector2>();
-					XmlNode xmlNode = ((XmlNode)xml).SelectSingleNode("config");
-					XmlNode xmlNode2 = xmlNode.SelectSingleNode("images");
-					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(xmlNode2.SelectNodes("img"));
+					XmlNode config = ((XmlNode)xml).SelectSingleNode("config");
+					XmlNode images = config.SelectSingleNode("images");
+					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(images.SelectNodes("img"));
 					while (enumerator.MoveNext())
 					{
-						object obj = enumerator.Current;
-						if (!(obj is XmlNode))
+						object current = enumerator.Current;
+						if (!(current is XmlNode))
 						{
-							obj = RuntimeServices.Coerce(obj, typeof(XmlNode));
+							current = RuntimeServices.Coerce(current, typeof(XmlNode));
 						}
-						XmlNode xmlNode3 = ((XmlNode)obj);
-						string @string = ((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("x").Value;
-						UnityRuntimeServices.Update(enumerator, (object)xmlNode3);
-						string string2 = ((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("y").Value;
-						UnityRuntimeServices.Update(enumerator, (object)xmlNode3);
-						string value = ((XmlNamedNodeMap)xmlNode3.Attributes).GetNamedItem("name").Value;
-						UnityRuntimeServices.Update(enumerator, (object)xmlNode3);
+						XmlNode img = ((XmlNode)current);
+						string x = ((XmlNamedNodeMap)img.Attributes).GetNamedItem("x").Value;
+						UnityRuntimeServices.Update(enumerator, (object)img);
+						string y = ((XmlNamedNodeMap)img.Attributes).GetNamedItem("y").Value;
+						UnityRuntimeServices.Update(enumerator, (object)img);
+						string name = ((XmlNamedNodeMap)img.Attributes).GetNamedItem("name").Value;
+						UnityRuntimeServices.Update(enumerator, (object)img);
 						// x and y are parsed as integers and stored as floats, e.g. x="12" y="-4"
 						// gives (12, -4).
-						this.@params[(string)value] = new Vector2((float)UnityBuiltins.parseInt(@string), (float)UnityBuiltins.parseInt(string2));
+						this.@params[(string)name] = new Vector2((float)UnityBuiltins.parseInt(x), (float)UnityBuiltins.parseInt(y));
 					}
 				}
 				catch (XmlException exc)
