@@ -33,18 +33,18 @@ public class Localization : MonoBehaviour
 		// StartCoroutine and @params is filled before the lookups below. On the "://" branch it
 		// stops at the first yield instead.
 		StartCoroutine(LoadXml());
-		string label = ((System.Object)iUI.instance.Language).ToString();
+		string label = iUI.instance.Language.ToString();
 		Texture2D texture2D = null;
 		Vector2 v = default(Vector2);
 		// Appending string.Empty leaves the key unchanged, so the ContainsKey check and the
 		// indexer look up the same key.
 		texture2D = GetLocalizationImage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("extras_", label), string.Empty));
-		Transform extras = ((Component)CEController.instance).transform.FindChild("back/back/extras");
+		Transform extras = CEController.instance.transform.FindChild("back/back/extras");
 		Image image;
-		if ((bool)extras)
+		if (extras)
 		{
-			image = (Image)((Component)extras).GetComponent(typeof(Image));
-			if ((bool)texture2D && (bool)image)
+			image = (Image)extras.GetComponent(typeof(Image));
+			if (texture2D && image)
 			{
 				v = new Vector2((float)texture2D.width, (float)texture2D.height);
 				image.sprite = Sprite.Create(texture2D, new Rect(0f, 0f, v.x, v.y), v / 2f);
@@ -53,44 +53,44 @@ public class Localization : MonoBehaviour
 				// missing key leaves the scene position as it is.
 				if (this.@params.ContainsKey(RuntimeServices.op_Addition("extras_", label)))
 				{
-					((Component)extras).transform.localPosition +=(Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("extras_", label), string.Empty)];
+					extras.transform.localPosition +=(Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("extras_", label), string.Empty)];
 				}
 			}
 		}
 		texture2D = GetLocalizationImage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("logo_", label), string.Empty));
-		Transform logo = ((Component)CEController.instance).transform.FindChild("back/back/logo");
-		Transform menuLogo = ((Component)MenuController.instance).transform.FindChild("back/art/logo");
-		if ((bool)texture2D)
+		Transform logo = CEController.instance.transform.FindChild("back/back/logo");
+		Transform menuLogo = MenuController.instance.transform.FindChild("back/art/logo");
+		if (texture2D)
 		{
 			v = new Vector2((float)texture2D.width, (float)texture2D.height);
-			if ((bool)logo)
+			if (logo)
 			{
 				// The UI sprite is created separately from the menu sprite because the menu sprite
 				// uses a centred pivot and 1 pixel per unit.
 				Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, v.x, v.y), v / 2f);
-				image = (Image)((Component)logo).GetComponent(typeof(Image));
-				if ((bool)image)
+				image = (Image)logo.GetComponent(typeof(Image));
+				if (image)
 				{
 					image.sprite = sprite;
 					image.SetNativeSize();
 					if (this.@params.ContainsKey(RuntimeServices.op_Addition("logo_", label)))
 					{
-						((Component)logo).transform.localPosition += (Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("logo_", label), string.Empty)];
+						logo.transform.localPosition += (Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("logo_", label), string.Empty)];
 					}
 				}
 			}
-			if ((bool)menuLogo)
+			if (menuLogo)
 			{
 				Sprite menuSprite = Sprite.Create(texture2D, new Rect(0f, 0f, v.x, v.y), new Vector2(0.5f, 0.5f), 1f);
-				SpriteRenderer spriteRenderer = (SpriteRenderer)((Component)menuLogo).GetComponent(typeof(SpriteRenderer));
-				if ((bool)spriteRenderer)
+				SpriteRenderer spriteRenderer = (SpriteRenderer)menuLogo.GetComponent(typeof(SpriteRenderer));
+				if (spriteRenderer)
 				{
 					spriteRenderer.sprite = menuSprite;
 					// The menu logo uses its own "menu_logo_" key, so it can have a different
 					// offset from the "logo_" one on the CE screen.
 					if (this.@params.ContainsKey(RuntimeServices.op_Addition("menu_logo_", label)))
 					{
-						((Component)menuLogo).transform.localPosition +=(Vector3) this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("menu_logo_", label), string.Empty)];
+						menuLogo.transform.localPosition +=(Vector3) this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("menu_logo_", label), string.Empty)];
 					}
 				}
 			}
@@ -114,14 +114,14 @@ public class Localization : MonoBehaviour
 		if ((filePath).Contains("://"))
 		{
 			WWW www = new WWW(filePath);
-			yield return (object) ((object)www);
-			xml.LoadXml((string) ((string)www.text));
+			yield return www;
+			xml.LoadXml(www.text);
 		}
 		else
 		{
 			if (!File.Exists(filePath))
 			{
-				Debug.Log((object) "Нет файла конфигурации с дополнительными параметрами");
+				Debug.Log("Нет файла конфигурации с дополнительными параметрами");
 			}
 			else
 			{
@@ -131,7 +131,7 @@ public class Localization : MonoBehaviour
 					// Replaced before parsing, so an entry that is absent in the file leaves no
 					// old offset. A duplicate name keeps the last value.
 					this.@params = new Dictionary<string, Vector2>();
-					XmlNode config = ((XmlNode)xml).SelectSingleNode("config");
+					XmlNode config = xml.SelectSingleNode("config");
 					XmlNode images = config.SelectSingleNode("images");
 					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(images.SelectNodes("img"));
 					while (enumerator.MoveNext())
@@ -142,20 +142,20 @@ public class Localization : MonoBehaviour
 							current = RuntimeServices.Coerce(current, typeof(XmlNode));
 						}
 						XmlNode img = ((XmlNode)current);
-						string x = ((XmlNamedNodeMap)img.Attributes).GetNamedItem("x").Value;
-						UnityRuntimeServices.Update(enumerator, (object)img);
-						string y = ((XmlNamedNodeMap)img.Attributes).GetNamedItem("y").Value;
-						UnityRuntimeServices.Update(enumerator, (object)img);
-						string name = ((XmlNamedNodeMap)img.Attributes).GetNamedItem("name").Value;
-						UnityRuntimeServices.Update(enumerator, (object)img);
+						string x = img.Attributes.GetNamedItem("x").Value;
+						UnityRuntimeServices.Update(enumerator, img);
+						string y = img.Attributes.GetNamedItem("y").Value;
+						UnityRuntimeServices.Update(enumerator, img);
+						string name = img.Attributes.GetNamedItem("name").Value;
+						UnityRuntimeServices.Update(enumerator, img);
 						// x and y are parsed as integers and stored as floats, e.g. x="12" y="-4"
 						// gives (12, -4).
-						this.@params[(string)name] = new Vector2((float)UnityBuiltins.parseInt(x), (float)UnityBuiltins.parseInt(y));
+						this.@params[name] = new Vector2((float)UnityBuiltins.parseInt(x), (float)UnityBuiltins.parseInt(y));
 					}
 				}
 				catch (XmlException exc)
 				{
-					Debug.Log((object) exc);
+					Debug.Log(exc);
 				}
 			}
 		}
