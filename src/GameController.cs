@@ -478,7 +478,7 @@ public class GameController : MonoBehaviour
 	{
 		// A building already in UnitStack has its cost taken already, so the resource and item
 		// checks below skip it.
-		bool flag = UnitStack.instance.InStack(building);
+		bool inStack = UnitStack.instance.InStack(building);
 		ReachableType forceReachable = building.GetForceReachable();
 		if (forceReachable != ReachableType.undefined)
 		{
@@ -498,7 +498,7 @@ public class GameController : MonoBehaviour
 		// This case only applies when resources are enough, so a shortage of both units and
 		// resources reports the unit shortage as notenoughaccessableunits. With resources short it
 		// falls through to notenoughfreeunits.
-		if (!flag && iUI.instance.IsEnaughResources(building.Cost) && !UnitsController.instance.CanRun(building))
+		if (!inStack && iUI.instance.IsEnaughResources(building.Cost) && !UnitsController.instance.CanRun(building))
 		{
 			return ReachableType.notenoughaccessableunits;
 		}
@@ -508,12 +508,12 @@ public class GameController : MonoBehaviour
 			return ReachableType.notenoughfreeunits;
 		}
 
-		if (!flag && !iUI.instance.IsEnaughResources(building.Cost))
+		if (!inStack && !iUI.instance.IsEnaughResources(building.Cost))
 		{
 			return ReachableType.noresouces;
 		}
 
-		if (!flag && building.selectedItem != null && building.selectedItem.CostType == 1 && Inventory.instance.Get(building.selectedItem.CostItem) == null)
+		if (!inStack && building.selectedItem != null && building.selectedItem.CostType == 1 && Inventory.instance.Get(building.selectedItem.CostItem) == null)
 		{
 			return ReachableType.noitem;
 		}
@@ -523,77 +523,77 @@ public class GameController : MonoBehaviour
 		// inventory makes the result noitem.
 		if (building.building.LevelParams[building.Level].ItemNeed != string.Empty)
 		{
-			string[] array = building.building.LevelParams[building.Level].ItemNeed.Split(new char[1] { ';' });
-			bool flag2 = true;
-			var rt = 0;
-			while (rt < array.Length)
+			string[] itemNeeds = building.building.LevelParams[building.Level].ItemNeed.Split(new char[1] { ';' });
+			bool hasItems = true;
+			var index = 0;
+			while (index < itemNeeds.Length)
 			{
-				string empty = array[rt];
-				if (empty == string.Empty)
+				string itemSpec = itemNeeds[index];
+				if (itemSpec == string.Empty)
 				{
-					rt++;
+					index++;
 					continue;
 				}
 
-				ItemParam itemParam = new ItemParam(empty);
+				ItemParam itemParam = new ItemParam(itemSpec);
 				Item item = Inventory.instance.Get(itemParam.id);
 				if (item == null || item != null && item.count < itemParam.count)
 				{
-					flag2 = false;
+					hasItems = false;
 				}
-				rt++;
+				index++;
 			}
 
-			if (!flag2)
+			if (!hasItems)
 			{
 				return ReachableType.noitem;
 			}
 		}
 
 		ReachableType reachable = building.GetReachable();
-		WorkPoint[] array4 = (!building.Fire) ? building.building.LevelParams[building.Level].WorkPoints : building.building.LevelParams[building.Level].FirePoints;
+		WorkPoint[] points = (!building.Fire) ? building.building.LevelParams[building.Level].WorkPoints : building.building.LevelParams[building.Level].FirePoints;
 		workUnits = new Unit[0];
 		workUnitsDist = new int[0];
 		workUnitsFear = new BuildingComponent[0];
 		// Buildings with work or fire points need as many capable units as there are points.
 		// Without points, the per-type checks further down apply, and only when GetReachable
 		// returns reachable.
-		if (array4.Length > 0)
+		if (points.Length > 0)
 		{
 			Unit[] allUnits = UnitsController.instance.GetAllUnits(building.Unit);
-			int num = 0;
+			int fearCount = 0;
 			Unit unit = null;
-			var uj = 0;
-			while (uj < allUnits.Length)
+			var index = 0;
+			while (index < allUnits.Length)
 			{
-				Unit i = allUnits[uj];
+				Unit candidate = allUnits[index];
 				// The first unit of the building's own type is remembered. It is then used as the
 				// workUnits2 entry when no unit can run, so BuildingClick still has a unit whose
 				// ownbuilding it can highlight.
-				if (!unit && building.Unit == i.unitType)
+				if (!unit && building.Unit == candidate.unitType)
 				{
-					unit = i;
+					unit = candidate;
 				}
 
-				int num2 = UnitsController.instance.CanRun(building, i);
-				if (num2 != -1)
+				int distance = UnitsController.instance.CanRun(building, candidate);
+				if (distance != -1)
 				{
-					workUnits = (Unit[])RuntimeServices.AddArrays(typeof(Unit), workUnits, new Unit[1] { i });
-					workUnitsDist = (int[])RuntimeServices.AddArrays(typeof(int), workUnitsDist, new int[1] { num2 });
+					workUnits = (Unit[])RuntimeServices.AddArrays(typeof(Unit), workUnits, new Unit[1] { candidate });
+					workUnitsDist = (int[])RuntimeServices.AddArrays(typeof(int), workUnitsDist, new int[1] { distance });
 					// Non-soldier units get the building stored in enemyCross.enemy as their fear
-					// entry, if one is set. Soldiers never get one. num counts the units that have
+					// entry, if one is set. Soldiers never get one. fearCount counts the units that have
 					// a fear entry.
-					BuildingComponent buildingComponent = (!(i as Soldier)) ? ((!(WayPointsController.instance.enemyCross == null)) ? WayPointsController.instance.enemyCross.enemy : null) : null;
-					num += ((!buildingComponent) ? 0 : 1);
-					workUnitsFear = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), workUnitsFear, new BuildingComponent[1] { buildingComponent });
+					BuildingComponent fear = (!(candidate as Soldier)) ? ((!(WayPointsController.instance.enemyCross == null)) ? WayPointsController.instance.enemyCross.enemy : null) : null;
+					fearCount += ((!fear) ? 0 : 1);
+					workUnitsFear = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), workUnitsFear, new BuildingComponent[1] { fear });
 
 				}
-				uj++;
+				index++;
 			}
 
 			// workUnits2 keeps the candidates for the notenoughunits message, and it always holds
 			// at least one entry. The working arrays are cleared so nothing stale gets dispatched.
-			if (workUnits.Length < array4.Length)
+			if (workUnits.Length < points.Length)
 			{
 				workUnits2 = ((workUnits.Length <= 0) ? new Unit[1] { unit } : workUnits);
 				workUnits = new Unit[0];
@@ -603,15 +603,15 @@ public class GameController : MonoBehaviour
 			}
 
 			// There are enough units in total, but too few are free of fear to fill every point.
-			if (workUnits.Length - num < array4.Length)
+			if (workUnits.Length - fearCount < points.Length)
 			{
 				return ReachableType.notenoughunitsfear;
 			}
 		}
 		else if (reachable == ReachableType.reachable)
 		{
-			UnitType unit2 = building.Unit;
-			if (unit2 == UnitType.worker)
+			UnitType unitType = building.Unit;
+			if (unitType == UnitType.worker)
 			{
 				Worker worker = UnitsController.instance.CanRunUnit as Worker;
 				if (!worker)
@@ -619,10 +619,10 @@ public class GameController : MonoBehaviour
 					return ReachableType.noworkers;
 				}
 			}
-			else if (unit2 == UnitType.taxman)
+			else if (unitType == UnitType.taxman)
 			{
-				BuildingComponent buildingComponent2 = BuildingsController.instance.GetBuilding(typeof(Main)) as BuildingComponent;
-				if (!buildingComponent2)
+				BuildingComponent main = BuildingsController.instance.GetBuilding(typeof(Main)) as BuildingComponent;
+				if (!main)
 				{
 					return ReachableType.notaxman;
 				}
@@ -633,7 +633,7 @@ public class GameController : MonoBehaviour
 					return ReachableType.notaxman;
 				}
 			}
-			else if (unit2 == UnitType.counselor)
+			else if (unitType == UnitType.counselor)
 			{
 				Counselor counselor = UnitsController.instance.CanRunUnit as Counselor;
 				if (!counselor)
@@ -641,10 +641,10 @@ public class GameController : MonoBehaviour
 					return ReachableType.nocounselor;
 				}
 			}
-			else if (unit2 == UnitType.soldier)
+			else if (unitType == UnitType.soldier)
 			{
-				BuildingComponent buildingComponent3 = BuildingsController.instance.GetBuilding(typeof(Barrack)) as BuildingComponent;
-				if (buildingComponent3 && buildingComponent3.Level == 0)
+				BuildingComponent barrack = BuildingsController.instance.GetBuilding(typeof(Barrack)) as BuildingComponent;
+				if (barrack && barrack.Level == 0)
 				{
 					return ReachableType.noplacereadysoldier;
 				}
@@ -655,10 +655,10 @@ public class GameController : MonoBehaviour
 					return ReachableType.nosoldier;
 				}
 			}
-			else if (unit2 == UnitType.doctor)
+			else if (unitType == UnitType.doctor)
 			{
-				BuildingComponent buildingComponent4 = BuildingsController.instance.GetBuilding(typeof(Hospital)) as BuildingComponent;
-				if (buildingComponent4 && buildingComponent4.Level == 0)
+				BuildingComponent hospital = BuildingsController.instance.GetBuilding(typeof(Hospital)) as BuildingComponent;
+				if (hospital && hospital.Level == 0)
 				{
 					return ReachableType.noplacereadydoctor;
 				}
@@ -669,7 +669,7 @@ public class GameController : MonoBehaviour
 					return ReachableType.nodoctor;
 				}
 			}
-			else if (unit2 == UnitType.aerin)
+			else if (unitType == UnitType.aerin)
 			{
 				Aerin aerin = UnitsController.instance.CanRunUnit as Aerin;
 				if (!aerin)
@@ -677,10 +677,10 @@ public class GameController : MonoBehaviour
 					return ReachableType.noaerin;
 				}
 			}
-			else if (unit2 == UnitType.griffin)
+			else if (unitType == UnitType.griffin)
 			{
-				BuildingComponent buildingComponent5 = BuildingsController.instance.GetBuilding(typeof(GriffinPlace)) as BuildingComponent;
-				if (buildingComponent5 && buildingComponent5.Level == 0)
+				BuildingComponent griffinPlace = BuildingsController.instance.GetBuilding(typeof(GriffinPlace)) as BuildingComponent;
+				if (griffinPlace && griffinPlace.Level == 0)
 				{
 					return ReachableType.noplacereadygriffin;
 				}
@@ -691,19 +691,19 @@ public class GameController : MonoBehaviour
 					return ReachableType.nogriffin;
 				}
 			}
-			else if (unit2 == UnitType.tillian)
+			else if (unitType == UnitType.tillian)
 			{
 				BuildingComponent tillianBuilding = (BuildingComponent)BuildingsController.instance.GetBuilding(typeof(TillianHouse));
 				BuildingComponent mainBuilding = (BuildingComponent)BuildingsController.instance.GetBuilding(typeof(Main));
 				// A busy unit is enough to pass the place check. notillian is only returned when
 				// no unit can run right now.
-				Unit unit3 = ((!UnitsController.instance.CanRunUnit) ? UnitsController.instance.BusyUnit : UnitsController.instance.CanRunUnit);
+				Unit availableUnit = ((!UnitsController.instance.CanRunUnit) ? UnitsController.instance.BusyUnit : UnitsController.instance.CanRunUnit);
 				if (!tillianBuilding && !mainBuilding)
 				{
 					return ReachableType.noplacereadytillian;
 				}
 
-				if (!unit3)
+				if (!availableUnit)
 				{
 					return ReachableType.noplacereadytillian;
 				}
