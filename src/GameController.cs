@@ -725,7 +725,7 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	public virtual bool BuildingClick(BuildingComponent building)
 	{
-		bool val2;
+		bool ordered;
 		if (gamePaused)
 		{
 			return false;
@@ -749,9 +749,9 @@ public class GameController : MonoBehaviour
 		}
 
 		building.EventAutoAnim(AutoAnimEventType.buildingClick);
-		val2 = false;
+		ordered = false;
 		reachableType = TryReach(building);
-		bool var_inFlag = UnitStack.instance.InStack(building);
+		bool inStack = UnitStack.instance.InStack(building);
 		CallSound.buildingClick(building);
 		// A null GiveItems is treated as "no more items" and stops here, before any unit is
 		// dispatched.
@@ -761,7 +761,7 @@ public class GameController : MonoBehaviour
 			return false;
 		}
 
-		if (building.building.LevelParams[building.Level].GiveItems.Length > 0 && building.selectedItem == null && !var_inFlag)
+		if (building.building.LevelParams[building.Level].GiveItems.Length > 0 && building.selectedItem == null && !inStack)
 		{
 			if (!building.buildingPlace)
 			{
@@ -772,25 +772,25 @@ public class GameController : MonoBehaviour
 				UIPanel_items.instance.ShowUI(building);
 			}
 
-			return val2;
+			return ordered;
 		}
 
 		// A choice of exchanges opens the exchange panel; its click comes back here with the choice.
-		if (building.building.LevelParams[building.Level].ExchangeResources.Length > 1 && building.selectedResource == null && !var_inFlag)
+		if (building.building.LevelParams[building.Level].ExchangeResources.Length > 1 && building.selectedResource == null && !inStack)
 		{
 			UIPanel_exchange.instance.ShowUI(building);
-			return val2;
+			return ordered;
 		}
 
 		// An empty BuildingPlace opens the selection panel. With nopath it falls through, so the
 		// no-path feedback shows instead.
-		if ((building as BuildingPlace) && !building.selectedBuilding && !var_inFlag && reachableType != ReachableType.nopath)
+		if ((building as BuildingPlace) && !building.selectedBuilding && !inStack && reachableType != ReachableType.nopath)
 		{
 			UIPanel_buildingPlace.instance.ShowUI(building);
-			return val2;
+			return ordered;
 		}
 
-		if (building.buildingPlace && !iUI.instance.MouseAtUIPanelButton && !var_inFlag)
+		if (building.buildingPlace && !iUI.instance.MouseAtUIPanelButton && !inStack)
 		{
 			if (!building.WaitingFor)
 			{
@@ -801,7 +801,7 @@ public class GameController : MonoBehaviour
 				print("!22");
 			}
 
-			return val2;
+			return ordered;
 		}
 
 		// Pulses both the buildings that own the frightened units and the buildings that cause the
@@ -848,16 +848,16 @@ public class GameController : MonoBehaviour
 				i3++;
 			}
 
-			return val2;
+			return ordered;
 		}
 
-		bool var_needCloseUI = false;
+		bool keepUIPanel = false;
 		// For these unit types, a click toggles the queued order. If the building is already
 		// queued, the cost is refunded and the selection cleared. Otherwise the cost is taken and
 		// the order queued until a unit is free.
 		if (reachableType == ReachableType.noworkers || reachableType == ReachableType.noaerin || reachableType == ReachableType.nogriffin || reachableType == ReachableType.notillian || reachableType == ReachableType.notaxman)
 		{
-			if (var_inFlag)
+			if (inStack)
 			{
 				AddResources(building);
 				UnitStack.instance.Del(building);
@@ -874,12 +874,12 @@ public class GameController : MonoBehaviour
 					StartCoroutine_Auto(BuildingsController.instance.AnimBulk(building, false));
 				}
 
-				val2 = true;
+				ordered = true;
 			}
 		}
 		else if (reachableType == ReachableType.reachable)
 		{
-			WorkPoint[] array5 = null;
+			WorkPoint[] points = null;
 			if (BuildingsController.instance.SlowBulk(building))
 			{
 				StartCoroutine_Auto(BuildingsController.instance.AnimBulk(building, false));
@@ -894,9 +894,9 @@ public class GameController : MonoBehaviour
 				DelResources(building);
 				if (workUnits.Length > 0)
 				{
-					array5 = ((!building.Fire) ? building.building.LevelParams[building.Level].WorkPoints : building.building.LevelParams[building.Level].FirePoints);
-					workUnitsSort(array5.Length);
-					if (workUnits.Length == array5.Length)
+					points = ((!building.Fire) ? building.building.LevelParams[building.Level].WorkPoints : building.building.LevelParams[building.Level].FirePoints);
+					workUnitsSort(points.Length);
+					if (workUnits.Length == points.Length)
 					{
 						var e = workUnits.GetEnumerator();
 						while (e.MoveNext())
@@ -917,7 +917,7 @@ public class GameController : MonoBehaviour
 					worker3.Run(building, true);
 				}
 
-				val2 = true;
+				ordered = true;
 
 			}
 			else if (unit == UnitType.aerin)
@@ -925,35 +925,35 @@ public class GameController : MonoBehaviour
 				Aerin aerin = UnitsController.instance.CanRunUnit as Aerin;
 				DelResources(building);
 				aerin.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 			else if (unit == UnitType.griffin)
 			{
 				Griffin griffin = UnitsController.instance.CanRunUnit as Griffin;
 				DelResources(building);
 				griffin.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 			else if (unit == UnitType.tillian)
 			{
 				Tillian tillian = UnitsController.instance.CanRunUnit as Tillian;
 				DelResources(building);
 				tillian.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 			else if (unit == UnitType.taxman)
 			{
 				Taxman taxman = UnitsController.instance.CanRunUnit as Taxman;
 				DelResources(building);
 				taxman.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 			else if (unit == UnitType.counselor)
 			{
 				Counselor counselor = UnitsController.instance.CanRunUnit as Counselor;
 				DelResources(building);
 				counselor.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 			else if (unit == UnitType.soldier)
 			{
@@ -962,9 +962,9 @@ public class GameController : MonoBehaviour
 				{
 					// Soldiers always use WorkPoints, even on a burning building, unlike workers,
 					// who switch to FirePoints.
-					array5 = building.building.LevelParams[building.Level].WorkPoints;
-					workUnitsSort(array5.Length);
-					if (workUnits.Length == array5.Length)
+					points = building.building.LevelParams[building.Level].WorkPoints;
+					workUnitsSort(points.Length);
+					if (workUnits.Length == points.Length)
 					{
 						var e2 = workUnits.GetEnumerator();
 						while (e2.MoveNext())
@@ -985,7 +985,7 @@ public class GameController : MonoBehaviour
 					soldier.Run(building, true);
 				}
 
-				val2 = true;
+				ordered = true;
 
 			}
 			else if (unit == UnitType.doctor)
@@ -993,7 +993,7 @@ public class GameController : MonoBehaviour
 				Doctor doctor = UnitsController.instance.CanRunUnit as Doctor;
 				DelResources(building);
 				doctor.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 		}
 		else if (reachableType == ReachableType.notenoughaccessableunits)
@@ -1032,12 +1032,12 @@ public class GameController : MonoBehaviour
 		else if (reachableType == ReachableType.noresouces)
 		{
 			BuildingsController.instance.AnimBulk(building);
-			int[] array9 = iUI.instance.AnimNoResources(building.Cost);
+			int[] missingResources = iUI.instance.AnimNoResources(building.Cost);
 			iUI.instance.UpdateInfo("Messages.noresouces");
-			iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(iUI.instance.ResourcesToString(array9)));
-			var_needCloseUI = true;
+			iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(iUI.instance.ResourcesToString(missingResources)));
+			keepUIPanel = true;
 			var i3 = 0;
-			BuildingComponent[] buildingsByRes = BuildingsController.instance.GetBuildingsByRes(array9);
+			BuildingComponent[] buildingsByRes = BuildingsController.instance.GetBuildingsByRes(missingResources);
 			while (i3 < buildingsByRes.Length)
 			{
 				BuildingComponent building7 = buildingsByRes[i3];
@@ -1051,7 +1051,7 @@ public class GameController : MonoBehaviour
 			BuildingsController.instance.AnimBulk(building);
 			iUI.instance.UpdateInfo("Messages.noitem");
 			ItemParam itemParam = null;
-			string empty = string.Empty;
+			string missingItemId = string.Empty;
 			if (building.selectedItem != null && building.selectedItem.CostType == 1)
 			{
 				iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(RuntimeServices.op_Addition("!", building.selectedItem.CostItem)));
@@ -1063,18 +1063,18 @@ public class GameController : MonoBehaviour
 				var i4 = 0;
 				while (i4 < items.Length)
 				{
-					string item2 = items[i4];
-					if (item2 == string.Empty)
+					string itemSpec = items[i4];
+					if (itemSpec == string.Empty)
 					{
 						i4++;
 						continue;
 					}
 
-					itemParam = new ItemParam(item2);
-					Item item3 = Inventory.instance.Get(itemParam.id);
-					if (item3 == null || item3 != null && item3.count < itemParam.count)
+					itemParam = new ItemParam(itemSpec);
+					Item item = Inventory.instance.Get(itemParam.id);
+					if (item == null || item != null && item.count < itemParam.count)
 					{
-						empty = itemParam.id;
+						missingItemId = itemParam.id;
 						break;
 					}
 					i4++;
@@ -1091,7 +1091,7 @@ public class GameController : MonoBehaviour
 			var i5 = 0;
 			// The first missing item id is preferred. Otherwise the selected cost item or the last
 			// parsed one is used.
-			BuildingComponent[] buildingsByItem = BuildingsController.instance.GetBuildingsByItem(string.IsNullOrEmpty(empty) ? itemParam.id : empty);
+			BuildingComponent[] buildingsByItem = BuildingsController.instance.GetBuildingsByItem(string.IsNullOrEmpty(missingItemId) ? itemParam.id : missingItemId);
 			while (i5 < buildingsByItem.Length)
 			{
 				BuildingComponent building8 = buildingsByItem[i5];
@@ -1131,13 +1131,13 @@ public class GameController : MonoBehaviour
 		// The UI panel stays open after a resource shortage so the shortage text stays visible.
 		if ((object)iUI.instance != null)
 		{
-			if (!var_needCloseUI)
+			if (!keepUIPanel)
 			{
 				iUI.instance.HideUIPanel();
 			}
 		}
 
-		return val2;
+		return ordered;
 	}
 
 	/// <summary>
