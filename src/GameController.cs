@@ -1595,7 +1595,7 @@ public class GameController : MonoBehaviour
 
 		Sprite sprite = LoadBackGroundTexture(file);
 		SpriteRenderer backgroundSpriteRenderer = (SpriteRenderer)new GameObject(file).AddComponent(typeof(SpriteRenderer));
-		float value = (float)1;
+		float scale = (float)1;
 
 
 		if ((sprite) != false)
@@ -1608,8 +1608,8 @@ public class GameController : MonoBehaviour
 			localPosition.z = 0;
 			backgroundSpriteRenderer.transform.localPosition = localPosition;
 			BackgroundImage = backgroundSpriteRenderer.gameObject;
-			value = 1366f / backgroundSpriteRenderer.renderer.bounds.size.x;
-			backgroundSpriteRenderer.transform.localScale = new Vector3(value, value, (float)1);
+			scale = 1366f / backgroundSpriteRenderer.renderer.bounds.size.x;
+			backgroundSpriteRenderer.transform.localScale = new Vector3(scale, scale, (float)1);
 			backgroundSpriteRenderer.renderer.material = Res.instance.MaterialDaulMaps;
 			backgroundSpriteRenderer.renderer.material.SetTexture("_MainTex", BackgroundImageSprite.texture);
 			if ((EditorController.instance.TexturePath && EditorController.instance.TexturePathSecondTexture != string.Empty) != false)
@@ -1651,7 +1651,7 @@ public class GameController : MonoBehaviour
 		localPosition2.z = 0;
 		backgroundSpriteRenderer.transform.localPosition = localPosition2;
 		backgroundSpriteRenderer.renderer.material = Res.instance.MaterialMasked;
-		value = 1366f / backgroundSpriteRenderer.renderer.bounds.size.x;
+		scale = 1366f / backgroundSpriteRenderer.renderer.bounds.size.x;
 		backgroundSpriteRenderer.transform.localScale = (Vector3.one);
 	}
 
@@ -1659,7 +1659,7 @@ public class GameController : MonoBehaviour
 	{
 		Transform Background = GameObject.Find("/Level/Background").transform;
 		Texture2D texture = null;
-		Texture2D click = null;
+		Texture2D mask = null;
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
 		byte[] array = null;
@@ -1705,12 +1705,12 @@ public class GameController : MonoBehaviour
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
 			fileStream.Close();
-			click = new Texture2D(1, 1);
-			click.LoadImage(array);
+			mask = new Texture2D(1, 1);
+			mask.LoadImage(array);
 		}
 		catch (Exception)
 		{
-			click = null;
+			mask = null;
 		}
 
 		if (texture == null)
@@ -1720,7 +1720,7 @@ public class GameController : MonoBehaviour
 		}
 		else
 		{
-			if (texture != null && click == null)
+			if (texture != null && mask == null)
 			{
 
 
@@ -1728,18 +1728,18 @@ public class GameController : MonoBehaviour
 			}
 
 			// The mask must have the same pixel count as the base image.
-			Color[] array2 = texture.GetPixels();
-			Color[] array3 = click.GetPixels();
-			Color[] array4 = new Color[array2.Length];
+			Color[] pixels = texture.GetPixels();
+			Color[] maskPixels = mask.GetPixels();
+			Color[] masked = new Color[pixels.Length];
 			var i = 0;
-			while (i < array2.Length)
+			while (i < pixels.Length)
 			{
-				array4[i] = new Color(array2[i].r, array2[i].g, array2[i].b, array3[i].r);
+				masked[i] = new Color(pixels[i].r, pixels[i].g, pixels[i].b, maskPixels[i].r);
 				i++;
 			}
 
 			Texture2D texture2D = new Texture2D(texture.width, texture.height);
-			texture2D.SetPixels(array4);
+			texture2D.SetPixels(masked);
 			texture2D.Apply();
 			Sprite result = Sprite.Create(texture2D, new Rect(0, 0, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f), 1);
 			GC.Collect();
@@ -1852,29 +1852,29 @@ public class GameController : MonoBehaviour
 		Color[] background = ((SpriteRenderer)instance.BackgroundImage.GetComponent(typeof(SpriteRenderer))).sprite.texture.GetPixels();
 		Color[] road = LoadRoadTexture(EditorController.instance.TexturePathSecondTexture).GetPixels();
 		Color[] path = texture.GetPixels();
-		Color[] array4 = new Color[path.Length];
+		Color[] pathAlpha = new Color[path.Length];
 		var i = 0;
 		while (i < path.Length)
 		{
-			array4[i] = new Color(1, 1, 1, path[i].r);
+			pathAlpha[i] = new Color(1, 1, 1, path[i].r);
 			i++;
 		}
 
 		Texture2D sizing = new Texture2D(texture.width, texture.height);
-		sizing.SetPixels(array4);
+		sizing.SetPixels(pathAlpha);
 		sizing.Apply();
 		TextureScale.Bilinear(sizing, 1920, 1080);
 		path = sizing.GetPixels();
-		var lol = new Color[background.Length];
+		var blended = new Color[background.Length];
 		var i2 = 0;
 		while (i2 < path.Length)
 		{
-			lol[i2] = Color.Lerp(background[i2], road[i2], path[i2].a);
+			blended[i2] = Color.Lerp(background[i2], road[i2], path[i2].a);
 			i2++;
 		}
 
 		sizing = new Texture2D(1920, 1080);
-		sizing.SetPixels(lol);
+		sizing.SetPixels(blended);
 		sizing.Apply();
 		byte[] bytes = sizing.EncodeToJPG();
 		FileStream fs = File.Open(string.Format(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/{0}.jpg"), ((Object)BackgroundImage).name), FileMode.Create);
