@@ -101,17 +101,17 @@ public class GameController : MonoBehaviour
 		var uj = 0;
 		while ((uj) < droppedResources.Length)
 		{
-			ResDropped i = droppedResources[(int)uj];
-			i.Destroy();
+			ResDropped droppedResource = droppedResources[(int)uj];
+			droppedResource.Destroy();
 			uj++;
 		}
 
-		ItemDropped[] gameObjects = (ItemDropped[])FindObjectsOfType(typeof(ItemDropped));
+		ItemDropped[] droppedItems = (ItemDropped[])FindObjectsOfType(typeof(ItemDropped));
 		var uk = 0;
-		while ((uk) < gameObjects.Length)
+		while ((uk) < droppedItems.Length)
 		{
-			ItemDropped i1 = gameObjects[(int)uk];
-			Destroy(i1.gameObject);
+			ItemDropped droppedItem = droppedItems[(int)uk];
+			Destroy(droppedItem.gameObject);
 			uk++;
 		}
 
@@ -2102,10 +2102,10 @@ public class GameController : MonoBehaviour
 
 		StartCoroutine_Auto(Tutorial.instance.Check(gs, param));
 		BuildingsController.instance.UpdateStatusIcons();
-		var temp1 = iUI.instance.uiPanel as UIPanel_buildingPlace;
-		if ((temp1 ) != false)
+		var buildingPlacePanel = iUI.instance.uiPanel as UIPanel_buildingPlace;
+		if ((buildingPlacePanel ) != false)
 		{
-			temp1.CheckInactive();
+			buildingPlacePanel.CheckInactive();
 
 		}
 
@@ -2344,13 +2344,13 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	public virtual bool RunEvents(ActionEvent[] events)
 	{
-		int num = 0;
-		while (num < events.Length)
+		int index = 0;
+		while (index < events.Length)
 		{
-			ActionEvent e = events[num];
+			ActionEvent e = events[index];
 			int level = 0;
-			bool flag = int.TryParse(e.@event, out level);
-			if (flag)
+			bool isLevel = int.TryParse(e.@event, out level);
+			if (isLevel)
 			{
 				e.b.Level = level;
 				UpdateGameState(GameState.buildingupgrade, e.b);
@@ -2377,7 +2377,7 @@ public class GameController : MonoBehaviour
 				}
 			}
 
-			num++;
+			index++;
 		}
 
 		return false;
