@@ -101,7 +101,7 @@ public class GameController : MonoBehaviour
 		var uj = 0;
 		while ((uj) < droppedResources.Length)
 		{
-			ResDropped droppedResource = droppedResources[(int)uj];
+			ResDropped droppedResource = droppedResources[uj];
 			droppedResource.Destroy();
 			uj++;
 		}
@@ -110,7 +110,7 @@ public class GameController : MonoBehaviour
 		var uk = 0;
 		while ((uk) < droppedItems.Length)
 		{
-			ItemDropped droppedItem = droppedItems[(int)uk];
+			ItemDropped droppedItem = droppedItems[uk];
 			Destroy(droppedItem.gameObject);
 			uk++;
 		}
@@ -122,8 +122,8 @@ public class GameController : MonoBehaviour
 		water.active = false;
 		if (BackgroundImage)
 		{
-			Destroy((Object)BackgroundImage.renderer.material.mainTexture);
-			Destroy((Object)BackgroundImage);
+			Destroy(BackgroundImage.renderer.material.mainTexture);
+			Destroy(BackgroundImage);
 
 		}
 
@@ -621,7 +621,7 @@ public class GameController : MonoBehaviour
 			}
 			else if (unitType == UnitType.taxman)
 			{
-				BuildingComponent main = BuildingsController.instance.GetBuilding(typeof(Main)) as BuildingComponent;
+				BuildingComponent main = BuildingsController.instance.GetBuilding(typeof(Main));
 				if (!main)
 				{
 					return ReachableType.notaxman;
@@ -643,7 +643,7 @@ public class GameController : MonoBehaviour
 			}
 			else if (unitType == UnitType.soldier)
 			{
-				BuildingComponent barrack = BuildingsController.instance.GetBuilding(typeof(Barrack)) as BuildingComponent;
+				BuildingComponent barrack = BuildingsController.instance.GetBuilding(typeof(Barrack));
 				if (barrack && barrack.Level == 0)
 				{
 					return ReachableType.noplacereadysoldier;
@@ -657,7 +657,7 @@ public class GameController : MonoBehaviour
 			}
 			else if (unitType == UnitType.doctor)
 			{
-				BuildingComponent hospital = BuildingsController.instance.GetBuilding(typeof(Hospital)) as BuildingComponent;
+				BuildingComponent hospital = BuildingsController.instance.GetBuilding(typeof(Hospital));
 				if (hospital && hospital.Level == 0)
 				{
 					return ReachableType.noplacereadydoctor;
@@ -679,7 +679,7 @@ public class GameController : MonoBehaviour
 			}
 			else if (unitType == UnitType.griffin)
 			{
-				BuildingComponent griffinPlace = BuildingsController.instance.GetBuilding(typeof(GriffinPlace)) as BuildingComponent;
+				BuildingComponent griffinPlace = BuildingsController.instance.GetBuilding(typeof(GriffinPlace));
 				if (griffinPlace && griffinPlace.Level == 0)
 				{
 					return ReachableType.noplacereadygriffin;
@@ -693,8 +693,8 @@ public class GameController : MonoBehaviour
 			}
 			else if (unitType == UnitType.tillian)
 			{
-				BuildingComponent tillianBuilding = (BuildingComponent)BuildingsController.instance.GetBuilding(typeof(TillianHouse));
-				BuildingComponent mainBuilding = (BuildingComponent)BuildingsController.instance.GetBuilding(typeof(Main));
+				BuildingComponent tillianBuilding = BuildingsController.instance.GetBuilding(typeof(TillianHouse));
+				BuildingComponent mainBuilding = BuildingsController.instance.GetBuilding(typeof(Main));
 				// A busy unit is enough to pass the place check. notillian is only returned when
 				// no unit can run right now.
 				Unit availableUnit = ((!UnitsController.instance.CanRunUnit) ? UnitsController.instance.BusyUnit : UnitsController.instance.CanRunUnit);
@@ -1238,7 +1238,7 @@ public class GameController : MonoBehaviour
 		{
 			// A Cursor value of 0 to 3 picks from this table. Any other value besides -1 would go
 			// past the end of the array.
-			cursor.instance.ActiveCursor = (new CursorState[4] { CursorState.arrow, CursorState.hammer, CursorState.hand, CursorState.lense })[(int)building.building.LevelParams[building.Level].Cursor];
+			cursor.instance.ActiveCursor = (new CursorState[4] { CursorState.arrow, CursorState.hammer, CursorState.hand, CursorState.lense })[building.building.LevelParams[building.Level].Cursor];
 		}
 
 		UnitType unitType = building.Unit;
@@ -1296,7 +1296,7 @@ public class GameController : MonoBehaviour
 	public virtual void BuildingOut(BuildingComponent building)
 	{
 		BuildingOut(building, false);
-		iUI.instance.IconBlock((BuildingComponent)null);
+		iUI.instance.IconBlock(null);
 	}
 
 	public virtual void BuildingOut(BuildingComponent building, bool force)
@@ -1480,7 +1480,7 @@ public class GameController : MonoBehaviour
 				// connected to the source building. Creation particles are shown for one second.
 				BuildingComponent newRes = BuildingsController.instance.Add(res);
 				newRes.ConnectedPoint = point;
-				newRes.building.LevelParams[(int)0].Give = give;
+				newRes.building.LevelParams[0].Give = give;
 				var resParticles = ((GameObject)Instantiate(Res.instance.SFX_ResCreation)).transform;
 				resParticles.SetParent(newRes.transform);
 				resParticles.localPosition = Vector3.zero;
@@ -1567,8 +1567,8 @@ public class GameController : MonoBehaviour
 		water.active = false;
 		if (BackgroundImage)
 		{
-			Destroy((Object)BackgroundImage.renderer.material.mainTexture);
-			Destroy((Object)BackgroundImage);
+			Destroy(BackgroundImage.renderer.material.mainTexture);
+			Destroy(BackgroundImage);
 		}
 
 		IEnumerator mapenumerator = UnityRuntimeServices.GetEnumerator(GameObject.Find("/Level/Map").transform);
@@ -1584,7 +1584,7 @@ public class GameController : MonoBehaviour
 			return;
 		}
 
-		Transform mapTransform = Background.parent.FindChild((string)RuntimeServices.op_Addition("Map/", file));
+		Transform mapTransform = Background.parent.FindChild(RuntimeServices.op_Addition("Map/", file));
 		if ((mapTransform) != false)
 		{
 			mapTransform.gameObject.SetActive(true);
@@ -1666,7 +1666,7 @@ public class GameController : MonoBehaviour
 		backgroundpath = false;
 		try
 		{
-			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
 			fileStream.Close();
@@ -1686,7 +1686,7 @@ public class GameController : MonoBehaviour
 		{
 			try
 			{
-				fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+				fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 				binaryReader = new BinaryReader(fileStream);
 				array = binaryReader.ReadBytes(10000000);
 				fileStream.Close();
@@ -1701,7 +1701,7 @@ public class GameController : MonoBehaviour
 
 		try
 		{
-			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), "_.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), "_.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
 			fileStream.Close();
@@ -1756,7 +1756,7 @@ public class GameController : MonoBehaviour
 		byte[] array = null;
 		try
 		{
-			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Path/road/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Path/road/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
 			fileStream.Close();
@@ -1877,7 +1877,7 @@ public class GameController : MonoBehaviour
 		sizing.SetPixels(blended);
 		sizing.Apply();
 		byte[] bytes = sizing.EncodeToJPG();
-		FileStream fs = File.Open(string.Format(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/{0}.jpg"), ((Object)BackgroundImage).name), FileMode.Create);
+		FileStream fs = File.Open(string.Format(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/{0}.jpg"), BackgroundImage.name), FileMode.Create);
 		BinaryWriter writer = new BinaryWriter(fs);
 		writer.Write(bytes);
 		fs.Close();
