@@ -1805,8 +1805,7 @@ public class GameController : MonoBehaviour
 		LinearBlur blur = new LinearBlur();
 		texture = blur.Blur(texture, EditorController.instance.TexturePathBlur, 1);
 		blur = null;
-		Texture filterTexture = texture;
-		BackgroundImage.renderer.material.SetTexture("_FilTex", filterTexture);
+		BackgroundImage.renderer.material.SetTexture("_FilTex", texture);
 		BackgroundImage.renderer.material.SetTextureScale("_FilTex", new Vector2((float)1, (float)1));
 		BackgroundImage.renderer.material.SetTextureOffset("_FilTex", new Vector2((float)0, (float)0));
 	}
@@ -2257,8 +2256,7 @@ public class GameController : MonoBehaviour
 	public virtual bool CheckAction(BuildingComponent b, GameState gs)
 	{
 		bool result = false;
-		GameState gameState = gs;
-		switch (gameState)
+		switch (gs)
 		{
 			case GameState.buildingdelete:
 				{
