@@ -116,10 +116,10 @@ levelMusics = new string[] {};
 while ( musics.length > 0 ) {
 // An index from 0 to the count less one.
 var p = UnityEngine.Random.Range(0,musics.length);
-levelMusics = (string[])Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(string),levelMusics,new string[] {musics[(int)p] as string});
+levelMusics = (string[])Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(string),levelMusics,new string[] {musics[p] as string});
 // Removal is by value, so a duplicate track name would remove its first copy rather than the one
 // picked.
-musics.Remove(musics[(int)p]);
+musics.Remove(musics[p]);
 }
 // Music is preloaded before anything plays, so the first track does not stall mid-level.
 StartCoroutine_Auto(SoundManager.instance.PreloadAudio(levelMusics));

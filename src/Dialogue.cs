@@ -214,7 +214,7 @@ public class Dialogue : MonoBehaviour
             {
                 DelAvatar(_bg.FindChild("frame/avatar2"));
                 prefab = (GameObject)Resources.Load("Art/GUI/Dialogue/Avatars/" + _currentSpeech.person, typeof(GameObject));
-                if ((bool)prefab)
+                if (prefab)
                 {
                     prefab = (GameObject)Instantiate(prefab);
                     prefab.transform.SetParent(_bg.FindChild("frame/avatar2"));

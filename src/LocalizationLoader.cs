@@ -9,8 +9,8 @@ public class LocalizationLoader : MonoBehaviour
 	{
 		// The first child's current text serves as the lookup key and is replaced by the
 		// translation.
-		Text text = (Text)((Component)this.transform.GetChild(0)).GetComponent(typeof(Text));
-		if ((bool)text)
+		Text text = (Text)this.transform.GetChild(0).GetComponent(typeof(Text));
+		if (text)
 		{
             text.text = LanguageManager_js.GetText(text.text);
 		}
