@@ -101,17 +101,17 @@ public class GameController : MonoBehaviour
 		var uj = 0;
 		while ((uj) < droppedResources.Length)
 		{
-			ResDropped i = droppedResources[(int)uj];
-			i.Destroy();
+			ResDropped droppedResource = droppedResources[uj];
+			droppedResource.Destroy();
 			uj++;
 		}
 
-		ItemDropped[] gameObjects = (ItemDropped[])FindObjectsOfType(typeof(ItemDropped));
+		ItemDropped[] droppedItems = (ItemDropped[])FindObjectsOfType(typeof(ItemDropped));
 		var uk = 0;
-		while ((uk) < gameObjects.Length)
+		while ((uk) < droppedItems.Length)
 		{
-			ItemDropped i1 = gameObjects[(int)uk];
-			Destroy(i1.gameObject);
+			ItemDropped droppedItem = droppedItems[uk];
+			Destroy(droppedItem.gameObject);
 			uk++;
 		}
 
@@ -122,8 +122,8 @@ public class GameController : MonoBehaviour
 		water.active = false;
 		if (BackgroundImage)
 		{
-			Destroy((Object)BackgroundImage.renderer.material.mainTexture);
-			Destroy((Object)BackgroundImage);
+			Destroy(BackgroundImage.renderer.material.mainTexture);
+			Destroy(BackgroundImage);
 
 		}
 
@@ -478,7 +478,7 @@ public class GameController : MonoBehaviour
 	{
 		// A building already in UnitStack has its cost taken already, so the resource and item
 		// checks below skip it.
-		bool flag = UnitStack.instance.InStack(building);
+		bool inStack = UnitStack.instance.InStack(building);
 		ReachableType forceReachable = building.GetForceReachable();
 		if (forceReachable != ReachableType.undefined)
 		{
@@ -498,7 +498,7 @@ public class GameController : MonoBehaviour
 		// This case only applies when resources are enough, so a shortage of both units and
 		// resources reports the unit shortage as notenoughaccessableunits. With resources short it
 		// falls through to notenoughfreeunits.
-		if (!flag && iUI.instance.IsEnaughResources(building.Cost) && !UnitsController.instance.CanRun(building))
+		if (!inStack && iUI.instance.IsEnaughResources(building.Cost) && !UnitsController.instance.CanRun(building))
 		{
 			return ReachableType.notenoughaccessableunits;
 		}
@@ -508,12 +508,12 @@ public class GameController : MonoBehaviour
 			return ReachableType.notenoughfreeunits;
 		}
 
-		if (!flag && !iUI.instance.IsEnaughResources(building.Cost))
+		if (!inStack && !iUI.instance.IsEnaughResources(building.Cost))
 		{
 			return ReachableType.noresouces;
 		}
 
-		if (!flag && building.selectedItem != null && building.selectedItem.CostType == 1 && Inventory.instance.Get(building.selectedItem.CostItem) == null)
+		if (!inStack && building.selectedItem != null && building.selectedItem.CostType == 1 && Inventory.instance.Get(building.selectedItem.CostItem) == null)
 		{
 			return ReachableType.noitem;
 		}
@@ -523,77 +523,77 @@ public class GameController : MonoBehaviour
 		// inventory makes the result noitem.
 		if (building.building.LevelParams[building.Level].ItemNeed != string.Empty)
 		{
-			string[] array = building.building.LevelParams[building.Level].ItemNeed.Split(new char[1] { ';' });
-			bool flag2 = true;
-			var rt = 0;
-			while (rt < array.Length)
+			string[] itemNeeds = building.building.LevelParams[building.Level].ItemNeed.Split(new char[1] { ';' });
+			bool hasItems = true;
+			var index = 0;
+			while (index < itemNeeds.Length)
 			{
-				string empty = array[rt];
-				if (empty == string.Empty)
+				string itemSpec = itemNeeds[index];
+				if (itemSpec == string.Empty)
 				{
-					rt++;
+					index++;
 					continue;
 				}
 
-				ItemParam itemParam = new ItemParam(empty);
+				ItemParam itemParam = new ItemParam(itemSpec);
 				Item item = Inventory.instance.Get(itemParam.id);
 				if (item == null || item != null && item.count < itemParam.count)
 				{
-					flag2 = false;
+					hasItems = false;
 				}
-				rt++;
+				index++;
 			}
 
-			if (!flag2)
+			if (!hasItems)
 			{
 				return ReachableType.noitem;
 			}
 		}
 
 		ReachableType reachable = building.GetReachable();
-		WorkPoint[] array4 = (!building.Fire) ? building.building.LevelParams[building.Level].WorkPoints : building.building.LevelParams[building.Level].FirePoints;
+		WorkPoint[] points = (!building.Fire) ? building.building.LevelParams[building.Level].WorkPoints : building.building.LevelParams[building.Level].FirePoints;
 		workUnits = new Unit[0];
 		workUnitsDist = new int[0];
 		workUnitsFear = new BuildingComponent[0];
 		// Buildings with work or fire points need as many capable units as there are points.
 		// Without points, the per-type checks further down apply, and only when GetReachable
 		// returns reachable.
-		if (array4.Length > 0)
+		if (points.Length > 0)
 		{
 			Unit[] allUnits = UnitsController.instance.GetAllUnits(building.Unit);
-			int num = 0;
+			int fearCount = 0;
 			Unit unit = null;
-			var uj = 0;
-			while (uj < allUnits.Length)
+			var index = 0;
+			while (index < allUnits.Length)
 			{
-				Unit i = allUnits[uj];
+				Unit candidate = allUnits[index];
 				// The first unit of the building's own type is remembered. It is then used as the
 				// workUnits2 entry when no unit can run, so BuildingClick still has a unit whose
 				// ownbuilding it can highlight.
-				if (!unit && building.Unit == i.unitType)
+				if (!unit && building.Unit == candidate.unitType)
 				{
-					unit = i;
+					unit = candidate;
 				}
 
-				int num2 = UnitsController.instance.CanRun(building, i);
-				if (num2 != -1)
+				int distance = UnitsController.instance.CanRun(building, candidate);
+				if (distance != -1)
 				{
-					workUnits = (Unit[])RuntimeServices.AddArrays(typeof(Unit), workUnits, new Unit[1] { i });
-					workUnitsDist = (int[])RuntimeServices.AddArrays(typeof(int), workUnitsDist, new int[1] { num2 });
+					workUnits = (Unit[])RuntimeServices.AddArrays(typeof(Unit), workUnits, new Unit[1] { candidate });
+					workUnitsDist = (int[])RuntimeServices.AddArrays(typeof(int), workUnitsDist, new int[1] { distance });
 					// Non-soldier units get the building stored in enemyCross.enemy as their fear
-					// entry, if one is set. Soldiers never get one. num counts the units that have
+					// entry, if one is set. Soldiers never get one. fearCount counts the units that have
 					// a fear entry.
-					BuildingComponent buildingComponent = (!(i as Soldier)) ? ((!(WayPointsController.instance.enemyCross == null)) ? WayPointsController.instance.enemyCross.enemy : null) : null;
-					num += ((!buildingComponent) ? 0 : 1);
-					workUnitsFear = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), workUnitsFear, new BuildingComponent[1] { buildingComponent });
+					BuildingComponent fear = (!(candidate as Soldier)) ? ((!(WayPointsController.instance.enemyCross == null)) ? WayPointsController.instance.enemyCross.enemy : null) : null;
+					fearCount += ((!fear) ? 0 : 1);
+					workUnitsFear = (BuildingComponent[])RuntimeServices.AddArrays(typeof(BuildingComponent), workUnitsFear, new BuildingComponent[1] { fear });
 
 				}
-				uj++;
+				index++;
 			}
 
 			// workUnits2 keeps the candidates for the notenoughunits message, and it always holds
 			// at least one entry. The working arrays are cleared so nothing stale gets dispatched.
-			if (workUnits.Length < array4.Length)
+			if (workUnits.Length < points.Length)
 			{
 				workUnits2 = ((workUnits.Length <= 0) ? new Unit[1] { unit } : workUnits);
 				workUnits = new Unit[0];
@@ -603,15 +603,15 @@ public class GameController : MonoBehaviour
 			}
 
 			// There are enough units in total, but too few are free of fear to fill every point.
-			if (workUnits.Length - num < array4.Length)
+			if (workUnits.Length - fearCount < points.Length)
 			{
 				return ReachableType.notenoughunitsfear;
 			}
 		}
 		else if (reachable == ReachableType.reachable)
 		{
-			UnitType unit2 = building.Unit;
-			if (unit2 == UnitType.worker)
+			UnitType unitType = building.Unit;
+			if (unitType == UnitType.worker)
 			{
 				Worker worker = UnitsController.instance.CanRunUnit as Worker;
 				if (!worker)
@@ -619,10 +619,10 @@ public class GameController : MonoBehaviour
 					return ReachableType.noworkers;
 				}
 			}
-			else if (unit2 == UnitType.taxman)
+			else if (unitType == UnitType.taxman)
 			{
-				BuildingComponent buildingComponent2 = BuildingsController.instance.GetBuilding(typeof(Main)) as BuildingComponent;
-				if (!buildingComponent2)
+				BuildingComponent main = BuildingsController.instance.GetBuilding(typeof(Main));
+				if (!main)
 				{
 					return ReachableType.notaxman;
 				}
@@ -633,7 +633,7 @@ public class GameController : MonoBehaviour
 					return ReachableType.notaxman;
 				}
 			}
-			else if (unit2 == UnitType.counselor)
+			else if (unitType == UnitType.counselor)
 			{
 				Counselor counselor = UnitsController.instance.CanRunUnit as Counselor;
 				if (!counselor)
@@ -641,10 +641,10 @@ public class GameController : MonoBehaviour
 					return ReachableType.nocounselor;
 				}
 			}
-			else if (unit2 == UnitType.soldier)
+			else if (unitType == UnitType.soldier)
 			{
-				BuildingComponent buildingComponent3 = BuildingsController.instance.GetBuilding(typeof(Barrack)) as BuildingComponent;
-				if (buildingComponent3 && buildingComponent3.Level == 0)
+				BuildingComponent barrack = BuildingsController.instance.GetBuilding(typeof(Barrack));
+				if (barrack && barrack.Level == 0)
 				{
 					return ReachableType.noplacereadysoldier;
 				}
@@ -655,10 +655,10 @@ public class GameController : MonoBehaviour
 					return ReachableType.nosoldier;
 				}
 			}
-			else if (unit2 == UnitType.doctor)
+			else if (unitType == UnitType.doctor)
 			{
-				BuildingComponent buildingComponent4 = BuildingsController.instance.GetBuilding(typeof(Hospital)) as BuildingComponent;
-				if (buildingComponent4 && buildingComponent4.Level == 0)
+				BuildingComponent hospital = BuildingsController.instance.GetBuilding(typeof(Hospital));
+				if (hospital && hospital.Level == 0)
 				{
 					return ReachableType.noplacereadydoctor;
 				}
@@ -669,7 +669,7 @@ public class GameController : MonoBehaviour
 					return ReachableType.nodoctor;
 				}
 			}
-			else if (unit2 == UnitType.aerin)
+			else if (unitType == UnitType.aerin)
 			{
 				Aerin aerin = UnitsController.instance.CanRunUnit as Aerin;
 				if (!aerin)
@@ -677,10 +677,10 @@ public class GameController : MonoBehaviour
 					return ReachableType.noaerin;
 				}
 			}
-			else if (unit2 == UnitType.griffin)
+			else if (unitType == UnitType.griffin)
 			{
-				BuildingComponent buildingComponent5 = BuildingsController.instance.GetBuilding(typeof(GriffinPlace)) as BuildingComponent;
-				if (buildingComponent5 && buildingComponent5.Level == 0)
+				BuildingComponent griffinPlace = BuildingsController.instance.GetBuilding(typeof(GriffinPlace));
+				if (griffinPlace && griffinPlace.Level == 0)
 				{
 					return ReachableType.noplacereadygriffin;
 				}
@@ -691,19 +691,19 @@ public class GameController : MonoBehaviour
 					return ReachableType.nogriffin;
 				}
 			}
-			else if (unit2 == UnitType.tillian)
+			else if (unitType == UnitType.tillian)
 			{
-				BuildingComponent tillianBuilding = (BuildingComponent)BuildingsController.instance.GetBuilding(typeof(TillianHouse));
-				BuildingComponent mainBuilding = (BuildingComponent)BuildingsController.instance.GetBuilding(typeof(Main));
+				BuildingComponent tillianBuilding = BuildingsController.instance.GetBuilding(typeof(TillianHouse));
+				BuildingComponent mainBuilding = BuildingsController.instance.GetBuilding(typeof(Main));
 				// A busy unit is enough to pass the place check. notillian is only returned when
 				// no unit can run right now.
-				Unit unit3 = ((!UnitsController.instance.CanRunUnit) ? UnitsController.instance.BusyUnit : UnitsController.instance.CanRunUnit);
+				Unit availableUnit = ((!UnitsController.instance.CanRunUnit) ? UnitsController.instance.BusyUnit : UnitsController.instance.CanRunUnit);
 				if (!tillianBuilding && !mainBuilding)
 				{
 					return ReachableType.noplacereadytillian;
 				}
 
-				if (!unit3)
+				if (!availableUnit)
 				{
 					return ReachableType.noplacereadytillian;
 				}
@@ -725,7 +725,7 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	public virtual bool BuildingClick(BuildingComponent building)
 	{
-		bool val2;
+		bool ordered;
 		if (gamePaused)
 		{
 			return false;
@@ -749,9 +749,9 @@ public class GameController : MonoBehaviour
 		}
 
 		building.EventAutoAnim(AutoAnimEventType.buildingClick);
-		val2 = false;
+		ordered = false;
 		reachableType = TryReach(building);
-		bool var_inFlag = UnitStack.instance.InStack(building);
+		bool inStack = UnitStack.instance.InStack(building);
 		CallSound.buildingClick(building);
 		// A null GiveItems is treated as "no more items" and stops here, before any unit is
 		// dispatched.
@@ -761,7 +761,7 @@ public class GameController : MonoBehaviour
 			return false;
 		}
 
-		if (building.building.LevelParams[building.Level].GiveItems.Length > 0 && building.selectedItem == null && !var_inFlag)
+		if (building.building.LevelParams[building.Level].GiveItems.Length > 0 && building.selectedItem == null && !inStack)
 		{
 			if (!building.buildingPlace)
 			{
@@ -772,25 +772,25 @@ public class GameController : MonoBehaviour
 				UIPanel_items.instance.ShowUI(building);
 			}
 
-			return val2;
+			return ordered;
 		}
 
 		// A choice of exchanges opens the exchange panel; its click comes back here with the choice.
-		if (building.building.LevelParams[building.Level].ExchangeResources.Length > 1 && building.selectedResource == null && !var_inFlag)
+		if (building.building.LevelParams[building.Level].ExchangeResources.Length > 1 && building.selectedResource == null && !inStack)
 		{
 			UIPanel_exchange.instance.ShowUI(building);
-			return val2;
+			return ordered;
 		}
 
 		// An empty BuildingPlace opens the selection panel. With nopath it falls through, so the
 		// no-path feedback shows instead.
-		if ((building as BuildingPlace) && !building.selectedBuilding && !var_inFlag && reachableType != ReachableType.nopath)
+		if ((building as BuildingPlace) && !building.selectedBuilding && !inStack && reachableType != ReachableType.nopath)
 		{
 			UIPanel_buildingPlace.instance.ShowUI(building);
-			return val2;
+			return ordered;
 		}
 
-		if (building.buildingPlace && !iUI.instance.MouseAtUIPanelButton && !var_inFlag)
+		if (building.buildingPlace && !iUI.instance.MouseAtUIPanelButton && !inStack)
 		{
 			if (!building.WaitingFor)
 			{
@@ -801,7 +801,7 @@ public class GameController : MonoBehaviour
 				print("!22");
 			}
 
-			return val2;
+			return ordered;
 		}
 
 		// Pulses both the buildings that own the frightened units and the buildings that cause the
@@ -848,16 +848,16 @@ public class GameController : MonoBehaviour
 				i3++;
 			}
 
-			return val2;
+			return ordered;
 		}
 
-		bool var_needCloseUI = false;
+		bool keepUIPanel = false;
 		// For these unit types, a click toggles the queued order. If the building is already
 		// queued, the cost is refunded and the selection cleared. Otherwise the cost is taken and
 		// the order queued until a unit is free.
 		if (reachableType == ReachableType.noworkers || reachableType == ReachableType.noaerin || reachableType == ReachableType.nogriffin || reachableType == ReachableType.notillian || reachableType == ReachableType.notaxman)
 		{
-			if (var_inFlag)
+			if (inStack)
 			{
 				AddResources(building);
 				UnitStack.instance.Del(building);
@@ -874,12 +874,12 @@ public class GameController : MonoBehaviour
 					StartCoroutine_Auto(BuildingsController.instance.AnimBulk(building, false));
 				}
 
-				val2 = true;
+				ordered = true;
 			}
 		}
 		else if (reachableType == ReachableType.reachable)
 		{
-			WorkPoint[] array5 = null;
+			WorkPoint[] points = null;
 			if (BuildingsController.instance.SlowBulk(building))
 			{
 				StartCoroutine_Auto(BuildingsController.instance.AnimBulk(building, false));
@@ -894,9 +894,9 @@ public class GameController : MonoBehaviour
 				DelResources(building);
 				if (workUnits.Length > 0)
 				{
-					array5 = ((!building.Fire) ? building.building.LevelParams[building.Level].WorkPoints : building.building.LevelParams[building.Level].FirePoints);
-					workUnitsSort(array5.Length);
-					if (workUnits.Length == array5.Length)
+					points = ((!building.Fire) ? building.building.LevelParams[building.Level].WorkPoints : building.building.LevelParams[building.Level].FirePoints);
+					workUnitsSort(points.Length);
+					if (workUnits.Length == points.Length)
 					{
 						var e = workUnits.GetEnumerator();
 						while (e.MoveNext())
@@ -917,7 +917,7 @@ public class GameController : MonoBehaviour
 					worker3.Run(building, true);
 				}
 
-				val2 = true;
+				ordered = true;
 
 			}
 			else if (unit == UnitType.aerin)
@@ -925,35 +925,35 @@ public class GameController : MonoBehaviour
 				Aerin aerin = UnitsController.instance.CanRunUnit as Aerin;
 				DelResources(building);
 				aerin.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 			else if (unit == UnitType.griffin)
 			{
 				Griffin griffin = UnitsController.instance.CanRunUnit as Griffin;
 				DelResources(building);
 				griffin.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 			else if (unit == UnitType.tillian)
 			{
 				Tillian tillian = UnitsController.instance.CanRunUnit as Tillian;
 				DelResources(building);
 				tillian.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 			else if (unit == UnitType.taxman)
 			{
 				Taxman taxman = UnitsController.instance.CanRunUnit as Taxman;
 				DelResources(building);
 				taxman.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 			else if (unit == UnitType.counselor)
 			{
 				Counselor counselor = UnitsController.instance.CanRunUnit as Counselor;
 				DelResources(building);
 				counselor.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 			else if (unit == UnitType.soldier)
 			{
@@ -962,9 +962,9 @@ public class GameController : MonoBehaviour
 				{
 					// Soldiers always use WorkPoints, even on a burning building, unlike workers,
 					// who switch to FirePoints.
-					array5 = building.building.LevelParams[building.Level].WorkPoints;
-					workUnitsSort(array5.Length);
-					if (workUnits.Length == array5.Length)
+					points = building.building.LevelParams[building.Level].WorkPoints;
+					workUnitsSort(points.Length);
+					if (workUnits.Length == points.Length)
 					{
 						var e2 = workUnits.GetEnumerator();
 						while (e2.MoveNext())
@@ -985,7 +985,7 @@ public class GameController : MonoBehaviour
 					soldier.Run(building, true);
 				}
 
-				val2 = true;
+				ordered = true;
 
 			}
 			else if (unit == UnitType.doctor)
@@ -993,7 +993,7 @@ public class GameController : MonoBehaviour
 				Doctor doctor = UnitsController.instance.CanRunUnit as Doctor;
 				DelResources(building);
 				doctor.Run(building, true);
-				val2 = true;
+				ordered = true;
 			}
 		}
 		else if (reachableType == ReachableType.notenoughaccessableunits)
@@ -1032,12 +1032,12 @@ public class GameController : MonoBehaviour
 		else if (reachableType == ReachableType.noresouces)
 		{
 			BuildingsController.instance.AnimBulk(building);
-			int[] array9 = iUI.instance.AnimNoResources(building.Cost);
+			int[] missingResources = iUI.instance.AnimNoResources(building.Cost);
 			iUI.instance.UpdateInfo("Messages.noresouces");
-			iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(iUI.instance.ResourcesToString(array9)));
-			var_needCloseUI = true;
+			iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(iUI.instance.ResourcesToString(missingResources)));
+			keepUIPanel = true;
 			var i3 = 0;
-			BuildingComponent[] buildingsByRes = BuildingsController.instance.GetBuildingsByRes(array9);
+			BuildingComponent[] buildingsByRes = BuildingsController.instance.GetBuildingsByRes(missingResources);
 			while (i3 < buildingsByRes.Length)
 			{
 				BuildingComponent building7 = buildingsByRes[i3];
@@ -1051,7 +1051,7 @@ public class GameController : MonoBehaviour
 			BuildingsController.instance.AnimBulk(building);
 			iUI.instance.UpdateInfo("Messages.noitem");
 			ItemParam itemParam = null;
-			string empty = string.Empty;
+			string missingItemId = string.Empty;
 			if (building.selectedItem != null && building.selectedItem.CostType == 1)
 			{
 				iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(RuntimeServices.op_Addition("!", building.selectedItem.CostItem)));
@@ -1063,18 +1063,18 @@ public class GameController : MonoBehaviour
 				var i4 = 0;
 				while (i4 < items.Length)
 				{
-					string item2 = items[i4];
-					if (item2 == string.Empty)
+					string itemSpec = items[i4];
+					if (itemSpec == string.Empty)
 					{
 						i4++;
 						continue;
 					}
 
-					itemParam = new ItemParam(item2);
-					Item item3 = Inventory.instance.Get(itemParam.id);
-					if (item3 == null || item3 != null && item3.count < itemParam.count)
+					itemParam = new ItemParam(itemSpec);
+					Item item = Inventory.instance.Get(itemParam.id);
+					if (item == null || item != null && item.count < itemParam.count)
 					{
-						empty = itemParam.id;
+						missingItemId = itemParam.id;
 						break;
 					}
 					i4++;
@@ -1091,7 +1091,7 @@ public class GameController : MonoBehaviour
 			var i5 = 0;
 			// The first missing item id is preferred. Otherwise the selected cost item or the last
 			// parsed one is used.
-			BuildingComponent[] buildingsByItem = BuildingsController.instance.GetBuildingsByItem(string.IsNullOrEmpty(empty) ? itemParam.id : empty);
+			BuildingComponent[] buildingsByItem = BuildingsController.instance.GetBuildingsByItem(string.IsNullOrEmpty(missingItemId) ? itemParam.id : missingItemId);
 			while (i5 < buildingsByItem.Length)
 			{
 				BuildingComponent building8 = buildingsByItem[i5];
@@ -1131,13 +1131,13 @@ public class GameController : MonoBehaviour
 		// The UI panel stays open after a resource shortage so the shortage text stays visible.
 		if ((object)iUI.instance != null)
 		{
-			if (!var_needCloseUI)
+			if (!keepUIPanel)
 			{
 				iUI.instance.HideUIPanel();
 			}
 		}
 
-		return val2;
+		return ordered;
 	}
 
 	/// <summary>
@@ -1238,7 +1238,7 @@ public class GameController : MonoBehaviour
 		{
 			// A Cursor value of 0 to 3 picks from this table. Any other value besides -1 would go
 			// past the end of the array.
-			cursor.instance.ActiveCursor = (new CursorState[4] { CursorState.arrow, CursorState.hammer, CursorState.hand, CursorState.lense })[(int)building.building.LevelParams[building.Level].Cursor];
+			cursor.instance.ActiveCursor = (new CursorState[4] { CursorState.arrow, CursorState.hammer, CursorState.hand, CursorState.lense })[building.building.LevelParams[building.Level].Cursor];
 		}
 
 		UnitType unitType = building.Unit;
@@ -1296,7 +1296,7 @@ public class GameController : MonoBehaviour
 	public virtual void BuildingOut(BuildingComponent building)
 	{
 		BuildingOut(building, false);
-		iUI.instance.IconBlock((BuildingComponent)null);
+		iUI.instance.IconBlock(null);
 	}
 
 	public virtual void BuildingOut(BuildingComponent building, bool force)
@@ -1480,7 +1480,7 @@ public class GameController : MonoBehaviour
 				// connected to the source building. Creation particles are shown for one second.
 				BuildingComponent newRes = BuildingsController.instance.Add(res);
 				newRes.ConnectedPoint = point;
-				newRes.building.LevelParams[(int)0].Give = give;
+				newRes.building.LevelParams[0].Give = give;
 				var resParticles = ((GameObject)Instantiate(Res.instance.SFX_ResCreation)).transform;
 				resParticles.SetParent(newRes.transform);
 				resParticles.localPosition = Vector3.zero;
@@ -1567,8 +1567,8 @@ public class GameController : MonoBehaviour
 		water.active = false;
 		if (BackgroundImage)
 		{
-			Destroy((Object)BackgroundImage.renderer.material.mainTexture);
-			Destroy((Object)BackgroundImage);
+			Destroy(BackgroundImage.renderer.material.mainTexture);
+			Destroy(BackgroundImage);
 		}
 
 		IEnumerator mapenumerator = UnityRuntimeServices.GetEnumerator(GameObject.Find("/Level/Map").transform);
@@ -1584,7 +1584,7 @@ public class GameController : MonoBehaviour
 			return;
 		}
 
-		Transform mapTransform = Background.parent.FindChild((string)RuntimeServices.op_Addition("Map/", file));
+		Transform mapTransform = Background.parent.FindChild(RuntimeServices.op_Addition("Map/", file));
 		if ((mapTransform) != false)
 		{
 			mapTransform.gameObject.SetActive(true);
@@ -1595,7 +1595,7 @@ public class GameController : MonoBehaviour
 
 		Sprite sprite = LoadBackGroundTexture(file);
 		SpriteRenderer backgroundSpriteRenderer = (SpriteRenderer)new GameObject(file).AddComponent(typeof(SpriteRenderer));
-		float value = (float)1;
+		float scale = (float)1;
 
 
 		if ((sprite) != false)
@@ -1608,8 +1608,8 @@ public class GameController : MonoBehaviour
 			localPosition.z = 0;
 			backgroundSpriteRenderer.transform.localPosition = localPosition;
 			BackgroundImage = backgroundSpriteRenderer.gameObject;
-			value = 1366f / backgroundSpriteRenderer.renderer.bounds.size.x;
-			backgroundSpriteRenderer.transform.localScale = new Vector3(value, value, (float)1);
+			scale = 1366f / backgroundSpriteRenderer.renderer.bounds.size.x;
+			backgroundSpriteRenderer.transform.localScale = new Vector3(scale, scale, (float)1);
 			backgroundSpriteRenderer.renderer.material = Res.instance.MaterialDaulMaps;
 			backgroundSpriteRenderer.renderer.material.SetTexture("_MainTex", BackgroundImageSprite.texture);
 			if ((EditorController.instance.TexturePath && EditorController.instance.TexturePathSecondTexture != string.Empty) != false)
@@ -1651,7 +1651,7 @@ public class GameController : MonoBehaviour
 		localPosition2.z = 0;
 		backgroundSpriteRenderer.transform.localPosition = localPosition2;
 		backgroundSpriteRenderer.renderer.material = Res.instance.MaterialMasked;
-		value = 1366f / backgroundSpriteRenderer.renderer.bounds.size.x;
+		scale = 1366f / backgroundSpriteRenderer.renderer.bounds.size.x;
 		backgroundSpriteRenderer.transform.localScale = (Vector3.one);
 	}
 
@@ -1659,14 +1659,14 @@ public class GameController : MonoBehaviour
 	{
 		Transform Background = GameObject.Find("/Level/Background").transform;
 		Texture2D texture = null;
-		Texture2D click = null;
+		Texture2D mask = null;
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
 		byte[] array = null;
 		backgroundpath = false;
 		try
 		{
-			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
 			fileStream.Close();
@@ -1686,7 +1686,7 @@ public class GameController : MonoBehaviour
 		{
 			try
 			{
-				fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+				fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 				binaryReader = new BinaryReader(fileStream);
 				array = binaryReader.ReadBytes(10000000);
 				fileStream.Close();
@@ -1701,16 +1701,16 @@ public class GameController : MonoBehaviour
 
 		try
 		{
-			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), "_.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), "_.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
 			fileStream.Close();
-			click = new Texture2D(1, 1);
-			click.LoadImage(array);
+			mask = new Texture2D(1, 1);
+			mask.LoadImage(array);
 		}
 		catch (Exception)
 		{
-			click = null;
+			mask = null;
 		}
 
 		if (texture == null)
@@ -1720,7 +1720,7 @@ public class GameController : MonoBehaviour
 		}
 		else
 		{
-			if (texture != null && click == null)
+			if (texture != null && mask == null)
 			{
 
 
@@ -1728,18 +1728,18 @@ public class GameController : MonoBehaviour
 			}
 
 			// The mask must have the same pixel count as the base image.
-			Color[] array2 = texture.GetPixels();
-			Color[] array3 = click.GetPixels();
-			Color[] array4 = new Color[array2.Length];
+			Color[] pixels = texture.GetPixels();
+			Color[] maskPixels = mask.GetPixels();
+			Color[] masked = new Color[pixels.Length];
 			var i = 0;
-			while (i < array2.Length)
+			while (i < pixels.Length)
 			{
-				array4[i] = new Color(array2[i].r, array2[i].g, array2[i].b, array3[i].r);
+				masked[i] = new Color(pixels[i].r, pixels[i].g, pixels[i].b, maskPixels[i].r);
 				i++;
 			}
 
 			Texture2D texture2D = new Texture2D(texture.width, texture.height);
-			texture2D.SetPixels(array4);
+			texture2D.SetPixels(masked);
 			texture2D.Apply();
 			Sprite result = Sprite.Create(texture2D, new Rect(0, 0, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f), 1);
 			GC.Collect();
@@ -1756,7 +1756,7 @@ public class GameController : MonoBehaviour
 		byte[] array = null;
 		try
 		{
-			fileStream = new FileStream((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Path/road/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Path/road/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
 			fileStream.Close();
@@ -1805,8 +1805,7 @@ public class GameController : MonoBehaviour
 		LinearBlur blur = new LinearBlur();
 		texture = blur.Blur(texture, EditorController.instance.TexturePathBlur, 1);
 		blur = null;
-		Texture filterTexture = texture;
-		BackgroundImage.renderer.material.SetTexture("_FilTex", filterTexture);
+		BackgroundImage.renderer.material.SetTexture("_FilTex", texture);
 		BackgroundImage.renderer.material.SetTextureScale("_FilTex", new Vector2((float)1, (float)1));
 		BackgroundImage.renderer.material.SetTextureOffset("_FilTex", new Vector2((float)0, (float)0));
 	}
@@ -1852,32 +1851,32 @@ public class GameController : MonoBehaviour
 		Color[] background = ((SpriteRenderer)instance.BackgroundImage.GetComponent(typeof(SpriteRenderer))).sprite.texture.GetPixels();
 		Color[] road = LoadRoadTexture(EditorController.instance.TexturePathSecondTexture).GetPixels();
 		Color[] path = texture.GetPixels();
-		Color[] array4 = new Color[path.Length];
+		Color[] pathAlpha = new Color[path.Length];
 		var i = 0;
 		while (i < path.Length)
 		{
-			array4[i] = new Color(1, 1, 1, path[i].r);
+			pathAlpha[i] = new Color(1, 1, 1, path[i].r);
 			i++;
 		}
 
 		Texture2D sizing = new Texture2D(texture.width, texture.height);
-		sizing.SetPixels(array4);
+		sizing.SetPixels(pathAlpha);
 		sizing.Apply();
 		TextureScale.Bilinear(sizing, 1920, 1080);
 		path = sizing.GetPixels();
-		var lol = new Color[background.Length];
+		var blended = new Color[background.Length];
 		var i2 = 0;
 		while (i2 < path.Length)
 		{
-			lol[i2] = Color.Lerp(background[i2], road[i2], path[i2].a);
+			blended[i2] = Color.Lerp(background[i2], road[i2], path[i2].a);
 			i2++;
 		}
 
 		sizing = new Texture2D(1920, 1080);
-		sizing.SetPixels(lol);
+		sizing.SetPixels(blended);
 		sizing.Apply();
 		byte[] bytes = sizing.EncodeToJPG();
-		FileStream fs = File.Open(string.Format(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/{0}.jpg"), ((Object)BackgroundImage).name), FileMode.Create);
+		FileStream fs = File.Open(string.Format(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/{0}.jpg"), BackgroundImage.name), FileMode.Create);
 		BinaryWriter writer = new BinaryWriter(fs);
 		writer.Write(bytes);
 		fs.Close();
@@ -2102,10 +2101,10 @@ public class GameController : MonoBehaviour
 
 		StartCoroutine_Auto(Tutorial.instance.Check(gs, param));
 		BuildingsController.instance.UpdateStatusIcons();
-		var temp1 = iUI.instance.uiPanel as UIPanel_buildingPlace;
-		if ((temp1 ) != false)
+		var buildingPlacePanel = iUI.instance.uiPanel as UIPanel_buildingPlace;
+		if ((buildingPlacePanel ) != false)
 		{
-			temp1.CheckInactive();
+			buildingPlacePanel.CheckInactive();
 
 		}
 
@@ -2257,8 +2256,7 @@ public class GameController : MonoBehaviour
 	public virtual bool CheckAction(BuildingComponent b, GameState gs)
 	{
 		bool result = false;
-		GameState gameState = gs;
-		switch (gameState)
+		switch (gs)
 		{
 			case GameState.buildingdelete:
 				{
@@ -2344,13 +2342,13 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	public virtual bool RunEvents(ActionEvent[] events)
 	{
-		int num = 0;
-		while (num < events.Length)
+		int index = 0;
+		while (index < events.Length)
 		{
-			ActionEvent e = events[num];
+			ActionEvent e = events[index];
 			int level = 0;
-			bool flag = int.TryParse(e.@event, out level);
-			if (flag)
+			bool isLevel = int.TryParse(e.@event, out level);
+			if (isLevel)
 			{
 				e.b.Level = level;
 				UpdateGameState(GameState.buildingupgrade, e.b);
@@ -2377,7 +2375,7 @@ public class GameController : MonoBehaviour
 				}
 			}
 
-			num++;
+			index++;
 		}
 
 		return false;
