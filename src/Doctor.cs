@@ -203,7 +203,7 @@ using UnityEngine;
 		public virtual IEnumerator AnimFX(BuildingComponent b){// эффекты в момент действия юнита для хила, например, +50 hp
 			yield return new WaitForSeconds(0.5f);
 			
-			var sfx = Instantiate(Res.instance.SFX_ActionSoldier).transform;
+			var sfx = ((GameObject)Instantiate(Res.instance.SFX_ActionSoldier)).transform;
 			sfx.localPosition = b.PosBuilding + new Vector2(0, 15);
 			
 			// The large negative z puts the effect in front of the scene sprites.
@@ -266,7 +266,7 @@ using UnityEngine;
 			get {
 				// Created on first use and cached; OnDestroy removes it together with the unit.
 				if (!icon) {
-					icon = Instantiate(Res.instance.prefabUnitIcon);
+					icon = (GameObject)Instantiate(Res.instance.prefabUnitIcon);
 					icon.name = "doctor_icon";
 					
 					var sp = (Sprite)UnityEngine.Resources.Load("Art/GUI/Icons/units/" + icon.name, typeof(Sprite));

@@ -141,7 +141,7 @@ using UnityEngine;
 		public override void StopWork(BuildingComponent b) {
 			// The destruction effect is placed at the building before base.StopWork runs and is
 			// removed after two seconds.
-			var sfx = Instantiate(Res.instance.SFX_DestroyMonster).transform;
+			var sfx = ((GameObject)Instantiate(Res.instance.SFX_DestroyMonster)).transform;
 			sfx.position = b.PosBuilding;
 			Destroy(sfx.gameObject,2);
 			

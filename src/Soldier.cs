@@ -229,7 +229,7 @@ public class Soldier : Unit
  public virtual IEnumerator AnimFX(BuildingComponent b)
  {
   yield return new WaitForSeconds(0.5F);
-  Transform sfx = Instantiate(Res.instance.SFX_ActionSoldier).transform;
+  Transform sfx = ((GameObject)Instantiate(Res.instance.SFX_ActionSoldier)).transform;
   // The effect is placed 15 units above the building, with z set to -9000 so it draws in front.
   sfx.localPosition = (Vector3)(b.PosBuilding + new Vector2(0, 15));
   Vector3 pos = sfx.localPosition;
@@ -284,7 +284,7 @@ public class Soldier : Unit
    // The icon is created lazily once and reused, and OnDestroy destroys it.
    if (!icon)
    {
-    icon = Instantiate(Res.instance.prefabUnitIcon);
+    icon = (GameObject)Instantiate(Res.instance.prefabUnitIcon);
     icon.name = "soldier_icon";
     Sprite s = (Sprite)UnityEngine.Resources.Load("Art/GUI/Icons/units/" + icon.name, typeof(Sprite));
     ((SpriteRenderer)icon.GetComponent(typeof(SpriteRenderer))).sprite = s;

@@ -294,7 +294,7 @@ public class Taxman : Unit
   {
    if (!icon)
    {
-    icon = Instantiate(Res.instance.prefabUnitIcon);
+    icon = (GameObject)Instantiate(Res.instance.prefabUnitIcon);
     icon.name = "taxman_icon";
     Sprite s = (Sprite)UnityEngine.Resources.Load("Art/GUI/Icons/units/" + icon.name, typeof(Sprite));
     ((SpriteRenderer)icon.GetComponent(typeof(SpriteRenderer))).sprite = s;
@@ -319,7 +319,7 @@ public class Taxman : Unit
 
  public virtual void playFearEffects()
  {
-  Transform t = Instantiate(Res.instance.SFX_Fear).transform;
+  Transform t = ((GameObject)Instantiate(Res.instance.SFX_Fear)).transform;
   t.SetParent(transform);
   t.localPosition = (Vector3)new Vector2(0, 68);
   // The fear effect is parented to the unit 68 units up and removed after half a second.
@@ -328,7 +328,7 @@ public class Taxman : Unit
 
  public virtual void playTalkEffect()
  {
-  Transform t = Instantiate(Res.instance.SFX_Talk).transform;
+  Transform t = ((GameObject)Instantiate(Res.instance.SFX_Talk)).transform;
   t.SetParent(transform);
   // The name lets stopTalkEffect find the effect. The talk effect has no timeout, so it stays
   // until stopTalkEffect removes it.

@@ -231,7 +231,7 @@ public class UnitStack : MonoBehaviour
 
     public virtual void AddStackNow(BuildingComponent b)
     {
-        var clone = UnityEngine.Object.Instantiate(Res.instance.prefabStackNow);
+        var clone = (GameObject) UnityEngine.Object.Instantiate(Res.instance.prefabStackNow);
         clone.name = "stackNow";
         var now = clone.transform;
         now.SetParent(b.transform);
@@ -243,7 +243,7 @@ public class UnitStack : MonoBehaviour
     public virtual void AddStackNext(BuildingComponent b, int idx)
     {
         bgMusic.inst.play("queue");
-        var clone = UnityEngine.Object.Instantiate(Res.instance.prefabStackNext);
+        var clone = (GameObject) UnityEngine.Object.Instantiate(Res.instance.prefabStackNext);
         clone.name = "stackNext";
         var next = clone.transform;
         next.SetParent(b.transform);

@@ -123,7 +123,7 @@ public class UnitsController : MonoBehaviour
 			obj_name = new string[] { "worker", "woman" }[Random.Range(0, 2)];
 		
 		GameObject go = Resources.Load("Models/Units/"+ obj_name, typeof(GameObject)) as GameObject;
-		go = Instantiate(go);
+		go = (GameObject)Instantiate(go);
 		// The object is renamed after its type, whatever model was loaded.
 		go.name = ut.ToString();
 		Radical.SetParent(go.transform, GameObject.Find("/Level/Units"));

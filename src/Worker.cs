@@ -430,7 +430,7 @@ public class Worker : Unit {
 	    GameObject fx = GetFXFor(b);
 	    if (!fx)
 	        yield break;
-	    sfx = Instantiate(fx).transform;
+	    sfx = ((GameObject)Instantiate(fx)).transform;
 	    sfx.position = b.PosBuilding;
 	    // The effect is placed 10 units in front of the building on z so it draws over it.
 	    float z = b.transform.position.z - 10;
@@ -595,7 +595,7 @@ public class Worker : Unit {
         {
             if (!icon)
             {
-                icon = Instantiate(Res.instance.prefabUnitIcon);
+                icon = (GameObject)Instantiate(Res.instance.prefabUnitIcon);
                 icon.name = "worker_icon";
                 Sprite sprite = (Sprite)UnityEngine.Resources.Load("Art/GUI/Icons/units/" + icon.name, typeof(Sprite));
                 (icon.GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).sprite = sprite;
@@ -627,7 +627,7 @@ public class Worker : Unit {
     }
     public virtual void playFearEffects()
     {
-        var trf = Instantiate(Res.instance.SFX_Fear).transform;
+        var trf = ((GameObject)Instantiate(Res.instance.SFX_Fear) ).transform;
         trf.SetParent(transform);
         trf.localPosition = new Vector2(0.0f, 68.0f);
         Destroy(trf.gameObject, 0.5f);
@@ -640,9 +640,9 @@ public class Worker : Unit {
 	/// </summary>
 	public virtual IEnumerator playFinishedParticlesAndDie(BuildingComponent b) {
 		if (colliderSizeForParticles < 150)
-			particlesFinished = Instantiate(Res.instance.SFX_BuildFinishedSmall).transform;
+			particlesFinished = (Instantiate(Res.instance.SFX_BuildFinishedSmall) as GameObject).transform;
 		else
-			particlesFinished = Instantiate(Res.instance.SFX_BuildFinishedBig).transform;
+			particlesFinished = (Instantiate(Res.instance.SFX_BuildFinishedBig) as GameObject).transform;
 		particlesFinished.SetParent(b.transform);
 		particlesFinished.localPosition = Vector3.zero;
 		
@@ -652,7 +652,7 @@ public class Worker : Unit {
 }
     public virtual void playTalkEffect()
     {
-        var trf = Instantiate(Res.instance.SFX_Talk).transform;
+        var trf = ((GameObject)Instantiate(Res.instance.SFX_Talk) ).transform;
         trf.SetParent(transform);
         trf.name = "talkAnim";
         trf.localPosition = new Vector2(0.0f, 68.0f);
