@@ -17,8 +17,8 @@ public class ConfigsExporter
 	public virtual void CreateTxt()
 	{
 		Debug.Log("Начинаем читать конфиги в файл!");
-		string outputPath = RuntimeServices.op_Addition(Application.streamingAssetsPath, "/configs.txt");
-		string configsFolder = RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Configs/");
+		string outputPath = Application.streamingAssetsPath + "/configs.txt";
+		string configsFolder = Application.streamingAssetsPath + "/Configs/";
 		XmlDocument xmlDocument = new XmlDocument();
 		xmlDocument.XmlResolver = null;
 		List<string> lines = new List<string>();
@@ -40,7 +40,7 @@ public class ConfigsExporter
 			XmlNode config = xmlDocument.SelectSingleNode("config");
 			XmlNode building = config.SelectSingleNode("building");
 			string buildingName = building.Attributes.GetNamedItem("name").Value;
-			lines.Add(RuntimeServices.op_Addition(buildingName, "_header = "));
+			lines.Add(buildingName + "_header = ");
 			XmlNodeList xmlNodeList = config.SelectSingleNode("levels").SelectNodes("level");
 			// levelIndex is the zero-based position of the level, so the third <level> becomes
 			// "<name>_level2".
@@ -59,10 +59,10 @@ public class ConfigsExporter
 				// The comparison is exact, so "true" counts as inaccessible.
 				if (accessible == "True")
 				{
-					line = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(buildingName, "_level"), levelIndex), " = {REQUIRE}: ");
+					line = buildingName + "_level" + levelIndex + " = {REQUIRE}: ";
 					if (level.Attributes.GetNamedItem("cost") != null)
 					{
-						line = RuntimeServices.op_Addition(line, "%cost");
+						line = line + "%cost";
 					}
 					bool workerHouse = buildingName == "bigworkerhouse" || buildingName == "WorkerHouse";
 					if (workerHouse || buildingName == "Farm" || buildingName == "Mine")
@@ -71,11 +71,11 @@ public class ConfigsExporter
 						// production.
 						if (workerHouse && levelIndex > 0)
 						{
-							line = RuntimeServices.op_Addition(line, " %workers");
+							line = line + " %workers";
 						}
 						if (levelIndex > 0)
 						{
-							line = RuntimeServices.op_Addition(line, " #n{PROVIDES} %gen");
+							line = line + " #n{PROVIDES} %gen";
 						}
 					}
 					else if (level.Attributes.GetNamedItem("give") != null)
@@ -88,34 +88,34 @@ public class ConfigsExporter
 							// %give is added once at most, and only if some value is nonzero.
 							if (give[j] != 0)
 							{
-								line = RuntimeServices.op_Addition(line, " %give");
+								line = line + " %give";
 								break;
 							}
 						}
 					}
 					if (level.Attributes.GetNamedItem("itemNeed") != null)
 					{
-						line = RuntimeServices.op_Addition(line, " %itemNeed");
+						line = line + " %itemNeed";
 					}
 					if (level.Attributes.GetNamedItem("item") != null)
 					{
-						line = RuntimeServices.op_Addition(line, " #n%item");
+						line = line + " #n%item";
 					}
 				}
 				else
 				{
-					line = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(buildingName, "_level"), levelIndex), " = ");
+					line = buildingName + "_level" + levelIndex + " = ";
 					bool workerHouse = buildingName == "bigworkerhouse" || buildingName == "WorkerHouse";
 					if (workerHouse || buildingName == "Farm" || buildingName == "Mine")
 					{
 						if (workerHouse && levelIndex == 3)
 						{
-							line = RuntimeServices.op_Addition(line, " %workers");
+							line = line + " %workers";
 						}
 						// An inaccessible level gets these tokens only at index 3.
 						if (levelIndex == 3)
 						{
-							line = RuntimeServices.op_Addition(line, " #n{PROVIDES} %gen");
+							line = line + " #n{PROVIDES} %gen";
 						}
 					}
 				}
@@ -130,6 +130,6 @@ public class ConfigsExporter
 			streamWriter.WriteLine(lines[k]);
 		}
 		streamWriter.Dispose();
-		Debug.Log(RuntimeServices.op_Addition("Готово! Создан файл ", outputPath));
+		Debug.Log("Готово! Создан файл " + outputPath);
 	}
 }
