@@ -38,7 +38,7 @@ public class Localization : MonoBehaviour
 		Vector2 v = default(Vector2);
 		// Appending string.Empty leaves the key unchanged, so the ContainsKey check and the
 		// indexer look up the same key.
-		texture2D = GetLocalizationImage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("extras_", label), string.Empty));
+		texture2D = GetLocalizationImage("extras_" + label);
 		Transform extras = CEController.instance.transform.FindChild("back/back/extras");
 		Image image;
 		if (extras)
@@ -51,13 +51,13 @@ public class Localization : MonoBehaviour
 				image.SetNativeSize();
 				// Offsets are added to the position set in the scene, not assigned to it. A
 				// missing key leaves the scene position as it is.
-				if (this.@params.ContainsKey(RuntimeServices.op_Addition("extras_", label)))
+				if (this.@params.ContainsKey("extras_" + label))
 				{
-					extras.transform.localPosition +=(Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("extras_", label), string.Empty)];
+					extras.transform.localPosition +=(Vector3)this.@params["extras_" + label];
 				}
 			}
 		}
-		texture2D = GetLocalizationImage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("logo_", label), string.Empty));
+		texture2D = GetLocalizationImage("logo_" + label);
 		Transform logo = CEController.instance.transform.FindChild("back/back/logo");
 		Transform menuLogo = MenuController.instance.transform.FindChild("back/art/logo");
 		if (texture2D)
@@ -73,9 +73,9 @@ public class Localization : MonoBehaviour
 				{
 					image.sprite = sprite;
 					image.SetNativeSize();
-					if (this.@params.ContainsKey(RuntimeServices.op_Addition("logo_", label)))
+					if (this.@params.ContainsKey("logo_" + label))
 					{
-						logo.transform.localPosition += (Vector3)this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("logo_", label), string.Empty)];
+						logo.transform.localPosition += (Vector3)this.@params["logo_" + label];
 					}
 				}
 			}
@@ -88,9 +88,9 @@ public class Localization : MonoBehaviour
 					spriteRenderer.sprite = menuSprite;
 					// The menu logo uses its own "menu_logo_" key, so it can have a different
 					// offset from the "logo_" one on the CE screen.
-					if (this.@params.ContainsKey(RuntimeServices.op_Addition("menu_logo_", label)))
+					if (this.@params.ContainsKey("menu_logo_" + label))
 					{
-						menuLogo.transform.localPosition +=(Vector3) this.@params[RuntimeServices.op_Addition(RuntimeServices.op_Addition("menu_logo_", label), string.Empty)];
+						menuLogo.transform.localPosition +=(Vector3) this.@params["menu_logo_" + label];
 					}
 				}
 			}
@@ -110,7 +110,7 @@ public class Localization : MonoBehaviour
 		XmlDocument xml = new XmlDocument();
 		// With no resolver, external DTDs and entities in the config are never fetched.
 		xml.XmlResolver = null;
-		string filePath = Path.Combine(Application.streamingAssetsPath, RuntimeServices.op_Addition(RuntimeServices.op_Addition("Localization", slash), "config.xml"));
+		string filePath = Path.Combine(Application.streamingAssetsPath, "Localization" + slash + "config.xml");
 		if ((filePath).Contains("://"))
 		{
 			WWW www = new WWW(filePath);
@@ -170,7 +170,7 @@ public class Localization : MonoBehaviour
 		try
 		{
 			// Any failure, including a missing file, returns null so that callers skip that image.
-			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Localization/"), file), ".png"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(Application.streamingAssetsPath + "/Localization/" + file + ".png", FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			// At most 10,000,000 bytes are read, so a larger PNG is cut short.
 			data = binaryReader.ReadBytes(10000000);
