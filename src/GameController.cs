@@ -1054,7 +1054,7 @@ public class GameController : MonoBehaviour
 			string missingItemId = string.Empty;
 			if (building.selectedItem != null && building.selectedItem.CostType == 1)
 			{
-				iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(RuntimeServices.op_Addition("!", building.selectedItem.CostItem)));
+				iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText("!" + building.selectedItem.CostItem));
 				itemParam = new ItemParam(building.selectedItem.CostItem);
 			}
 			else if (building.building.LevelParams[building.Level].ItemNeed != string.Empty)
@@ -1084,7 +1084,7 @@ public class GameController : MonoBehaviour
 				// found missing.
 				if (itemParam.id != string.Empty)
 				{
-					iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(RuntimeServices.op_Addition(RuntimeServices.op_Addition((itemParam.count <= 1) ? string.Empty : itemParam.count.ToString(), "!"), itemParam.id)));
+					iUI.instance.SetupInfoPanelDesk(iUI.instance.ReplaceImageInText(((itemParam.count <= 1) ? string.Empty : itemParam.count.ToString()) + "!" + itemParam.id));
 				}
 			}
 
@@ -1353,11 +1353,11 @@ public class GameController : MonoBehaviour
 			int prevLev = ob.Level;
 			// This requires a child named "Level" plus the next level number. It is only reached
 			// after the max-level checks above.
-			GameObject Level_Next = ob.transform.FindChild(RuntimeServices.op_Addition("Level", (ob.Level + 1).ToString())).gameObject;
+			GameObject Level_Next = ob.transform.FindChild("Level" + (ob.Level + 1).ToString()).gameObject;
 			Level_Next.SetActive(true);
-			Vector3 localPosition2 = ob.transform.FindChild(RuntimeServices.op_Addition("Level", ob.Level.ToString())).localPosition;
+			Vector3 localPosition2 = ob.transform.FindChild("Level" + ob.Level.ToString()).localPosition;
 			localPosition2.z = 1;
-			ob.transform.FindChild(RuntimeServices.op_Addition("Level", ob.Level.ToString())).localPosition = localPosition2;
+			ob.transform.FindChild("Level" + ob.Level.ToString()).localPosition = localPosition2;
 			SpriteRenderer spr = null;
 			Component[] sprs = Level_Next.GetComponentsInChildren(typeof(SpriteRenderer));
 			int state = 0;
@@ -1454,9 +1454,9 @@ public class GameController : MonoBehaviour
 					Level_Next.SetActive(false);
 				}
 
-				Vector3 localPosition = ob.transform.FindChild(RuntimeServices.op_Addition("Level", ob.Level.ToString())).localPosition;
+				Vector3 localPosition = ob.transform.FindChild("Level" + ob.Level.ToString()).localPosition;
 				localPosition.z = 0;
-				ob.transform.FindChild(RuntimeServices.op_Addition("Level", ob.Level.ToString())).localPosition = localPosition;
+				ob.transform.FindChild("Level" + ob.Level.ToString()).localPosition = localPosition;
 			}
 		}
 	}
@@ -1584,7 +1584,7 @@ public class GameController : MonoBehaviour
 			return;
 		}
 
-		Transform mapTransform = Background.parent.FindChild(RuntimeServices.op_Addition("Map/", file));
+		Transform mapTransform = Background.parent.FindChild("Map/" + file);
 		if ((mapTransform) != false)
 		{
 			mapTransform.gameObject.SetActive(true);
@@ -1627,7 +1627,7 @@ public class GameController : MonoBehaviour
 		// A "_water" image also turns on the water object. Otherwise a "_sky" image is tried in
 		// the same layer. Either one is parented under BackgroundImage, so it must come after the
 		// main image has been set.
-		sprite = LoadBackGroundTexture(RuntimeServices.op_Addition(file, "_water"));
+		sprite = LoadBackGroundTexture(file + "_water");
 		if ((sprite) != false)
 		{
 			water.active = true;
@@ -1635,7 +1635,7 @@ public class GameController : MonoBehaviour
 		}
 		else
 		{
-			sprite = LoadBackGroundTexture(RuntimeServices.op_Addition(file, "_sky"));
+			sprite = LoadBackGroundTexture(file + "_sky");
 		}
 
 		if (!sprite)
@@ -1643,7 +1643,7 @@ public class GameController : MonoBehaviour
 			return;
 		}
 
-		backgroundSpriteRenderer = (SpriteRenderer)new GameObject(RuntimeServices.op_Addition(file, "_water")).AddComponent(typeof(SpriteRenderer));
+		backgroundSpriteRenderer = (SpriteRenderer)new GameObject(file + "_water").AddComponent(typeof(SpriteRenderer));
 		backgroundSpriteRenderer.sprite = sprite;
 		backgroundSpriteRenderer.sortingLayerName = "bg_water";
 		backgroundSpriteRenderer.transform.SetParent(BackgroundImage.transform);
@@ -1666,7 +1666,7 @@ public class GameController : MonoBehaviour
 		backgroundpath = false;
 		try
 		{
-			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(Application.streamingAssetsPath + "/Backgrounds/bg/" + file + ".jpg", FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
 			fileStream.Close();
@@ -1686,7 +1686,7 @@ public class GameController : MonoBehaviour
 		{
 			try
 			{
-				fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+				fileStream = new FileStream(Application.streamingAssetsPath + "/Backgrounds/" + file + ".jpg", FileMode.Open, FileAccess.Read, FileShare.Read);
 				binaryReader = new BinaryReader(fileStream);
 				array = binaryReader.ReadBytes(10000000);
 				fileStream.Close();
@@ -1701,7 +1701,7 @@ public class GameController : MonoBehaviour
 
 		try
 		{
-			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/"), file), "_.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(Application.streamingAssetsPath + "/Backgrounds/" + file + "_.jpg", FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
 			fileStream.Close();
@@ -1756,7 +1756,7 @@ public class GameController : MonoBehaviour
 		byte[] array = null;
 		try
 		{
-			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Path/road/"), file), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(Application.streamingAssetsPath + "/Path/road/" + file + ".jpg", FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			array = binaryReader.ReadBytes(10000000);
 			fileStream.Close();
@@ -1876,7 +1876,7 @@ public class GameController : MonoBehaviour
 		sizing.SetPixels(blended);
 		sizing.Apply();
 		byte[] bytes = sizing.EncodeToJPG();
-		FileStream fs = File.Open(string.Format(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/Backgrounds/bg/{0}.jpg"), BackgroundImage.name), FileMode.Create);
+		FileStream fs = File.Open(string.Format(Application.streamingAssetsPath + "/Backgrounds/bg/{0}.jpg", BackgroundImage.name), FileMode.Create);
 		BinaryWriter writer = new BinaryWriter(fs);
 		writer.Write(bytes);
 		fs.Close();
@@ -1989,12 +1989,12 @@ public class GameController : MonoBehaviour
 				}
 			case GameState.itempickup:
 				{
-					if ((TasksController.instance.CheckEvent(RuntimeServices.op_Addition("PICKUP:", (param[0] as Item).id))) != false)
+					if ((TasksController.instance.CheckEvent("PICKUP:" + (param[0] as Item).id)) != false)
 					{
 
 					}
 
-					if ((TasksController.instance.CheckHiddenEvent(RuntimeServices.op_Addition("PICKUP:", (param[0] as Item).id))) != false)
+					if ((TasksController.instance.CheckHiddenEvent("PICKUP:" + (param[0] as Item).id)) != false)
 					{
 
 					}
@@ -2012,12 +2012,12 @@ public class GameController : MonoBehaviour
 				}
 			case GameState.itemcraftcollect:
 				{
-					if ((TasksController.instance.CheckEvent(RuntimeServices.op_Addition("PICKUP:", param[1]))) != false)
+					if ((TasksController.instance.CheckEvent("PICKUP:" + param[1])) != false)
 					{
 
 					}
 
-					if ((TasksController.instance.CheckHiddenEvent(RuntimeServices.op_Addition("PICKUP:", param[1]))) != false)
+					if ((TasksController.instance.CheckHiddenEvent("PICKUP:" + param[1])) != false)
 					{
 
 					}
@@ -2086,7 +2086,7 @@ public class GameController : MonoBehaviour
 
 				if ((flag) != false)
 				{
-					TasksController.instance.CheckEvent(RuntimeServices.op_Addition(ob.building.Name, ":DELETE:ALL"));
+					TasksController.instance.CheckEvent(ob.building.Name + ":DELETE:ALL");
 				}
 			}
 
@@ -2272,10 +2272,10 @@ public class GameController : MonoBehaviour
 				{
 					if ((BuildingsController.instance.AllBuildingSameOrAboveLevel(b)) != false)
 					{
-						result = CheckActionEvent(b, RuntimeServices.op_Addition(RuntimeServices.op_Addition("LEVEL:", b.Level.ToString()), ":ALL"));
+						result = CheckActionEvent(b, "LEVEL:" + b.Level.ToString() + ":ALL");
 					}
 
-					result = CheckActionEvent(b, RuntimeServices.op_Addition("LEVEL:", b.Level.ToString()));
+					result = CheckActionEvent(b, "LEVEL:" + b.Level.ToString());
 					break;
 				}
 		}
