@@ -151,7 +151,7 @@ public class GameController : MonoBehaviour
 		get
 		{
 			bool val = false;
-			if ((gameEnd) != false)
+			if (gameEnd)
 			{
 				val = gameEnd;
 			}
@@ -193,7 +193,7 @@ public class GameController : MonoBehaviour
 		get
 		{
 			bool val = false;
-			if ((gameEnd) != false)
+			if (gameEnd)
 			{
 				val = gameEnd;
 			}
@@ -266,7 +266,7 @@ public class GameController : MonoBehaviour
 	{
 		CinemaController.instance.Show("start");
 
-		while ((CinemaController.instance.IsPlaying) != false)
+		while (CinemaController.instance.IsPlaying)
 		{
 			yield return null;
 		}
@@ -288,7 +288,7 @@ public class GameController : MonoBehaviour
 
 		if (!_gameEnd)
 		{
-			if ((currentGameState == GameState.readytostart) != false)
+			if (currentGameState == GameState.readytostart)
 			{
 				UpdateGameState(GameState.start);
 				_firstClickMenu.active = false;
@@ -298,127 +298,127 @@ public class GameController : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if ((GameModes.instance.Cheater) != false)
+		if (GameModes.instance.Cheater)
 		{
-			if ((Input.GetKeyDown(KeyCode.F11)) != false)
+			if (Input.GetKeyDown(KeyCode.F11))
 			{
 				GameModes.instance.CheaterOn = !(GameModes.instance.CheaterOn);
 				iUI.instance.transform.FindChild("root/cheater").active = GameModes.instance.CheaterOn;
 			}
 
-			if ((GameModes.instance.CheaterOn) != false)
+			if (GameModes.instance.CheaterOn)
 			{
-				if ((Input.GetKeyDown(KeyCode.KeypadPlus)) != false)
+				if (Input.GetKeyDown(KeyCode.KeypadPlus))
 				{
 					FastGameplay = !(FastGameplay);
 				}
-				else if ((Input.GetKey(KeyCode.LeftControl)) != false && (Input.GetKeyDown(KeyCode.F1)) != false)
+				else if (Input.GetKey(KeyCode.LeftControl) && Input.GetKeyDown(KeyCode.F1))
 				{
 					TimerController.instance.TimeCurrent = (float)(TimerController.instance.TimeLimit - 5);
 					TimerController.instance.UpdateTimer();
 					StartCoroutine_Auto(Win());
 
 				}
-				else if ((Input.GetKey(KeyCode.LeftControl)) != false && (Input.GetKeyDown(KeyCode.F2)) != false)
+				else if (Input.GetKey(KeyCode.LeftControl) && Input.GetKeyDown(KeyCode.F2))
 				{
 					TimerController.instance.TimeCurrent = TimerController.instance.TimeLimit / 100f * TimerController.instance.Star2 + 5;
 					TimerController.instance.UpdateTimer();
 					StartCoroutine_Auto(Win());
 				}
-				else if ((Input.GetKey(KeyCode.LeftControl)) != false && (Input.GetKeyDown(KeyCode.F3)) != false)
+				else if (Input.GetKey(KeyCode.LeftControl) && Input.GetKeyDown(KeyCode.F3))
 				{
 					TimerController.instance.TimeCurrent = TimerController.instance.TimeLimit / 100f * TimerController.instance.Star2 - 5;
 					TimerController.instance.UpdateTimer();
 					StartCoroutine_Auto(Win());
 				}
-				else if ((Input.GetKey(KeyCode.LeftShift)) == false && (Input.GetKey(KeyCode.RightShift)) == false)
+				else if (!Input.GetKey(KeyCode.LeftShift) && !Input.GetKey(KeyCode.RightShift))
 				{
-					if ((Input.GetKeyDown(KeyCode.F1)) != false)
+					if (Input.GetKeyDown(KeyCode.F1))
 					{
 						var re = new int[] { 100, 0, 0, 0, 0, 0 };
 						iUI.instance.AddResources(re);
 					}
-					else if ((Input.GetKeyDown(KeyCode.F2)) != false)
+					else if (Input.GetKeyDown(KeyCode.F2))
 					{
 						var re = new int[] { 0, 100, 0, 0, 0, 0 };
 						iUI.instance.AddResources(re);
 					}
-					else if ((Input.GetKeyDown(KeyCode.F3)) != false)
+					else if (Input.GetKeyDown(KeyCode.F3))
 					{
 						var re = new int[] { 0, 0, 100, 0, 0, 0 };
 						iUI.instance.AddResources(re);
 					}
-					else if ((Input.GetKeyDown(KeyCode.F4)) != false)
+					else if (Input.GetKeyDown(KeyCode.F4))
 					{
 						var re = new int[] { 0, 0, 0, 100, 0, 0 };
 						iUI.instance.AddResources(re);
 					}
-					else if ((Input.GetKeyDown(KeyCode.F5)) != false)
+					else if (Input.GetKeyDown(KeyCode.F5))
 					{
 						var re = new int[] { 0, 0, 0, 0, 100, 0 };
 						iUI.instance.AddResources(re);
 					}
-					else if ((Input.GetKeyDown(KeyCode.F6)) != false)
+					else if (Input.GetKeyDown(KeyCode.F6))
 					{
 						var re = new int[] { 0, 0, 0, 0, 0, 100 };
 						iUI.instance.AddResources(re);
 					}
-					else if ((Input.GetKeyDown(KeyCode.F7)) != false)
+					else if (Input.GetKeyDown(KeyCode.F7))
 					{
 						ShopController.instance.AddMoney(10);
 						ShopController.instance.SetMoney();
 					}
 				}
-				else if ((Input.GetKeyDown(KeyCode.F1)) != false)
+				else if (Input.GetKeyDown(KeyCode.F1))
 				{
-					if ((iUI.instance.Resources[0] > 0) != false)
+					if (iUI.instance.Resources[0] > 0)
 					{
 						var re = new int[] { 1, 0, 0, 0, 0, 0 };
 						iUI.instance.DelResources(re);
 					}
 
 				}
-				else if ((Input.GetKeyDown(KeyCode.F2)) != false)
+				else if (Input.GetKeyDown(KeyCode.F2))
 				{
-					if ((iUI.instance.Resources[1] > 0) != false)
+					if (iUI.instance.Resources[1] > 0)
 					{
 						var re = new int[] { 0, 1, 0, 0, 0, 0 };
 						iUI.instance.DelResources(re);
 					}
 				}
-				else if ((Input.GetKeyDown(KeyCode.F3)) != false)
+				else if (Input.GetKeyDown(KeyCode.F3))
 				{
-					if ((iUI.instance.Resources[2] > 0) != false)
+					if (iUI.instance.Resources[2] > 0)
 					{
 						var re = new int[] { 0, 0, 1, 0, 0, 0 };
 						iUI.instance.DelResources(re);
 					}
 				}
-				else if ((Input.GetKeyDown(KeyCode.F4)) != false)
+				else if (Input.GetKeyDown(KeyCode.F4))
 				{
-					if ((iUI.instance.Resources[3] > 0) != false)
+					if (iUI.instance.Resources[3] > 0)
 					{
 						var re = new int[] { 0, 0, 0, 1, 0, 0 };
 						iUI.instance.DelResources(re);
 					}
 				}
-				else if ((Input.GetKeyDown(KeyCode.F5)) != false)
+				else if (Input.GetKeyDown(KeyCode.F5))
 				{
-					if ((iUI.instance.Resources[4] > 0) != false)
+					if (iUI.instance.Resources[4] > 0)
 					{
 						var re = new int[] { 0, 0, 0, 0, 1, 0 };
 						iUI.instance.DelResources(re);
 					}
 				}
-				else if ((Input.GetKeyDown(KeyCode.F6)) != false)
+				else if (Input.GetKeyDown(KeyCode.F6))
 				{
-					if ((iUI.instance.Resources[5] > 0) != false)
+					if (iUI.instance.Resources[5] > 0)
 					{
 						var re = new int[] { 0, 0, 0, 0, 0, 1 };
 						iUI.instance.DelResources(re);
 					}
 				}
-				else if ((Input.GetKeyDown(KeyCode.F7)) != false)
+				else if (Input.GetKeyDown(KeyCode.F7))
 				{
 					ShopController.instance.AddMoney(-10);
 					ShopController.instance.SetMoney();
@@ -427,16 +427,16 @@ public class GameController : MonoBehaviour
 			}
 		}
 
-		if ((GameModes.instance.EditorDisabled) == false)
+		if (!GameModes.instance.EditorDisabled)
 		{
-			if ((Input.GetKeyDown(KeyCode.F12)) != false)
+			if (Input.GetKeyDown(KeyCode.F12))
 			{
 				EditorController.instance.Active = !(EditorController.instance.Active);
 			}
 
-			if (EditorController.instance && (EditorController.instance.Active) != false)
+			if (EditorController.instance && EditorController.instance.Active)
 			{
-				if ((CinemaController.instance.IsPlaying) != false)
+				if (CinemaController.instance.IsPlaying)
 				{
 					CinemaController.instance.UpdateUnitBuildings();
 				}
@@ -446,9 +446,9 @@ public class GameController : MonoBehaviour
 		}
 
 
-		if ((gamePaused) != false)
+		if (gamePaused)
 		{
-			if ((CinemaController.instance.IsPlaying) != false)
+			if (CinemaController.instance.IsPlaying)
 			{
 				CinemaController.instance.UpdateUnitBuildings();
 			}
@@ -460,7 +460,7 @@ public class GameController : MonoBehaviour
 			TimerController.instance.UpdateTimer();
 			Achievements.instance.UpdateTimer();
 			BonusController.instance.UpdateBonnus();
-			if ((iUI.instance.Fires) != false)
+			if (iUI.instance.Fires)
 			{
 				FireController.instance.UpdateFire();
 			}
@@ -1148,12 +1148,12 @@ public class GameController : MonoBehaviour
 	public virtual void AddResources(BuildingComponent building)
 	{
 		iUI.instance.ReAddResources(building.Cost);
-		if ((building.buildingPlace) != false)
+		if (building.buildingPlace)
 		{
 			building.buildingPlace.DelSaveResources(building.Cost);
 
 		}
-		else if ((building as BuildingPlace) != false)
+		else if (building as BuildingPlace)
 		{
 			(building as BuildingPlace).DelSaveResources(building.Cost);
 		}
@@ -1164,12 +1164,12 @@ public class GameController : MonoBehaviour
 	public virtual void DelResources(BuildingComponent building)
 	{
 		iUI.instance.DelResources(building.Cost);
-		if ((building.buildingPlace) != false)
+		if (building.buildingPlace)
 		{
 			building.buildingPlace.AddSaveResources(building.Cost);
 
 		}
-		else if ((building as BuildingPlace) != false)
+		else if (building as BuildingPlace)
 		{
 			(building as BuildingPlace).AddSaveResources(building.Cost);
 
@@ -1190,22 +1190,22 @@ public class GameController : MonoBehaviour
 
 	public virtual void BuildingIn(BuildingComponent building, bool force)
 	{
-		if ((gamePaused) != false)
+		if (gamePaused)
 		{
 			return;
 		}
 
-		if ((Tutorial.instance.Blocked(building)) != false)
+		if (Tutorial.instance.Blocked(building))
 		{
 			return;
 		}
 
-		if ((iUI.instance.ActiveCloud) != false)
+		if (iUI.instance.ActiveCloud)
 		{
 			return;
 		}
 
-		if ((building.ShowUI) != false)
+		if (building.ShowUI)
 		{
 			return;
 		}
@@ -1234,7 +1234,7 @@ public class GameController : MonoBehaviour
 		iUI.instance.HighLightOn(building.gameObject);
 		StartCoroutine_Auto(ShowMouseOverFX(activeBuilding));
 		building.EventAutoAnim(AutoAnimEventType.buildingIn);
-		if ((building.building.LevelParams[building.Level].Cursor != -1) != false)
+		if (building.building.LevelParams[building.Level].Cursor != -1)
 		{
 			// A Cursor value of 0 to 3 picks from this table. Any other value besides -1 would go
 			// past the end of the array.
@@ -1283,7 +1283,7 @@ public class GameController : MonoBehaviour
 			}
 		}
 
-		if ((reachableType == ReachableType.nopath && UIAnim.instance.isNeutral(building)) != false)
+		if (reachableType == ReachableType.nopath && UIAnim.instance.isNeutral(building))
 		{
 			iUI.instance.IconBlock(building);
 		}
@@ -1306,7 +1306,7 @@ public class GameController : MonoBehaviour
 		// so a quick re-hover can tell it is the same building.
 		_activeBuilding = activeBuilding;
 		activeBuilding = null;
-		if ((force) != false)
+		if (force)
 		{
 			_activeBuilding = null;
 		}
@@ -1315,13 +1315,13 @@ public class GameController : MonoBehaviour
 			StartCoroutine_Auto(LateNull());
 		}
 
-		if ((building.ShowUI) != false)
+		if (building.ShowUI)
 		{
 			return;
 		}
 
 		InfoPanel.inst.Hide();
-		if ((cursor.instance.eventSender == building) != false)
+		if (cursor.instance.eventSender == building)
 		{
 			cursor.instance.ActiveCursor = CursorState.arrow;
 
@@ -1348,7 +1348,7 @@ public class GameController : MonoBehaviour
 			yield break;
 		}
 
-		if ((!ob.WaitingFor && (ob.building.Name.ToLower() == "barrack" || ob.building.Name.ToLower() == "hospital" || ob.building.Name.ToLower() == "bigworkerhouse" || ob.building.Name.ToLower() == "market" || ob.building.Name.ToLower() == "tavern" || ob.building.Name.ToLower() == "theatre" || ob.building.Name.ToLower() == "workerhouse" || ob.building.Name.ToLower() == "garden" || ob.building.Name.ToLower() == "flowerbed")) != false)
+		if (!ob.WaitingFor && (ob.building.Name.ToLower() == "barrack" || ob.building.Name.ToLower() == "hospital" || ob.building.Name.ToLower() == "bigworkerhouse" || ob.building.Name.ToLower() == "market" || ob.building.Name.ToLower() == "tavern" || ob.building.Name.ToLower() == "theatre" || ob.building.Name.ToLower() == "workerhouse" || ob.building.Name.ToLower() == "garden" || ob.building.Name.ToLower() == "flowerbed"))
 		{
 			int prevLev = ob.Level;
 			// This requires a child named "Level" plus the next level number. It is only reached
@@ -1474,7 +1474,7 @@ public class GameController : MonoBehaviour
 		bool mkFunc_tillianCheck = true;
 		if (point != null)
 		{
-			if ((WayPointsController.instance.Connected(point, building.ConnectedPoint)) != false)
+			if (WayPointsController.instance.Connected(point, building.ConnectedPoint))
 			{
 				// Spawns a resource building on the given point, but only when that point is
 				// connected to the source building. Creation particles are shown for one second.
@@ -1484,7 +1484,7 @@ public class GameController : MonoBehaviour
 				var resParticles = ((GameObject)Instantiate(Res.instance.SFX_ResCreation)).transform;
 				resParticles.SetParent(newRes.transform);
 				resParticles.localPosition = Vector3.zero;
-				if ((res == "resalchemy") != false)
+				if (res == "resalchemy")
 				{
 					bool isBigWorkerHouse = building.name == "bigworkerhouse";
 					int level = building.Level;
@@ -1585,7 +1585,7 @@ public class GameController : MonoBehaviour
 		}
 
 		Transform mapTransform = Background.parent.FindChild("Map/" + file);
-		if ((mapTransform) != false)
+		if (mapTransform)
 		{
 			mapTransform.gameObject.SetActive(true);
 		}
@@ -1598,7 +1598,7 @@ public class GameController : MonoBehaviour
 		float scale = (float)1;
 
 
-		if ((sprite) != false)
+		if (sprite)
 		{
 			BackgroundImageSprite = sprite;
 			backgroundSpriteRenderer.sprite = BackgroundImageSprite;
@@ -1612,10 +1612,10 @@ public class GameController : MonoBehaviour
 			backgroundSpriteRenderer.transform.localScale = new Vector3(scale, scale, (float)1);
 			backgroundSpriteRenderer.renderer.material = Res.instance.MaterialDaulMaps;
 			backgroundSpriteRenderer.renderer.material.SetTexture("_MainTex", BackgroundImageSprite.texture);
-			if ((EditorController.instance.TexturePath && EditorController.instance.TexturePathSecondTexture != string.Empty) != false)
+			if (EditorController.instance.TexturePath && EditorController.instance.TexturePathSecondTexture != string.Empty)
 			{
 				UpdateTextureSec();
-				if ((!backgroundpath) != false)
+				if (!backgroundpath)
 				{
 					UpdateTexturePath();
 				}
@@ -1628,7 +1628,7 @@ public class GameController : MonoBehaviour
 		// the same layer. Either one is parented under BackgroundImage, so it must come after the
 		// main image has been set.
 		sprite = LoadBackGroundTexture(file + "_water");
-		if ((sprite) != false)
+		if (sprite)
 		{
 			water.active = true;
 
@@ -1678,7 +1678,7 @@ public class GameController : MonoBehaviour
 			texture = null;
 		}
 
-		if ((texture) != false)
+		if (texture)
 		{
 			backgroundpath = true;
 		}
@@ -1782,7 +1782,7 @@ public class GameController : MonoBehaviour
 	public virtual void UpdateTextureSec()
 	{
 		Texture2D texture = LoadRoadTexture(EditorController.instance.TexturePathSecondTexture);
-		if ((texture) != false)
+		if (texture)
 		{
 			BackgroundImage.renderer.material.SetTexture("_SecTex", texture);
 			BackgroundImage.renderer.material.SetTextureScale("_SecTex", new Vector2((float)1, (float)1));
@@ -1796,7 +1796,7 @@ public class GameController : MonoBehaviour
 	{
 		if (!(BackgroundImage)) return;
 		Texture preTexture = BackgroundImage.renderer.material.GetTexture("_FilTex");
-		if ((preTexture) != false)
+		if (preTexture)
 		{
 			DestroyImmediate(preTexture);
 
@@ -1920,15 +1920,15 @@ public class GameController : MonoBehaviour
 					// The building-related states expect param[0] to be a BuildingComponent.
 					// unitfinished expects param[1].
 					ob = param[0] as BuildingComponent;
-					if ((ob.building.Name == "Jammed_Mechanism") != false)
+					if (ob.building.Name == "Jammed_Mechanism")
 					{
 						LayerMapController.instance.el4L26_Jammed_Mechanism_Fix();
 					}
-					else if ((ob.building.Name == "L40_stranger") != false)
+					else if (ob.building.Name == "L40_stranger")
 					{
 						StartCoroutine_Auto(LayerMapController.instance.el4L40_dragon_apear());
 					}
-					else if ((ob.building.Name == "L40_dragon") != false)
+					else if (ob.building.Name == "L40_dragon")
 					{
 						LayerMapController.instance.el4L40_dragon_death();
 
@@ -1938,15 +1938,15 @@ public class GameController : MonoBehaviour
 			case GameState.buildingupgrade:
 				{
 					ob = param[0] as BuildingComponent;
-					if ((ob.building.Name == "L08_BrokenTower" && ob.Level == 2) != false)
+					if (ob.building.Name == "L08_BrokenTower" && ob.Level == 2)
 					{
 						LayerMapController.instance.Arch_On();
 					}
-					else if ((ob.building.Name == "L35_dam" && ob.Level == 1) != false)
+					else if (ob.building.Name == "L35_dam" && ob.Level == 1)
 					{
 						StartCoroutine_Auto(LayerMapController.instance.el4L35_lava2());
 					}
-					else if ((ob.building.Name == "L35_pit_for_blast" && ob.Level == 2) != false)
+					else if (ob.building.Name == "L35_pit_for_blast" && ob.Level == 2)
 					{
 						StartCoroutine_Auto(LayerMapController.instance.el4L35_lava1());
 					}
@@ -1974,7 +1974,7 @@ public class GameController : MonoBehaviour
 				{
 					ob = param[1] as BuildingComponent;
 					CinemaController.instance.Show(gs + ":" + UnityRuntimeServices.GetTypeOf(param[0]) + ":" + ob.building.Name + "(" + ob.Level.ToString() + "):" + ob.ConnectedPoint.Index);
-					if ((gs == GameState.unitfinished) != false)
+					if (gs == GameState.unitfinished)
 					{
 						ScoreController.instance.Add(ob);
 					}
@@ -1989,12 +1989,12 @@ public class GameController : MonoBehaviour
 				}
 			case GameState.itempickup:
 				{
-					if ((TasksController.instance.CheckEvent("PICKUP:" + (param[0] as Item).id)) != false)
+					if (TasksController.instance.CheckEvent("PICKUP:" + (param[0] as Item).id))
 					{
 
 					}
 
-					if ((TasksController.instance.CheckHiddenEvent("PICKUP:" + (param[0] as Item).id)) != false)
+					if (TasksController.instance.CheckHiddenEvent("PICKUP:" + (param[0] as Item).id))
 					{
 
 					}
@@ -2003,7 +2003,7 @@ public class GameController : MonoBehaviour
 				}
 			case GameState.collectresources:
 				{
-					if ((TasksController.instance.CheckEvent("COLLECTRESOURCES:")) != false)
+					if (TasksController.instance.CheckEvent("COLLECTRESOURCES:"))
 					{
 
 					}
@@ -2012,12 +2012,12 @@ public class GameController : MonoBehaviour
 				}
 			case GameState.itemcraftcollect:
 				{
-					if ((TasksController.instance.CheckEvent("PICKUP:" + param[1])) != false)
+					if (TasksController.instance.CheckEvent("PICKUP:" + param[1]))
 					{
 
 					}
 
-					if ((TasksController.instance.CheckHiddenEvent("PICKUP:" + param[1])) != false)
+					if (TasksController.instance.CheckHiddenEvent("PICKUP:" + param[1]))
 					{
 
 					}
@@ -2038,7 +2038,7 @@ public class GameController : MonoBehaviour
 				}
 			case GameState.spendresources:
 				{
-					if ((TasksController.instance.CheckEvent("COLLECTRESOURCES:")) != false)
+					if (TasksController.instance.CheckEvent("COLLECTRESOURCES:"))
 					{
 
 					}
@@ -2062,13 +2062,13 @@ public class GameController : MonoBehaviour
 				}
 		}
 
-		if ((ob) != false)
+		if (ob)
 		{
 			TasksController.instance.CheckEvent(ob, gs);
 			CheckAction(ob, gs);
 			// The bandit ALL-deleted event fires only when no remaining bandit's MoveComponent has
 			// home == -1.
-			if ((ob.building.Name == "bandit") != false)
+			if (ob.building.Name == "bandit")
 			{
 				bool flag = true;
 				BuildingComponent[] banditits = Tutorial.instance.GetBuildingAll("bandit");
@@ -2076,7 +2076,7 @@ public class GameController : MonoBehaviour
 				while (i < banditits.Length)
 				{
 					BuildingComponent bandit = banditits[i];
-					if ((bandit.GetComponent(typeof(MoveComponent)) && ((MoveComponent)bandit.GetComponent(typeof(MoveComponent))).home == -1) != false)
+					if (bandit.GetComponent(typeof(MoveComponent)) && ((MoveComponent)bandit.GetComponent(typeof(MoveComponent))).home == -1)
 					{
 						flag = false;
 					}
@@ -2084,7 +2084,7 @@ public class GameController : MonoBehaviour
 					i++;
 				}
 
-				if ((flag) != false)
+				if (flag)
 				{
 					TasksController.instance.CheckEvent(ob.building.Name + ":DELETE:ALL");
 				}
@@ -2093,7 +2093,7 @@ public class GameController : MonoBehaviour
 			TasksController.instance.CheckHiddenEvent(ob, gs);
 		}
 
-		if ((activeBuilding) != false)
+		if (activeBuilding)
 		{
 			reachableType = TryReach(activeBuilding);
 			StartCoroutine_Auto(iUI.instance.UpdateSelectBuilding());
@@ -2102,13 +2102,13 @@ public class GameController : MonoBehaviour
 		StartCoroutine_Auto(Tutorial.instance.Check(gs, param));
 		BuildingsController.instance.UpdateStatusIcons();
 		var buildingPlacePanel = iUI.instance.uiPanel as UIPanel_buildingPlace;
-		if ((buildingPlacePanel ) != false)
+		if (buildingPlacePanel)
 		{
 			buildingPlacePanel.CheckInactive();
 
 		}
 
-		if ((gameManager) != false)
+		if (gameManager)
 		{
 			gameManager.UpdateGameState(LevelName, gs, param);
 		}
@@ -2151,7 +2151,7 @@ public class GameController : MonoBehaviour
 
 		UpdateGameState(GameState.stop);
 
-		while ((CinemaController.instance.IsPlaying) != false)
+		while (CinemaController.instance.IsPlaying)
 		{
 			yield return null;
 		}
@@ -2260,7 +2260,7 @@ public class GameController : MonoBehaviour
 		{
 			case GameState.buildingdelete:
 				{
-					if ((BuildingsController.instance.CountOf(b) == 0) != false)
+					if (BuildingsController.instance.CountOf(b) == 0)
 					{
 						result = CheckActionEvent(b, "DELETE:ALL");
 					}
@@ -2270,7 +2270,7 @@ public class GameController : MonoBehaviour
 				}
 			case GameState.buildingupgrade:
 				{
-					if ((BuildingsController.instance.AllBuildingSameOrAboveLevel(b)) != false)
+					if (BuildingsController.instance.AllBuildingSameOrAboveLevel(b))
 					{
 						result = CheckActionEvent(b, "LEVEL:" + b.Level.ToString() + ":ALL");
 					}
@@ -2293,10 +2293,10 @@ public class GameController : MonoBehaviour
 			ActionTrigger action = actions[i];
 			// Triggers with no building and with item set match on the item string only, when no
 			// building is passed in.
-			if ((!b && !action.b && action.item != (string)null) != false)
+			if (!b && !action.b && action.item != null)
 			{
 
-				if ((action.item == condition) != false)
+				if (action.item == condition)
 				{
 					result = true;
 					RunEvents(action.events);
@@ -2307,7 +2307,7 @@ public class GameController : MonoBehaviour
 
 			}
 
-			if ((condition.IndexOf(":ALL") != -1) != false)
+			if (condition.IndexOf(":ALL") != -1)
 			{
 				// ALL conditions match by building name, using the named buildingType when the
 				// trigger has no building.
@@ -2322,7 +2322,7 @@ public class GameController : MonoBehaviour
 
 			}
 
-			if ((action.b == b && action.condition == condition) != false)
+			if (action.b == b && action.condition == condition)
 			{
 				result = true;
 				RunEvents(action.events);
