@@ -98,21 +98,21 @@ public class GameController : MonoBehaviour
 		foreach (MultyItem m in MultyItemPanel.instance.MultyItems) Destroy(m.T.gameObject);
 		MultyItemPanel.instance.MultyItems = new MultyItem[0];
 		ResDropped[] droppedResources = (ResDropped[])FindObjectsOfType(typeof(ResDropped));
-		var uj = 0;
-		while ((uj) < droppedResources.Length)
+		var resourceIndex = 0;
+		while (resourceIndex < droppedResources.Length)
 		{
-			ResDropped droppedResource = droppedResources[uj];
+			ResDropped droppedResource = droppedResources[resourceIndex];
 			droppedResource.Destroy();
-			uj++;
+			resourceIndex++;
 		}
 
 		ItemDropped[] droppedItems = (ItemDropped[])FindObjectsOfType(typeof(ItemDropped));
-		var uk = 0;
-		while ((uk) < droppedItems.Length)
+		var itemIndex = 0;
+		while (itemIndex < droppedItems.Length)
 		{
-			ItemDropped droppedItem = droppedItems[uk];
+			ItemDropped droppedItem = droppedItems[itemIndex];
 			Destroy(droppedItem.gameObject);
-			uk++;
+			itemIndex++;
 		}
 
 		// Expects /Level/Background with a child named "water", and /Level/Map, to exist in the
