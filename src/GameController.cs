@@ -150,40 +150,40 @@ public class GameController : MonoBehaviour
 	{
 		get
 		{
-			bool val = false;
+			bool paused = false;
 			if (gameEnd)
 			{
-				val = gameEnd;
+				paused = gameEnd;
 			}
 
-			if (!val)
+			if (!paused)
 			{
-				val = ui_helper.instance.windowStack > 0;
+				paused = ui_helper.instance.windowStack > 0;
 			}
 
-			if (!val)
+			if (!paused)
 			{
-				val = UnitsController.instance.AnimHappy;
+				paused = UnitsController.instance.AnimHappy;
 			}
 
-			if (!val)
+			if (!paused)
 			{
-				val = CinemaController.instance.IsPlaying;
+				paused = CinemaController.instance.IsPlaying;
 			}
 
-			if (!val)
+			if (!paused)
 			{
-				val = CEController.instance.IsOpened;
+				paused = CEController.instance.IsOpened;
 			}
 
-			if (!val)
+			if (!paused)
 			{
-				val = _firstClickMenu.active;
+				paused = _firstClickMenu.active;
 			}
 
-			BonusController.instance.gamePaused = val;
-			globalPause = val;
-			return val;
+			BonusController.instance.gamePaused = paused;
+			globalPause = paused;
+			return paused;
 		}
 	}
 
@@ -192,40 +192,40 @@ public class GameController : MonoBehaviour
 	{
 		get
 		{
-			bool val = false;
+			bool paused = false;
 			if (gameEnd)
 			{
-				val = gameEnd;
+				paused = gameEnd;
 			}
 
-			if (!val)
+			if (!paused)
 			{
-				val = ui_helper.instance.windowStack > 0;
+				paused = ui_helper.instance.windowStack > 0;
 			}
 
-			if (!val)
+			if (!paused)
 			{
-				val = UnitsController.instance.AnimHappy;
+				paused = UnitsController.instance.AnimHappy;
 			}
 
-			if (!val)
+			if (!paused)
 			{
-				val = CinemaController.instance.IsPlaying;
+				paused = CinemaController.instance.IsPlaying;
 			}
 
-			if (!val)
+			if (!paused)
 			{
-				val = CEController.instance.IsOpened;
+				paused = CEController.instance.IsOpened;
 			}
 
-			if (!val)
+			if (!paused)
 			{
-				val = _firstClickMenu.active;
+				paused = _firstClickMenu.active;
 			}
 
-			BonusController.instance.gamePaused = val;
-			globalPause = val;
-			return val;
+			BonusController.instance.gamePaused = paused;
+			globalPause = paused;
+			return paused;
 		}
 	}
 
