@@ -835,16 +835,16 @@ public class GameController : MonoBehaviour
 			var i2 = 0;
 			while (i2 < allfear.Length)
 			{
-				BuildingComponent building2 = allfear[i2];
-				BuildingsController.instance.AnimBulk(building2);
+				BuildingComponent fear = allfear[i2];
+				BuildingsController.instance.AnimBulk(fear);
 				i2++;
 			}
 
 			var i3 = 0;
 			while (i3 < buildings.Length)
 			{
-				BuildingComponent building3 = buildings[i3];
-				BuildingsController.instance.AnimBulk(building3);
+				BuildingComponent owner = buildings[i3];
+				BuildingsController.instance.AnimBulk(owner);
 				i3++;
 			}
 
@@ -901,8 +901,8 @@ public class GameController : MonoBehaviour
 						var e = workUnits.GetEnumerator();
 						while (e.MoveNext())
 						{
-							Unit worker2 = (Unit)e.Current;
-							worker2.Run(building, true);
+							Unit workUnit = (Unit)e.Current;
+							workUnit.Run(building, true);
 						}
 					}
 					else
@@ -913,8 +913,8 @@ public class GameController : MonoBehaviour
 				}
 				else
 				{
-					Worker worker3 = UnitsController.instance.CanRunUnit as Worker;
-					worker3.Run(building, true);
+					Worker worker = UnitsController.instance.CanRunUnit as Worker;
+					worker.Run(building, true);
 				}
 
 				ordered = true;
@@ -969,8 +969,8 @@ public class GameController : MonoBehaviour
 						var e2 = workUnits.GetEnumerator();
 						while (e2.MoveNext())
 						{
-							Unit worker4 = (Unit)e2.Current;
-							worker4.Run(building, true);
+							Unit workUnit = (Unit)e2.Current;
+							workUnit.Run(building, true);
 						}
 					}
 					else
@@ -1014,8 +1014,8 @@ public class GameController : MonoBehaviour
 			BuildingComponent[] tutorialBuildingAll = Tutorial.instance.GetBuildingAll(workUnits2[0].ownbuilding, 0);
 			while (i2 < tutorialBuildingAll.Length)
 			{
-				BuildingComponent building4 = tutorialBuildingAll[i2];
-				BuildingsController.instance.AnimBulk(building4);
+				BuildingComponent tutorialBuilding = tutorialBuildingAll[i2];
+				BuildingsController.instance.AnimBulk(tutorialBuilding);
 				i2++;
 			}
 
@@ -1040,8 +1040,8 @@ public class GameController : MonoBehaviour
 			BuildingComponent[] buildingsByRes = BuildingsController.instance.GetBuildingsByRes(missingResources);
 			while (i3 < buildingsByRes.Length)
 			{
-				BuildingComponent building7 = buildingsByRes[i3];
-				BuildingsController.instance.AnimBulk(building7);
+				BuildingComponent resBuilding = buildingsByRes[i3];
+				BuildingsController.instance.AnimBulk(resBuilding);
 				i3++;
 			}
 
@@ -1094,8 +1094,8 @@ public class GameController : MonoBehaviour
 			BuildingComponent[] buildingsByItem = BuildingsController.instance.GetBuildingsByItem(string.IsNullOrEmpty(missingItemId) ? itemParam.id : missingItemId);
 			while (i5 < buildingsByItem.Length)
 			{
-				BuildingComponent building8 = buildingsByItem[i5];
-				BuildingsController.instance.AnimBulk(building8);
+				BuildingComponent itemBuilding = buildingsByItem[i5];
+				BuildingsController.instance.AnimBulk(itemBuilding);
 				i5++;
 			}
 
