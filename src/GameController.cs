@@ -1361,7 +1361,7 @@ public class GameController : MonoBehaviour
 			SpriteRenderer spr = null;
 			Component[] sprs = Level_Next.GetComponentsInChildren(typeof(SpriteRenderer));
 			int state = 0;
-			float color;
+			float alpha;
 			float tmr = 0;
 			while (ob == activeBuilding && ob.Level == prevLev)
 			{
@@ -1370,16 +1370,16 @@ public class GameController : MonoBehaviour
 				{
 					if (!(tmr >= 1))
 					{
-						var i = sprs.GetEnumerator();
-						while (i.MoveNext())
+						var fadeIn = sprs.GetEnumerator();
+						while (fadeIn.MoveNext())
 						{
-							spr = (SpriteRenderer)i.Current;
+							spr = (SpriteRenderer)fadeIn.Current;
 							if (spr)
 							{
-								color = Mathf.Lerp(0, 1, tmr);
-								Color color2 = spr.color;
-								color2.a = color;
-								spr.color = color2;
+								alpha = Mathf.Lerp(0, 1, tmr);
+								Color spriteColor = spr.color;
+								spriteColor.a = alpha;
+								spr.color = spriteColor;
 							}
 						}
 					}
@@ -1391,16 +1391,16 @@ public class GameController : MonoBehaviour
 				}
 				else if (state == 1)
 				{
-					var i2 = sprs.GetEnumerator();
-					while (i2.MoveNext())
+					var pulse = sprs.GetEnumerator();
+					while (pulse.MoveNext())
 					{
-						spr = (SpriteRenderer)i2.Current;
+						spr = (SpriteRenderer)pulse.Current;
 						if (spr)
 						{
-							color = 0.75f + Mathf.Sin(tmr) * 0.25f;
-							Color color3 = spr.color;
-							color3.a = color;
-							spr.color = color3;
+							alpha = 0.75f + Mathf.Sin(tmr) * 0.25f;
+							Color spriteColor = spr.color;
+							spriteColor.a = alpha;
+							spr.color = spriteColor;
 						}
 					}
 				}
@@ -1415,16 +1415,16 @@ public class GameController : MonoBehaviour
 				while (!(tmr <= 0) && ob != activeBuilding)
 				{
 					tmr -= Time.deltaTime * (2.2f);
-					var i3 = sprs.GetEnumerator();
-					while (i3.MoveNext())
+					var fadeOut = sprs.GetEnumerator();
+					while (fadeOut.MoveNext())
 					{
-						spr = (SpriteRenderer)i3.Current;
+						spr = (SpriteRenderer)fadeOut.Current;
 						if (spr)
 						{
-							color = tmr;
-							Color color4 = spr.color;
-							color4.a = color;
-							spr.color = color4;
+							alpha = tmr;
+							Color spriteColor = spr.color;
+							spriteColor.a = alpha;
+							spr.color = spriteColor;
 						}
 					}
 
@@ -1432,16 +1432,16 @@ public class GameController : MonoBehaviour
 				}
 			}
 
-			var i4 = sprs.GetEnumerator();
-			while (i4.MoveNext())
+			var restore = sprs.GetEnumerator();
+			while (restore.MoveNext())
 			{
-				spr = (SpriteRenderer)i4.Current;
+				spr = (SpriteRenderer)restore.Current;
 				if (spr)
 				{
-					color = 1;
-					Color color5 = spr.color;
-					color5.a = color;
-					spr.color = color5;
+					alpha = 1;
+					Color spriteColor = spr.color;
+					spriteColor.a = alpha;
+					spr.color = spriteColor;
 				}
 			}
 
