@@ -6,7 +6,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityScript.Lang;
-using Object = UnityEngine.Object;
 
 [Serializable]
 public class GameController : MonoBehaviour
