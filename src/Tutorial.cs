@@ -417,7 +417,7 @@ public virtual IEnumerator Check(GameState gs, object[] param)
 		                                                    L06_3();
 		                                                }
 		                                            }
-		                                            else Debug.Log(RuntimeServices.op_Addition("Unknown gamestate: ", gs));
+		                                            else Debug.Log("Unknown gamestate: " + gs);
 		                                        }
 		                                    }
 		                                }
@@ -445,7 +445,7 @@ public virtual BuildingComponent GetBuilding(string name, int pos)
 		BuildingComponent result;
 		if (pos >= 0 && pos < found.Length) result = found[pos]; else
 		{
-		    print(RuntimeServices.op_Addition(RuntimeServices.op_Addition("building \"", name), "\" not found"));
+		    print("building \"" + name + "\" not found");
 		    result = null;
 		}
 		return result;
@@ -534,7 +534,7 @@ public virtual IEnumerator Show(string text, BuildingComponent[] bb, Vector3[] p
     {
         if (dontShowAgain) yield break;
         _blocked = bb;
-        ((Text)(root.FindChild("window/text").GetComponent(typeof(Text)))).text = LanguageManager_js.GetText(RuntimeServices.op_Addition("Tutorial.", text));
+        ((Text)(root.FindChild("window/text").GetComponent(typeof(Text)))).text = LanguageManager_js.GetText("Tutorial." + text);
         GameObject[] arrows = new GameObject[0];
         int orientation = 1;
         // A first point equal to Vector3.zero means "point at the buildings in bb instead". The
@@ -1036,7 +1036,7 @@ public virtual IEnumerator L07_6(Func<bool> f)
             // Only dropped resources with ResType 0 get an arrow.
             for (int count = items.Length; i < count; i++) if (items[i].ResType == 0) points = (Vector3[])RuntimeServices.AddArrays(typeof(Vector3), points, new Vector3[]{new Vector3(items[i].transform.position.x, items[i].transform.position.y, 0)});
         }
-        if (points.Length != 3) Debug.LogWarning(RuntimeServices.op_Addition("Должно быть три стрелки, а не - ", points.Length.ToString()));
+        if (points.Length != 3) Debug.LogWarning("Должно быть три стрелки, а не - " + points.Length.ToString());
         StartCoroutine_Auto(Show("L07_6", new BuildingComponent[0], points, null, () =>
         {
             // Each frame the arrows follow the first child of the dropped objects that still exist.

@@ -171,7 +171,7 @@ public class UnitStack : MonoBehaviour
         // A duplicate is rejected with a warning, so a building appears at most once in its line.
         if (InStack(b))
         {
-            Debug.LogWarning((string) RuntimeServices.op_Addition("already in stack : ", b.building.Name));
+            Debug.LogWarning("already in stack : " + b.building.Name);
             return;
         }
         if (!buildings.ContainsKey(b.Unit))
@@ -298,8 +298,8 @@ public class UnitStack : MonoBehaviour
             }
             else
             {
-                Debug.LogWarning((string) RuntimeServices.op_Addition("Builidnig in stack. But without info : ",
-                    bs[i].name));
+                Debug.LogWarning("Builidnig in stack. But without info : " +
+                    bs[i].name);
             }
             i++;
         }

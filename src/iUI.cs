@@ -257,7 +257,7 @@ public class iUI : MonoBehaviour
         if (unit != UnitType.worker || unitCount > 0)
         {
             icons = (Transform[])RuntimeServices.AddArrays(typeof(Transform), icons,
-                new Transform[1] { _itemIcon.FindChild(RuntimeServices.op_Addition("Icon_", unit.ToString())) });
+                new Transform[1] { _itemIcon.FindChild("Icon_" + unit.ToString()) });
             if (unit == UnitType.worker)
             {
                 txt = (Text)icons[icons.Length - 1].FindChild("count/txt").gameObject.GetComponent(typeof(Text));
@@ -269,7 +269,7 @@ public class iUI : MonoBehaviour
         {
             icons = (Transform[])RuntimeServices.AddArrays(typeof(Transform), icons, new Transform[1] { _itemIcon.FindChild("Icon") });
             var spr = (Image)_itemIcon.FindChild("Icon/img").gameObject.GetComponent(typeof(Image));
-            spr.sprite = (Sprite)UnityEngine.Resources.Load(RuntimeServices.op_Addition("Art/Inventory/", item), typeof(Sprite));
+            spr.sprite = (Sprite)UnityEngine.Resources.Load("Art/Inventory/" + item, typeof(Sprite));
             txt = (Text)_itemIcon.FindChild("Icon/count/txt").gameObject.GetComponent(typeof(Text));
             txt.transform.parent.gameObject.active = count > 1;
             if (count > 1) txt.text = count.ToString();
@@ -851,7 +851,7 @@ public class iUI : MonoBehaviour
         };
         for (var j = 0; j < a.Length; j++) 
             if (a[j] != 0)
-                s = RuntimeServices.op_Addition(s, RuntimeServices.op_Addition(RuntimeServices.op_Addition(s != string.Empty ? ", " : string.Empty, a[j]), l[j]));
+                s = s + ((s != string.Empty ? ", " : string.Empty) + a[j] + l[j]);
         return s;
     }
 
@@ -1784,11 +1784,11 @@ public class iUI : MonoBehaviour
                 break;
         }
         ((Text)ceitem_Header.gameObject.GetComponent(typeof(Text))).text =
-            LanguageManager_js.GetText(RuntimeServices.op_Addition("UI.CE.", lang_string));
-        var desc_text = LanguageManager_js.GetText(RuntimeServices.op_Addition(RuntimeServices.op_Addition("UI.CE.", lang_string), "Desc"));
+            LanguageManager_js.GetText("UI.CE." + lang_string);
+        var desc_text = LanguageManager_js.GetText("UI.CE." + lang_string + "Desc");
 
         // "@" in the description becomes a count out of 60, e.g. "12/60".
-        desc_text = desc_text.Replace("@", RuntimeServices.op_Addition(objectsCounter.ToString(), "/60"));
+        desc_text = desc_text.Replace("@", objectsCounter.ToString() + "/60");
 
         ((Text)ceitem_Header.FindChild("Desc").gameObject.GetComponent(typeof(Text))).text =
             desc_text;
@@ -1796,7 +1796,7 @@ public class iUI : MonoBehaviour
         if (value != iUI.CeItemsPanelType.photo)
         {
             if (value != iUI.CeItemsPanelType.secretitem)
-                img.sprite = (Sprite)UnityEngine.Resources.Load(RuntimeServices.op_Addition("Art/GUI/Icons/", lang_string), typeof(Sprite));
+                img.sprite = (Sprite)UnityEngine.Resources.Load("Art/GUI/Icons/" + lang_string, typeof(Sprite));
             img.SetNativeSize();
         }
         // Open panels stack downwards 115 units apart; cePanelOpenCounterDecrease frees a slot.

@@ -93,7 +93,7 @@ public class windowExtras : ui_window
 		{
 			try
 			{
-				fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/wallpaper/"), j.ToString()), "mini.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+				fileStream = new FileStream(Application.streamingAssetsPath + "/CE/wallpaper/" + j.ToString() + "mini.jpg", FileMode.Open, FileAccess.Read, FileShare.Read);
 				binaryReader = new BinaryReader(fileStream);
 				// Reads at most 10,000,000 bytes. A larger file is loaded truncated.
 				bytes = binaryReader.ReadBytes(0x989680);
@@ -102,7 +102,7 @@ public class windowExtras : ui_window
 				texture2D.LoadImage(bytes);
 				// The name is a two-letter prefix plus the number. wpClick reads only the single
 				// character after the prefix, so numbers above 9 would not map back to their file.
-				gameObject = new GameObject(RuntimeServices.op_Addition("wp", j.ToString()));
+				gameObject = new GameObject("wp" + j.ToString());
 				((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
 				gameObject.transform.SetParent(root_content.FindChild("wallpaper/root"));
 				gameObject.transform.localPosition = slots[j - 1];
@@ -126,13 +126,13 @@ public class windowExtras : ui_window
 		{
 			try
 			{
-				fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/conceptart/"), k.ToString()), "mini.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+				fileStream = new FileStream(Application.streamingAssetsPath + "/CE/conceptart/" + k.ToString() + "mini.jpg", FileMode.Open, FileAccess.Read, FileShare.Read);
 				binaryReader = new BinaryReader(fileStream);
 				bytes = binaryReader.ReadBytes(0x989680);
 				binaryReader.Close();
 				texture2D = new Texture2D(1, 1);
 				texture2D.LoadImage(bytes);
-				gameObject = new GameObject(RuntimeServices.op_Addition("ca", k.ToString()));
+				gameObject = new GameObject("ca" + k.ToString());
 				((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
 				gameObject.transform.SetParent(root_content.FindChild("conceptart/root"));
 				gameObject.transform.localPosition = slots[k - 1];
@@ -322,7 +322,7 @@ public class windowExtras : ui_window
 		try
 		{
 			// Kept so that wpSet and the save methods act on the image being viewed.
-			imagePath = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/"), str), str1), ob.name.Substring(2, 1)), ".jpg");
+			imagePath = Application.streamingAssetsPath + "/CE/" + str + str1 + ob.name.Substring(2, 1) + ".jpg";
 			fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 			fileStream.Seek(0, SeekOrigin.Begin);
 			binaryReader = new BinaryReader(fileStream);
@@ -337,7 +337,7 @@ public class windowExtras : ui_window
 		}
 		if (!texture2D)
 		{
-			print(RuntimeServices.op_Addition(str, " not found"));
+			print(str + " not found");
 		}
 		else
 		{
@@ -409,7 +409,7 @@ public class windowExtras : ui_window
 		binaryReader.Close();
 		// Writes a byte-for-byte copy to the user's Personal folder, overwriting any earlier save
 		// with that number.
-		FileStream fileStream1 = File.Open(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "/Elven_Legend_5_Wallpaper_"), str), ".jpg"), FileMode.Create);
+		FileStream fileStream1 = File.Open(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Elven_Legend_5_Wallpaper_" + str + ".jpg", FileMode.Create);
 		BinaryWriter binaryWriter = new BinaryWriter(fileStream1);
 		try { binaryWriter.Write(numArray); }
 		finally { fileStream1.Close(); }
@@ -424,7 +424,7 @@ public class windowExtras : ui_window
 		BinaryReader binaryReader = new BinaryReader(fileStream);
 		byte[] numArray = binaryReader.ReadBytes(0x989680);
 		binaryReader.Close();
-		FileStream fileStream1 = File.Open(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "/Elven_Legend_5_ConceptArt_"), str), ".jpg"), FileMode.Create);
+		FileStream fileStream1 = File.Open(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Elven_Legend_5_ConceptArt_" + str + ".jpg", FileMode.Create);
 		BinaryWriter binaryWriter = new BinaryWriter(fileStream1);
 		try { binaryWriter.Write(numArray); }
 		finally { fileStream1.Close(); }
@@ -451,7 +451,7 @@ public class windowExtras : ui_window
 		{
 			// Labels are children "1" to "5". Their first child holds the "n/10" text.
 			Text text = (Text)transforms.FindChild((group + 1).ToString()).GetChild(0).GetComponent(typeof(Text));
-			text.text = RuntimeServices.op_Addition(groupCounts[group].ToString(), "/10");
+			text.text = groupCounts[group].ToString() + "/10";
 			group++;
 		}
 	}
@@ -470,7 +470,7 @@ public class windowExtras : ui_window
 		{
 			// Cells are laid out five per row as "row/col". Index 7 maps to "2/3". Child 0 is a
 			// cover that stays visible until the object has been transformed.
-			Transform child = transforms.FindChild(RuntimeServices.op_Addition(RuntimeServices.op_Addition((i / 5 + 1).ToString(), "/"), (i % 5 + 1).ToString())).GetChild(0);
+			Transform child = transforms.FindChild((i / 5 + 1).ToString() + "/" + (i % 5 + 1).ToString()).GetChild(0);
 			child.gameObject.SetActive(!CEController.instance.MorphObjects[i]);
 		}
 	}
@@ -524,7 +524,7 @@ public class windowExtras : ui_window
 		try
 		{
 			// The picture is optional. If it is missing, only the text is shown.
-			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/guide/img"), selectedGuideLevel.ToString()), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(Application.streamingAssetsPath + "/CE/guide/img" + selectedGuideLevel.ToString() + ".jpg", FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
 			numArray = binaryReader.ReadBytes(0x989680);
 			binaryReader.Close();
@@ -545,7 +545,7 @@ public class windowExtras : ui_window
 		}
 		// Text key is "UI.CE.GUIDE.txt" followed by the level number. Level 0 is the general
 		// guide.
-		guideContentTxt.text = LanguageManager_js.GetText(RuntimeServices.op_Addition("UI.CE.GUIDE.txt", selectedGuideLevel.ToString()));
+		guideContentTxt.text = LanguageManager_js.GetText("UI.CE.GUIDE.txt" + selectedGuideLevel.ToString());
 		Vector3 pos = guideContentScroll.transform.localPosition;
 		pos.y = 0f;
 		// Resets the scroll to the top for the new level.

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -54,11 +53,11 @@ public class windowHelp : ui_window
 		int page = 1;
 		while (page <= count)
 		{
-			transform.FindChild(RuntimeServices.op_Addition("window/content/p", page.ToString())).gameObject.SetActive(page == p);
+			transform.FindChild("window/content/p" + page.ToString()).gameObject.SetActive(page == p);
 			page++;
 		}
 		tk2dTextMesh tk2dTextMesh = (tk2dTextMesh)transform.FindChild("window/footer/count/text").GetComponent(typeof(tk2dTextMesh));
-		tk2dTextMesh.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(p.ToString(), "/"), count.ToString());
+		tk2dTextMesh.text = p.ToString() + "/" + count.ToString();
 		tk2dTextMesh.Commit();
 	}
 

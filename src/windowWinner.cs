@@ -245,7 +245,7 @@ public class windowWinner : ui_window {
 				lParticle.localPosition = lp;
 				if (i < letters.Length) {
 					string letter = letters[i].ToString();
-					t.text = RuntimeServices.op_Addition(t.text, letter);
+					t.text = t.text + letter;
 				}
 				i ++;
 				yield return null;
