@@ -254,7 +254,7 @@ public class Bank : BuildingComponent
 			slider.value = time / 10;
 			yield return null;
 			// Stops when the slider hides or another building is selected.
-			if (slider.active == false || GameController.instance.activeBuilding != this) {
+			if (!slider.active || GameController.instance.activeBuilding != this) {
 				break;
 			}
 		}

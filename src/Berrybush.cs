@@ -98,7 +98,7 @@ public class Berrybush : BuildingComponent
 			// Example: with maxTime 6, 3 seconds gives 0.5.
 			slider.value = time / maxTime;
 			yield return null;
-			if (slider.active == false || GameController.instance.activeBuilding != this) {
+			if (!slider.active || GameController.instance.activeBuilding != this) {
 				break;
 			}
 		}

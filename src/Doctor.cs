@@ -28,7 +28,7 @@ using UnityEngine;
 			set { 
 				// While AnimHappy is set, every state change is dropped, including the visibility
 				// reset below.
-				if(UnitsController.instance.AnimHappy == true)
+				if(UnitsController.instance.AnimHappy)
 					return; // если сработал happyend не работаем дальше !!!!
 				
 				// установить нормальное отображение юнита
@@ -234,7 +234,7 @@ using UnityEngine;
 		/// meanwhile.
 		/// </summary>
 		public virtual IEnumerator Wait() {
-			if (UnitsController.instance.AnimHappy == true) yield break; // если сработал happyend не работаем дальше !!!!
+			if (UnitsController.instance.AnimHappy) yield break; // если сработал happyend не работаем дальше !!!!
 			
 			CurrentState = State.Idle;
 			// ждать определенного времени

@@ -152,7 +152,7 @@ using UnityEngine;
 		}
 		
 		public virtual IEnumerator Wait() {
-			if (UnitsController.instance.AnimHappy == true) yield break; // если сработал happyend не работаем дальше !!!!
+			if (UnitsController.instance.AnimHappy) yield break; // если сработал happyend не работаем дальше !!!!
 			
 			CurrentState = State.Idle;
 			// ждать определенного времени

@@ -28,7 +28,7 @@ public class L12_placeForAerin : BuildingComponent
 		var tmr = 0.0f;
 		// Waits one second of unpaused time before the crowds run.
 		while(tmr<1){
-			if(GameController.instance.gamePaused == false) tmr+=Time.deltaTime;
+			if(!GameController.instance.gamePaused) tmr+=Time.deltaTime;
 			yield return null;
 		}
 		

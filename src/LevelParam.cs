@@ -169,7 +169,7 @@ public class LevelParam
 		// as "id#remaining", e.g. count 3 becomes "id#2".
 		if(ip.count > 1)
 		{
-			if(ip.multy == false)
+			if(!ip.multy)
 			{
 				item.Name = ip.id + "#" + (ip.count-1);
 				return;

@@ -1675,7 +1675,7 @@ public class iUI : MonoBehaviour
 
         // Save the time scale only on the transition into pause; saving again while already paused
         // would store 0 and the game could never resume.
-        if (!pausePlane.gameObject.active && pause != false)
+        if (!pausePlane.gameObject.active && pause)
         {
             savedTimeScale = Time.timeScale;
             Time.timeScale = 0;

@@ -278,7 +278,7 @@ public class windowWinner : ui_window {
 	/// Does nothing when show is false. Otherwise it activates t after tmr seconds.
 	/// </summary>
 	public virtual IEnumerator NewAnimStar(Transform t, float tmr, bool show) {
-		if(show == false) yield break;
+		if(!show) yield break;
 		yield return new WaitForSeconds(tmr);
 		t.active = true;
 	}
