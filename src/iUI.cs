@@ -861,35 +861,35 @@ public class iUI : MonoBehaviour
     /// </summary>
     public virtual string ReplaceImageInText(string s)
     {
-        var s2 = s;
+        var result = s;
         var pattern = "<sprite={0}>";
-        s2 = s2.Replace("!water_device", string.Format(pattern, "22"));
-        s2 = s2.Replace("!tree", string.Format(pattern, "0"));
-        s2 = s2.Replace("!food", string.Format(pattern, "1"));
-        s2 = s2.Replace("!stone", string.Format(pattern, "2"));
-        s2 = s2.Replace("!water", string.Format(pattern, "3"));
-        s2 = s2.Replace("!gold", string.Format(pattern, "4"));
-        s2 = s2.Replace("!smile", string.Format(pattern, "5"));
-        s2 = s2.Replace("!worker", string.Format(pattern, "6"));
-        s2 = s2.Replace("!papers", string.Format(pattern, "7"));
-        s2 = s2.Replace("!soldier", string.Format(pattern, "8"));
-        s2 = s2.Replace("!camel", string.Format(pattern, "9"));
-        s2 = s2.Replace("!docbox", string.Format(pattern, "10"));
-        s2 = s2.Replace("!key", string.Format(pattern, "11"));
-        s2 = s2.Replace("!major_things", string.Format(pattern, "12"));
-        s2 = s2.Replace("!map", string.Format(pattern, "13"));
-        s2 = s2.Replace("!medicine", string.Format(pattern, "14"));
-        s2 = s2.Replace("!pony", string.Format(pattern, "15"));
-        s2 = s2.Replace("!rare_item1", string.Format(pattern, "16"));
-        s2 = s2.Replace("!rare_item2", string.Format(pattern, "17"));
-        s2 = s2.Replace("!rare_item3", string.Format(pattern, "18"));
-        s2 = s2.Replace("!rope", string.Format(pattern, "19"));
-        s2 = s2.Replace("!snow", string.Format(pattern, "20"));
-        s2 = s2.Replace("!tent", string.Format(pattern, "21"));
-        s2 = s2.Replace("!wrench", string.Format(pattern, "23"));
-        s2 = s2.Replace("!cloak", string.Format(pattern, "24"));
-        s2 = s2.Replace("!lamp", string.Format(pattern, "25"));
-        return s2;
+        result = result.Replace("!water_device", string.Format(pattern, "22"));
+        result = result.Replace("!tree", string.Format(pattern, "0"));
+        result = result.Replace("!food", string.Format(pattern, "1"));
+        result = result.Replace("!stone", string.Format(pattern, "2"));
+        result = result.Replace("!water", string.Format(pattern, "3"));
+        result = result.Replace("!gold", string.Format(pattern, "4"));
+        result = result.Replace("!smile", string.Format(pattern, "5"));
+        result = result.Replace("!worker", string.Format(pattern, "6"));
+        result = result.Replace("!papers", string.Format(pattern, "7"));
+        result = result.Replace("!soldier", string.Format(pattern, "8"));
+        result = result.Replace("!camel", string.Format(pattern, "9"));
+        result = result.Replace("!docbox", string.Format(pattern, "10"));
+        result = result.Replace("!key", string.Format(pattern, "11"));
+        result = result.Replace("!major_things", string.Format(pattern, "12"));
+        result = result.Replace("!map", string.Format(pattern, "13"));
+        result = result.Replace("!medicine", string.Format(pattern, "14"));
+        result = result.Replace("!pony", string.Format(pattern, "15"));
+        result = result.Replace("!rare_item1", string.Format(pattern, "16"));
+        result = result.Replace("!rare_item2", string.Format(pattern, "17"));
+        result = result.Replace("!rare_item3", string.Format(pattern, "18"));
+        result = result.Replace("!rope", string.Format(pattern, "19"));
+        result = result.Replace("!snow", string.Format(pattern, "20"));
+        result = result.Replace("!tent", string.Format(pattern, "21"));
+        result = result.Replace("!wrench", string.Format(pattern, "23"));
+        result = result.Replace("!cloak", string.Format(pattern, "24"));
+        result = result.Replace("!lamp", string.Format(pattern, "25"));
+        return result;
     }
 
     /// <summary>
