@@ -82,7 +82,7 @@ public class windowExtras : ui_window
 		// 3x3 grid on a 190-unit pitch. Slot j-1 holds image j, so image 5 lands at the centre
 		// (0,0).
 		Vector2[] slots = new Vector2[] { new Vector2(-190f, 190f), new Vector2(0f, 190f), new Vector2(190f, 190f), new Vector2(-190f, 0f), new Vector2(0f, 0f), new Vector2(190f, 0f), new Vector2(-190f, -190f), new Vector2(0f, -190f), new Vector2(190f, -190f) };
-		GameObject gameObject = null;
+		GameObject thumb = null;
 		Texture2D texture2D = null;
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
@@ -102,15 +102,15 @@ public class windowExtras : ui_window
 				texture2D.LoadImage(bytes);
 				// The name is a two-letter prefix plus the number. wpClick reads only the single
 				// character after the prefix, so numbers above 9 would not map back to their file.
-				gameObject = new GameObject("wp" + j.ToString());
-				((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
-				gameObject.transform.SetParent(root_content.FindChild("wallpaper/root"));
-				gameObject.transform.localPosition = slots[j - 1];
-				gameObject.transform.localScale = Vector3.one;
-				((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = thumbSize;
-				gameObject.layer = LayerMask.NameToLayer("UI");
-				((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(thumbSize.x, thumbSize.y, 1f);
-				((clickable)gameObject.AddComponent(typeof(clickable))).OnClick = wpClick;
+				thumb = new GameObject("wp" + j.ToString());
+				((Image)thumb.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
+				thumb.transform.SetParent(root_content.FindChild("wallpaper/root"));
+				thumb.transform.localPosition = slots[j - 1];
+				thumb.transform.localScale = Vector3.one;
+				((RectTransform)thumb.GetComponent(typeof(RectTransform))).sizeDelta = thumbSize;
+				thumb.layer = LayerMask.NameToLayer("UI");
+				((BoxCollider)thumb.AddComponent(typeof(BoxCollider))).size = new Vector3(thumbSize.x, thumbSize.y, 1f);
+				((clickable)thumb.AddComponent(typeof(clickable))).OnClick = wpClick;
 			}
 			catch (Exception)
 			{
@@ -132,15 +132,15 @@ public class windowExtras : ui_window
 				binaryReader.Close();
 				texture2D = new Texture2D(1, 1);
 				texture2D.LoadImage(bytes);
-				gameObject = new GameObject("ca" + k.ToString());
-				((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
-				gameObject.transform.SetParent(root_content.FindChild("conceptart/root"));
-				gameObject.transform.localPosition = slots[k - 1];
-				gameObject.transform.localScale = Vector3.one;
-				((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = thumbSize;
-				gameObject.layer = LayerMask.NameToLayer("UI");
-				((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(thumbSize.x, thumbSize.y, 1f);
-				((clickable)gameObject.AddComponent(typeof(clickable))).OnClick = wpClick;
+				thumb = new GameObject("ca" + k.ToString());
+				((Image)thumb.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
+				thumb.transform.SetParent(root_content.FindChild("conceptart/root"));
+				thumb.transform.localPosition = slots[k - 1];
+				thumb.transform.localScale = Vector3.one;
+				((RectTransform)thumb.GetComponent(typeof(RectTransform))).sizeDelta = thumbSize;
+				thumb.layer = LayerMask.NameToLayer("UI");
+				((BoxCollider)thumb.AddComponent(typeof(BoxCollider))).size = new Vector3(thumbSize.x, thumbSize.y, 1f);
+				((clickable)thumb.AddComponent(typeof(clickable))).OnClick = wpClick;
 			}
 			catch (Exception)
 			{
@@ -342,20 +342,20 @@ public class windowExtras : ui_window
 		else
 		{
 			Vector2 imageSize = new Vector2(texture2D.width, (float)texture2D.height);
-			GameObject gameObject = new GameObject("wp");
-			((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, imageSize.x, imageSize.y), imageSize / 2f);
-			((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = imageSize;
-			gameObject.transform.SetParent(transform.FindChild("window/big"));
+			GameObject bigImage = new GameObject("wp");
+			((Image)bigImage.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, imageSize.x, imageSize.y), imageSize / 2f);
+			((RectTransform)bigImage.GetComponent(typeof(RectTransform))).sizeDelta = imageSize;
+			bigImage.transform.SetParent(transform.FindChild("window/big"));
 			// Index 2 places the image at a fixed depth among the children of "big", which sets
 			// what draws over it.
-			gameObject.transform.SetSiblingIndex(2);
-			gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-			gameObject.layer = LayerMask.NameToLayer("UI");
+			bigImage.transform.SetSiblingIndex(2);
+			bigImage.transform.localPosition = new Vector3(0f, 0f, 0f);
+			bigImage.layer = LayerMask.NameToLayer("UI");
 			// Scales the image to a height of 768 units. A 1080-pixel image gets 768/1080 ≈ 0.711.
 			float scale = screenSize.y / imageSize.y;
-			gameObject.transform.localScale = new Vector2(scale, scale);
-			((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(imageSize.x, imageSize.y, 1f);
-			((clickable)gameObject.AddComponent(typeof(clickable))).OnClick = wallpaperClose;
+			bigImage.transform.localScale = new Vector2(scale, scale);
+			((BoxCollider)bigImage.AddComponent(typeof(BoxCollider))).size = new Vector3(imageSize.x, imageSize.y, 1f);
+			((clickable)bigImage.AddComponent(typeof(clickable))).OnClick = wallpaperClose;
 			transform.FindChild("window/big").gameObject.SetActive(true);
 		}
 	}
@@ -515,8 +515,8 @@ public class windowExtras : ui_window
 		{
 			UnityEngine.Object.DestroyImmediate(transforms.gameObject);
 		}
-		Vector2 vector2 = new Vector2(578f, 324f);
-		GameObject gameObject = null;
+		Vector2 pictureSize = new Vector2(578f, 324f);
+		GameObject picture = null;
 		Texture2D texture2D = null;
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
@@ -530,14 +530,14 @@ public class windowExtras : ui_window
 			binaryReader.Close();
 			texture2D = new Texture2D(1, 1);
 			texture2D.LoadImage(numArray);
-			gameObject = new GameObject("img");
-			((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, vector2.x, vector2.y), vector2 / 2f);
-			gameObject.transform.SetParent(root_content.FindChild("guide/content/i"));
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
-			((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = vector2;
+			picture = new GameObject("img");
+			((Image)picture.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, pictureSize.x, pictureSize.y), pictureSize / 2f);
+			picture.transform.SetParent(root_content.FindChild("guide/content/i"));
+			picture.transform.localPosition = Vector3.zero;
+			picture.transform.localScale = Vector3.one;
+			((RectTransform)picture.GetComponent(typeof(RectTransform))).sizeDelta = pictureSize;
 			// Uses the "scroll" layer rather than "UI", unlike the gallery thumbnails.
-			gameObject.layer = LayerMask.NameToLayer("scroll");
+			picture.layer = LayerMask.NameToLayer("scroll");
 		}
 		catch (Exception)
 		{
