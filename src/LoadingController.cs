@@ -49,14 +49,14 @@ public class LoadingController : MonoBehaviour
 		
 		// Random.value can return 1.0, so ava normally falls in 1..12 but can reach 13 at that
 		// edge; any sprite name missing from the folder gives a null sprite.
-		int ava = (int)((float)1+UnityEngine.Random.value*12);
+		int ava = (int)(1+UnityEngine.Random.value*12);
 		avatar = (Sprite)Resources.Load("Art/LaodingScreen/ava_" + ava.ToString(), typeof(Sprite));
 
 		var image = (Image)transform.FindChild("back/art/ava").GetComponent(typeof(Image));
 		image.sprite = avatar;
         	image.SetNativeSize();
 
-		int hint = (int)((float)1+UnityEngine.Random.value*10);
+		int hint = (int)(1+UnityEngine.Random.value*10);
 		((Text)transform.FindChild("back/ui/hint").GetComponent(typeof(Text))).text = LanguageManager_js.GetText("UI.hint" + hint.ToString());
 	}
 

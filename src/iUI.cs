@@ -277,7 +277,7 @@ public class iUI : MonoBehaviour
             if ((bool)spr.sprite)
             {
                 // Fits the item sprite into a 51-unit box: a 102 px wide sprite gets scale 0.5.
-                var scale = (float)51 / Mathf.Max(spr.sprite.rect.width, spr.sprite.rect.height);
+                var scale = 51f / Mathf.Max(spr.sprite.rect.width, spr.sprite.rect.height);
                 spr.transform.localScale = new Vector3(scale, scale, 1);
             }
         }
@@ -1178,7 +1178,7 @@ public class iUI : MonoBehaviour
         star2ob.gameObject.SetActive((instance.Difficult > 0));
         star1ob.GetChild(0).gameObject.SetActive(true);
         star2ob.GetChild(0).gameObject.SetActive(true);
-        SetUITimer((float)0);
+        SetUITimer(0f);
     }
 
     /// <summary>

@@ -133,7 +133,7 @@ public class progressbar : UnityEngine.MonoBehaviour
 	public progressbar()
 	{
 		this.segments = 200;
-		this.progress = (float)100;
+		this.progress = 100f;
 	}
 	public virtual void Start()
 	{
@@ -156,14 +156,14 @@ public class progressbar : UnityEngine.MonoBehaviour
 	}
 	public virtual void Circle()
 	{
-		this.progress = UnityEngine.Mathf.Clamp(this.progress, (float)0, (float)100);
+		this.progress = UnityEngine.Mathf.Clamp(this.progress, 0f, 100f);
 		this.segments = UnityEngine.Mathf.Clamp(this.segments, 3, 400);
 		float segs = this.segments;
 		int i = 0;
 		float da = 360f / segs;
 		// Number of wedges to build: at 50% with 200 segments this gives 100 triangles, and at 0%
 		// it gives none, leaving only the center and one rim vertex.
-		int ns = ((int)(segs * this.progress / (float)100));
+		int ns = ((int)(segs * this.progress / 100f));
 		UnityEngine.Vector3[] vertices = new UnityEngine.Vector3[ns + 2];
 		UnityEngine.Vector3[] normals = new UnityEngine.Vector3[ns + 2];
 		UnityEngine.Color[] colors = new UnityEngine.Color[ns + 2];
@@ -178,7 +178,7 @@ public class progressbar : UnityEngine.MonoBehaviour
 			float x = UnityEngine.Mathf.Sin((i - 1) * da * 3.14159274f / 180f);
 			float y = UnityEngine.Mathf.Cos((i - 1) * da * 3.14159274f / 180f);
 			if (this.inverted) x *= -1;
-			vertices[i] = new UnityEngine.Vector3(x * this.width, y * this.height, (float)0) + this.center;
+			vertices[i] = new UnityEngine.Vector3(x * this.width, y * this.height, 0f) + this.center;
 			// The texture is mapped onto the same circle inside the sprite's UV rectangle, so the
 			// filled area shows the sprite image itself and not a stretched copy.
 			uv[i] = new UnityEngine.Vector2(this.uv_center.x + x * this.uv_width / 2f, this.uv_center.y + y * this.uv_height / 2f);
@@ -299,10 +299,10 @@ public class UIAnimEvents : UnityEngine.MonoBehaviour
 		}
 		this.shakeAnim = true;
 		UnityEngine.Transform w = this.transform.parent.parent;
-		float tmr = (float)0;
+		float tmr = 0f;
 		// Runs about half a second (tmr goes up by 2 per second); y moves from -29 toward -25
 		// along a quarter sine.
-		while (!(tmr >= (float)1) && this.shakeAnim)
+		while (!(tmr >= 1f) && this.shakeAnim)
 		{
 			tmr += UnityEngine.Time.deltaTime * 2f;
 			UnityEngine.Vector3 position = w.localPosition;
@@ -312,7 +312,7 @@ public class UIAnimEvents : UnityEngine.MonoBehaviour
 		}
 		// Snaps to the resting height only if the shake was not interrupted; an interrupted run
 		// leaves the position to the newer one.
-		if (this.shakeAnim) w.localPosition = new UnityEngine.Vector3((float)0, -25, (float)0);
+		if (this.shakeAnim) w.localPosition = new UnityEngine.Vector3(0f, -25, 0f);
 		this.shakeAnim = false;
 	}
 	public virtual void WinnerStarEvent()
@@ -357,11 +357,11 @@ public class ui_button : UnityEngine.MonoBehaviour
 	}
 	public virtual void btnDown()
 	{
-		this.transform.localScale = new UnityEngine.Vector3(0.9f, 0.9f, (float)1);
+		this.transform.localScale = new UnityEngine.Vector3(0.9f, 0.9f, 1f);
 	}
 	public virtual void btnUp()
 	{
-		this.transform.localScale = new UnityEngine.Vector3((float)1, (float)1, (float)1);
+		this.transform.localScale = new UnityEngine.Vector3(1f, 1f, 1f);
 	}
 	public virtual void OnEnable()
 	{
@@ -374,7 +374,7 @@ public class ui_button : UnityEngine.MonoBehaviour
 		if ((bool)t) this._l = t;
 		t = this.transform.FindChild("right");
 		if ((bool)t) this._r = t;
-		this.alfa = (float)0;
+		this.alfa = 0f;
 		t = this.transform.FindChild("hl");
 		if ((bool)t)
 		{
@@ -396,7 +396,7 @@ public class ui_button : UnityEngine.MonoBehaviour
 		// The highlight fades in or out over half a second. Update assumes a clickable is present
 		// whenever an "hl" child exists.
 		if (this.cl.MouseOver) this.alfa += Time2.deltaTime * 2f; else this.alfa -= Time2.deltaTime * 2f;
-		this.alfa = UnityEngine.Mathf.Clamp(this.alfa, (float)0, (float)1);
+		this.alfa = UnityEngine.Mathf.Clamp(this.alfa, 0f, 1f);
 		if (!(this.hl.color.a == this.alfa))
 		{
 			UnityEngine.Color color = this.hl.color;
@@ -415,7 +415,7 @@ public class ui_button : UnityEngine.MonoBehaviour
 		int hw = this.width / 2;
 		this.frame.dimensions = new UnityEngine.Vector2((float)this.width, (float)this.height);
 		// The highlight is 70 units wider than the button and has a fixed height of 51.
-		if ((bool)this.hl) this.hl.dimensions = new UnityEngine.Vector2((float)(this.width + 70), (float)51);
+		if ((bool)this.hl) this.hl.dimensions = new UnityEngine.Vector2((float)(this.width + 70), 51f);
 		if ((bool)this.boxcollider) this.boxcollider.size = new UnityEngine.Vector2((float)this.width, (float)this.height);
 		if ((bool)this._l)
 		{

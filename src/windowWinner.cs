@@ -380,17 +380,17 @@ public class windowWinner : ui_window {
 			if (p1.particleCount == 0) {
 				// The integer Range excludes the upper bound, so x is in -600..599 and y in
 				// -250..249.
-				f1.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), (float)0);
+				f1.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), 0f);
 				p1.Emit(50);
 				bgMusic.inst.playforce("firework");
 			}
 			if (p2.particleCount == 0){
-				f2.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), (float)0);
+				f2.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), 0f);
 				p2.Emit(50);
 				bgMusic.inst.playforce("firework");
 			}
 			if (p3.particleCount == 0){
-				f3.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), (float)0);
+				f3.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), 0f);
 				p3.Emit(50);
 				bgMusic.inst.playforce("firework");
 			}
