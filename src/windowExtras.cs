@@ -310,7 +310,7 @@ public class windowExtras : ui_window
 	{
 		// The thumbnail sits under "<folder>/root", so the grandparent's name is the asset folder:
 		// "wallpaper" or "conceptart".
-		string str = ob.transform.parent.parent.name;
+		string folder = ob.transform.parent.parent.name;
 		Vector2 screenSize = new Vector2(1366f, 768f);
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
@@ -318,11 +318,11 @@ public class windowExtras : ui_window
 		Texture2D texture2D = null;
 		// Wallpapers narrower than 1.5:1 (for example 4:3 = 1.33) load from the "_" subfolder.
 		// 16:9 (1.78) and all concept art use the main folder.
-		string str1 = (!(str == "conceptart") ? (Camera.mainCamera.aspect > 1.5f ? "/" : "/_/") : "/");
+		string subfolder = (!(folder == "conceptart") ? (Camera.mainCamera.aspect > 1.5f ? "/" : "/_/") : "/");
 		try
 		{
 			// Kept so that wpSet and the save methods act on the image being viewed.
-			imagePath = Application.streamingAssetsPath + "/CE/" + str + str1 + ob.name.Substring(2, 1) + ".jpg";
+			imagePath = Application.streamingAssetsPath + "/CE/" + folder + subfolder + ob.name.Substring(2, 1) + ".jpg";
 			fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 			fileStream.Seek(0, SeekOrigin.Begin);
 			binaryReader = new BinaryReader(fileStream);
@@ -337,7 +337,7 @@ public class windowExtras : ui_window
 		}
 		if (!texture2D)
 		{
-			print(str + " not found");
+			print(folder + " not found");
 		}
 		else
 		{
@@ -402,32 +402,32 @@ public class windowExtras : ui_window
 		print("save wallpaper");
 		// The character just before ".jpg" is the image number, and it is reused in the saved file
 		// name.
-		string str = imagePath.Substring(imagePath.Length - 5, 1);
+		string number = imagePath.Substring(imagePath.Length - 5, 1);
 		FileStream fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 		BinaryReader binaryReader = new BinaryReader(fileStream);
-		byte[] numArray = binaryReader.ReadBytes(0x989680);
+		byte[] bytes = binaryReader.ReadBytes(0x989680);
 		binaryReader.Close();
 		// Writes a byte-for-byte copy to the user's Personal folder, overwriting any earlier save
 		// with that number.
-		FileStream fileStream1 = File.Open(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Elven_Legend_5_Wallpaper_" + str + ".jpg", FileMode.Create);
-		BinaryWriter binaryWriter = new BinaryWriter(fileStream1);
-		try { binaryWriter.Write(numArray); }
-		finally { fileStream1.Close(); }
+		FileStream saveStream = File.Open(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Elven_Legend_5_Wallpaper_" + number + ".jpg", FileMode.Create);
+		BinaryWriter binaryWriter = new BinaryWriter(saveStream);
+		try { binaryWriter.Write(bytes); }
+		finally { saveStream.Close(); }
 		iUI.instance.ShowNotification("UI.WallpaperSave");
 	}
 
 	public virtual void caSave()
 	{
 		print("save concept art");
-		string str = imagePath.Substring(imagePath.Length - 5, 1);
+		string number = imagePath.Substring(imagePath.Length - 5, 1);
 		FileStream fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 		BinaryReader binaryReader = new BinaryReader(fileStream);
-		byte[] numArray = binaryReader.ReadBytes(0x989680);
+		byte[] bytes = binaryReader.ReadBytes(0x989680);
 		binaryReader.Close();
-		FileStream fileStream1 = File.Open(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Elven_Legend_5_ConceptArt_" + str + ".jpg", FileMode.Create);
-		BinaryWriter binaryWriter = new BinaryWriter(fileStream1);
-		try { binaryWriter.Write(numArray); }
-		finally { fileStream1.Close(); }
+		FileStream saveStream = File.Open(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Elven_Legend_5_ConceptArt_" + number + ".jpg", FileMode.Create);
+		BinaryWriter binaryWriter = new BinaryWriter(saveStream);
+		try { binaryWriter.Write(bytes); }
+		finally { saveStream.Close(); }
 		iUI.instance.ShowNotification("UI.ConceptartSave");
 	}
 
