@@ -35,7 +35,7 @@ public class windowWinner : ui_window {
 		instance = this;
 		int i = 0;
 		Component[] particles = GetComponentsInChildren(typeof(ParticleSystem), true);
-		for(int num = particles.Length; i < num; i ++) {
+		for(int count = particles.Length; i < count; i ++) {
 			((ParticleSystem) particles[i]).renderer.sortingLayerName = "ui";
 			((ParticleSystem) particles[i]).renderer.sortingOrder = 3;
 		}
@@ -296,14 +296,14 @@ public class windowWinner : ui_window {
 		float tmr = 0;
 		Component[] anims = transform.FindChild("window/content/up/Stars").GetComponentsInChildren(typeof(Animator), true);
 		int i = 0;
-		for (int num = anims.Length; i < num; i ++) ((Animator) anims[i]).enabled = false;
+		for (int count = anims.Length; i < count; i ++) ((Animator) anims[i]).enabled = false;
 		((Animator) transform.FindChild("window/content/up/cup_anim").GetComponent(typeof(Animator))).enabled = false;
 		while(tmr < 1) {
 			tmr = (Time2.realtimeSinceStartup - time_begin) * 4F;
 			int j = 0;
 			Component[] spr = sprites;
-			int num2 = spr.Length;
-			while (j < num2) {
+			int spriteCount = spr.Length;
+			while (j < spriteCount) {
 				Color color = ((SpriteRenderer) spr[j]).color;
 				// This lerps from the current alpha, so the fade speeds up as tmr grows.
 				color.a = Mathf.Lerp(color.a, 0, tmr);
@@ -331,12 +331,12 @@ public class windowWinner : ui_window {
 		transform.FindChild("window/content/up/TotalTime").GetChild(0).active = false;
 		Component[] anims = transform.FindChild("window/content/up/Stars").GetComponentsInChildren(typeof(Animator), true);
 		int i = 0;
-		for (int num = anims.Length; i < num; i ++) ((Animator) anims[i]).enabled = true;
+		for (int count = anims.Length; i < count; i ++) ((Animator) anims[i]).enabled = true;
 		((Animator) transform.FindChild("window/content/up/cup_anim").GetComponent(typeof(Animator))).enabled = true;
 		int j = 0;
 		Component[] spr = sprites;
-		int num2 = spr.Length;
-		while (j < num2) {
+		int spriteCount = spr.Length;
+		while (j < spriteCount) {
 			// Only sprites whose parent or grandparent is cup_anim get alpha 1 back.
 			if(((SpriteRenderer) spr[j]).transform.parent.name == "cup_anim" || ((SpriteRenderer) spr[j]).transform.parent.parent.name == "cup_anim") {
 				Color color = ((SpriteRenderer) spr[j]).color;
