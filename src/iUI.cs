@@ -1315,7 +1315,7 @@ public class iUI : MonoBehaviour
     {
         fx.SetActive(true);
         ParticleSystem particles = (ParticleSystem)fx.GetComponent(typeof(ParticleSystem));
-        var playing = default(bool);
+        var playing = false;
         var weatherSound = string.Empty;
         if (fx.name == "rain_fx") weatherSound = "rain";
         var tmr_wait = 10 + UnityEngine.Random.value * 20;
@@ -1536,7 +1536,7 @@ public class iUI : MonoBehaviour
     public virtual void ShowCloud(BuildingComponent b, bool exclusive)
     {
         Transform cloud = b.transform.FindChild("cloud");
-        var newCloud = default(bool);
+        var newCloud = false;
         if (!(bool)cloud)
         {
             cloud = ((GameObject)Instantiate((UnityEngine.Object)global::Res.instance.prefabCloud)).transform;
@@ -1635,7 +1635,7 @@ public class iUI : MonoBehaviour
             yield break;
         showingpausefocus = true;
         yield return null;
-        var pause = default(bool);
+        var pause = false;
         // Flags are -1 (no event this frame), 0 (false) or 1 (true); focus lost or any pause event
         // defaults to pausing, and the branches below refine that.
         if (infofocus == 0 || infopause != 0)
