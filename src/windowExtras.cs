@@ -212,15 +212,15 @@ public class windowExtras : ui_window
 
 	public virtual IEnumerator UpdateCycle()
 	{
-		Slider slider = (Slider)root_content.FindChild("morph/slider").GetComponent(typeof(Slider));
-		Slider slider1 = (Slider)root_buttons.FindChild("guideSlider").GetComponent(typeof(Slider));
-		Slider slider2 = (Slider)root_content.FindChild("guide/slider").GetComponent(typeof(Slider));
+		Slider morphSlider = (Slider)root_content.FindChild("morph/slider").GetComponent(typeof(Slider));
+		Slider guideMenuSlider = (Slider)root_buttons.FindChild("guideSlider").GetComponent(typeof(Slider));
+		Slider guideContentSlider = (Slider)root_content.FindChild("guide/slider").GetComponent(typeof(Slider));
 		// Runs once per frame until the window closes. Every Show starts another copy of this
 		// loop.
 		while (windowState != WindowState.closed)
 		{
-			float single = Input.GetAxis("Mouse ScrollWheel");
-			if (single != 0f)
+			float wheel = Input.GetAxis("Mouse ScrollWheel");
+			if (wheel != 0f)
 			{
 				if (currentPage != Pages.Morph)
 				{
@@ -231,20 +231,20 @@ public class windowExtras : ui_window
 						// (-190..490).
 						if (cursor.pos().x > -490f && cursor.pos().x < -190f)
 						{
-							slider1.value -= single * 200f;
+							guideMenuSlider.value -= wheel * 200f;
 						}
 						else if (cursor.pos().x > -190f && cursor.pos().x < 490f)
 						{
 							// The content slider is a fraction of the text height (see
 							// guideContentDrag), so it uses a much smaller step than the
 							// pixel-based sliders.
-							slider2.value -= single * 2f;
+							guideContentSlider.value -= wheel * 2f;
 						}
 					}
 				}
 				else
 				{
-					slider.value -= single * 200f;
+					morphSlider.value -= wheel * 200f;
 				}
 			}
 			yield return null;
