@@ -64,15 +64,15 @@ public class windowExtras : ui_window
 		{
 			return;
 		}
-		Component[] componentsInChildren = GetComponentsInChildren(typeof(Text), true);
+		Component[] texts = GetComponentsInChildren(typeof(Text), true);
 		int i = 0;
-		while (i < componentsInChildren.Length)
+		while (i < texts.Length)
 		{
 			// Only texts that begin with a key prefix (IndexOf == 0) are swapped for translations.
 			// Any other text is kept as is.
-			if (((Text)componentsInChildren[i]).text.IndexOf("UI.CE.") == 0 || ((Text)componentsInChildren[i]).text.IndexOf("UI.Item_") == 0)
+			if (((Text)texts[i]).text.IndexOf("UI.CE.") == 0 || ((Text)texts[i]).text.IndexOf("UI.Item_") == 0)
 			{
-				((Text)componentsInChildren[i]).text = LanguageManager_js.GetText(((Text)componentsInChildren[i]).text);
+				((Text)texts[i]).text = LanguageManager_js.GetText(((Text)texts[i]).text);
 			}
 			i++;
 		}
@@ -382,9 +382,9 @@ public class windowExtras : ui_window
 			image = System.Drawing.Image.FromStream(fileStream);
 			// Re-encodes the JPEG as a BMP in the temp folder before it is applied as the desktop
 			// wallpaper.
-			string str = Path.Combine(Path.GetTempPath(), "wallpaper.bmp");
-			image.Save(str, System.Drawing.Imaging.ImageFormat.Bmp);
-			Wallpaper.Set(str, Wallpaper.Style.Stretched);
+			string bmpPath = Path.Combine(Path.GetTempPath(), "wallpaper.bmp");
+			image.Save(bmpPath, System.Drawing.Imaging.ImageFormat.Bmp);
+			Wallpaper.Set(bmpPath, Wallpaper.Style.Stretched);
 		}
 		catch (Exception)
 		{
@@ -433,7 +433,7 @@ public class windowExtras : ui_window
 
 	public virtual void SetupCollectables()
 	{
-		Transform transforms = root_content.FindChild("collectables/mask/root");
+		Transform labels = root_content.FindChild("collectables/mask/root");
 		// Collectibles come in 5 groups of 10. Item 23 counts toward group 2, which is the label
 		// named "3".
 		int[] groupCounts = new int[5];
@@ -450,7 +450,7 @@ public class windowExtras : ui_window
 		while (group < 5)
 		{
 			// Labels are children "1" to "5". Their first child holds the "n/10" text.
-			Text text = (Text)transforms.FindChild((group + 1).ToString()).GetChild(0).GetComponent(typeof(Text));
+			Text text = (Text)labels.FindChild((group + 1).ToString()).GetChild(0).GetComponent(typeof(Text));
 			text.text = groupCounts[group].ToString() + "/10";
 			group++;
 		}
@@ -465,12 +465,12 @@ public class windowExtras : ui_window
 
 	public virtual void SetupMorph()
 	{
-		Transform transforms = root_content.FindChild("morph/mask/root");
+		Transform cells = root_content.FindChild("morph/mask/root");
 		for (int i = 0; i < CEController.instance.MorphObjects.Length; i++)
 		{
 			// Cells are laid out five per row as "row/col". Index 7 maps to "2/3". Child 0 is a
 			// cover that stays visible until the object has been transformed.
-			Transform child = transforms.FindChild((i / 5 + 1).ToString() + "/" + (i % 5 + 1).ToString()).GetChild(0);
+			Transform child = cells.FindChild((i / 5 + 1).ToString() + "/" + (i % 5 + 1).ToString()).GetChild(0);
 			child.gameObject.SetActive(!CEController.instance.MorphObjects[i]);
 		}
 	}
@@ -502,34 +502,34 @@ public class windowExtras : ui_window
 	public virtual void SetupGuide()
 	{
 		((Slider)root_content.FindChild("guide/slider").GetComponent(typeof(Slider))).value = 0f;
-		string str = selectedGuideLevel.ToString();
-		Component[] componentsInChildren = root_buttons.FindChild("guideButtons").GetComponentsInChildren(typeof(Text), true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		string level = selectedGuideLevel.ToString();
+		Component[] texts = root_buttons.FindChild("guideButtons").GetComponentsInChildren(typeof(Text), true);
+		for (int i = 0; i < texts.Length; i++)
 		{
-			((Text)componentsInChildren[i]).color = (!(str == ((Text)componentsInChildren[i]).transform.parent.name) ? Color.white : Color.yellow);
+			((Text)texts[i]).color = (!(level == ((Text)texts[i]).transform.parent.name) ? Color.white : Color.yellow);
 		}
 		// Removes the previous level's picture at once, so a second setup in the same frame finds
 		// the picture the first one made.
-		Transform transforms = root_content.FindChild("guide/content/i/img");
-		if (transforms)
+		Transform oldPicture = root_content.FindChild("guide/content/i/img");
+		if (oldPicture)
 		{
-			UnityEngine.Object.DestroyImmediate(transforms.gameObject);
+			UnityEngine.Object.DestroyImmediate(oldPicture.gameObject);
 		}
 		Vector2 pictureSize = new Vector2(578f, 324f);
 		GameObject picture = null;
 		Texture2D texture2D = null;
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
-		byte[] numArray = null;
+		byte[] bytes = null;
 		try
 		{
 			// The picture is optional. If it is missing, only the text is shown.
 			fileStream = new FileStream(Application.streamingAssetsPath + "/CE/guide/img" + selectedGuideLevel.ToString() + ".jpg", FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
-			numArray = binaryReader.ReadBytes(0x989680);
+			bytes = binaryReader.ReadBytes(0x989680);
 			binaryReader.Close();
 			texture2D = new Texture2D(1, 1);
-			texture2D.LoadImage(numArray);
+			texture2D.LoadImage(bytes);
 			picture = new GameObject("img");
 			((Image)picture.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, pictureSize.x, pictureSize.y), pictureSize / 2f);
 			picture.transform.SetParent(root_content.FindChild("guide/content/i"));
@@ -554,23 +554,23 @@ public class windowExtras : ui_window
 
 	public virtual void SetupGuideButtons()
 	{
-		Component[] componentsInChildren = root_buttons.FindChild("guideButtons").GetComponentsInChildren(typeof(Text), true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Component[] texts = root_buttons.FindChild("guideButtons").GetComponentsInChildren(typeof(Text), true);
+		for (int i = 0; i < texts.Length; i++)
 		{
 			// Button 0 is the general guide, buttons 1 to 40 are main levels, and buttons above 40
 			// are CE levels numbered from 1, so button 43 reads as CE level 3.
-			int num = UnityBuiltins.parseInt(((Text)componentsInChildren[i]).transform.parent.name);
-			if (num == 0)
+			int level = UnityBuiltins.parseInt(((Text)texts[i]).transform.parent.name);
+			if (level == 0)
 			{
-				((Text)componentsInChildren[i]).text = LanguageManager_js.GetText("UI.CE.guide");
+				((Text)texts[i]).text = LanguageManager_js.GetText("UI.CE.guide");
 			}
-			else if (num <= 40)
+			else if (level <= 40)
 			{
-				((Text)componentsInChildren[i]).text = LanguageManager_js.GetText("UI.CE.GuideLevel").Replace("#", num.ToString());
+				((Text)texts[i]).text = LanguageManager_js.GetText("UI.CE.GuideLevel").Replace("#", level.ToString());
 			}
 			else
 			{
-				((Text)componentsInChildren[i]).text = LanguageManager_js.GetText("UI.CE.GuideLevelCE").Replace("#", (num - 40).ToString());
+				((Text)texts[i]).text = LanguageManager_js.GetText("UI.CE.GuideLevelCE").Replace("#", (level - 40).ToString());
 			}
 		}
 	}
@@ -581,17 +581,17 @@ public class windowExtras : ui_window
 	/// </summary>
 	public static void EditorSetupGuideButtons()
 	{
-		Transform transforms = GameObject.Find("/UI_windows/windowExtras/window/content/up/buttons").transform;
+		Transform buttonsRoot = GameObject.Find("/UI_windows/windowExtras/window/content/up/buttons").transform;
 		int y = -27;
 		int index = 0;
-		Component[] componentsInChildren = transforms.FindChild("guideButtons").GetComponentsInChildren(typeof(Button), true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Component[] buttons = buttonsRoot.FindChild("guideButtons").GetComponentsInChildren(typeof(Button), true);
+		for (int i = 0; i < buttons.Length; i++)
 		{
-			Vector3 pos = ((Button)componentsInChildren[i]).transform.localPosition;
+			Vector3 pos = ((Button)buttons[i]).transform.localPosition;
 			pos.y = y;
-			((Button)componentsInChildren[i]).transform.localPosition = pos;
+			((Button)buttons[i]).transform.localPosition = pos;
 			y += -70;
-			Button button = (Button)componentsInChildren[i];
+			Button button = (Button)buttons[i];
 			button.name = (index++).ToString();
 		}
 	}
