@@ -10,7 +10,7 @@ public class ResDropped : MonoBehaviour {
 	clickable c;
 	int perOne;
 	public virtual void Start () {
-		c = (clickable)((Component)transform.GetChild(0)).GetComponent(typeof(clickable));
+		c = (clickable)transform.GetChild(0).GetComponent(typeof(clickable));
 		c.OnIn = delegate { MouseIn(); };
 		c.enabled = false;
 	}
@@ -28,7 +28,7 @@ public class ResDropped : MonoBehaviour {
 	public virtual void UseSound (bool sound) {	usesound = sound;	}
 	public virtual void SetResource (int r) {	
 		resType = r;
-		SpriteRenderer sprite = (SpriteRenderer)((Component)transform.GetChild(0)).GetComponent(typeof(SpriteRenderer));
+		SpriteRenderer sprite = (SpriteRenderer)transform.GetChild(0).GetComponent(typeof(SpriteRenderer));
 		string[] names = new string[] {"wood","food","crystal","water","alchemy","coin"};
 		sprite.sprite = (Sprite)Resources.Load("Art/ResoursesUI/"+names[r], typeof(Sprite));
 		

@@ -573,7 +573,7 @@ public virtual IEnumerator Show(string text, BuildingComponent[] bb, Vector3[] p
                 // With neither points nor buildings, nothing is shown. The window closes and next
                 // runs immediately.
                 Close();
-                if ((object)next != null) next();
+                if (next != null) next();
                 yield break;
             }
         }
@@ -623,12 +623,12 @@ public virtual IEnumerator Show(string text, BuildingComponent[] bb, Vector3[] p
             }
             // The optional callback f runs once per frame while the hint is open. L07_6 uses it to
             // move its arrows and to end the hint.
-            if ((object)f != null) f();
+            if (f != null) f();
             yield return null;
         }
         // next runs before the arrows are destroyed. DestroyArrow closes the window only when next
         // is null, so a chained step keeps the window open and puts its own text in place.
-        if ((object)next != null) next();
+        if (next != null) next();
         // DestroyArrow gets an empty bb here, so its click wait is skipped. It only waits for a
         // pending UI button and then removes these arrows.
         StartCoroutine_Auto(DestroyArrow(arrows, new BuildingComponent[0], next));
@@ -669,7 +669,7 @@ public virtual IEnumerator DestroyArrow(GameObject[] arrows, BuildingComponent[]
         int j = 0;
         GameObject[] toDestroy = arrows;
         for (int count = toDestroy.Length; j < count; j++) UnityEngine.Object.Destroy(toDestroy[j]);
-        if ((object)next == null) Close();
+        if (next == null) Close();
         if (GameController.instance.gameEnd) yield break;
     }
 
@@ -1072,6 +1072,6 @@ public virtual void L08_1()
 
 public virtual void L08_2()
     {
-        Show("L08_2", (Vector2)((Component)(Inventory.instance)).transform.position, null);
+        Show("L08_2", (Vector2)Inventory.instance.transform.position, null);
     }
 }

@@ -1123,7 +1123,7 @@ public class iUI : MonoBehaviour
         select_forcedbreak = false;
         buildingSelect.position = b.PosBuilding + (Vector2)b.Bounds.center;
 
-        buildingSelect.position = new Vector3(buildingSelect.position.x, buildingSelect.position.y, ((Component)b).transform.position.z + 1);
+        buildingSelect.position = new Vector3(buildingSelect.position.x, buildingSelect.position.y, b.transform.position.z + 1);
         // The frame sprite is treated as 140 by 70 units; a 280 by 70 building gives scales 2 and
         // 1.
         var scX = b.Bounds.extents.x * 2 / 140;

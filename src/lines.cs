@@ -318,7 +318,7 @@ public class UIAnimEvents : UnityEngine.MonoBehaviour
 	public virtual void WinnerStarEvent()
 	{
 		// Only the parent named "03" starts the cup animation.
-		if (((UnityEngine.Object)this.transform.parent).name == "03") windowWinner.instance.PlayCup();
+		if (this.transform.parent.name == "03") windowWinner.instance.PlayCup();
 	}
 	public virtual void WinnerShake()
 	{
