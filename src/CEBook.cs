@@ -31,19 +31,19 @@ public class CEBook : BuildingComponent {
     public virtual bool Visible (){
       if(EditorController.instance && EditorController.instance.Active) return true;
       else {
-        int num = 0;
+        int level = 0;
         bool isSE;
         bool isCE;
             try{
               isSE = GameController.instance.LevelName.ToUpper().StartsWith("EL4LEVEL");
               isCE = GameController.instance.LevelName.ToUpper().StartsWith("EL4CELEVEL");
               // The level number follows the prefix: 8 characters for EL4LEVEL, 10 for EL4CELEVEL.
-              if(isSE) num = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(8));
-              else if(isCE) num = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(10));
+              if(isSE) level = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(8));
+              else if(isCE) level = UnityScript.Lang.UnityBuiltins.parseInt(GameController.instance.LevelName.Substring(10));
               else return false;
               // CE levels use flags from 40 up; level n reads index offset+n-1, so EL4LEVEL3
               // reads index 2.
-              return !CEController.instance.CollectObjects[(isCE?40:0) + num-1];
+              return !CEController.instance.CollectObjects[(isCE?40:0) + level-1];
             }
             catch(System.Exception){
                 return false;
