@@ -77,8 +77,8 @@ public class windowBriffing : ui_window {
 	public virtual void BonusIn(GameObject ob){
 		tk2dTextMesh text = (tk2dTextMesh)info.FindChild("text").GetComponent(typeof(tk2dTextMesh));
 		// The object name's characters after the third are parsed as a 1-based bonus number.
-		string str = "bonus_info." + BonusController.instance.Bonuses[UnityScript.Lang.UnityBuiltins.parseInt(ob.name.Substring(3))-1].Type.ToString();
-		text.text = LanguageManager_js.GetText(str);
+		string key = "bonus_info." + BonusController.instance.Bonuses[UnityScript.Lang.UnityBuiltins.parseInt(ob.name.Substring(3))-1].Type.ToString();
+		text.text = LanguageManager_js.GetText(key);
 		text.Commit();
 		Vector3 tpos = info.position;
 		tpos.x = ob.transform.position.x;
