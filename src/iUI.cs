@@ -257,7 +257,7 @@ public class iUI : MonoBehaviour
         if (unit != UnitType.worker || unitCount > 0)
         {
             icons = (Transform[])RuntimeServices.AddArrays(typeof(Transform), icons,
-                new Transform[1] { _itemIcon.FindChild(RuntimeServices.op_Addition("Icon_", unit.ToString())) });
+                new Transform[1] { _itemIcon.FindChild("Icon_" + unit.ToString()) });
             if (unit == UnitType.worker)
             {
                 txt = (Text)icons[icons.Length - 1].FindChild("count/txt").gameObject.GetComponent(typeof(Text));
@@ -269,7 +269,7 @@ public class iUI : MonoBehaviour
         {
             icons = (Transform[])RuntimeServices.AddArrays(typeof(Transform), icons, new Transform[1] { _itemIcon.FindChild("Icon") });
             var spr = (Image)_itemIcon.FindChild("Icon/img").gameObject.GetComponent(typeof(Image));
-            spr.sprite = (Sprite)UnityEngine.Resources.Load(RuntimeServices.op_Addition("Art/Inventory/", item), typeof(Sprite));
+            spr.sprite = (Sprite)UnityEngine.Resources.Load("Art/Inventory/" + item, typeof(Sprite));
             txt = (Text)_itemIcon.FindChild("Icon/count/txt").gameObject.GetComponent(typeof(Text));
             txt.transform.parent.gameObject.active = count > 1;
             if (count > 1) txt.text = count.ToString();
@@ -277,7 +277,7 @@ public class iUI : MonoBehaviour
             if ((bool)spr.sprite)
             {
                 // Fits the item sprite into a 51-unit box: a 102 px wide sprite gets scale 0.5.
-                var scale = (float)51 / Mathf.Max(spr.sprite.rect.width, spr.sprite.rect.height);
+                var scale = 51f / Mathf.Max(spr.sprite.rect.width, spr.sprite.rect.height);
                 spr.transform.localScale = new Vector3(scale, scale, 1);
             }
         }
@@ -851,7 +851,7 @@ public class iUI : MonoBehaviour
         };
         for (var j = 0; j < a.Length; j++) 
             if (a[j] != 0)
-                s = RuntimeServices.op_Addition(s, RuntimeServices.op_Addition(RuntimeServices.op_Addition(s != string.Empty ? ", " : string.Empty, a[j]), l[j]));
+                s = s + ((s != string.Empty ? ", " : string.Empty) + a[j] + l[j]);
         return s;
     }
 
@@ -861,35 +861,35 @@ public class iUI : MonoBehaviour
     /// </summary>
     public virtual string ReplaceImageInText(string s)
     {
-        var s2 = s;
+        var result = s;
         var pattern = "<sprite={0}>";
-        s2 = s2.Replace("!water_device", string.Format(pattern, "22"));
-        s2 = s2.Replace("!tree", string.Format(pattern, "0"));
-        s2 = s2.Replace("!food", string.Format(pattern, "1"));
-        s2 = s2.Replace("!stone", string.Format(pattern, "2"));
-        s2 = s2.Replace("!water", string.Format(pattern, "3"));
-        s2 = s2.Replace("!gold", string.Format(pattern, "4"));
-        s2 = s2.Replace("!smile", string.Format(pattern, "5"));
-        s2 = s2.Replace("!worker", string.Format(pattern, "6"));
-        s2 = s2.Replace("!papers", string.Format(pattern, "7"));
-        s2 = s2.Replace("!soldier", string.Format(pattern, "8"));
-        s2 = s2.Replace("!camel", string.Format(pattern, "9"));
-        s2 = s2.Replace("!docbox", string.Format(pattern, "10"));
-        s2 = s2.Replace("!key", string.Format(pattern, "11"));
-        s2 = s2.Replace("!major_things", string.Format(pattern, "12"));
-        s2 = s2.Replace("!map", string.Format(pattern, "13"));
-        s2 = s2.Replace("!medicine", string.Format(pattern, "14"));
-        s2 = s2.Replace("!pony", string.Format(pattern, "15"));
-        s2 = s2.Replace("!rare_item1", string.Format(pattern, "16"));
-        s2 = s2.Replace("!rare_item2", string.Format(pattern, "17"));
-        s2 = s2.Replace("!rare_item3", string.Format(pattern, "18"));
-        s2 = s2.Replace("!rope", string.Format(pattern, "19"));
-        s2 = s2.Replace("!snow", string.Format(pattern, "20"));
-        s2 = s2.Replace("!tent", string.Format(pattern, "21"));
-        s2 = s2.Replace("!wrench", string.Format(pattern, "23"));
-        s2 = s2.Replace("!cloak", string.Format(pattern, "24"));
-        s2 = s2.Replace("!lamp", string.Format(pattern, "25"));
-        return s2;
+        result = result.Replace("!water_device", string.Format(pattern, "22"));
+        result = result.Replace("!tree", string.Format(pattern, "0"));
+        result = result.Replace("!food", string.Format(pattern, "1"));
+        result = result.Replace("!stone", string.Format(pattern, "2"));
+        result = result.Replace("!water", string.Format(pattern, "3"));
+        result = result.Replace("!gold", string.Format(pattern, "4"));
+        result = result.Replace("!smile", string.Format(pattern, "5"));
+        result = result.Replace("!worker", string.Format(pattern, "6"));
+        result = result.Replace("!papers", string.Format(pattern, "7"));
+        result = result.Replace("!soldier", string.Format(pattern, "8"));
+        result = result.Replace("!camel", string.Format(pattern, "9"));
+        result = result.Replace("!docbox", string.Format(pattern, "10"));
+        result = result.Replace("!key", string.Format(pattern, "11"));
+        result = result.Replace("!major_things", string.Format(pattern, "12"));
+        result = result.Replace("!map", string.Format(pattern, "13"));
+        result = result.Replace("!medicine", string.Format(pattern, "14"));
+        result = result.Replace("!pony", string.Format(pattern, "15"));
+        result = result.Replace("!rare_item1", string.Format(pattern, "16"));
+        result = result.Replace("!rare_item2", string.Format(pattern, "17"));
+        result = result.Replace("!rare_item3", string.Format(pattern, "18"));
+        result = result.Replace("!rope", string.Format(pattern, "19"));
+        result = result.Replace("!snow", string.Format(pattern, "20"));
+        result = result.Replace("!tent", string.Format(pattern, "21"));
+        result = result.Replace("!wrench", string.Format(pattern, "23"));
+        result = result.Replace("!cloak", string.Format(pattern, "24"));
+        result = result.Replace("!lamp", string.Format(pattern, "25"));
+        return result;
     }
 
     /// <summary>
@@ -1123,7 +1123,7 @@ public class iUI : MonoBehaviour
         select_forcedbreak = false;
         buildingSelect.position = b.PosBuilding + (Vector2)b.Bounds.center;
 
-        buildingSelect.position = new Vector3(buildingSelect.position.x, buildingSelect.position.y, ((Component)b).transform.position.z + 1);
+        buildingSelect.position = new Vector3(buildingSelect.position.x, buildingSelect.position.y, b.transform.position.z + 1);
         // The frame sprite is treated as 140 by 70 units; a 280 by 70 building gives scales 2 and
         // 1.
         var scX = b.Bounds.extents.x * 2 / 140;
@@ -1178,7 +1178,7 @@ public class iUI : MonoBehaviour
         star2ob.gameObject.SetActive((instance.Difficult > 0));
         star1ob.GetChild(0).gameObject.SetActive(true);
         star2ob.GetChild(0).gameObject.SetActive(true);
-        SetUITimer((float)0);
+        SetUITimer(0f);
     }
 
     /// <summary>
@@ -1315,7 +1315,7 @@ public class iUI : MonoBehaviour
     {
         fx.SetActive(true);
         ParticleSystem particles = (ParticleSystem)fx.GetComponent(typeof(ParticleSystem));
-        var playing = default(bool);
+        var playing = false;
         var weatherSound = string.Empty;
         if (fx.name == "rain_fx") weatherSound = "rain";
         var tmr_wait = 10 + UnityEngine.Random.value * 20;
@@ -1536,7 +1536,7 @@ public class iUI : MonoBehaviour
     public virtual void ShowCloud(BuildingComponent b, bool exclusive)
     {
         Transform cloud = b.transform.FindChild("cloud");
-        var newCloud = default(bool);
+        var newCloud = false;
         if (!(bool)cloud)
         {
             cloud = ((GameObject)Instantiate((UnityEngine.Object)global::Res.instance.prefabCloud)).transform;
@@ -1635,7 +1635,7 @@ public class iUI : MonoBehaviour
             yield break;
         showingpausefocus = true;
         yield return null;
-        var pause = default(bool);
+        var pause = false;
         // Flags are -1 (no event this frame), 0 (false) or 1 (true); focus lost or any pause event
         // defaults to pausing, and the branches below refine that.
         if (infofocus == 0 || infopause != 0)
@@ -1675,7 +1675,7 @@ public class iUI : MonoBehaviour
 
         // Save the time scale only on the transition into pause; saving again while already paused
         // would store 0 and the game could never resume.
-        if (!pausePlane.gameObject.active && pause != false)
+        if (!pausePlane.gameObject.active && pause)
         {
             savedTimeScale = Time.timeScale;
             Time.timeScale = 0;
@@ -1784,11 +1784,11 @@ public class iUI : MonoBehaviour
                 break;
         }
         ((Text)ceitem_Header.gameObject.GetComponent(typeof(Text))).text =
-            LanguageManager_js.GetText(RuntimeServices.op_Addition("UI.CE.", lang_string));
-        var desc_text = LanguageManager_js.GetText(RuntimeServices.op_Addition(RuntimeServices.op_Addition("UI.CE.", lang_string), "Desc"));
+            LanguageManager_js.GetText("UI.CE." + lang_string);
+        var desc_text = LanguageManager_js.GetText("UI.CE." + lang_string + "Desc");
 
         // "@" in the description becomes a count out of 60, e.g. "12/60".
-        desc_text = desc_text.Replace("@", RuntimeServices.op_Addition(objectsCounter.ToString(), "/60"));
+        desc_text = desc_text.Replace("@", objectsCounter.ToString() + "/60");
 
         ((Text)ceitem_Header.FindChild("Desc").gameObject.GetComponent(typeof(Text))).text =
             desc_text;
@@ -1796,7 +1796,7 @@ public class iUI : MonoBehaviour
         if (value != iUI.CeItemsPanelType.photo)
         {
             if (value != iUI.CeItemsPanelType.secretitem)
-                img.sprite = (Sprite)UnityEngine.Resources.Load(RuntimeServices.op_Addition("Art/GUI/Icons/", lang_string), typeof(Sprite));
+                img.sprite = (Sprite)UnityEngine.Resources.Load("Art/GUI/Icons/" + lang_string, typeof(Sprite));
             img.SetNativeSize();
         }
         // Open panels stack downwards 115 units apart; cePanelOpenCounterDecrease frees a slot.

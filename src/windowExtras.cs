@@ -64,15 +64,15 @@ public class windowExtras : ui_window
 		{
 			return;
 		}
-		Component[] componentsInChildren = GetComponentsInChildren(typeof(Text), true);
+		Component[] texts = GetComponentsInChildren(typeof(Text), true);
 		int i = 0;
-		while (i < componentsInChildren.Length)
+		while (i < texts.Length)
 		{
 			// Only texts that begin with a key prefix (IndexOf == 0) are swapped for translations.
 			// Any other text is kept as is.
-			if (((Text)componentsInChildren[i]).text.IndexOf("UI.CE.") == 0 || ((Text)componentsInChildren[i]).text.IndexOf("UI.Item_") == 0)
+			if (((Text)texts[i]).text.IndexOf("UI.CE.") == 0 || ((Text)texts[i]).text.IndexOf("UI.Item_") == 0)
 			{
-				((Text)componentsInChildren[i]).text = LanguageManager_js.GetText(((Text)componentsInChildren[i]).text);
+				((Text)texts[i]).text = LanguageManager_js.GetText(((Text)texts[i]).text);
 			}
 			i++;
 		}
@@ -82,7 +82,7 @@ public class windowExtras : ui_window
 		// 3x3 grid on a 190-unit pitch. Slot j-1 holds image j, so image 5 lands at the centre
 		// (0,0).
 		Vector2[] slots = new Vector2[] { new Vector2(-190f, 190f), new Vector2(0f, 190f), new Vector2(190f, 190f), new Vector2(-190f, 0f), new Vector2(0f, 0f), new Vector2(190f, 0f), new Vector2(-190f, -190f), new Vector2(0f, -190f), new Vector2(190f, -190f) };
-		GameObject gameObject = null;
+		GameObject thumb = null;
 		Texture2D texture2D = null;
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
@@ -93,7 +93,7 @@ public class windowExtras : ui_window
 		{
 			try
 			{
-				fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/wallpaper/"), j.ToString()), "mini.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+				fileStream = new FileStream(Application.streamingAssetsPath + "/CE/wallpaper/" + j.ToString() + "mini.jpg", FileMode.Open, FileAccess.Read, FileShare.Read);
 				binaryReader = new BinaryReader(fileStream);
 				// Reads at most 10,000,000 bytes. A larger file is loaded truncated.
 				bytes = binaryReader.ReadBytes(0x989680);
@@ -102,15 +102,15 @@ public class windowExtras : ui_window
 				texture2D.LoadImage(bytes);
 				// The name is a two-letter prefix plus the number. wpClick reads only the single
 				// character after the prefix, so numbers above 9 would not map back to their file.
-				gameObject = new GameObject(RuntimeServices.op_Addition("wp", j.ToString()));
-				((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
-				gameObject.transform.SetParent(root_content.FindChild("wallpaper/root"));
-				gameObject.transform.localPosition = slots[j - 1];
-				gameObject.transform.localScale = Vector3.one;
-				((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = thumbSize;
-				gameObject.layer = LayerMask.NameToLayer("UI");
-				((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(thumbSize.x, thumbSize.y, 1f);
-				((clickable)gameObject.AddComponent(typeof(clickable))).OnClick = wpClick;
+				thumb = new GameObject("wp" + j.ToString());
+				((Image)thumb.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
+				thumb.transform.SetParent(root_content.FindChild("wallpaper/root"));
+				thumb.transform.localPosition = slots[j - 1];
+				thumb.transform.localScale = Vector3.one;
+				((RectTransform)thumb.GetComponent(typeof(RectTransform))).sizeDelta = thumbSize;
+				thumb.layer = LayerMask.NameToLayer("UI");
+				((BoxCollider)thumb.AddComponent(typeof(BoxCollider))).size = new Vector3(thumbSize.x, thumbSize.y, 1f);
+				((clickable)thumb.AddComponent(typeof(clickable))).OnClick = wpClick;
 			}
 			catch (Exception)
 			{
@@ -126,21 +126,21 @@ public class windowExtras : ui_window
 		{
 			try
 			{
-				fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/conceptart/"), k.ToString()), "mini.jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+				fileStream = new FileStream(Application.streamingAssetsPath + "/CE/conceptart/" + k.ToString() + "mini.jpg", FileMode.Open, FileAccess.Read, FileShare.Read);
 				binaryReader = new BinaryReader(fileStream);
 				bytes = binaryReader.ReadBytes(0x989680);
 				binaryReader.Close();
 				texture2D = new Texture2D(1, 1);
 				texture2D.LoadImage(bytes);
-				gameObject = new GameObject(RuntimeServices.op_Addition("ca", k.ToString()));
-				((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
-				gameObject.transform.SetParent(root_content.FindChild("conceptart/root"));
-				gameObject.transform.localPosition = slots[k - 1];
-				gameObject.transform.localScale = Vector3.one;
-				((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = thumbSize;
-				gameObject.layer = LayerMask.NameToLayer("UI");
-				((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(thumbSize.x, thumbSize.y, 1f);
-				((clickable)gameObject.AddComponent(typeof(clickable))).OnClick = wpClick;
+				thumb = new GameObject("ca" + k.ToString());
+				((Image)thumb.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, thumbSize.x, thumbSize.y), thumbSize / 2f);
+				thumb.transform.SetParent(root_content.FindChild("conceptart/root"));
+				thumb.transform.localPosition = slots[k - 1];
+				thumb.transform.localScale = Vector3.one;
+				((RectTransform)thumb.GetComponent(typeof(RectTransform))).sizeDelta = thumbSize;
+				thumb.layer = LayerMask.NameToLayer("UI");
+				((BoxCollider)thumb.AddComponent(typeof(BoxCollider))).size = new Vector3(thumbSize.x, thumbSize.y, 1f);
+				((clickable)thumb.AddComponent(typeof(clickable))).OnClick = wpClick;
 			}
 			catch (Exception)
 			{
@@ -212,15 +212,15 @@ public class windowExtras : ui_window
 
 	public virtual IEnumerator UpdateCycle()
 	{
-		Slider slider = (Slider)root_content.FindChild("morph/slider").GetComponent(typeof(Slider));
-		Slider slider1 = (Slider)root_buttons.FindChild("guideSlider").GetComponent(typeof(Slider));
-		Slider slider2 = (Slider)root_content.FindChild("guide/slider").GetComponent(typeof(Slider));
+		Slider morphSlider = (Slider)root_content.FindChild("morph/slider").GetComponent(typeof(Slider));
+		Slider guideMenuSlider = (Slider)root_buttons.FindChild("guideSlider").GetComponent(typeof(Slider));
+		Slider guideContentSlider = (Slider)root_content.FindChild("guide/slider").GetComponent(typeof(Slider));
 		// Runs once per frame until the window closes. Every Show starts another copy of this
 		// loop.
 		while (windowState != WindowState.closed)
 		{
-			float single = Input.GetAxis("Mouse ScrollWheel");
-			if (single != 0f)
+			float wheel = Input.GetAxis("Mouse ScrollWheel");
+			if (wheel != 0f)
 			{
 				if (currentPage != Pages.Morph)
 				{
@@ -231,20 +231,20 @@ public class windowExtras : ui_window
 						// (-190..490).
 						if (cursor.pos().x > -490f && cursor.pos().x < -190f)
 						{
-							slider1.value -= single * 200f;
+							guideMenuSlider.value -= wheel * 200f;
 						}
 						else if (cursor.pos().x > -190f && cursor.pos().x < 490f)
 						{
 							// The content slider is a fraction of the text height (see
 							// guideContentDrag), so it uses a much smaller step than the
 							// pixel-based sliders.
-							slider2.value -= single * 2f;
+							guideContentSlider.value -= wheel * 2f;
 						}
 					}
 				}
 				else
 				{
-					slider.value -= single * 200f;
+					morphSlider.value -= wheel * 200f;
 				}
 			}
 			yield return null;
@@ -310,7 +310,7 @@ public class windowExtras : ui_window
 	{
 		// The thumbnail sits under "<folder>/root", so the grandparent's name is the asset folder:
 		// "wallpaper" or "conceptart".
-		string str = ob.transform.parent.parent.name;
+		string folder = ob.transform.parent.parent.name;
 		Vector2 screenSize = new Vector2(1366f, 768f);
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
@@ -318,11 +318,11 @@ public class windowExtras : ui_window
 		Texture2D texture2D = null;
 		// Wallpapers narrower than 1.5:1 (for example 4:3 = 1.33) load from the "_" subfolder.
 		// 16:9 (1.78) and all concept art use the main folder.
-		string str1 = (!(str == "conceptart") ? (Camera.mainCamera.aspect > 1.5f ? "/" : "/_/") : "/");
+		string subfolder = (!(folder == "conceptart") ? (Camera.mainCamera.aspect > 1.5f ? "/" : "/_/") : "/");
 		try
 		{
 			// Kept so that wpSet and the save methods act on the image being viewed.
-			imagePath = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/"), str), str1), ob.name.Substring(2, 1)), ".jpg");
+			imagePath = Application.streamingAssetsPath + "/CE/" + folder + subfolder + ob.name.Substring(2, 1) + ".jpg";
 			fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 			fileStream.Seek(0, SeekOrigin.Begin);
 			binaryReader = new BinaryReader(fileStream);
@@ -337,25 +337,25 @@ public class windowExtras : ui_window
 		}
 		if (!texture2D)
 		{
-			print(RuntimeServices.op_Addition(str, " not found"));
+			print(folder + " not found");
 		}
 		else
 		{
 			Vector2 imageSize = new Vector2(texture2D.width, (float)texture2D.height);
-			GameObject gameObject = new GameObject("wp");
-			((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, imageSize.x, imageSize.y), imageSize / 2f);
-			((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = imageSize;
-			gameObject.transform.SetParent(transform.FindChild("window/big"));
+			GameObject bigImage = new GameObject("wp");
+			((Image)bigImage.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, imageSize.x, imageSize.y), imageSize / 2f);
+			((RectTransform)bigImage.GetComponent(typeof(RectTransform))).sizeDelta = imageSize;
+			bigImage.transform.SetParent(transform.FindChild("window/big"));
 			// Index 2 places the image at a fixed depth among the children of "big", which sets
 			// what draws over it.
-			gameObject.transform.SetSiblingIndex(2);
-			gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-			gameObject.layer = LayerMask.NameToLayer("UI");
+			bigImage.transform.SetSiblingIndex(2);
+			bigImage.transform.localPosition = new Vector3(0f, 0f, 0f);
+			bigImage.layer = LayerMask.NameToLayer("UI");
 			// Scales the image to a height of 768 units. A 1080-pixel image gets 768/1080 ≈ 0.711.
 			float scale = screenSize.y / imageSize.y;
-			gameObject.transform.localScale = new Vector2(scale, scale);
-			((BoxCollider)gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(imageSize.x, imageSize.y, 1f);
-			((clickable)gameObject.AddComponent(typeof(clickable))).OnClick = wallpaperClose;
+			bigImage.transform.localScale = new Vector2(scale, scale);
+			((BoxCollider)bigImage.AddComponent(typeof(BoxCollider))).size = new Vector3(imageSize.x, imageSize.y, 1f);
+			((clickable)bigImage.AddComponent(typeof(clickable))).OnClick = wallpaperClose;
 			transform.FindChild("window/big").gameObject.SetActive(true);
 		}
 	}
@@ -382,9 +382,9 @@ public class windowExtras : ui_window
 			image = System.Drawing.Image.FromStream(fileStream);
 			// Re-encodes the JPEG as a BMP in the temp folder before it is applied as the desktop
 			// wallpaper.
-			string str = Path.Combine(Path.GetTempPath(), "wallpaper.bmp");
-			image.Save(str, System.Drawing.Imaging.ImageFormat.Bmp);
-			Wallpaper.Set(str, Wallpaper.Style.Stretched);
+			string bmpPath = Path.Combine(Path.GetTempPath(), "wallpaper.bmp");
+			image.Save(bmpPath, System.Drawing.Imaging.ImageFormat.Bmp);
+			Wallpaper.Set(bmpPath, Wallpaper.Style.Stretched);
 		}
 		catch (Exception)
 		{
@@ -402,38 +402,38 @@ public class windowExtras : ui_window
 		print("save wallpaper");
 		// The character just before ".jpg" is the image number, and it is reused in the saved file
 		// name.
-		string str = imagePath.Substring(imagePath.Length - 5, 1);
+		string number = imagePath.Substring(imagePath.Length - 5, 1);
 		FileStream fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 		BinaryReader binaryReader = new BinaryReader(fileStream);
-		byte[] numArray = binaryReader.ReadBytes(0x989680);
+		byte[] bytes = binaryReader.ReadBytes(0x989680);
 		binaryReader.Close();
 		// Writes a byte-for-byte copy to the user's Personal folder, overwriting any earlier save
 		// with that number.
-		FileStream fileStream1 = File.Open(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "/Elven_Legend_5_Wallpaper_"), str), ".jpg"), FileMode.Create);
-		BinaryWriter binaryWriter = new BinaryWriter(fileStream1);
-		try { binaryWriter.Write(numArray); }
-		finally { fileStream1.Close(); }
+		FileStream saveStream = File.Open(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Elven_Legend_5_Wallpaper_" + number + ".jpg", FileMode.Create);
+		BinaryWriter binaryWriter = new BinaryWriter(saveStream);
+		try { binaryWriter.Write(bytes); }
+		finally { saveStream.Close(); }
 		iUI.instance.ShowNotification("UI.WallpaperSave");
 	}
 
 	public virtual void caSave()
 	{
 		print("save concept art");
-		string str = imagePath.Substring(imagePath.Length - 5, 1);
+		string number = imagePath.Substring(imagePath.Length - 5, 1);
 		FileStream fileStream = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 		BinaryReader binaryReader = new BinaryReader(fileStream);
-		byte[] numArray = binaryReader.ReadBytes(0x989680);
+		byte[] bytes = binaryReader.ReadBytes(0x989680);
 		binaryReader.Close();
-		FileStream fileStream1 = File.Open(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "/Elven_Legend_5_ConceptArt_"), str), ".jpg"), FileMode.Create);
-		BinaryWriter binaryWriter = new BinaryWriter(fileStream1);
-		try { binaryWriter.Write(numArray); }
-		finally { fileStream1.Close(); }
+		FileStream saveStream = File.Open(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Elven_Legend_5_ConceptArt_" + number + ".jpg", FileMode.Create);
+		BinaryWriter binaryWriter = new BinaryWriter(saveStream);
+		try { binaryWriter.Write(bytes); }
+		finally { saveStream.Close(); }
 		iUI.instance.ShowNotification("UI.ConceptartSave");
 	}
 
 	public virtual void SetupCollectables()
 	{
-		Transform transforms = root_content.FindChild("collectables/mask/root");
+		Transform labels = root_content.FindChild("collectables/mask/root");
 		// Collectibles come in 5 groups of 10. Item 23 counts toward group 2, which is the label
 		// named "3".
 		int[] groupCounts = new int[5];
@@ -450,8 +450,8 @@ public class windowExtras : ui_window
 		while (group < 5)
 		{
 			// Labels are children "1" to "5". Their first child holds the "n/10" text.
-			Text text = (Text)transforms.FindChild((group + 1).ToString()).GetChild(0).GetComponent(typeof(Text));
-			text.text = RuntimeServices.op_Addition(groupCounts[group].ToString(), "/10");
+			Text text = (Text)labels.FindChild((group + 1).ToString()).GetChild(0).GetComponent(typeof(Text));
+			text.text = groupCounts[group].ToString() + "/10";
 			group++;
 		}
 	}
@@ -465,12 +465,12 @@ public class windowExtras : ui_window
 
 	public virtual void SetupMorph()
 	{
-		Transform transforms = root_content.FindChild("morph/mask/root");
+		Transform cells = root_content.FindChild("morph/mask/root");
 		for (int i = 0; i < CEController.instance.MorphObjects.Length; i++)
 		{
 			// Cells are laid out five per row as "row/col". Index 7 maps to "2/3". Child 0 is a
 			// cover that stays visible until the object has been transformed.
-			Transform child = transforms.FindChild(RuntimeServices.op_Addition(RuntimeServices.op_Addition((i / 5 + 1).ToString(), "/"), (i % 5 + 1).ToString())).GetChild(0);
+			Transform child = cells.FindChild((i / 5 + 1).ToString() + "/" + (i % 5 + 1).ToString()).GetChild(0);
 			child.gameObject.SetActive(!CEController.instance.MorphObjects[i]);
 		}
 	}
@@ -502,42 +502,42 @@ public class windowExtras : ui_window
 	public virtual void SetupGuide()
 	{
 		((Slider)root_content.FindChild("guide/slider").GetComponent(typeof(Slider))).value = 0f;
-		string str = selectedGuideLevel.ToString();
-		Component[] componentsInChildren = root_buttons.FindChild("guideButtons").GetComponentsInChildren(typeof(Text), true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		string level = selectedGuideLevel.ToString();
+		Component[] texts = root_buttons.FindChild("guideButtons").GetComponentsInChildren(typeof(Text), true);
+		for (int i = 0; i < texts.Length; i++)
 		{
-			((Text)componentsInChildren[i]).color = (!(str == ((Text)componentsInChildren[i]).transform.parent.name) ? Color.white : Color.yellow);
+			((Text)texts[i]).color = (!(level == ((Text)texts[i]).transform.parent.name) ? Color.white : Color.yellow);
 		}
 		// Removes the previous level's picture at once, so a second setup in the same frame finds
 		// the picture the first one made.
-		Transform transforms = root_content.FindChild("guide/content/i/img");
-		if (transforms)
+		Transform oldPicture = root_content.FindChild("guide/content/i/img");
+		if (oldPicture)
 		{
-			UnityEngine.Object.DestroyImmediate(transforms.gameObject);
+			UnityEngine.Object.DestroyImmediate(oldPicture.gameObject);
 		}
-		Vector2 vector2 = new Vector2(578f, 324f);
-		GameObject gameObject = null;
+		Vector2 pictureSize = new Vector2(578f, 324f);
+		GameObject picture = null;
 		Texture2D texture2D = null;
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
-		byte[] numArray = null;
+		byte[] bytes = null;
 		try
 		{
 			// The picture is optional. If it is missing, only the text is shown.
-			fileStream = new FileStream(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.streamingAssetsPath, "/CE/guide/img"), selectedGuideLevel.ToString()), ".jpg"), FileMode.Open, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(Application.streamingAssetsPath + "/CE/guide/img" + selectedGuideLevel.ToString() + ".jpg", FileMode.Open, FileAccess.Read, FileShare.Read);
 			binaryReader = new BinaryReader(fileStream);
-			numArray = binaryReader.ReadBytes(0x989680);
+			bytes = binaryReader.ReadBytes(0x989680);
 			binaryReader.Close();
 			texture2D = new Texture2D(1, 1);
-			texture2D.LoadImage(numArray);
-			gameObject = new GameObject("img");
-			((Image)gameObject.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, vector2.x, vector2.y), vector2 / 2f);
-			gameObject.transform.SetParent(root_content.FindChild("guide/content/i"));
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
-			((RectTransform)gameObject.GetComponent(typeof(RectTransform))).sizeDelta = vector2;
+			texture2D.LoadImage(bytes);
+			picture = new GameObject("img");
+			((Image)picture.AddComponent(typeof(Image))).sprite = Sprite.Create(texture2D, new Rect(0f, 0f, pictureSize.x, pictureSize.y), pictureSize / 2f);
+			picture.transform.SetParent(root_content.FindChild("guide/content/i"));
+			picture.transform.localPosition = Vector3.zero;
+			picture.transform.localScale = Vector3.one;
+			((RectTransform)picture.GetComponent(typeof(RectTransform))).sizeDelta = pictureSize;
 			// Uses the "scroll" layer rather than "UI", unlike the gallery thumbnails.
-			gameObject.layer = LayerMask.NameToLayer("scroll");
+			picture.layer = LayerMask.NameToLayer("scroll");
 		}
 		catch (Exception)
 		{
@@ -545,7 +545,7 @@ public class windowExtras : ui_window
 		}
 		// Text key is "UI.CE.GUIDE.txt" followed by the level number. Level 0 is the general
 		// guide.
-		guideContentTxt.text = LanguageManager_js.GetText(RuntimeServices.op_Addition("UI.CE.GUIDE.txt", selectedGuideLevel.ToString()));
+		guideContentTxt.text = LanguageManager_js.GetText("UI.CE.GUIDE.txt" + selectedGuideLevel.ToString());
 		Vector3 pos = guideContentScroll.transform.localPosition;
 		pos.y = 0f;
 		// Resets the scroll to the top for the new level.
@@ -554,23 +554,23 @@ public class windowExtras : ui_window
 
 	public virtual void SetupGuideButtons()
 	{
-		Component[] componentsInChildren = root_buttons.FindChild("guideButtons").GetComponentsInChildren(typeof(Text), true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Component[] texts = root_buttons.FindChild("guideButtons").GetComponentsInChildren(typeof(Text), true);
+		for (int i = 0; i < texts.Length; i++)
 		{
 			// Button 0 is the general guide, buttons 1 to 40 are main levels, and buttons above 40
 			// are CE levels numbered from 1, so button 43 reads as CE level 3.
-			int num = UnityBuiltins.parseInt(((Text)componentsInChildren[i]).transform.parent.name);
-			if (num == 0)
+			int level = UnityBuiltins.parseInt(((Text)texts[i]).transform.parent.name);
+			if (level == 0)
 			{
-				((Text)componentsInChildren[i]).text = LanguageManager_js.GetText("UI.CE.guide");
+				((Text)texts[i]).text = LanguageManager_js.GetText("UI.CE.guide");
 			}
-			else if (num <= 40)
+			else if (level <= 40)
 			{
-				((Text)componentsInChildren[i]).text = LanguageManager_js.GetText("UI.CE.GuideLevel").Replace("#", num.ToString());
+				((Text)texts[i]).text = LanguageManager_js.GetText("UI.CE.GuideLevel").Replace("#", level.ToString());
 			}
 			else
 			{
-				((Text)componentsInChildren[i]).text = LanguageManager_js.GetText("UI.CE.GuideLevelCE").Replace("#", (num - 40).ToString());
+				((Text)texts[i]).text = LanguageManager_js.GetText("UI.CE.GuideLevelCE").Replace("#", (level - 40).ToString());
 			}
 		}
 	}
@@ -581,17 +581,17 @@ public class windowExtras : ui_window
 	/// </summary>
 	public static void EditorSetupGuideButtons()
 	{
-		Transform transforms = GameObject.Find("/UI_windows/windowExtras/window/content/up/buttons").transform;
+		Transform buttonsRoot = GameObject.Find("/UI_windows/windowExtras/window/content/up/buttons").transform;
 		int y = -27;
 		int index = 0;
-		Component[] componentsInChildren = transforms.FindChild("guideButtons").GetComponentsInChildren(typeof(Button), true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Component[] buttons = buttonsRoot.FindChild("guideButtons").GetComponentsInChildren(typeof(Button), true);
+		for (int i = 0; i < buttons.Length; i++)
 		{
-			Vector3 pos = ((Button)componentsInChildren[i]).transform.localPosition;
+			Vector3 pos = ((Button)buttons[i]).transform.localPosition;
 			pos.y = y;
-			((Button)componentsInChildren[i]).transform.localPosition = pos;
+			((Button)buttons[i]).transform.localPosition = pos;
 			y += -70;
-			Button button = (Button)componentsInChildren[i];
+			Button button = (Button)buttons[i];
 			button.name = (index++).ToString();
 		}
 	}

@@ -35,7 +35,7 @@ public class windowWinner : ui_window {
 		instance = this;
 		int i = 0;
 		Component[] particles = GetComponentsInChildren(typeof(ParticleSystem), true);
-		for(int num = particles.Length; i < num; i ++) {
+		for(int count = particles.Length; i < count; i ++) {
 			((ParticleSystem) particles[i]).renderer.sortingLayerName = "ui";
 			((ParticleSystem) particles[i]).renderer.sortingOrder = 3;
 		}
@@ -245,7 +245,7 @@ public class windowWinner : ui_window {
 				lParticle.localPosition = lp;
 				if (i < letters.Length) {
 					string letter = letters[i].ToString();
-					t.text = RuntimeServices.op_Addition(t.text, letter);
+					t.text = t.text + letter;
 				}
 				i ++;
 				yield return null;
@@ -278,7 +278,7 @@ public class windowWinner : ui_window {
 	/// Does nothing when show is false. Otherwise it activates t after tmr seconds.
 	/// </summary>
 	public virtual IEnumerator NewAnimStar(Transform t, float tmr, bool show) {
-		if(show == false) yield break;
+		if(!show) yield break;
 		yield return new WaitForSeconds(tmr);
 		t.active = true;
 	}
@@ -296,14 +296,14 @@ public class windowWinner : ui_window {
 		float tmr = 0;
 		Component[] anims = transform.FindChild("window/content/up/Stars").GetComponentsInChildren(typeof(Animator), true);
 		int i = 0;
-		for (int num = anims.Length; i < num; i ++) ((Animator) anims[i]).enabled = false;
+		for (int count = anims.Length; i < count; i ++) ((Animator) anims[i]).enabled = false;
 		((Animator) transform.FindChild("window/content/up/cup_anim").GetComponent(typeof(Animator))).enabled = false;
 		while(tmr < 1) {
 			tmr = (Time2.realtimeSinceStartup - time_begin) * 4F;
 			int j = 0;
 			Component[] spr = sprites;
-			int num2 = spr.Length;
-			while (j < num2) {
+			int spriteCount = spr.Length;
+			while (j < spriteCount) {
 				Color color = ((SpriteRenderer) spr[j]).color;
 				// This lerps from the current alpha, so the fade speeds up as tmr grows.
 				color.a = Mathf.Lerp(color.a, 0, tmr);
@@ -331,12 +331,12 @@ public class windowWinner : ui_window {
 		transform.FindChild("window/content/up/TotalTime").GetChild(0).active = false;
 		Component[] anims = transform.FindChild("window/content/up/Stars").GetComponentsInChildren(typeof(Animator), true);
 		int i = 0;
-		for (int num = anims.Length; i < num; i ++) ((Animator) anims[i]).enabled = true;
+		for (int count = anims.Length; i < count; i ++) ((Animator) anims[i]).enabled = true;
 		((Animator) transform.FindChild("window/content/up/cup_anim").GetComponent(typeof(Animator))).enabled = true;
 		int j = 0;
 		Component[] spr = sprites;
-		int num2 = spr.Length;
-		while (j < num2) {
+		int spriteCount = spr.Length;
+		while (j < spriteCount) {
 			// Only sprites whose parent or grandparent is cup_anim get alpha 1 back.
 			if(((SpriteRenderer) spr[j]).transform.parent.name == "cup_anim" || ((SpriteRenderer) spr[j]).transform.parent.parent.name == "cup_anim") {
 				Color color = ((SpriteRenderer) spr[j]).color;
@@ -380,17 +380,17 @@ public class windowWinner : ui_window {
 			if (p1.particleCount == 0) {
 				// The integer Range excludes the upper bound, so x is in -600..599 and y in
 				// -250..249.
-				f1.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), (float)0);
+				f1.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), 0f);
 				p1.Emit(50);
 				bgMusic.inst.playforce("firework");
 			}
 			if (p2.particleCount == 0){
-				f2.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), (float)0);
+				f2.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), 0f);
 				p2.Emit(50);
 				bgMusic.inst.playforce("firework");
 			}
 			if (p3.particleCount == 0){
-				f3.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), (float)0);
+				f3.position = new Vector3((float) UnityEngine.Random.Range(-600, 600), (float) UnityEngine.Random.Range(-250, 250), 0f);
 				p3.Emit(50);
 				bgMusic.inst.playforce("firework");
 			}
