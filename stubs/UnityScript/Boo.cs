@@ -11,9 +11,6 @@ namespace Boo.Lang.Runtime
 {
 	public static class RuntimeServices
 	{
-		public static string op_Addition(string lhs, string rhs) => lhs + rhs;
-		public static string op_Addition(string lhs, object rhs) => lhs + rhs;
-
 		public static Array AddArrays(Type elementType, Array lhs, Array rhs)
 		{
 			Array result = Array.CreateInstance(elementType, lhs.Length + rhs.Length);
