@@ -36,10 +36,7 @@ public class IconsController: MonoBehaviour{
 	/// without touching the stored entries or calling Sort.
 	/// </summary>
 	public virtual void Setup(Unit[] units, Vector2 pos){
-	    var __iterator3 = icons;
-	    var __size4 = __iterator3.Length;
-	    for (int u__index = 0; u__index < __size4; u__index++) {
-	    	var u = __iterator3[u__index];
+	    foreach (var u in icons) {
 	        if ((u != null) && u.t)Destroy(u.t.gameObject);
 	    }        
 		// Old icon objects are destroyed before this check, so passing no units still clears the
@@ -107,10 +104,7 @@ public class IconsController: MonoBehaviour{
 					icons = (UnitIcon[])RuntimeServices.AddArrays(typeof(UnitIcon), icons, new UnitIcon[]{ui});
 				}
 				else {
-			        var __iterator0 = icons;
-			        var __size1 = __iterator0.Length;
-			        for (int ui__index = 0; ui__index < __size1; ui__index++) {
-			        	var ui = __iterator0[ui__index];
+			        foreach (var ui in icons) {
 						// Matches by the lower-cased type name, which has to equal the name picked
 						// above; renaming a Unit class without changing its string here makes this
 						// branch find nothing.
@@ -148,21 +142,12 @@ public class IconsController: MonoBehaviour{
 	    // known kind is home.
 	    _allHome = true;
 		BuildingComponent building = (BuildingComponent)this.GetComponentInParent(typeof(BuildingComponent));
-	    var __iterator2 = icons;
-	    var __size3 = __iterator2.Length;
-	    for (int ui__index = 0; ui__index < __size3; ui__index++) {
-	    	var ui = __iterator2[ui__index];
+	    foreach (var ui in icons) {
 	        ui.count = 0;
 	    }
 	    
-	    var __iterator5 = icons;
-	    var __size6 = __iterator5.Length;
-	    for (int ui__index = 0; ui__index < __size6; ui__index++) {
-	    	var ui = __iterator5[ui__index];
-		    var __iterator4 = ui.u;
-		    var __size5 = __iterator4.Length;
-		    for (int uaa__index = 0; uaa__index < __size5; uaa__index++) {
-		    	var uaa = __iterator4[uaa__index];
+	    foreach (var ui in icons) {
+		    foreach (var uaa in ui.u) {
 				Type t = UnityRuntimeServices.GetTypeOf(uaa);
 				if (RuntimeServices.EqualityOperator(t, typeof(Worker))) {
 					Worker worker = uaa as Worker;
@@ -243,10 +228,7 @@ public class IconsController: MonoBehaviour{
 	    
 		int real = 0;
 		
-	    var __iterator7 = icons;
-	    var __size8 = __iterator7.Length;
-	    for (int ui__index = 0; ui__index < __size8; ui__index++) {
-	    	var ui = __iterator7[ui__index];
+	    foreach (var ui in icons) {
 	        if ((ui != null) && ui.t){
 				ui.t.gameObject.active = ui.count > 0;
 				// A badge appears only from two upward; one unit shows just the icon.
@@ -260,10 +242,7 @@ public class IconsController: MonoBehaviour{
 		int pos = 0;
     	// Centres the visible icons around zero, e.g. three icons give -50, 0, 50.
     	int offUI = (-real * ((int)(stepUI / 2))) + (int)(stepUI / 2);
-	    var __iterator9 = icons;
-	    var __size10 = __iterator9.Length;
-	    for (int ui__index = 0; ui__index < __size10; ui__index++) {
-	    	var ui = __iterator9[ui__index];
+	    foreach (var ui in icons) {
 	        // Hidden icons keep their old position and do not take up a slot, because pos only
 	        // advances for icons that are shown.
 	        if ((ui != null) && ui.t && ui.t.gameObject.active){
