@@ -36,8 +36,6 @@ public class Localization : MonoBehaviour
 		string label = iUI.instance.Language.ToString();
 		Texture2D texture2D = null;
 		Vector2 v = default(Vector2);
-		// Appending string.Empty leaves the key unchanged, so the ContainsKey check and the
-		// indexer look up the same key.
 		texture2D = GetLocalizationImage("extras_" + label);
 		Transform extras = CEController.instance.transform.FindChild("back/back/extras");
 		Image image;
