@@ -311,7 +311,7 @@ public class windowExtras : ui_window
 		// The thumbnail sits under "<folder>/root", so the grandparent's name is the asset folder:
 		// "wallpaper" or "conceptart".
 		string folder = ob.transform.parent.parent.name;
-		Vector2 screenSize = new Vector2(1366f, 768f);
+		Vector2 designSize = new Vector2(1366f, 768f);
 		FileStream fileStream = null;
 		BinaryReader binaryReader = null;
 		byte[] bytes = null;
@@ -352,7 +352,7 @@ public class windowExtras : ui_window
 			bigImage.transform.localPosition = new Vector3(0f, 0f, 0f);
 			bigImage.layer = LayerMask.NameToLayer("UI");
 			// Scales the image to a height of 768 units. A 1080-pixel image gets 768/1080 ≈ 0.711.
-			float scale = screenSize.y / imageSize.y;
+			float scale = designSize.y / imageSize.y;
 			bigImage.transform.localScale = new Vector2(scale, scale);
 			((BoxCollider)bigImage.AddComponent(typeof(BoxCollider))).size = new Vector3(imageSize.x, imageSize.y, 1f);
 			((clickable)bigImage.AddComponent(typeof(clickable))).OnClick = wallpaperClose;
